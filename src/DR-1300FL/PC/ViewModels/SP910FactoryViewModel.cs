@@ -1,0 +1,840 @@
+namespace torsaTix.PC.ViewModels
+{
+  using System;
+  using MvvmCross.ViewModels;
+  using torsaTix.Core.Services;
+  using ReactiveUI;
+  using torsaTix.Common.Helper;
+  using torsaTix.Common.Services;
+  using torsaTix.Services;
+  using System.Windows;
+  using torsaTix.Rn4020.Models;
+  using torsaTix.Mldp.Models;
+  using torsaTix.Modbus.Models;
+  using torsaTix.Common.Model;
+
+  partial class SP910FactoryViewModel : ModebusDeviceTabCsvViewModel
+  {
+    public float PtsaSlope
+    {
+      get { return ppy; }
+      set
+      {
+        if ( ppy == value ) return;
+        ppy = value;
+        RaisePropertyChanged(azx.PtsaSlope);
+      }
+    }
+    public float PtsaT1
+    {
+      get { return ppz; }
+      set
+      {
+        if ( ppz == value ) return;
+        ppz = value;
+        RaisePropertyChanged(azx.PtsaT1);
+      }
+    }
+    public float PtsaT2
+    {
+      get { return pqa; }
+      set
+      {
+        if ( pqa == value ) return;
+        pqa = value;
+        RaisePropertyChanged(azx.PtsaT2);
+      }
+    }
+    public ushort PtsaT365Di
+    {
+      get { return pqb; }
+      set
+      {
+        if ( pqb == value ) return;
+        pqb = value;
+        RaisePropertyChanged(azx.PtsaT365Di);
+      }
+    }
+    public ushort PtsaS365Di
+    {
+      get { return pqc; }
+      set
+      {
+        if ( pqc == value ) return;
+        pqc = value;
+        RaisePropertyChanged(azx.PtsaS365Di);
+      }
+    }
+    public ushort PtsaT420Di
+    {
+      get { return pqd; }
+      set
+      {
+        if ( pqd == value ) return;
+        pqd = value;
+        RaisePropertyChanged(azx.PtsaT420Di);
+      }
+    }
+    public ushort PtsaS420Di
+    {
+      get { return pqe; }
+      set
+      {
+        if ( pqe == value ) return;
+        pqe = value;
+        RaisePropertyChanged(azx.PtsaS420Di);
+      }
+    }
+    public byte PtsaLedt365Num
+    {
+      get { return pqf; }
+      set
+      {
+        if ( pqf == value ) return;
+        pqf = value;
+        RaisePropertyChanged(azx.PtsaLedt365Num);
+      }
+    }
+    public ushort PtsacT365
+    {
+      get { return pqg; }
+      set
+      {
+        if ( pqg == value ) return;
+        pqg = value;
+        RaisePropertyChanged(azx.PtsacT365);
+      }
+    }
+    public byte PtsaLedt365PdNum
+    {
+      get { return pqh; }
+      set
+      {
+        if ( pqh == value ) return;
+        pqh = value;
+        RaisePropertyChanged(azx.PtsaLedt365PdNum);
+      }
+    }
+    public byte PtsaLeds365Num
+    {
+      get { return pqi; }
+      set
+      {
+        if ( pqi == value ) return;
+        pqi = value;
+        RaisePropertyChanged(azx.PtsaLeds365Num);
+      }
+    }
+    public ushort PtsacS365
+    {
+      get { return pqj; }
+      set
+      {
+        if ( pqj == value ) return;
+        pqj = value;
+        RaisePropertyChanged(azx.PtsacS365);
+      }
+    }
+    public byte PtsaLeds365PdNum
+    {
+      get { return pqk; }
+      set
+      {
+        if ( pqk == value ) return;
+        pqk = value;
+        RaisePropertyChanged(azx.PtsaLeds365PdNum);
+      }
+    }
+    public byte PtsaLedt420Num
+    {
+      get { return pql; }
+      set
+      {
+        if ( pql == value ) return;
+        pql = value;
+        RaisePropertyChanged(azx.PtsaLedt420Num);
+      }
+    }
+    public ushort PtsacT420
+    {
+      get { return pqm; }
+      set
+      {
+        if ( pqm == value ) return;
+        pqm = value;
+        RaisePropertyChanged(azx.PtsacT420);
+      }
+    }
+    public byte PtsaLedt420PdNum
+    {
+      get { return pqn; }
+      set
+      {
+        if ( pqn == value ) return;
+        pqn = value;
+        RaisePropertyChanged(azx.PtsaLedt420PdNum);
+      }
+    }
+    public byte PtsaLeds420Num
+    {
+      get { return pqo; }
+      set
+      {
+        if ( pqo == value ) return;
+        pqo = value;
+        RaisePropertyChanged(azx.PtsaLeds420Num);
+      }
+    }
+    public ushort PtsacS420
+    {
+      get { return pqp; }
+      set
+      {
+        if ( pqp == value ) return;
+        pqp = value;
+        RaisePropertyChanged(azx.PtsacS420);
+      }
+    }
+    public byte PtsaLeds420PdNum
+    {
+      get { return pqq; }
+      set
+      {
+        if ( pqq == value ) return;
+        pqq = value;
+        RaisePropertyChanged(azx.PtsaLeds420PdNum);
+      }
+    }
+    public float PtsaMaxValue
+    {
+      get { return pqr; }
+      set
+      {
+        if ( pqr == value ) return;
+        pqr = value;
+        RaisePropertyChanged(azx.PtsaMaxValue);
+      }
+    }
+    public float PtsaMinValue
+    {
+      get { return pqs; }
+      set
+      {
+        if ( pqs == value ) return;
+        pqs = value;
+        RaisePropertyChanged(azx.PtsaMinValue);
+      }
+    }
+    public float PtsaColorLimit
+    {
+      get { return pqt; }
+      set
+      {
+        if ( pqt == value ) return;
+        pqt = value;
+        RaisePropertyChanged(azx.PtsaColorLimit);
+      }
+    }
+    public float PtsaTurbLimit
+    {
+      get { return pqu; }
+      set
+      {
+        if ( pqu == value ) return;
+        pqu = value;
+        RaisePropertyChanged(azx.PtsaTurbLimit);
+      }
+    }
+    public string PtsaProductName
+    {
+      get { return pqv; }
+      set
+      {
+        if ( String.Equals(pqv, value, StringComparison.Ordinal) ) return;
+        pqv = value;
+        RaisePropertyChanged(azx.PtsaProductName);
+      }
+    }
+    public float PtsaProductFactor
+    {
+      get { return pqw; }
+      set
+      {
+        if ( pqw == value ) return;
+        pqw = value;
+        RaisePropertyChanged(azx.PtsaProductFactor);
+      }
+    }
+    public ushort PtsaT365AutoCurrentMin
+    {
+      get { return pqx; }
+      set
+      {
+        if ( pqx == value ) return;
+        pqx = value;
+        RaisePropertyChanged(azx.PtsaT365AutoCurrentMin);
+      }
+    }
+    public ushort PtsaT365AutoCurrentMax
+    {
+      get { return pqy; }
+      set
+      {
+        if ( pqy == value ) return;
+        pqy = value;
+        RaisePropertyChanged(azx.PtsaT365AutoCurrentMax);
+      }
+    }
+    public ushort PtsaS365AutoCurrentMin
+    {
+      get { return pqz; }
+      set
+      {
+        if ( pqz == value ) return;
+        pqz = value;
+        RaisePropertyChanged(azx.PtsaS365AutoCurrentMin);
+      }
+    }
+    public ushort PtsaS365AutoCurrentMax
+    {
+      get { return pra; }
+      set
+      {
+        if ( pra == value ) return;
+        pra = value;
+        RaisePropertyChanged(azx.PtsaS365AutoCurrentMax);
+      }
+    }
+    public ushort PtsaT420AutoCurrentMin
+    {
+      get { return prb; }
+      set
+      {
+        if ( prb == value ) return;
+        prb = value;
+        RaisePropertyChanged(azx.PtsaT420AutoCurrentMin);
+      }
+    }
+    public ushort PtsaT420AutoCurrentMax
+    {
+      get { return prc; }
+      set
+      {
+        if ( prc == value ) return;
+        prc = value;
+        RaisePropertyChanged(azx.PtsaT420AutoCurrentMax);
+      }
+    }
+    public ushort PtsaS420AutoCurrentMin
+    {
+      get { return prd; }
+      set
+      {
+        if ( prd == value ) return;
+        prd = value;
+        RaisePropertyChanged(azx.PtsaS420AutoCurrentMin);
+      }
+    }
+    public ushort PtsaS420AutoCurrentMax
+    {
+      get { return pre; }
+      set
+      {
+        if ( pre == value ) return;
+        pre = value;
+        RaisePropertyChanged(azx.PtsaS420AutoCurrentMax);
+      }
+    }
+    public ReactiveCommand PtsaMeasureCommand
+    {
+      get { return prf; }
+      set
+      {
+        if ( object.Equals(prf, value) ) return;
+        prf = value;
+        RaisePropertyChanged(azx.PtsaMeasureCommand);
+      }
+    }
+    public ReactiveCommand PtsaCalZeroCommand
+    {
+      get { return prg; }
+      set
+      {
+        if ( object.Equals(prg, value) ) return;
+        prg = value;
+        RaisePropertyChanged(azx.PtsaCalZeroCommand);
+      }
+    }
+    public ReactiveCommand PtsaSetCalSolutionCommand
+    {
+      get { return prh; }
+      set
+      {
+        if ( object.Equals(prh, value) ) return;
+        prh = value;
+        RaisePropertyChanged(azx.PtsaSetCalSolutionCommand);
+      }
+    }
+    public ReactiveCommand PtsaReadCalSolutionCommand
+    {
+      get { return pri; }
+      set
+      {
+        if ( object.Equals(pri, value) ) return;
+        pri = value;
+        RaisePropertyChanged(azx.PtsaReadCalSolutionCommand);
+      }
+    }
+    public ReactiveCommand PtsaReadS365DataCommand
+    {
+      get { return prj; }
+      set
+      {
+        if ( object.Equals(prj, value) ) return;
+        prj = value;
+        RaisePropertyChanged(azx.PtsaReadS365DataCommand);
+      }
+    }
+    int prk;
+    public int PTSAS365DataNum
+    {
+      get { return prk; }
+      set
+      {
+        if ( prk == value ) return;
+        prk = value;
+        RaisePropertyChanged(azx.PTSAS365DataNum);
+      }
+    }
+    public ReactiveCommand PtsaShieldCheckCommand
+    {
+      get { return prl; }
+      set
+      {
+        if ( object.Equals(prl, value) ) return;
+        prl = value;
+        RaisePropertyChanged(azx.PtsaShieldCheckCommand);
+      }
+    }
+    public float PtsaCalSolution
+    {
+      get { return prm; }
+      set
+      {
+        if ( prm == value ) return;
+        prm = value;
+        RaisePropertyChanged(azx.PtsaCalSolution);
+      }
+    }
+    public float Ptsat1Start
+    {
+      get { return prn; }
+      set
+      {
+        if ( prn == value ) return;
+        prn = value;
+        RaisePropertyChanged(azx.Ptsat1Start);
+      }
+    }
+    public float Ptsat1Step
+    {
+      get { return pro; }
+      set
+      {
+        if ( pro == value ) return;
+        pro = value;
+        RaisePropertyChanged(azx.Ptsat1Step);
+      }
+    }
+    public float Ptsat1Max
+    {
+      get { return prp; }
+      set
+      {
+        if ( prp == value ) return;
+        prp = value;
+        RaisePropertyChanged(azx.Ptsat1Max);
+      }
+    }
+    public float Ptsat1Min
+    {
+      get { return prq; }
+      set
+      {
+        if ( prq == value ) return;
+        prq = value;
+        RaisePropertyChanged(azx.Ptsat1Min);
+      }
+    }
+    public float PtsaEndPointMax
+    {
+      get { return prr; }
+      set
+      {
+        if ( prr == value ) return;
+        prr = value;
+        RaisePropertyChanged(azx.PtsaEndPointMax);
+      }
+    }
+    public float PtsaEndPointMin
+    {
+      get { return prs; }
+      set
+      {
+        if ( prs == value ) return;
+        prs = value;
+        RaisePropertyChanged(azx.PtsaEndPointMin);
+      }
+    }
+    public ReactiveCommand PtsaT1AutoSetCommand
+    {
+      get { return prt; }
+      set
+      {
+        if ( object.Equals(prt, value) ) return;
+        prt = value;
+        RaisePropertyChanged(azx.PtsaT1AutoSetCommand);
+      }
+    }
+    public ReactiveCommand FluoresceinReadCommand
+    {
+      get { return pru; }
+      set
+      {
+        if ( object.Equals(pru, value) ) return;
+        pru = value;
+        RaisePropertyChanged(azx.FluoresceinReadCommand);
+      }
+    }
+    public ReactiveCommand FluoresceinWriteCommand
+    {
+      get { return prv; }
+      set
+      {
+        if ( object.Equals(prv, value) ) return;
+        prv = value;
+        RaisePropertyChanged(azx.FluoresceinWriteCommand);
+      }
+    }
+    public ReactiveCommand FluoresceinReadAdCommand
+    {
+      get { return prw; }
+      set
+      {
+        if ( object.Equals(prw, value) ) return;
+        prw = value;
+        RaisePropertyChanged(azx.FluoresceinReadAdCommand);
+      }
+    }
+    public ReactiveCommand FluoresceinAutoCurrentCommand
+    {
+      get { return prx; }
+      set
+      {
+        if ( object.Equals(prx, value) ) return;
+        prx = value;
+        RaisePropertyChanged(azx.FluoresceinAutoCurrentCommand);
+      }
+    }
+    public ReactiveCommand FlouoresceinReadSampleCommand
+    {
+      get { return pry; }
+      set
+      {
+        if ( object.Equals(pry, value) ) return;
+        pry = value;
+        RaisePropertyChanged(azx.FlouoresceinReadSampleCommand);
+      }
+    }
+    public float FluoresceinSlopeLow
+    {
+      get { return prz; }
+      set
+      {
+        if ( prz == value ) return;
+        prz = value;
+        RaisePropertyChanged(azx.FluoresceinSlopeLow);
+      }
+    }
+    public float FluoresceinOffsetLow
+    {
+      get { return psa; }
+      set
+      {
+        if ( psa == value ) return;
+        psa = value;
+        RaisePropertyChanged(azx.FluoresceinOffsetLow);
+      }
+    }
+    public ushort Fluoresceins470DiLow
+    {
+      get { return psb; }
+      set
+      {
+        if ( psb == value ) return;
+        psb = value;
+        RaisePropertyChanged(azx.Fluoresceins470DiLow);
+      }
+    }
+    public byte FluoresceinLedNum
+    {
+      get { return psc; }
+      set
+      {
+        if ( psc == value ) return;
+        psc = value;
+        RaisePropertyChanged(azx.FluoresceinLedNum);
+      }
+    }
+    public byte FluoresceinPdNum
+    {
+      get { return psd; }
+      set
+      {
+        if ( psd == value ) return;
+        psd = value;
+        RaisePropertyChanged(azx.FluoresceinPdNum);
+      }
+    }
+    public ushort FluoresceincS470Low
+    {
+      get { return pse; }
+      set
+      {
+        if ( pse == value ) return;
+        pse = value;
+        RaisePropertyChanged(azx.FluoresceincS470Low);
+      }
+    }
+    public float FluoresceinMin
+    {
+      get { return psf; }
+      set
+      {
+        if ( psf == value ) return;
+        psf = value;
+        RaisePropertyChanged(azx.FluoresceinMin);
+      }
+    }
+    public float FluoresceinMax
+    {
+      get { return psg; }
+      set
+      {
+        if ( psg == value ) return;
+        psg = value;
+        RaisePropertyChanged(azx.FluoresceinMax);
+      }
+    }
+    public string FluoresceinProductName
+    {
+      get { return psh; }
+      set
+      {
+        if ( String.Equals(psh, value, StringComparison.Ordinal) ) return;
+        psh = value;
+        RaisePropertyChanged(azx.FluoresceinProductName);
+      }
+    }
+    public float FluoresceinFactor
+    {
+      get { return psi; }
+      set
+      {
+        if ( psi == value ) return;
+        psi = value;
+        RaisePropertyChanged(azx.FluoresceinFactor);
+      }
+    }
+    public ushort FluoresceinAutoMinLow
+    {
+      get { return psj; }
+      set
+      {
+        if ( psj == value ) return;
+        psj = value;
+        RaisePropertyChanged(azx.FluoresceinAutoMinLow);
+      }
+    }
+    public ushort FluoresceinAutoMaxLow
+    {
+      get { return psk; }
+      set
+      {
+        if ( psk == value ) return;
+        psk = value;
+        RaisePropertyChanged(azx.FluoresceinAutoMaxLow);
+      }
+    }
+    public ushort FluoresceincS470Mid
+    {
+      get { return psl; }
+      set
+      {
+        if ( psl == value ) return;
+        psl = value;
+        RaisePropertyChanged(azx.FluoresceincS470Mid);
+      }
+    }
+    public ushort Fluoresceins470DiMid
+    {
+      get { return psm; }
+      set
+      {
+        if ( psm == value ) return;
+        psm = value;
+        RaisePropertyChanged(azx.Fluoresceins470DiMid);
+      }
+    }
+    public float FluoresceinSlopeMid
+    {
+      get { return psn; }
+      set
+      {
+        if ( psn == value ) return;
+        psn = value;
+        RaisePropertyChanged(azx.FluoresceinSlopeMid);
+      }
+    }
+    public float FluoresceinOffsetMid
+    {
+      get { return pso; }
+      set
+      {
+        if ( pso == value ) return;
+        pso = value;
+        RaisePropertyChanged(azx.FluoresceinOffsetMid);
+      }
+    }
+    public ushort FluoresceincS470High
+    {
+      get { return psp; }
+      set
+      {
+        if ( psp == value ) return;
+        psp = value;
+        RaisePropertyChanged(azx.FluoresceincS470High);
+      }
+    }
+    public ushort Fluoresceins470DiHigh
+    {
+      get { return psq; }
+      set
+      {
+        if ( psq == value ) return;
+        psq = value;
+        RaisePropertyChanged(azx.Fluoresceins470DiHigh);
+      }
+    }
+    public float FluoresceinSlopeHigh
+    {
+      get { return psr; }
+      set
+      {
+        if ( psr == value ) return;
+        psr = value;
+        RaisePropertyChanged(azx.FluoresceinSlopeHigh);
+      }
+    }
+    public float FluoresceinOffsetHigh
+    {
+      get { return pss; }
+      set
+      {
+        if ( pss == value ) return;
+        pss = value;
+        RaisePropertyChanged(azx.FluoresceinOffsetHigh);
+      }
+    }
+    public ushort FluoresceinChangeLimitLow
+    {
+      get { return pst; }
+      set
+      {
+        if ( pst == value ) return;
+        pst = value;
+        RaisePropertyChanged(azx.FluoresceinChangeLimitLow);
+      }
+    }
+    public ushort FluoresceinChangeLimitMid
+    {
+      get { return psu; }
+      set
+      {
+        if ( psu == value ) return;
+        psu = value;
+        RaisePropertyChanged(azx.FluoresceinChangeLimitMid);
+      }
+    }
+    public ushort FluoresceinChangeLimitHigh
+    {
+      get { return psv; }
+      set
+      {
+        if ( psv == value ) return;
+        psv = value;
+        RaisePropertyChanged(azx.FluoresceinChangeLimitHigh);
+      }
+    }
+    public ushort FluoresceinAutoMinMid
+    {
+      get { return psw; }
+      set
+      {
+        if ( psw == value ) return;
+        psw = value;
+        RaisePropertyChanged(azx.FluoresceinAutoMinMid);
+      }
+    }
+    public ushort FluoresceinAutoMaxMid
+    {
+      get { return psx; }
+      set
+      {
+        if ( psx == value ) return;
+        psx = value;
+        RaisePropertyChanged(azx.FluoresceinAutoMaxMid);
+      }
+    }
+    public ushort FluoresceinAutoMinHigh
+    {
+      get { return psy; }
+      set
+      {
+        if ( psy == value ) return;
+        psy = value;
+        RaisePropertyChanged(azx.FluoresceinAutoMinHigh);
+      }
+    }
+    public ushort FluoresceinAutoMaxHigh
+    {
+      get { return psz; }
+      set
+      {
+        if ( psz == value ) return;
+        psz = value;
+        RaisePropertyChanged(azx.FluoresceinAutoMaxHigh);
+      }
+    }
+    public Visibility FluoresceinVisibility
+    {
+      get { return pta; }
+      set
+      {
+        if ( pta == value ) return;
+        pta = value;
+        RaisePropertyChanged(azx.FluoresceinVisibility);
+      }
+    }
+    public ReactiveCommand FlcnMeasureCommand
+    {
+      get { return ptb; }
+      set
+      {
+        if ( object.Equals(ptb, value) ) return;
+        ptb = value;
+        RaisePropertyChanged(azx.FlcnMeasureCommand);
+      }
+    }
+  }
+}

@@ -1,0 +1,10 @@
+using System.Windows.Controls;
+using torsaTix.PC.ViewModels.Factory;
+
+namespace torsaTix.PC.Views.Factory {
+    public partial class SP910OILChannel1Control : UserControl {
+        public SP910OILChannel1Control() {
+            InitializeComponent();
+        }
+    }
+}

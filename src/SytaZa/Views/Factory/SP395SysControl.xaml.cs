@@ -1,0 +1,18 @@
+using System.Windows.Controls;
+using torsaTix.PC.ViewModels;
+using torsaTix.PC.ViewModels.Factory;
+using torsaTix.PC.Views.Dialog;
+
+namespace torsaTix.PC.Views.Factory
+{
+    /// <summary>
+    /// SP395SysControl.xaml 的交互逻辑
+    /// </summary>
+    public partial class SP395SysControl : UserControl
+    {
+        public SP395SysControl()
+        {
+            this.InitializeComponent();
+        }
+    }
+}
