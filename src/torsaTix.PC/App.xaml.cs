@@ -1,0 +1,8 @@
+using System.Windows;
+
+namespace torsaTix.PC
+{
+    public partial class App : Application
+    {
+    }
+}
