@@ -1,0 +1,63 @@
+using System;
+using System.Threading.Tasks;
+using torsaTix.Model;
+
+namespace torsaTix.Modbus
+{
+    /// <summary>
+    /// An instrument reached through one link (StreamResource), and the master made for its product.
+    /// </summary>
+    public abstract class ModbusRtuDevice
+    {
+        protected ModbusRtuDevice(ModbusStreamAdapter streamResource)
+        {
+            StreamResource = streamResource;
+        }
+
+        public abstract string Name { get; }
+
+        public abstract string Address { get; }
+
+        public abstract Guid Guid { get; }
+
+        public ModbusStreamAdapter StreamResource { get; }
+
+        /// <summary>Master made by CreateModbusRtuMaster.</summary>
+        public ModbusRtuMaster ModbusRtuMaster { get; private set; }
+
+        public virtual async Task<SlaveStatus> RequestSalveAddressAsync(ModbusRtuMaster master)
+        {
+            return await master.RequestSalveAddressAsync();
+        }
+
+        /// <summary>
+        /// Makes the master of the product's family; a family whose master is not written yet gets the base master.
+        /// </summary>
+        public ModbusRtuMaster CreateModbusRtuMaster(byte address, SystemParam system, SlaveMode mode, string name)
+        {
+            ModbusRtuMaster master;
+            switch (system.ProductId)
+            {
+                default:
+                    master = new ModbusRtuMaster(address, StreamResource);
+                    break;
+            }
+
+            master.SystemParam = system;
+            master.SlaveMode = mode;
+            master.Name = name;
+            ModbusRtuMaster = master;
+            return master;
+        }
+
+        /// <summary>Waits delay ms, then closes the link when closeStream is set.</summary>
+        public virtual async Task DisconnectAsyc(int delay, bool closeStream)
+        {
+            await Task.Delay(delay);
+            if (closeStream)
+            {
+                StreamResource.Close();
+            }
+        }
+    }
+}

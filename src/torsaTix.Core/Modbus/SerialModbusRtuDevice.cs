@@ -1,0 +1,25 @@
+using System;
+using torsaTix.Rn4020;
+
+namespace torsaTix.Modbus
+{
+    /// <summary>
+    /// Instrument on a serial port: a USB RS-485 adapter, or an RN4020 BLE dongle (isRn4020).
+    /// </summary>
+    public class SerialModbusRtuDevice : ModbusRtuDevice
+    {
+        public SerialModbusRtuDevice(bool isRn4020, SerialPort serialPort, string name, Guid guid, bool isEnableByteSendDelay4MC17)
+            : base(new ModbusRtuSerialAdapter(serialPort, isRn4020, isEnableByteSendDelay4MC17))
+        {
+            Name = name;
+            Address = serialPort?.PortName;
+            Guid = guid;
+        }
+
+        public override string Name { get; }
+
+        public override string Address { get; }
+
+        public override Guid Guid { get; }
+    }
+}
