@@ -6,7 +6,6 @@ using System.Windows.Controls;
 using System.Windows.Threading;
 using torsaTix.Core;
 using torsaTix.Model;
-using torsaTix.Model.Position;
 
 namespace torsaTix.PC.ViewModels
 {

@@ -4,8 +4,6 @@ using System.Windows;
 using MvvmCross.Plugin.File;
 using ReactiveUI.Legacy;
 using System.Reactive.Linq;
-using Modbus.Data;
-using Modbus.Device;
 using System.IO.Ports;
 using Modbus.Utility;
 using MvvmCross;
@@ -396,6 +394,12 @@ namespace torsaTix.PC.ViewModels
             }
             return false;
         }
+
+        private string ddo;
+        private string ddp;
+        private ReactiveList<CsvTemperatureCal> ddq;
+        private ReactiveList<CsvpHorpCalibPara> ddr;
+        private ReactiveList<CsvpHorpModuleDeviseListOne> dds;
 
         public string NativePathName
         {

@@ -10,7 +10,7 @@ using torsaTix.Model;
 
 namespace torsaTix.PC.ViewModels
 {
-    public class ModebusDeviceTabCsvViewModel : ModbusDeviceTabViewModel
+    public partial class ModebusDeviceTabCsvViewModel : ModbusDeviceTabViewModel
     {
         public bool CsvSP308DataSave(CsvSP308Data one)
         {

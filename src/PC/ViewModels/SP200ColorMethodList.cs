@@ -1,13 +1,9 @@
 using System;
 using System.IO.Ports;
 using System.IO.Compression;
-using MvvmCross.Commands;
 using MvvmCross.ViewModels;
 using System.Reactive.Linq;
-using torsaTix.Model.Common;
-using torsaTix.Model.Common.Entity;
 using MvvmCross.Plugin.Messenger;
-using torsaTix.Model.Common.Instruments.SP200;
 using ReactiveUI.Legacy;
 using Acr.UserDialogs;
 

@@ -6,6 +6,7 @@ using Microsoft.Office.Interop.Excel;
 using torsaTix.Core;
 using Application = Microsoft.Office.Interop.Excel.Application;
 using MessageBox = System.Windows.MessageBox;
+using Range = Microsoft.Office.Interop.Excel.Range;
 
 namespace torsaTix.PC.ViewModels
 {

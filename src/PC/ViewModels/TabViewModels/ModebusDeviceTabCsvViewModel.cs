@@ -7,7 +7,7 @@ using Excel = Microsoft.Office.Interop.Excel;
 
 namespace torsaTix.PC.ViewModels
 {
-    public class ModebusDeviceTabCsvViewModel : ModbusDeviceTabViewModel
+    public partial class ModebusDeviceTabCsvViewModel : ModbusDeviceTabViewModel
     {
         /// <summary>
         /// 保存Excel

@@ -15,43 +15,10 @@ using ReactiveUI.Legacy;
 
 namespace torsaTix.PC.ViewModels
 {
-    public class ModebusDeviceTabCsvViewModel : ModbusDeviceTabViewModel
+    public partial class ModebusDeviceTabCsvViewModel : ModbusDeviceTabViewModel
     {
         string _PtsaLogCSVFilePath = string.Empty;
         string _CsvPtsaParaLogCSVFilePath = string.Empty;
-        ReactiveList<CsvTemperatureCal> _TemperatureCalList;
-        ReactiveList<CsvpHorpCalibPara> _CsvpHORPCalibParaList;
-        ReactiveList<CsvpHorpModuleDeviseListOne> _CsvpHORPMOduleDeviceList;
-        public ReactiveList<CsvTemperatureCal> TemperatureCalList
-        {
-            get => _TemperatureCalList;
-
-            set
-            {
-                _TemperatureCalList = value;
-                RaisePropertyChanged();
-            }
-        }
-        public ReactiveList<CsvpHorpCalibPara> CsvpHorpCalibParaList
-        {
-            get => _CsvpHORPCalibParaList;
-
-            set
-            {
-                _CsvpHORPCalibParaList = value;
-                RaisePropertyChanged();
-            }
-        }
-        public ReactiveList<CsvpHorpModuleDeviseListOne> CsvpHORPMOduleDeviceList
-        {
-            get => _CsvpHORPMOduleDeviceList;
-
-            set
-            {
-                _CsvpHORPMOduleDeviceList = value;
-                RaisePropertyChanged();
-            }
-        }
         public ModebusDeviceTabCsvViewModel(string name,
                                          ModbusRtuDevice device, ProductId id) : base(name, device, id)
         {

@@ -1,7 +1,6 @@
 using System.Windows;
 
 
-using torsaTix.Core.Algorithms;
 
 namespace torsaTix.PC.ViewModels
 {

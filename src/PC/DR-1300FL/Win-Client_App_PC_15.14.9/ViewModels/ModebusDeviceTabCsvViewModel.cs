@@ -7,21 +7,17 @@ using CsvHelper.Configuration.Attributes;
 using MvvmCross.Base;
 using MvvmCross;
 using MvvmCross.ViewModels;
-using MvvmCross.Commands;
 using MvvmCross.Plugin.File;
 using MvvmCross.Plugin.Messenger;
 using System.Reactive.Linq;
 using System.Windows;
 using Acr.UserDialogs;
-using torsaTix.Mldp;
 using torsaTix.Modbus;
-using torsaTix.Modbus.DataStruct;
 
-using torsaTix.Communication;
 
 namespace torsaTix.PC.ViewModels
 {
-    public class ModebusDeviceTabCsvViewModel : torsaTix.Core.ModbusDeviceTabViewModel
+    public partial class ModebusDeviceTabCsvViewModel : torsaTix.Core.ModbusDeviceTabViewModel
     {
         public bool CsvHM1700ParaSave(CsvHM1700Para one)
         {

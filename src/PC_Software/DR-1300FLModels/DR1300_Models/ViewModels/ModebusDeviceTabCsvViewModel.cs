@@ -7,25 +7,18 @@ using ReactiveUI;
 using System.Windows;
 using MvvmCross;
 using MvvmCross.Base;
-using MvvmCross.Core;
-using MvvmCross.Localization;
-using MvvmCross.Logging;
 using torsaTix.Model;
 using System.Runtime.Serialization.Formatters.Binary;
 using torsaTix.Rn4020;
-using torsaTix.Mldp;
 using Excel = Microsoft.Office.Interop.Excel;
 using Newtonsoft.Json;
 using torsaTix.Core;
 using torsaTix.Modbus;
-using torsaTix.Model.Base;
 
-using torsaTix.Model.Base.Flash;
 using CsvHelper;
 using System.Security.Cryptography;
 using MvvmCross.Plugin.File;
 
-using Comm_CS;
 
 namespace torsaTix.PC.ViewModels
 {
@@ -304,7 +297,7 @@ namespace torsaTix.PC.ViewModels
 
         public string FlcnEnable;
 
-        public List<torsaTix.Model.SP308Data> DataList;
+        public List<SP308Data> DataList;
     }
 
     public class CsvSP8xxSP9xx16mmData

@@ -3,29 +3,17 @@ using System.Linq;
 using System.Reflection;
 using Acr.UserDialogs;
 using MvvmCross.ViewModels;
-using torsaTix.PC.Rig.SN;
-using torsaTix.PC.Rig;
-using torsaTix.PC.Services;
 using MvvmCross.Plugin.Messenger;
-using torsaTix.PC.Messages;
 
 using System.IO;
 using Newtonsoft.Json;
 using System.IO.Ports;
 using OxyPlot;
 using System.Timers;
-using torsaTix.PC.Plot;
-using torsaTix.PC.Epitome;
-using torsaTix.PC.Rig.Serial;
-using torsaTix.PC.Woah;
 using OxyPlot.Axes;
-using torsaTix.PC.Rig.Modbus;
 using torsaTix.Model;
-using torsaTix.PC.Model;
-using torsaTix.PC.Rig.Mldp;
 using System.Net.Security;
 using System.Security.Cryptography.X509Certificates;
-using torsaTix.Core.Helper;
 using System.Security.Cryptography;
 using Windows.Storage.Streams;
 using System.IO.Compression;
@@ -36,7 +24,7 @@ using CsvHelper.Configuration;
 
 namespace torsaTix.PC.ViewModels
 {
-    public class ModebusDeviceTabCsvViewModel : torsaTix.Core.ModbusDeviceTabViewModel
+    public partial class ModebusDeviceTabCsvViewModel : torsaTix.Core.ModbusDeviceTabViewModel
     {
 
         public bool CsvSP710ParaSave(CsvSP710Para one)

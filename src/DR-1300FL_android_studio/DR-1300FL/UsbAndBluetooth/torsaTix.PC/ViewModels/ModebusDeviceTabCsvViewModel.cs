@@ -10,7 +10,7 @@ using torsaTix.Core;
 
 namespace torsaTix.PC.ViewModels
 {
-    public class ModebusDeviceTabCsvViewModel : ModbusDeviceTabViewModel
+    public partial class ModebusDeviceTabCsvViewModel : ModbusDeviceTabViewModel
     {
         public bool CsvLSP100DatalogSave(LSP100Datalogs one)
         {

@@ -1,0 +1,6 @@
+namespace torsaTix.Model
+{
+    public class SP910Method_2LED
+    {
+    }
+}

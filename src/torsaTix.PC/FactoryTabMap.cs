@@ -1,0 +1,32 @@
+using System;
+using System.Collections.Generic;
+using torsaTix.Core;
+using torsaTix.Core.DevicePageFactory;
+using torsaTix.Modbus;
+using torsaTix.Model;
+
+namespace torsaTix.PC
+{
+    /// <summary>
+    /// The app's map from product to the factory tab it creates. Each family adds its line to Tabs.
+    /// </summary>
+    public class FactoryTabMap : IFactoryTabMap
+    {
+        private static readonly List<(Func<ProductId, bool> IsProduct, Func<ModbusRtuDevice, ProductId, ModbusDeviceTabViewModel> Create)> Tabs =
+            new List<(Func<ProductId, bool>, Func<ModbusRtuDevice, ProductId, ModbusDeviceTabViewModel>)>
+            {
+            };
+
+        public ModbusDeviceTabViewModel CreateFactoryTab(ModbusRtuDevice device, ProductId id)
+        {
+            foreach (var tab in Tabs)
+            {
+                if (tab.IsProduct(id))
+                {
+                    return tab.Create(device, id);
+                }
+            }
+            return null;
+        }
+    }
+}
