@@ -77,7 +77,6 @@ namespace torsaTix.Modbus
 
             return new SlaveStatus
             {
-                SlaveAddress = SlaveAddress,
                 SlaveMode = (SlaveMode)block[IdentityBlock.Mode],
                 SystemParam = new SystemParam
                 {

@@ -1,5 +1,4 @@
-// Stand-in for MvvmCross.Navigation: navigates to a view model (given, or built by the IoC container)
-// by asking the presenter to show its view, and closes it again.
+// Stand-in for MvvmCross.Navigation: navigates to a view model by asking the presenter to show its view, and closes it again.
 using System.Threading.Tasks;
 using MvvmCross.Presenters;
 using MvvmCross.ViewModels;
@@ -9,8 +8,6 @@ namespace MvvmCross.Navigation
     public interface IMvxNavigationService
     {
         Task<bool> Navigate(IMvxViewModel viewModel);
-
-        Task<bool> Navigate<TViewModel>() where TViewModel : class, IMvxViewModel;
 
         Task<bool> Close(IMvxViewModel viewModel);
     }
@@ -25,11 +22,6 @@ namespace MvvmCross.Navigation
         }
 
         public Task<bool> Navigate(IMvxViewModel viewModel) => _presenter.Show(viewModel);
-
-        public Task<bool> Navigate<TViewModel>() where TViewModel : class, IMvxViewModel
-        {
-            return Navigate(Mvx.IoCProvider.IoCConstruct<TViewModel>());
-        }
 
         public Task<bool> Close(IMvxViewModel viewModel) => _presenter.Close(viewModel);
     }

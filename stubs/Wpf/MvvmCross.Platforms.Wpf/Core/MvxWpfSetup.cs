@@ -34,13 +34,13 @@ namespace MvvmCross.Platforms.Wpf.Core
                 views.Add(viewType);
             }
             ioc.RegisterSingleton<IMvxViewsContainer>(views);
-            ioc.RegisterSingleton<IMvxViewPresenter>(new MvxWpfViewPresenter(root, views));
-            ioc.LazyConstructAndRegisterSingleton<IMvxNavigationService, MvxNavigationService>();
+            var presenter = new MvxWpfViewPresenter(root, views);
+            ioc.RegisterSingleton<IMvxNavigationService>(new MvxNavigationService(presenter));
 
             var fileStore = new MvxFileStore(AppDomain.CurrentDomain.BaseDirectory);
             ioc.RegisterSingleton<IMvxFileStore>(fileStore);
             ioc.RegisterSingleton<IMvxFileStoreAsync>(fileStore);
-            ioc.LazyConstructAndRegisterSingleton<IMvxMessenger, MvxMessengerHub>();
+            ioc.RegisterSingleton<IMvxMessenger>(new MvxMessengerHub());
 
             InitializeLastChance(ioc);
         }
