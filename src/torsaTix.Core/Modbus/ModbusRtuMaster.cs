@@ -8,7 +8,7 @@ namespace torsaTix.Modbus
     /// Modbus RTU master of one instrument: frames each request (address, function, data, CRC-16) and checks its reply.
     /// The family masters derive from it and name their registers.
     /// </summary>
-    public class ModbusRtuMaster
+    public partial class ModbusRtuMaster
     {
         public const byte FunctionReadHoldingRegisters = 3;
         public const byte FunctionWriteSingleRegister = 6;
