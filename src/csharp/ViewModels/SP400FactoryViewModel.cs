@@ -3,7 +3,6 @@ using System.Windows;
 using System.IO;
 using System.Threading.Tasks;
 using MvvmCross.ViewModels;
-using MvvmCross.Commands;
 using MvvmCross.Plugin.Messenger;
 using torsaTix.Model;
 using Modbus.Utility;

@@ -15,9 +15,7 @@ namespace torsaTix.PC.ViewModels
     using ReactiveUI;
     using ReactiveUI.Legacy;
     using torsaTix.Model.SubFuncCode;
-    using torsaTix.Core.ViewModels;
     using System.Collections.ObjectModel;
-    using MvvmCross.Logging;
     using System.Timers;
 
     public partial class EM400FactoryViewModel : ModebusDeviceTabCsvViewModel
