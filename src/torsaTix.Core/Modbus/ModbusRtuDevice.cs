@@ -42,6 +42,9 @@ namespace torsaTix.Modbus
                 case ProductId.SP400NCA:
                     master = new SP400ModbusRtuMaster(address, StreamResource);
                     break;
+                case ProductId.SP360:
+                    master = new SP360ModbusRtuMaster(address, StreamResource);
+                    break;
                 default:
                     master = new ModbusRtuMaster(address, StreamResource);
                     break;

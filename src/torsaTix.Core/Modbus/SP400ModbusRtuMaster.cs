@@ -32,7 +32,7 @@ namespace torsaTix.Modbus
         public const ushort ScreenOffTimeRegister = 1102;
         public const ushort DateTimeStart = 1103;         // year, month, day, hour, minute, second
         public const ushort LogFlagRegister = 1109;       // 0xAA55: log enabled
-        public const ushort SysStart = 1200;              // run, comm, calib, config status, product number (2), serial (8), hard (4), soft (4), name (8), IsBrarelia, reserved (7)
+        public const ushort SysStart = 1200;              // run, comm, calib, config status, product number (2), serial (8), hard (4), soft (4), name (8), IsBrarelia, reserved (7), IsChemtreat
         public const ushort SysLength = 39;
         public const ushort PtsaStart = 1300;             // name (8), f1, t1, t2, ratio, min, max, color, turbidity, s365dOff, solution, result, switch gate, currents (4), Di (4), d (4)
         public const ushort PtsaLength = 41;
@@ -106,7 +106,7 @@ namespace torsaTix.Modbus
                 RunStatus = regs[0], CommStatus = regs[1], CalibStatus = regs[2], ConfigStatus = regs[3],
                 ProductNumber = ModbusUtility.GetUInt32(regs, 4),
                 Serial = Chars(regs, 6, 8), HardVersion = Chars(regs, 14, 4), SoftVersion = Chars(regs, 18, 4), DeviceName = Chars(regs, 22, 8),
-                IsBrarelia = regs[30],
+                IsBrarelia = regs[30], IsChemtreat = regs[38],
             };
             Array.Copy(regs, 31, sys.Rsv, 0, sys.Rsv.Length);
             return sys;

@@ -17,6 +17,7 @@ namespace torsaTix.Model
         public char[] SoftVersion = new char[8];
         public char[] DeviceName = new char[16];
         public ushort IsBrarelia;
+        public ushort IsChemtreat;
         public ushort[] Rsv = new ushort[7];
     }
 }
