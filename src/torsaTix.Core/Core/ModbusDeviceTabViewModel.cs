@@ -1,5 +1,4 @@
-using System.Threading.Tasks;
-using MvvmCross.ViewModels;
+using torsaTix.Core.ViewModels;
 using torsaTix.Modbus;
 using torsaTix.Model;
 
@@ -8,20 +7,12 @@ namespace torsaTix.Core
     /// <summary>
     /// One tab of a device page: the device's master and product, started when the tab is shown and stopped when it is left.
     /// </summary>
-    public abstract class ModbusDeviceTabViewModel : MvxViewModel
+    public abstract class ModbusDeviceTabViewModel : TabViewModel
     {
-        protected ModbusDeviceTabViewModel(string title, ModbusRtuDevice device, ProductId id)
+        protected ModbusDeviceTabViewModel(string title, ModbusRtuDevice device, ProductId id) : base(title)
         {
-            Header = title;
             ModbusRtuDevice = device;
             ProductId = id;
-        }
-
-        private string _header;
-        public string Header
-        {
-            get => _header;
-            set => SetProperty(ref _header, value);
         }
 
         public ModbusRtuDevice ModbusRtuDevice { get; }
@@ -29,14 +20,5 @@ namespace torsaTix.Core
         public ModbusRtuMaster ModbusRtuMaster => ModbusRtuDevice?.ModbusRtuMaster;
 
         public ProductId ProductId { get; }
-
-        public virtual Task StartTab()
-        {
-            return Task.CompletedTask;
-        }
-
-        public virtual void StopTab()
-        {
-        }
     }
 }

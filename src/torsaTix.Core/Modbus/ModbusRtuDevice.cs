@@ -38,6 +38,11 @@ namespace torsaTix.Modbus
             ModbusRtuMaster master;
             switch (system.ProductId)
             {
+                case ProductId.PH_ORP:
+                case ProductId.PH_ORP_2:
+                case ProductId.PH_ORP_3:
+                    master = new pH_ORP_ModbusBleMaster(address, StreamResource);
+                    break;
                 default:
                     master = new ModbusRtuMaster(address, StreamResource);
                     break;

@@ -1,3 +1,4 @@
+using torsaTix.Core.ViewModels;
 using torsaTix.Modbus;
 using torsaTix.Model;
 
@@ -11,5 +12,8 @@ namespace torsaTix.Core.DevicePageFactory
     {
         /// <summary>The product's factory tab, or null when the product has none.</summary>
         ModbusDeviceTabViewModel CreateFactoryTab(ModbusRtuDevice device, ProductId id);
+
+        /// <summary>The tab a page shows when its product has no factory tab.</summary>
+        TabViewModel CreateNoticeTab();
     }
 }
