@@ -2,8 +2,10 @@ using System;
 using System.Collections.Generic;
 using torsaTix.Core;
 using torsaTix.Core.DevicePageFactory;
+using torsaTix.Core.ViewModels;
 using torsaTix.Modbus;
 using torsaTix.Model;
+using torsaTix.PC.ViewModels;
 
 namespace torsaTix.PC
 {
@@ -27,6 +29,11 @@ namespace torsaTix.PC
                 }
             }
             return null;
+        }
+
+        public TabViewModel CreateNoticeTab()
+        {
+            return new SPxxxNoticeViewModel();
         }
     }
 }

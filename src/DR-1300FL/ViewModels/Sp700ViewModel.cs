@@ -9,7 +9,6 @@ using torsaTix.Core.ViewModels;
 using torsaTix.Core;
 using torsaTix.Modbus;
 using torsaTix.Model;
-using torsaTix.Mvx.Commands;
 using Splat;
 
 using torsaTix.Shared;
@@ -17,7 +16,6 @@ using torsaTix.Core.ViewModels.SP910;
 using System;
 using static System.Net.Mime.MediaTypeNames;
 using System.Windows.Controls;
-using torsaTix.Core.Models;
 
 namespace torsaTix.PC.ViewModels
 {
