@@ -43,6 +43,13 @@ namespace torsaTix.Modbus
                 case ProductId.PH_ORP_3:
                     master = new pH_ORP_ModbusBleMaster(address, StreamResource);
                     break;
+                case ProductId.SP400:
+                case ProductId.SP400NCA:
+                    master = new SP400ModbusRtuMaster(address, StreamResource);
+                    break;
+                case ProductId.SP360:
+                    master = new SP360ModbusRtuMaster(address, StreamResource);
+                    break;
                 default:
                     master = new ModbusRtuMaster(address, StreamResource);
                     break;
