@@ -40,8 +40,8 @@ namespace torsaTix.Core.ViewModels
             set => SetProperty(ref _system, value);
         }
 
-        /// <summary>The tab shown: the one left is stopped, the one shown started.</summary>
         private TabViewModel _selectedItem;
+        /// <summary>The tab shown: the one left is stopped, the one shown started.</summary>
         public TabViewModel SelectedItem
         {
             get => _selectedItem;

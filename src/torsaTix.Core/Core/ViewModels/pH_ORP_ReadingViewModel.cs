@@ -40,8 +40,8 @@ namespace torsaTix.Core.ViewModels
             set => SetProperty(ref _temperature, value);
         }
 
-        /// <summary>"OK!" or "failed", after each reading.</summary>
         private string _result;
+        /// <summary>"OK!" or "failed", after each reading.</summary>
         public string Result
         {
             get => _result;
