@@ -38,6 +38,9 @@ namespace torsaTix.Modbus
             ModbusRtuMaster master;
             switch (system.ProductId)
             {
+                case ProductId id when id.IsSP700() || id.IsSP700B():
+                    master = new SP700ModbusRtuMaster(address, StreamResource);
+                    break;
                 default:
                     master = new ModbusRtuMaster(address, StreamResource);
                     break;

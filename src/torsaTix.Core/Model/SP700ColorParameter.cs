@@ -15,5 +15,6 @@ namespace torsaTix.Model
         public float DefIntercept;
         public float Max;
         public ushort[] Time = new ushort[3];
+        public char[] Name = new char[16];
     }
 }

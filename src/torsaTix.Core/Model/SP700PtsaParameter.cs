@@ -27,5 +27,6 @@ namespace torsaTix.Model
         public ushort s365d;
         public ushort t420d;
         public ushort s420d;
+        public char[] Name = new char[16];
     }
 }

@@ -10,5 +10,6 @@ namespace torsaTix.Model
         public float TempK;
         public float TempB;
         public float Factor;
+        public byte[] Rsv = new byte[16];
     }
 }

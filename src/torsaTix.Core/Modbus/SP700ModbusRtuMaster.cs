@@ -1,0 +1,491 @@
+using System;
+using System.Threading.Tasks;
+using Modbus.Utility;
+using torsaTix.Model;
+
+namespace torsaTix.Modbus
+{
+    /// <summary>
+    /// Master of the SP700 family (SP700, SP700B, SP700CT, SP710...): one block of holding registers per parameter set;
+    /// a command is its code (and argument) written to the command register, its outcome read from the result block.
+    /// </summary>
+    public class SP700ModbusRtuMaster : ModbusRtuMaster
+    {
+        // System block: statuses, product number, serial, versions, device name, flags.
+        public const ushort SysBlock = 0x0000;
+        public const ushort SysBlockLength = 38;
+        public const ushort SysProductNumber = 0x0004;
+        public const ushort SysSerial = 0x0006;
+        public const ushort SysHardVersion = 0x000E;
+        public const ushort SysDeviceName = 0x0016;
+        public const ushort WorkStatusRegister = 0x0030;
+        public const ushort ScreenOffTimeRegister = 0x0032;
+        public const ushort PowerOffTimeRegister = 0x0033;
+
+        // Command register (code, argument) and the block holding a command's outcome.
+        public const ushort CommandRegister = 0x0040;
+        public const ushort ResultBlock = 0x0050;
+
+        public const ushort PtsaBlock = 0x0100;
+        public const ushort PtsaBlockLength = 33;
+        public const ushort PtsaCalSolutionRegister = 0x0130;
+        public const ushort CondBlock = 0x0140;
+        public const ushort CondBlockLength = 41;
+        public const ushort CondCalSolutionRegister = 0x0170;
+        public const ushort TemperatureBlock = 0x0180;
+        public const ushort TemperatureBlockLength = 21;
+        public const ushort pHORPBlock = 0x01A0;
+        public const ushort pHORPBlockLength = 15;
+        public const ushort SP710pHORPBlock = 0x01B0;
+        public const ushort SP710pHORPBlockLength = 16;
+        public const ushort pHORPModelBlock = 0x01C0;
+        public const ushort pHORPModelBlockLength = 16;
+        public const ushort pHCalSolutionRegister = 0x01D0;
+        public const ushort OrpCalSolutionRegister = 0x01D1;
+        public const ushort pHTestDataBlock = 0x0200;
+        public const ushort CondTestDataBlock = 0x0220;
+        public const ushort TestDataLength = 20;
+        public const ushort FluoresceinBlock = 0x0240;
+        public const ushort FluoresceinBlockLength = 29;
+        public const ushort ColorMethodBlock = 0x0280;
+        public const ushort ColorMethodLength = 32;
+        public const ushort ColorCurMethodRegister = 0x0380;
+        public const ushort ColorCalSampleRegister = 0x0381;
+        public const ushort PtsaAdvCalResultBlock = 0x0400;
+        public const ushort PtsaAdvCalResultLength = 40;
+
+        // Command codes.
+        public const ushort CmdRebootBle = 0x01;
+        public const ushort CmdFactoryDefault = 0x02;
+        public const ushort CmdPtsaAutoCurrent = 0x10;
+        public const ushort CmdPtsaAdvCal = 0x11;
+        public const ushort CmdPtsaCalZero = 0x12;
+        public const ushort CmdPtsaCalSolution = 0x13;
+        public const ushort CmdPtsaMeasure = 0x14;
+        public const ushort CmdPtsaReadAd = 0x15;
+        public const ushort CmdCondCalResistor = 0x20;
+        public const ushort CmdCondCalibrate = 0x21;
+        public const ushort CmdCondMeasure = 0x22;
+        public const ushort CmdReadTemperature = 0x30;
+        public const ushort CmdpHSerialToE2 = 0x40;
+        public const ushort CmdpHRestoreModel = 0x41;
+        public const ushort CmdpHCalibrate = 0x42;
+        public const ushort CmdpHMeasure = 0x43;
+        public const ushort CmdOrpCalibrate = 0x44;
+        public const ushort CmdOrpMeasure = 0x45;
+        public const ushort CmdFluoresceinReadAd = 0x50;
+        public const ushort CmdFluoresceinAutoCurrent = 0x51;
+        public const ushort CmdColorZero = 0x60;
+        public const ushort CmdColorMeasure = 0x61;
+        public const ushort CmdColorCalBlank = 0x62;
+        public const ushort CmdColorCalSlope = 0x63;
+        public const ushort CmdColorResumeDefault = 0x64;
+
+        public const ushort FactoryWorkStatus = 1;
+        public const ushort UserWorkStatus = 0;
+
+        public SP700ModbusRtuMaster(byte slaveAddress, ModbusStreamAdapter streamAdapter) : base(slaveAddress, streamAdapter)
+        {
+        }
+
+        #region register helpers
+        private static float F(ushort[] r, int i) => ModbusUtility.GetSingle(r[i + 1], r[i]);
+
+        private static void F(ushort[] r, int i, float v) => ModbusUtility.SetUint32(r, i, BitConverter.SingleToUInt32Bits(v));
+
+        private static char[] Text(ushort[] r, int i, int chars) =>
+            Array.ConvertAll(ModbusUtility.GetAsciiBytes(r, i, chars / 2), b => (char)b);
+
+        private static void Text(ushort[] r, int i, char[] text)
+        {
+            for (int k = 0; k < text.Length / 2; k++)
+                r[i + k] = (ushort)((byte)text[2 * k] << 8 | (byte)text[2 * k + 1]);
+        }
+
+        private static ushort[] TextRegisters(string text, int chars)
+        {
+            var r = new ushort[chars / 2];
+            Text(r, 0, ModbusUtility.ConvertStringToChar(text, chars));
+            return r;
+        }
+
+        private static string Result(bool ok, string success) => ok ? success : "failed";
+
+        private Task<bool> CommandAsync(ushort code, ushort argument = 0) =>
+            WriteMultipleRegistersAsync(CommandRegister, new[] { code, argument });
+
+        /// <summary>Runs a command and reads count registers of its outcome; null when either fails.</summary>
+        private async Task<ushort[]> CommandResultAsync(ushort code, ushort count, ushort argument = 0) =>
+            await CommandAsync(code, argument) ? await ReadHoldingRegistersAsync(ResultBlock, count) : null;
+
+        private async Task<bool> WriteFloatAsync(ushort address, float value)
+        {
+            var r = new ushort[2];
+            F(r, 0, value);
+            return await WriteMultipleRegistersAsync(address, r);
+        }
+        #endregion
+
+        #region system
+        public Task<bool> RebootBTLE() => CommandAsync(CmdRebootBle);
+
+        public async Task<string> SetWorkStatus(string selection) =>
+            Result(await WriteSingleRegisterAsync(WorkStatusRegister, selection == "factory" ? FactoryWorkStatus : UserWorkStatus), "OK!");
+
+        public async Task<string> GetWorkStatus()
+        {
+            var r = await ReadHoldingRegistersAsync(WorkStatusRegister, 1);
+            if (r == null)
+                return "failed";
+            return r[0] == FactoryWorkStatus ? "Factory work status!" : "User work status!";
+        }
+
+        public async Task<string> ParamLoadFactoryDefault() => Result(await CommandAsync(CmdFactoryDefault), "success");
+
+        public Task<bool> SysSetDeviceName(string name) => WriteMultipleRegistersAsync(SysDeviceName, TextRegisters(name, 16));
+
+        public Task<bool> SysSetSerial(string serial) => WriteMultipleRegistersAsync(SysSerial, TextRegisters(serial, 16));
+
+        public Task<bool> SysSetHardversion(string version) => WriteMultipleRegistersAsync(SysHardVersion, TextRegisters(version, 8));
+
+        public Task<bool> SysSetProductNumber(uint pn)
+        {
+            var r = new ushort[2];
+            ModbusUtility.SetUint32(r, 0, pn);
+            return WriteMultipleRegistersAsync(SysProductNumber, r);
+        }
+
+        public async Task<string> SetScreenOffTimeAsync(ushort sec) => Result(await WriteSingleRegisterAsync(ScreenOffTimeRegister, sec), "success");
+
+        public async Task<string> SetPowerOffTimeAsync(ushort sec) => Result(await WriteSingleRegisterAsync(PowerOffTimeRegister, sec), "success");
+
+        /// <summary>Seconds, or 0 when the read fails.</summary>
+        public async Task<ushort> GetScreenOffTimeAsync() => (await ReadHoldingRegistersAsync(ScreenOffTimeRegister, 1))?[0] ?? 0;
+
+        public async Task<ushort> GetPowerOffTimeAsync() => (await ReadHoldingRegistersAsync(PowerOffTimeRegister, 1))?[0] ?? 0;
+
+        public async Task<SysParameter> GetSystemParametersAsync()
+        {
+            var r = await ReadHoldingRegistersAsync(SysBlock, SysBlockLength);
+            if (r == null)
+                return null;
+            var p = new SysParameter
+            {
+                RunStatus = r[0], CommStatus = r[1], CalibStatus = r[2], ConfigStatus = r[3],
+                ProductNumber = ModbusUtility.GetUInt32(r, 4),
+                Serial = Text(r, 6, 16), HardVersion = Text(r, 14, 8), SoftVersion = Text(r, 18, 8), DeviceName = Text(r, 22, 16),
+                IsBrarelia = r[30],
+            };
+            Array.Copy(r, 31, p.Rsv, 0, p.Rsv.Length);
+            p.SSerial = ModbusUtility.ConvertCharToString(p.Serial);
+            p.SHardVersion = ModbusUtility.ConvertCharToString(p.HardVersion);
+            p.SSoftVersion = ModbusUtility.ConvertCharToString(p.SoftVersion);
+            p.SDeviceName = ModbusUtility.ConvertCharToString(p.DeviceName);
+            return p;
+        }
+        #endregion
+
+        #region PTSA
+        public async Task<SP700PtsaParameter> GetPtsaParameters()
+        {
+            var r = await ReadHoldingRegistersAsync(PtsaBlock, PtsaBlockLength);
+            if (r == null)
+                return null;
+            var p = new SP700PtsaParameter
+            {
+                f1 = F(r, 0), t1 = F(r, 2), t2 = F(r, 4), Ratio = F(r, 6), MinRange = F(r, 8), MaxRange = F(r, 10),
+                ColorThreshold = F(r, 12), TurbThreshold = F(r, 14), Solution = r[16],
+                cT365 = r[17], cS365 = r[18], cT420 = r[19], cS420 = r[20],
+                t365Di = r[21], s365Di = r[22], t420Di = r[23], s420Di = r[24], Name = Text(r, 25, 16),
+            };
+            p.SName = ModbusUtility.ConvertCharToString(p.Name);
+            return p;
+        }
+
+        public Task<bool> SetPtsaParameter(SP700PtsaParameter p)
+        {
+            var r = new ushort[PtsaBlockLength];
+            F(r, 0, p.f1); F(r, 2, p.t1); F(r, 4, p.t2); F(r, 6, p.Ratio); F(r, 8, p.MinRange); F(r, 10, p.MaxRange);
+            F(r, 12, p.ColorThreshold); F(r, 14, p.TurbThreshold);
+            r[16] = p.Solution; r[17] = p.cT365; r[18] = p.cS365; r[19] = p.cT420; r[20] = p.cS420;
+            r[21] = p.t365Di; r[22] = p.s365Di; r[23] = p.t420Di; r[24] = p.s420Di;
+            Text(r, 25, p.Name);
+            return WriteMultipleRegistersAsync(PtsaBlock, r);
+        }
+
+        public async Task<string> PtsaAutoCurrent() => Result(await CommandAsync(CmdPtsaAutoCurrent), "success");
+
+        /// <summary>Dark and AD of t365, s365, t420, s420.</summary>
+        public Task<ushort[]> PtsaReadAd() => CommandResultAsync(CmdPtsaReadAd, 8);
+
+        /// <summary>Takes calibration point num (0..9) of the advanced calibration.</summary>
+        public async Task<string> PtsaAdvCal(ushort num) => Result(await CommandAsync(CmdPtsaAdvCal, num), "success");
+
+        /// <summary>T365, S365, T420, S420 of the ten advanced calibration points.</summary>
+        public Task<ushort[]> PtsaReadAdvCalResult() => ReadHoldingRegistersAsync(PtsaAdvCalResultBlock, PtsaAdvCalResultLength);
+
+        /// <summary>Status bits, then the PTSA value (float).</summary>
+        public Task<ushort[]> PtsaReadValue() => CommandResultAsync(CmdPtsaMeasure, 3);
+
+        /// <summary>Status, then t365Di, s365Di, t420Di, s420Di.</summary>
+        public Task<ushort[]> PtsaCalZero() => CommandResultAsync(CmdPtsaCalZero, 5);
+
+        public Task<bool> PtsaSetCalSolution(float solution) => WriteFloatAsync(PtsaCalSolutionRegister, solution);
+
+        /// <summary>Calibrates with the solution set; status, then T365d, S365d, T420d, S420d.</summary>
+        public Task<ushort[]> PtsaReadCalSolution() => CommandResultAsync(CmdPtsaCalSolution, 5);
+        #endregion
+
+        #region conductivity
+        public async Task<SP700ConductivityParameter> GetCondParameters()
+        {
+            var r = await ReadHoldingRegistersAsync(CondBlock, CondBlockLength);
+            if (r == null)
+                return null;
+            var p = new SP700ConductivityParameter
+            {
+                Form = r[0], CondSolution = ModbusUtility.GetUInt32(r, 1), UserDefineCond = ModbusUtility.GetUInt32(r, 3),
+                CondK = F(r, 5), Intercept = F(r, 7), PowFactor = F(r, 9), TdsFactor = F(r, 11), TempCp = F(r, 13),
+                Rmeasure = F(r, 15), CondEndingPointLimit = F(r, 17), CondEndingPointLimitSolution = r[19],
+                CondEndingPointAbsLimit = F(r, 20), CondEndingPointAbsLimitSolution = r[22],
+            };
+            for (int i = 0; i < 4; i++)
+            {
+                p.Rg[i] = F(r, 23 + 2 * i);
+                p.SampleRX[i] = F(r, 31 + 2 * i);
+                p.Rsv[i] = (byte)(r[39 + i / 2] >> (i % 2 == 0 ? 8 : 0));
+            }
+            return p;
+        }
+
+        public async Task<string> SetCondParameter(SP700ConductivityParameter p)
+        {
+            var r = new ushort[CondBlockLength];
+            r[0] = p.Form;
+            ModbusUtility.SetUint32(r, 1, p.CondSolution);
+            ModbusUtility.SetUint32(r, 3, p.UserDefineCond);
+            F(r, 5, p.CondK); F(r, 7, p.Intercept); F(r, 9, p.PowFactor); F(r, 11, p.TdsFactor); F(r, 13, p.TempCp);
+            F(r, 15, p.Rmeasure); F(r, 17, p.CondEndingPointLimit); r[19] = p.CondEndingPointLimitSolution;
+            F(r, 20, p.CondEndingPointAbsLimit); r[22] = p.CondEndingPointAbsLimitSolution;
+            for (int i = 0; i < 4; i++)
+            {
+                F(r, 23 + 2 * i, p.Rg[i]);
+                F(r, 31 + 2 * i, p.SampleRX[i]);
+                r[39 + i / 2] |= (ushort)(p.Rsv[i] << (i % 2 == 0 ? 8 : 0));
+            }
+            return Result(await WriteMultipleRegistersAsync(CondBlock, r), "success");
+        }
+
+        /// <summary>Conductivity measured on the calibration resistor, or 0 when it fails.</summary>
+        public async Task<float> CalResCondParameter()
+        {
+            var r = await CommandResultAsync(CmdCondCalResistor, 2);
+            return r == null ? 0 : F(r, 0);
+        }
+
+        public Task<bool> SetCondCalSolution(float solution) => WriteFloatAsync(CondCalSolutionRegister, solution);
+
+        /// <summary>Status, then error code.</summary>
+        public Task<ushort[]> CalibrateCond() => CommandResultAsync(CmdCondCalibrate, 2);
+
+        /// <summary>Status, then conductivity (float).</summary>
+        public Task<ushort[]> MeasureCond() => CommandResultAsync(CmdCondMeasure, 3);
+
+        /// <summary>The last ten conductivity readings (floats).</summary>
+        public Task<ushort[]> GetCondTestData() => ReadHoldingRegistersAsync(CondTestDataBlock, TestDataLength);
+        #endregion
+
+        #region temperature
+        public async Task<SP700TemperatureParameter> GetTemperatureParameters()
+        {
+            var r = await ReadHoldingRegistersAsync(TemperatureBlock, TemperatureBlockLength);
+            if (r == null)
+                return null;
+            var p = new SP700TemperatureParameter
+            {
+                Unit = r[0], R0 = F(r, 1), RtdA = F(r, 3), TempRx = F(r, 5), TempK = F(r, 7), TempB = F(r, 9), Factor = F(r, 11),
+            };
+            for (int i = 0; i < p.Rsv.Length; i++)
+                p.Rsv[i] = (byte)(r[13 + i / 2] >> (i % 2 == 0 ? 8 : 0));
+            return p;
+        }
+
+        public async Task<string> SetTemperatureParameter(SP700TemperatureParameter p)
+        {
+            var r = new ushort[TemperatureBlockLength];
+            r[0] = p.Unit;
+            F(r, 1, p.R0); F(r, 3, p.RtdA); F(r, 5, p.TempRx); F(r, 7, p.TempK); F(r, 9, p.TempB); F(r, 11, p.Factor);
+            for (int i = 0; i < p.Rsv.Length; i++)
+                r[13 + i / 2] |= (ushort)(p.Rsv[i] << (i % 2 == 0 ? 8 : 0));
+            return Result(await WriteMultipleRegistersAsync(TemperatureBlock, r), "success");
+        }
+
+        /// <summary>RTD resistance and temperature (°F).</summary>
+        public async Task<float[]> ReadTemperature()
+        {
+            var r = await CommandResultAsync(CmdReadTemperature, 4);
+            return r == null ? null : new[] { F(r, 0), F(r, 2) };
+        }
+        #endregion
+
+        #region pH/ORP
+        public async Task<SP700pHORPParameter> GetpHORPParameters()
+        {
+            var r = await ReadHoldingRegistersAsync(pHORPBlock, pHORPBlockLength);
+            return r == null ? null : new SP700pHORPParameter { Serail = Text(r, 0, 16), BaundMac = Text(r, 8, 12), StableLimit100mV = r[14] };
+        }
+
+        public async Task<string> SetpHORPParameter(SP700pHORPParameter p)
+        {
+            var r = new ushort[pHORPBlockLength];
+            Text(r, 0, p.Serail);
+            Text(r, 8, p.BaundMac);
+            r[14] = p.StableLimit100mV;
+            return Result(await WriteMultipleRegistersAsync(pHORPBlock, r), "success");
+        }
+
+        public async Task<SP710pHORPParameter> Get710pHORPParameters()
+        {
+            var r = await ReadHoldingRegistersAsync(SP710pHORPBlock, SP710pHORPBlockLength);
+            if (r == null)
+                return null;
+            var p = new SP710pHORPParameter { Serail = Text(r, 0, 16), BaundMac = Text(r, 8, 12), StableLimitmV = F(r, 14) };
+            p.SBondMac = ModbusUtility.ConvertCharToString(p.BaundMac);
+            return p;
+        }
+
+        public async Task<SP700pHORPModelParameter> GetpHORPModelParameters()
+        {
+            var r = await ReadHoldingRegistersAsync(pHORPModelBlock, pHORPModelBlockLength);
+            return r == null ? null : new SP700pHORPModelParameter
+            {
+                ProductNumber = ModbusUtility.GetUInt32(r, 0), pHGainAcid = F(r, 2), pHInterceptAcid = F(r, 4), pHGainBase = F(r, 6),
+                pHInterceptBase = F(r, 8), orpSlope = F(r, 10), orpSolution = F(r, 12), pH7Voltage = F(r, 14),
+            };
+        }
+
+        public Task<bool> SetpHORPModelPN(uint pn)
+        {
+            var r = new ushort[2];
+            ModbusUtility.SetUint32(r, 0, pn);
+            return WriteMultipleRegistersAsync(pHORPModelBlock, r);
+        }
+
+        public async Task<string> SetpHORPSerialToE2() => Result(await CommandAsync(CmdpHSerialToE2), "success");
+
+        public Task<bool> RestorepHORPModelParameters() => CommandAsync(CmdpHRestoreModel);
+
+        /// <summary>The last ten pH readings in mV (floats).</summary>
+        public Task<ushort[]> GetpHORPTestData() => ReadHoldingRegistersAsync(pHTestDataBlock, TestDataLength);
+
+        public Task<bool> SetpHCalSolution(ushort pH) => WriteSingleRegisterAsync(pHCalSolutionRegister, pH);
+
+        /// <summary>Status, then error (1 solution too high, 2 too low).</summary>
+        public Task<ushort[]> CalibratepH() => CommandResultAsync(CmdpHCalibrate, 2);
+
+        /// <summary>Status, then pH (float).</summary>
+        public Task<ushort[]> MeasurepH() => CommandResultAsync(CmdpHMeasure, 3);
+
+        public Task<bool> SetOrpCalSolution(ushort mV) => WriteSingleRegisterAsync(OrpCalSolutionRegister, mV);
+
+        /// <summary>Status, then outcome (1 done, 2 solution too high, 3 too low).</summary>
+        public Task<ushort[]> CalibrateOrp() => CommandResultAsync(CmdOrpCalibrate, 2);
+
+        /// <summary>Status, then ORP in mV (float).</summary>
+        public Task<ushort[]> MeasureOrp() => CommandResultAsync(CmdOrpMeasure, 3);
+        #endregion
+
+        #region fluorescein
+        public async Task<SP700BFluoresceinParameter> GetFluoresceinParameters()
+        {
+            var r = await ReadHoldingRegistersAsync(FluoresceinBlock, FluoresceinBlockLength);
+            if (r == null)
+                return null;
+            var p = new SP700BFluoresceinParameter
+            {
+                LowAutoCurrentMin = r[18], LowAutoCurrentMax = r[19], MidAutoCurrentMin = r[20], MidAutoCurrentMax = r[21],
+                HighAutoCurrentMin = r[22], HighAutoCurrentMax = r[23],
+            };
+            for (int i = 0; i < 3; i++)
+            {
+                p.Slope[i] = F(r, 2 * i);
+                p.Offset[i] = F(r, 6 + 2 * i);
+                p.s470Di[i] = r[12 + i];
+                p.cS470[i] = r[15 + i];
+                p.ChangeLimit[i] = r[24 + i];
+            }
+            Array.Copy(r, 27, p.Rsv, 0, 2);
+            return p;
+        }
+
+        public async Task<string> SetFluoresceinParameter(SP700BFluoresceinParameter p)
+        {
+            var r = new ushort[FluoresceinBlockLength];
+            for (int i = 0; i < 3; i++)
+            {
+                F(r, 2 * i, p.Slope[i]);
+                F(r, 6 + 2 * i, p.Offset[i]);
+                r[12 + i] = p.s470Di[i];
+                r[15 + i] = p.cS470[i];
+                r[24 + i] = p.ChangeLimit[i];
+            }
+            r[18] = p.LowAutoCurrentMin; r[19] = p.LowAutoCurrentMax; r[20] = p.MidAutoCurrentMin;
+            r[21] = p.MidAutoCurrentMax; r[22] = p.HighAutoCurrentMin; r[23] = p.HighAutoCurrentMax;
+            Array.Copy(p.Rsv, 0, r, 27, 2);
+            return Result(await WriteMultipleRegistersAsync(FluoresceinBlock, r), "success");
+        }
+
+        /// <summary>Dark and AD of range sel (1 low, 2 mid, 3 high).</summary>
+        public Task<ushort[]> FluoresceinReadAd(int sel) => CommandResultAsync(CmdFluoresceinReadAd, 2, (ushort)sel);
+
+        public async Task<string> FluoresceinAutoCurrent(int sel) => Result(await CommandAsync(CmdFluoresceinAutoCurrent, (ushort)sel), "Success!");
+        #endregion
+
+        #region colorimetry
+        public async Task<SP700ColorParameter> GetColorParameters(ushort index)
+        {
+            var r = await ReadHoldingRegistersAsync((ushort)(ColorMethodBlock + index * ColorMethodLength), ColorMethodLength);
+            if (r == null)
+                return null;
+            var p = new SP700ColorParameter
+            {
+                MethodId = index, Name = Text(r, 0, 16), AdChannel = r[8], ZeroValue = r[12], SampleValue = r[13],
+                Max = F(r, 14), Slope = F(r, 16), Intercept = F(r, 18), DefSlope = F(r, 20), DefIntercept = F(r, 22), Absb = F(r, 24),
+            };
+            Array.Copy(r, 9, p.Time, 0, 3);
+            p.SName = ModbusUtility.ConvertCharToString(p.Name);
+            return p;
+        }
+
+        public Task<bool> SetColorParameter(SP700ColorParameter p, ushort index)
+        {
+            var r = new ushort[ColorMethodLength];
+            Text(r, 0, p.Name);
+            r[8] = p.AdChannel;
+            Array.Copy(p.Time, 0, r, 9, 3);
+            r[12] = p.ZeroValue; r[13] = p.SampleValue;
+            F(r, 14, p.Max); F(r, 16, p.Slope); F(r, 18, p.Intercept); F(r, 20, p.DefSlope); F(r, 22, p.DefIntercept); F(r, 24, p.Absb);
+            return WriteMultipleRegistersAsync((ushort)(ColorMethodBlock + index * ColorMethodLength), r);
+        }
+
+        public Task<bool> ColorimetrySetCurMethod(ushort id) => WriteSingleRegisterAsync(ColorCurMethodRegister, id);
+
+        /// <summary>Status, dark, AD.</summary>
+        public Task<ushort[]> ColorZeroCurMethod() => CommandResultAsync(CmdColorZero, 3);
+
+        /// <summary>Status, dark, AD, absorbance (float), value (float).</summary>
+        public Task<ushort[]> ColoremetryReadCurMethod() => CommandResultAsync(CmdColorMeasure, 7);
+
+        /// <summary>Status, DP2 (float).</summary>
+        public Task<ushort[]> ColorCalBlack() => CommandResultAsync(CmdColorCalBlank, 3);
+
+        public Task<bool> ColorCalSetSample(float value) => WriteFloatAsync(ColorCalSampleRegister, value);
+
+        /// <summary>Status, DP1 (float).</summary>
+        public Task<ushort[]> ColorCalSlope() => CommandResultAsync(CmdColorCalSlope, 3);
+
+        /// <summary>Status, DP1 (float), DP2 (float).</summary>
+        public Task<ushort[]> ColorCalResumeDefault() => CommandResultAsync(CmdColorResumeDefault, 5);
+        #endregion
+    }
+}

@@ -1,0 +1,126 @@
+using System;
+using System.Threading.Tasks;
+using Modbus.Utility;
+using synetoTemperatureCal;
+using torsaTix.Modbus;
+using torsaTix.Model;
+using Xunit;
+
+namespace torsaTix.Tests
+{
+    /// <summary>
+    /// The SP700 family's jobs through the master the device gets. The SP700 factory tab itself holds WPF types
+    /// (Visibility), which do not load under the test host here, so these go one step below it.
+    /// </summary>
+    public class SP700FactoryTabTests : IDisposable
+    {
+        private readonly SimulatedInstrument _instrument = new SimulatedInstrument("SP700");
+
+        public void Dispose() => _instrument.Dispose();
+
+        private async Task<SP700ModbusRtuMaster> MasterAsync()
+        {
+            await _instrument.IdentifyAsync();
+            return Assert.IsType<SP700ModbusRtuMaster>(_instrument.Device.ModbusRtuMaster);
+        }
+
+        [Fact]
+        public async Task SystemWritesAreReadBack()
+        {
+            var master = await MasterAsync();
+            Assert.True(await master.SysSetSerial("SP7-0042"));
+            Assert.True(await master.SysSetDeviceName("Boiler 3"));
+            Assert.True(await master.SysSetProductNumber(50302));
+
+            var para = await master.GetSystemParametersAsync();
+
+            Assert.Equal("SP7-0042", new string(para.Serial).TrimEnd('\0'));
+            Assert.Equal("Boiler 3", para.SDeviceName);
+            Assert.Equal(50302u, para.ProductNumber);
+        }
+
+        [Fact]
+        public async Task WorkStatusFactoryIsReadBack()
+        {
+            var master = await MasterAsync();
+            Assert.Equal("OK!", await master.SetWorkStatus("factory"));
+            Assert.Equal("Factory work status!", await master.GetWorkStatus());
+        }
+
+        [Fact]
+        public async Task ConductivityFloatsWordsAndReservedBytesRoundTrip()
+        {
+            var master = await MasterAsync();
+            var para = new SP700ConductivityParameter { Form = 2, CondSolution = 1413, CondK = 0.98f, CondEndingPointAbsLimitSolution = 7 };
+            para.Rg[3] = 1.5e4f;
+            para.Rsv = new byte[] { 1, 2, 3, 0xFF };
+            Assert.Equal("success", await master.SetCondParameter(para));
+
+            var back = await master.GetCondParameters();
+
+            Assert.Equal((2, 1413u, 0.98f, (ushort)7, 1.5e4f), (back.Form, back.CondSolution, back.CondK, back.CondEndingPointAbsLimitSolution, back.Rg[3]));
+            Assert.Equal(para.Rsv, back.Rsv);
+        }
+
+        [Fact]
+        public async Task MeasureGivesStatusAndValueOfTheResultBlock()
+        {
+            var master = await MasterAsync();
+            var block = new ushort[3];
+            ModbusUtility.SetUint32(block, 1, BitConverter.SingleToUInt32Bits(98.5f));
+            block[0] = 0x0004;
+            Assert.True(await master.WriteMultipleRegistersAsync(SP700ModbusRtuMaster.ResultBlock, block));
+
+            var response = await master.PtsaReadValue();
+
+            Assert.Equal(0x0004, response[0]);
+            Assert.Equal(98.5f, ModbusUtility.GetSingle(response[2], response[1]));
+            Assert.Equal(new ushort[] { SP700ModbusRtuMaster.CmdPtsaMeasure, 0 },
+                await master.ReadHoldingRegistersAsync(SP700ModbusRtuMaster.CommandRegister, 2));
+        }
+
+        [Fact]
+        public async Task SilentInstrumentGivesTheFailureValues()
+        {
+            var master = new SP700ModbusRtuMaster(1, new SilentAdapter());
+
+            Assert.Null(await master.GetSystemParametersAsync());
+            Assert.Equal((ushort)0, await master.GetPowerOffTimeAsync());
+            Assert.Equal("failed", await master.SetWorkStatus("user"));
+            Assert.Null(await master.PtsaReadValue());
+        }
+
+        [Fact]
+        public void PtsaFitFindsSlopeT1AndT2()
+        {
+            var ppb = new double[] { 0, 10, 20, 40, 60, 80, 100, 120, 150, 200 };
+            var data = new double[40];
+            for (int i = 0; i < 10; i++)
+            {
+                double a420 = 0.01 * (i % 3);
+                double a365 = ppb[i] / 500.0 + 0.05 + 0.3 * a420;
+                data[4 * i] = 1000 * Math.Pow(10, a365); data[4 * i + 1] = 1000;
+                data[4 * i + 2] = 1000 * Math.Pow(10, a420); data[4 * i + 3] = 1000;
+            }
+            var fit = new CMin();
+
+            Assert.Equal(0, fit.Ptsa(fit.modeSP700Serials, data));
+            Assert.Equal((500f, 0.05f, 0.3f), (MathF.Round(fit.gSlope, 2), MathF.Round(fit.gT1, 4), MathF.Round(fit.gT2, 4)));
+            Assert.True(fit.Sum() < 1e-6);
+            Assert.Equal(-1, fit.Ptsa(fit.modeSP700Serials, new double[40]));
+        }
+
+        private class SilentAdapter : ModbusStreamAdapter
+        {
+            public override Task<byte[]> WriteReadAsync(byte[] buffer, int responseLength, byte skip = 0) => Task.FromResult<byte[]>(null);
+
+            public override Task<byte[]> WriteReadAsyncNoCheckEnding(byte[] buffer, int responseLength, byte skip = 0) => Task.FromResult<byte[]>(null);
+        }
+
+        [Fact]
+        public void RtdCoefficientFromTwoReadings()
+        {
+            Assert.Equal(3.9083e-3, new CMin().resolve_Ra(100, 100 * (1 + 3.9083e-3 * 50 - 5.775e-7 * 2500), 50, -5.775e-7), 9);
+        }
+    }
+}
