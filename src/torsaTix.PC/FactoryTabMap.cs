@@ -15,6 +15,7 @@ namespace torsaTix.PC
         private static readonly List<(Func<ProductId, bool> IsProduct, Func<ModbusRtuDevice, ProductId, ModbusDeviceTabViewModel> Create)> Tabs =
             new List<(Func<ProductId, bool>, Func<ModbusRtuDevice, ProductId, ModbusDeviceTabViewModel>)>
             {
+                (id => id.IsSP710(), (device, id) => new ViewModels.SP710FactoryViewModel(device, id)),
                 (id => id.IsSP700() || id.IsSP700B(), (device, id) => new ViewModels.Sp700FactoryViewModel(device, id)),
             };
 

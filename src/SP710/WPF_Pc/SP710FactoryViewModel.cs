@@ -8,20 +8,14 @@ using Modbus.Utility;
 using System.Xml.Serialization;
 using CsvHelper;
 using System.Text.RegularExpressions;
-using ModbusIO;
-using torsaTix.Mldp;
 using SimpleWifi;
 using torsaTix.Rn4020;
 using System.IO.Ports;
 using System.Threading;
-using torsaTix.Core.Utils;
 using System.Reactive.Linq;
 using Acr.UserDialogs;
 using OxyPlot;
-using WPF.Bootstrap.ViewModel;
 using torsaTix.PC.ViewModels;
-using torsaTix.Core.Mvx.Services;
-using torsaTix.PC.Services;
 
 
 namespace torsaTix.PC.ViewModels

@@ -39,7 +39,7 @@ namespace torsaTix.Modbus
             switch (system.ProductId)
             {
                 case ProductId id when id.IsSP700() || id.IsSP700B():
-                    master = new SP700ModbusRtuMaster(address, StreamResource);
+                    master = new SP700ModbusRtuMaster(address, StreamResource) { macAddress = Address };
                     break;
                 default:
                     master = new ModbusRtuMaster(address, StreamResource);

@@ -13,7 +13,7 @@ namespace torsaTix.Modbus
     {
         // System block: statuses, product number, serial, versions, device name, flags.
         public const ushort SysBlock = 0x0000;
-        public const ushort SysBlockLength = 38;
+        public const ushort SysBlockLength = 39;
         public const ushort SysProductNumber = 0x0004;
         public const ushort SysSerial = 0x0006;
         public const ushort SysHardVersion = 0x000E;
@@ -21,6 +21,10 @@ namespace torsaTix.Modbus
         public const ushort WorkStatusRegister = 0x0030;
         public const ushort ScreenOffTimeRegister = 0x0032;
         public const ushort PowerOffTimeRegister = 0x0033;
+        public const ushort LanguageRegister = 0x0031;
+        public const ushort PtsaMeasureEnableRegister = 0x0034;
+        public const ushort FlcnMeasureEnableRegister = 0x0035;
+        public const ushort FlcnModelEnableRegister = 0x0036;
 
         // Command register (code, argument) and the block holding a command's outcome.
         public const ushort CommandRegister = 0x0040;
@@ -53,6 +57,22 @@ namespace torsaTix.Modbus
         public const ushort ColorCalSampleRegister = 0x0381;
         public const ushort PtsaAdvCalResultBlock = 0x0400;
         public const ushort PtsaAdvCalResultLength = 40;
+        public const ushort SP710PtsaBlock = 0x0440;
+        public const ushort SP710PtsaBlockLength = 41;
+        public const ushort SP710PtsaCurrent = SP710PtsaBlock + 17;
+        public const ushort SP710PtsaBlock2 = 0x0470;
+        public const ushort SP710PtsaBlock2Length = 32;
+        public const ushort SP710FluoresceinBlock = 0x0490;
+        public const ushort SP710FluoresceinBlockLength = 39;
+        public const ushort SP710FlcnCurrent = SP710FluoresceinBlock + 25;
+        public const ushort PtsaAutoCurrentRangeBlock = 0x04B8;
+        public const ushort Sp710BondMacBlock = 0x04C0;
+        public const ushort PtsaTestDataBlock = 0x04D0;
+        public const ushort PtsaTestDataLength = 50;
+        public const ushort pHModuleSysBlock = 0x0510;
+        public const ushort pHModuleBlock = 0x0540;
+        public const ushort pHModuleBlockLength = 33;
+        public const ushort pHModuleBatteryRegister = 0x0561;
 
         // Command codes.
         public const ushort CmdRebootBle = 0x01;
@@ -80,6 +100,13 @@ namespace torsaTix.Modbus
         public const ushort CmdColorCalBlank = 0x62;
         public const ushort CmdColorCalSlope = 0x63;
         public const ushort CmdColorResumeDefault = 0x64;
+        public const ushort CmdPtsaStartTestData = 0x16;
+        public const ushort CmdFluoresceinMeasure = 0x52;
+
+        public const ushort LanguageEnglish = 0;
+        public const ushort LanguageChinese = 1;
+        private static readonly string[] PtsaChannels = { "T365", "S365", "T420", "S420" };
+        private static readonly string[] FlcnChannels = { "low", "mid", "high" };
 
         public const ushort FactoryWorkStatus = 1;
         public const ushort UserWorkStatus = 0;
@@ -87,6 +114,9 @@ namespace torsaTix.Modbus
         public SP700ModbusRtuMaster(byte slaveAddress, ModbusStreamAdapter streamAdapter) : base(slaveAddress, streamAdapter)
         {
         }
+
+        /// <summary>Address (MAC) of the instrument's link, shown in saved parameters.</summary>
+        public string macAddress { get; set; }
 
         #region register helpers
         private static float F(ushort[] r, int i) => ModbusUtility.GetSingle(r[i + 1], r[i]);
@@ -164,9 +194,14 @@ namespace torsaTix.Modbus
 
         public async Task<ushort> GetPowerOffTimeAsync() => (await ReadHoldingRegistersAsync(PowerOffTimeRegister, 1))?[0] ?? 0;
 
-        public async Task<SysParameter> GetSystemParametersAsync()
+        public Task<SysParameter> GetSystemParametersAsync() => ReadSystemAsync(SysBlock);
+
+        /// <summary>System block of the wireless pH/ORP module, same layout as the instrument's.</summary>
+        public Task<SysParameter> GetSp710pHORPModelSysParameters() => ReadSystemAsync(pHModuleSysBlock);
+
+        private async Task<SysParameter> ReadSystemAsync(ushort start)
         {
-            var r = await ReadHoldingRegistersAsync(SysBlock, SysBlockLength);
+            var r = await ReadHoldingRegistersAsync(start, SysBlockLength);
             if (r == null)
                 return null;
             var p = new SysParameter
@@ -174,7 +209,7 @@ namespace torsaTix.Modbus
                 RunStatus = r[0], CommStatus = r[1], CalibStatus = r[2], ConfigStatus = r[3],
                 ProductNumber = ModbusUtility.GetUInt32(r, 4),
                 Serial = Text(r, 6, 16), HardVersion = Text(r, 14, 8), SoftVersion = Text(r, 18, 8), DeviceName = Text(r, 22, 16),
-                IsBrarelia = r[30],
+                IsBrarelia = r[30], IsChemtreat = r[38],
             };
             Array.Copy(r, 31, p.Rsv, 0, p.Rsv.Length);
             p.SSerial = ModbusUtility.ConvertCharToString(p.Serial);
@@ -183,6 +218,20 @@ namespace torsaTix.Modbus
             p.SDeviceName = ModbusUtility.ConvertCharToString(p.DeviceName);
             return p;
         }
+
+        public Task<bool> SetLanguageEnglish() => WriteSingleRegisterAsync(LanguageRegister, LanguageEnglish);
+
+        public Task<bool> SetLanguageChinese() => WriteSingleRegisterAsync(LanguageRegister, LanguageChinese);
+
+        public async Task<string> GetLanguage()
+        {
+            var r = await ReadHoldingRegistersAsync(LanguageRegister, 1);
+            return r == null ? "failed" : r[0] == LanguageChinese ? "Chinese" : "English";
+        }
+
+        public Task<bool> SP710EnableFlcn(bool enable) => WriteSingleRegisterAsync(FlcnModelEnableRegister, (ushort)(enable ? 1 : 0));
+
+        public Task<ushort[]> SP710GetFlcnModeStatus() => ReadHoldingRegistersAsync(FlcnModelEnableRegister, 1);
         #endregion
 
         #region PTSA
@@ -234,6 +283,83 @@ namespace torsaTix.Modbus
 
         /// <summary>Calibrates with the solution set; status, then T365d, S365d, T420d, S420d.</summary>
         public Task<ushort[]> PtsaReadCalSolution() => CommandResultAsync(CmdPtsaCalSolution, 5);
+
+        public Task<bool> EnablePtsaMeasure(bool enable) => WriteSingleRegisterAsync(PtsaMeasureEnableRegister, (ushort)(enable ? 1 : 0));
+
+        public Task<bool> PtsaEnableMeasure(bool enable) => EnablePtsaMeasure(enable);
+
+        public Task<ushort[]> GetPtsaMeasureStatus() => ReadHoldingRegistersAsync(PtsaMeasureEnableRegister, 1);
+
+        public Task<bool> PtsaStartTestData() => CommandAsync(CmdPtsaStartTestData);
+
+        /// <summary>Test records of five registers each, the fifth the value in tenths.</summary>
+        public Task<ushort[]> PtsaReadTestData() => ReadHoldingRegistersAsync(PtsaTestDataBlock, PtsaTestDataLength);
+
+        /// <summary>Current ranges: min and max of T365, S365, T420, S420.</summary>
+        public Task<ushort[]> PtsaAutoReadPara() => ReadHoldingRegistersAsync(PtsaAutoCurrentRangeBlock, 8);
+
+        public Task<bool> PtsaAutoWritePara(ushort[] range) => WriteMultipleRegistersAsync(PtsaAutoCurrentRangeBlock, range);
+
+        /// <summary>cT365, cS365, cT420, cS420.</summary>
+        public Task<ushort[]> SP710GetPtsaCurrent() => ReadHoldingRegistersAsync(SP710PtsaCurrent, 4);
+
+        public async Task<bool> SetPtsaCurrent(string channel, ushort current)
+        {
+            int i = Array.IndexOf(PtsaChannels, channel);
+            return i >= 0 && await WriteSingleRegisterAsync((ushort)(SP710PtsaCurrent + i), current);
+        }
+
+        public async Task<SP710PtsaParameter> SP710GetPtsaParameters()
+        {
+            var r = await ReadHoldingRegistersAsync(SP710PtsaBlock, SP710PtsaBlockLength);
+            return r == null ? null : new SP710PtsaParameter
+            {
+                f1 = F(r, 0), t1 = F(r, 2), t2 = F(r, 4), Ratio = F(r, 6), MinRange = F(r, 8), MaxRange = F(r, 10),
+                ColorThreshold = F(r, 12), TurbThreshold = F(r, 14), Solution = r[16],
+                cT365 = r[17], cS365 = r[18], cT420 = r[19], cS420 = r[20],
+                t365Di = r[21], s365Di = r[22], t420Di = r[23], s420Di = r[24], Name = Text(r, 25, 16),
+                CalResult = r[33], S365SwitchGate = r[34], t365d = r[35], s365d = r[36], t420d = r[37], s420d = r[38], s365dOff = F(r, 39),
+            };
+        }
+
+        public Task<bool> SP710SetPtsaParameter(SP710PtsaParameter p)
+        {
+            var r = new ushort[SP710PtsaBlockLength];
+            F(r, 0, p.f1); F(r, 2, p.t1); F(r, 4, p.t2); F(r, 6, p.Ratio); F(r, 8, p.MinRange); F(r, 10, p.MaxRange);
+            F(r, 12, p.ColorThreshold); F(r, 14, p.TurbThreshold);
+            r[16] = p.Solution; r[17] = p.cT365; r[18] = p.cS365; r[19] = p.cT420; r[20] = p.cS420;
+            r[21] = p.t365Di; r[22] = p.s365Di; r[23] = p.t420Di; r[24] = p.s420Di;
+            Text(r, 25, p.Name);
+            r[33] = p.CalResult; r[34] = p.S365SwitchGate; r[35] = p.t365d; r[36] = p.s365d; r[37] = p.t420d; r[38] = p.s420d;
+            F(r, 39, p.s365dOff);
+            return WriteMultipleRegistersAsync(SP710PtsaBlock, r);
+        }
+
+        /// <summary>PGA compensation: gain index voltages, then original S compensations.</summary>
+        public async Task<SP710PtsaParameter2> SP710GetPtsaParameters2()
+        {
+            var r = await ReadHoldingRegistersAsync(SP710PtsaBlock2, SP710PtsaBlock2Length);
+            if (r == null)
+                return null;
+            var p = new SP710PtsaParameter2();
+            for (int i = 0; i < 8; i++)
+            {
+                p.gainIndexV[i] = F(r, 2 * i);
+                p.originScmp[i] = F(r, 16 + 2 * i);
+            }
+            return p;
+        }
+
+        public Task<bool> SP710SetPtsaParameter2(SP710PtsaParameter2 p)
+        {
+            var r = new ushort[SP710PtsaBlock2Length];
+            for (int i = 0; i < 8; i++)
+            {
+                F(r, 2 * i, p.gainIndexV[i]);
+                F(r, 16 + 2 * i, p.originScmp[i]);
+            }
+            return WriteMultipleRegistersAsync(SP710PtsaBlock2, r);
+        }
         #endregion
 
         #region conductivity
@@ -351,6 +477,7 @@ namespace torsaTix.Modbus
                 return null;
             var p = new SP710pHORPParameter { Serail = Text(r, 0, 16), BaundMac = Text(r, 8, 12), StableLimitmV = F(r, 14) };
             p.SBondMac = ModbusUtility.ConvertCharToString(p.BaundMac);
+            p.SSerail = ModbusUtility.ConvertCharToString(p.Serail);
             return p;
         }
 
@@ -393,6 +520,31 @@ namespace torsaTix.Modbus
 
         /// <summary>Status, then ORP in mV (float).</summary>
         public Task<ushort[]> MeasureOrp() => CommandResultAsync(CmdOrpMeasure, 3);
+
+        public Task<bool> SetpHStableLimit(float mV) => WriteFloatAsync(SP710pHORPBlock + 14, mV);
+
+        /// <summary>MAC of the bound wireless module, 16 characters.</summary>
+        public Task<ushort[]> GetSp710BondMac() => ReadHoldingRegistersAsync(Sp710BondMacBlock, 8);
+
+        public async Task<SP700WirlesspHOrpModelParameter> GetSp710pHORPModelParameters()
+        {
+            var r = await ReadHoldingRegistersAsync(pHModuleBlock, pHModuleBlockLength);
+            return r == null ? null : new SP700WirlesspHOrpModelParameter
+            {
+                BTLEConfigFlag = r[0], BTLEWorkMode = r[1], BatteryVoltage = r[2], BatteryLowVoltage10 = r[3], PowerOffTime = r[4],
+                RunTime = ModbusUtility.GetUInt32(r, 5), TimeStamp = ModbusUtility.GetUInt32(r, 7),
+                TempR0 = F(r, 9), TempRtda = F(r, 11), TempRtdCurrent = F(r, 13), pH4CalibVoltage = F(r, 15),
+                pH7CalibVoltage = F(r, 17), pH10CalibVoltage = F(r, 19), pHGainAcid = F(r, 21), pHGainBase = F(r, 23),
+                pHInterceptAcid = F(r, 25), pHInterceptBase = F(r, 27), orpSlope = F(r, 29), orpSolution = F(r, 31),
+            };
+        }
+
+        /// <summary>Battery voltage of the wireless module.</summary>
+        public async Task<float[]> pHOrpModuleReadBattery()
+        {
+            var r = await ReadHoldingRegistersAsync(pHModuleBatteryRegister, 2);
+            return r == null ? null : new[] { F(r, 0) };
+        }
         #endregion
 
         #region fluorescein
@@ -438,6 +590,64 @@ namespace torsaTix.Modbus
         /// <summary>Dark and AD of range sel (1 low, 2 mid, 3 high).</summary>
         public Task<ushort[]> FluoresceinReadAd(int sel) => CommandResultAsync(CmdFluoresceinReadAd, 2, (ushort)sel);
 
+        /// <summary>Status, then fluorescein (float).</summary>
+        public Task<ushort[]> FluoresceinMeasure() => CommandResultAsync(CmdFluoresceinMeasure, 3);
+
+        public async Task<SP710FluoresceinParameter> Get710FluoresceinParameters()
+        {
+            var r = await ReadHoldingRegistersAsync(SP710FluoresceinBlock, SP710FluoresceinBlockLength);
+            if (r == null)
+                return null;
+            var p = new SP710FluoresceinParameter
+            {
+                Name = Text(r, 0, 16), Ratio = F(r, 8), LowAutoCurrentMin = r[31], LowAutoCurrentMax = r[32],
+                MidAutoCurrentMin = r[33], MidAutoCurrentMax = r[34], HighAutoCurrentMin = r[35], HighAutoCurrentMax = r[36],
+            };
+            for (int i = 0; i < 3; i++)
+            {
+                p.Slope[i] = F(r, 10 + 2 * i);
+                p.Offset[i] = F(r, 16 + 2 * i);
+                p.ChangeLimit[i] = r[22 + i];
+                p.cS470[i] = r[25 + i];
+                p.s470Di[i] = r[28 + i];
+            }
+            Array.Copy(r, 37, p.Rsv, 0, 2);
+            p.SName = ModbusUtility.ConvertCharToString(p.Name);
+            return p;
+        }
+
+        public async Task<string> Set710FluoresceinParameter(SP710FluoresceinParameter p)
+        {
+            var r = new ushort[SP710FluoresceinBlockLength];
+            Text(r, 0, p.Name);
+            F(r, 8, p.Ratio);
+            for (int i = 0; i < 3; i++)
+            {
+                F(r, 10 + 2 * i, p.Slope[i]);
+                F(r, 16 + 2 * i, p.Offset[i]);
+                r[22 + i] = p.ChangeLimit[i];
+                r[25 + i] = p.cS470[i];
+                r[28 + i] = p.s470Di[i];
+            }
+            r[31] = p.LowAutoCurrentMin; r[32] = p.LowAutoCurrentMax; r[33] = p.MidAutoCurrentMin;
+            r[34] = p.MidAutoCurrentMax; r[35] = p.HighAutoCurrentMin; r[36] = p.HighAutoCurrentMax;
+            Array.Copy(p.Rsv, 0, r, 37, 2);
+            return Result(await WriteMultipleRegistersAsync(SP710FluoresceinBlock, r), "success");
+        }
+
+        /// <summary>cS470 of the low, mid and high range.</summary>
+        public Task<ushort[]> Get710FlcnCurrent() => ReadHoldingRegistersAsync(SP710FlcnCurrent, 3);
+
+        public async Task<bool> Set710FlcnCurrent(string range, ushort current)
+        {
+            int i = Array.IndexOf(FlcnChannels, range?.ToLowerInvariant());
+            return i >= 0 && await WriteSingleRegisterAsync((ushort)(SP710FlcnCurrent + i), current);
+        }
+
+        public Task<bool> EnableFlcnMeasure(bool enable) => WriteSingleRegisterAsync(FlcnMeasureEnableRegister, (ushort)(enable ? 1 : 0));
+
+        public Task<ushort[]> GetFlcnMeasureStatus() => ReadHoldingRegistersAsync(FlcnMeasureEnableRegister, 1);
+
         public async Task<string> FluoresceinAutoCurrent(int sel) => Result(await CommandAsync(CmdFluoresceinAutoCurrent, (ushort)sel), "Success!");
         #endregion
 
@@ -451,6 +661,7 @@ namespace torsaTix.Modbus
             {
                 MethodId = index, Name = Text(r, 0, 16), AdChannel = r[8], ZeroValue = r[12], SampleValue = r[13],
                 Max = F(r, 14), Slope = F(r, 16), Intercept = F(r, 18), DefSlope = F(r, 20), DefIntercept = F(r, 22), Absb = F(r, 24),
+                UnitId = r[26],
             };
             Array.Copy(r, 9, p.Time, 0, 3);
             p.SName = ModbusUtility.ConvertCharToString(p.Name);
@@ -465,6 +676,7 @@ namespace torsaTix.Modbus
             Array.Copy(p.Time, 0, r, 9, 3);
             r[12] = p.ZeroValue; r[13] = p.SampleValue;
             F(r, 14, p.Max); F(r, 16, p.Slope); F(r, 18, p.Intercept); F(r, 20, p.DefSlope); F(r, 22, p.DefIntercept); F(r, 24, p.Absb);
+            r[26] = p.UnitId;
             return WriteMultipleRegistersAsync((ushort)(ColorMethodBlock + index * ColorMethodLength), r);
         }
 

@@ -16,5 +16,6 @@ namespace torsaTix.Model
         public float Max;
         public ushort[] Time = new ushort[3];
         public char[] Name = new char[16];
+        public ushort UnitId;
     }
 }

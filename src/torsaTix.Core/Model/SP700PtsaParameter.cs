@@ -28,5 +28,6 @@ namespace torsaTix.Model
         public ushort t420d;
         public ushort s420d;
         public char[] Name = new char[16];
+        public ushort CalResult;
     }
 }

@@ -5,6 +5,7 @@ namespace torsaTix.Model
     {
         public string SBondMac;
         public float StableLimitmV;
+        public string SSerail;
         public char[] Serail = new char[16];
         public char[] BaundMac = new char[12];
     }

@@ -18,5 +18,6 @@ namespace torsaTix.Model
         public char[] DeviceName = new char[16];
         public ushort IsBrarelia;
         public ushort[] Rsv = new ushort[7];
+        public ushort IsChemtreat;
     }
 }

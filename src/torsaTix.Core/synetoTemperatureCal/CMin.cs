@@ -10,9 +10,15 @@ namespace synetoTemperatureCal
         /// <summary>Standard solution series (ppb) of the SP700 advanced calibration, one per point.</summary>
         public readonly int modeSP700Serials = 0;
 
+        /// <summary>Standard solution series of the SP710 advanced calibration (first and second hardware).</summary>
+        public readonly int modeSP710Serials1 = 1;
+        public readonly int modeSP710Serials2 = 2;
+
         private static readonly double[][] Series =
         {
             new double[] { 0, 10, 20, 40, 60, 80, 100, 120, 150, 200 },
+            new double[] { 0, 20, 40, 60, 80, 100, 120, 140, 160, 200 },
+            new double[] { 0, 25, 50, 75, 100, 125, 150, 175, 200, 250 },
         };
 
         private double _sum = -1;

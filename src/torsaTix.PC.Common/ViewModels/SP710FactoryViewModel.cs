@@ -7,15 +7,12 @@ using System.Runtime.CompilerServices;
 
 using torsaTix.Model;
 using torsaTix.Core;
-using torsaTix.Model.Plots;
 using Acr.UserDialogs;
-using torsaTix.PC.UserDialogs;
 using Splat;
 using MvvmCross.Platforms.Wpf.Presenters.Attributes;
 using MvvmCross.Platforms.Wpf.Views;
 using ReactiveUI;
 using OxyPlot;
-using static torsaTix.Core.LocalizationRessources;
 using OxyPlot.Series;
 using OxyPlot.Axes;
 using MvvmDialogs;

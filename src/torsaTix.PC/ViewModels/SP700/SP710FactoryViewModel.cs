@@ -6,14 +6,12 @@ using System.Reactive.Linq;
 using System.Windows;
 using torsaTix.Modbus;
 using torsaTix.Model;
-using torsaTix.PC.Services.Modbus;
 using ReactiveUI.Legacy;
 using System.IO;
 using MvvmCross;
 using MvvmCross.Plugin.File;
 using CsvHelper.Configuration;
 using Newtonsoft.Json;
-using torsaTix.Core.ViewModels;
 using System.Collections.ObjectModel;
 
 namespace torsaTix.PC.ViewModels

@@ -4,11 +4,8 @@ using System.Reactive;
 using System.Reactive.Linq;
 using System.Threading.Tasks;
 using Modbus.Utility;
-using torsaTix.Core.Services;
 using torsaTix.Model;
 using torsaTix.Modbus;
-using torsaTix.PC.Util;
-using torsaTix.PC.Views;
 using ReactiveUI;
 
 namespace torsaTix.PC.ViewModels

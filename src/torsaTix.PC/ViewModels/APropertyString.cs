@@ -1,0 +1,87 @@
+namespace torsaTix.PC.ViewModels
+{
+    /// <summary>Names of the view model properties raised in PropertyChanged.</summary>
+    internal static class APropertyString
+    {
+        public const string PtsatAutoS420Step = nameof(PtsatAutoS420Step);
+        public const string PtsatAutoS420Max = nameof(PtsatAutoS420Max);
+        public const string PtsatAutoS420Min = nameof(PtsatAutoS420Min);
+        public const string PtsatMeasureDICommand = nameof(PtsatMeasureDICommand);
+        public const string PtsatMeasure100Command = nameof(PtsatMeasure100Command);
+        public const string PtsatMeasureNO8Command = nameof(PtsatMeasureNO8Command);
+        public const string PtsaCalibrateCommand = nameof(PtsaCalibrateCommand);
+        public const string PtsaWriteSlopeCommand = nameof(PtsaWriteSlopeCommand);
+        public const string PtsatCaculateT1Command = nameof(PtsatCaculateT1Command);
+        public const string PtsatWriteT1Command = nameof(PtsatWriteT1Command);
+        public const string PtsaNO8Value = nameof(PtsaNO8Value);
+        public const string Ptsa2Solution200PGA = nameof(Ptsa2Solution200PGA);
+        public const string Ptsa2Set200PGACommand = nameof(Ptsa2Set200PGACommand);
+        public const string Ptsa2Solution100PGA = nameof(Ptsa2Solution100PGA);
+        public const string Ptsa2Set100PGACommand = nameof(Ptsa2Set100PGACommand);
+        public const string Ptsa2Solution50PGA = nameof(Ptsa2Solution50PGA);
+        public const string Ptsa2Set50PGACommand = nameof(Ptsa2Set50PGACommand);
+        public const string Ptsa2Solution20PGA = nameof(Ptsa2Solution20PGA);
+        public const string Ptsa2Set20PGACommand = nameof(Ptsa2Set20PGACommand);
+        public const string Ptsa2Solution10PGA = nameof(Ptsa2Solution10PGA);
+        public const string Ptsa2Set10PGACommand = nameof(Ptsa2Set10PGACommand);
+        public const string Ptsa2Solution5PGA = nameof(Ptsa2Solution5PGA);
+        public const string Ptsa2Set5PGACommand = nameof(Ptsa2Set5PGACommand);
+        public const string PtsaStartTestCommand = nameof(PtsaStartTestCommand);
+        public const string PtsaReadTestCommand = nameof(PtsaReadTestCommand);
+        public const string PtsaAutoT365Min = nameof(PtsaAutoT365Min);
+        public const string PtsaAutoT365Max = nameof(PtsaAutoT365Max);
+        public const string PtsaAutoS365Min = nameof(PtsaAutoS365Min);
+        public const string PtsaAutoS365Max = nameof(PtsaAutoS365Max);
+        public const string PtsaAutoT420Min = nameof(PtsaAutoT420Min);
+        public const string PtsaAutoT420Max = nameof(PtsaAutoT420Max);
+        public const string PtsaAutoS420Min = nameof(PtsaAutoS420Min);
+        public const string PtsaAutoS420Max = nameof(PtsaAutoS420Max);
+        public const string PtsaAutoReadCommand = nameof(PtsaAutoReadCommand);
+        public const string PtsaAutoWriteCommand = nameof(PtsaAutoWriteCommand);
+        public const string CondReadCommand = nameof(CondReadCommand);
+        public const string CondWriteCommand = nameof(CondWriteCommand);
+        public const string CondCalRCommand = nameof(CondCalRCommand);
+        public const string CondRg0 = nameof(CondRg0);
+        public const string CondRg1 = nameof(CondRg1);
+        public const string CondRg2 = nameof(CondRg2);
+        public const string CondRg3 = nameof(CondRg3);
+        public const string CondSampleRx0 = nameof(CondSampleRx0);
+        public const string CondSampleRx1 = nameof(CondSampleRx1);
+        public const string CondSampleRx2 = nameof(CondSampleRx2);
+        public const string CondSampleRx3 = nameof(CondSampleRx3);
+        public const string CondTempCp = nameof(CondTempCp);
+        public const string CondCondK = nameof(CondCondK);
+        public const string CondIntercept = nameof(CondIntercept);
+        public const string CondPowFactor = nameof(CondPowFactor);
+        public const string CondRmeasure = nameof(CondRmeasure);
+        public const string CondForm = nameof(CondForm);
+        public const string CondTdsFactor = nameof(CondTdsFactor);
+        public const string CondSolution = nameof(CondSolution);
+        public const string CondUserDefineCond = nameof(CondUserDefineCond);
+        public const string CondEndingPointLimit = nameof(CondEndingPointLimit);
+        public const string CondEndingPointAbsLimit = nameof(CondEndingPointAbsLimit);
+        public const string CondEndingPointLimitSolution = nameof(CondEndingPointLimitSolution);
+        public const string CondEndingPointAbsLimitSolution = nameof(CondEndingPointAbsLimitSolution);
+        public const string CondRList = nameof(CondRList);
+        public const string SetCondCalibSolutionCommand = nameof(SetCondCalibSolutionCommand);
+        public const string CalibrateCondCommand = nameof(CalibrateCondCommand);
+        public const string MeasureCondCommand = nameof(MeasureCondCommand);
+        public const string CondTestDataCommand = nameof(CondTestDataCommand);
+        public const string CondCalibSolution = nameof(CondCalibSolution);
+        public const string TemperatureReadCommand = nameof(TemperatureReadCommand);
+        public const string TemperatureWriteCommand = nameof(TemperatureWriteCommand);
+        public const string TemperatureCalCommand = nameof(TemperatureCalCommand);
+        public const string TemperatureCalCaculateCommand = nameof(TemperatureCalCaculateCommand);
+        public const string TemperatureCalResultWriteCommand = nameof(TemperatureCalResultWriteCommand);
+        public const string TemperatureCalSaveInfoCommand = nameof(TemperatureCalSaveInfoCommand);
+        public const string TemperatureTempK = nameof(TemperatureTempK);
+        public const string TemperatureTempB = nameof(TemperatureTempB);
+        public const string TemperatureRx = nameof(TemperatureRx);
+        public const string TemperatureR0 = nameof(TemperatureR0);
+        public const string TemperatureRtda = nameof(TemperatureRtda);
+        public const string TemperatureUnit = nameof(TemperatureUnit);
+        public const string TemperatureFactor = nameof(TemperatureFactor);
+        public const string TemperatureCalR0 = nameof(TemperatureCalR0);
+        public const string TemperatureCalR1 = nameof(TemperatureCalR1);
+    }
+}
