@@ -40,6 +40,24 @@ namespace torsaTix.Tests
         }
 
         [Fact]
+        public async Task Sp710LanguageAndLedCurrentLandWhereTheirReadsLook()
+        {
+            using var sp710 = new SimulatedInstrument("SP710");
+            await sp710.IdentifyAsync();
+            var master = Assert.IsType<SP700ModbusRtuMaster>(sp710.Device.ModbusRtuMaster);
+            Assert.Equal(sp710.Device.Address, master.macAddress);
+
+            Assert.True(await master.SetLanguageChinese());
+            Assert.Equal("Chinese", await master.GetLanguage());
+            Assert.True(await master.SetPtsaCurrent("T420", 321));
+            Assert.False(await master.SetPtsaCurrent("T999", 1));
+            Assert.True(await master.Set710FlcnCurrent("High", 77));
+
+            Assert.Equal((ushort)321, (await master.SP710GetPtsaParameters()).cT420);
+            Assert.Equal((ushort)77, (await master.Get710FluoresceinParameters()).cS470[2]);
+        }
+
+        [Fact]
         public async Task WorkStatusFactoryIsReadBack()
         {
             var master = await MasterAsync();
