@@ -41,6 +41,13 @@ namespace torsaTix.Modbus
                 case ProductId id when id.IsSP700() || id.IsSP700B():
                     master = new SP700ModbusRtuMaster(address, StreamResource) { macAddress = Address };
                     break;
+                case ProductId.SP400:
+                case ProductId.SP400NCA:
+                    master = new SP400ModbusRtuMaster(address, StreamResource);
+                    break;
+                case ProductId.SP360:
+                    master = new SP360ModbusRtuMaster(address, StreamResource);
+                    break;
                 default:
                     master = new ModbusRtuMaster(address, StreamResource);
                     break;

@@ -29,5 +29,6 @@ namespace torsaTix.Model
         public ushort s420d;
         public char[] Name = new char[16];
         public ushort CalResult;
+        public float s365dOff;
     }
 }
