@@ -19,6 +19,6 @@ namespace torsaTix.Core
 
         public ModbusRtuMaster ModbusRtuMaster => ModbusRtuDevice?.ModbusRtuMaster;
 
-        public ProductId ProductId { get; }
+        public ProductId ProductId { get; set; }
     }
 }

@@ -43,6 +43,9 @@ namespace torsaTix.Modbus
                 case ProductId.PH_ORP_3:
                     master = new pH_ORP_ModbusBleMaster(address, StreamResource);
                     break;
+                case ProductId id when id.IsSP700() || id.IsSP700B():
+                    master = new SP700ModbusRtuMaster(address, StreamResource) { macAddress = Address };
+                    break;
                 case ProductId.SP400:
                 case ProductId.SP400NCA:
                     master = new SP400ModbusRtuMaster(address, StreamResource);

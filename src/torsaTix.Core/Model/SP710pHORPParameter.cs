@@ -5,5 +5,8 @@ namespace torsaTix.Model
     {
         public string SBondMac;
         public float StableLimitmV;
+        public string SSerail;
+        public char[] Serail = new char[16];
+        public char[] BaundMac = new char[12];
     }
 }
