@@ -15,6 +15,8 @@ namespace torsaTix.PC
         private static readonly List<(Func<ProductId, bool> IsProduct, Func<ModbusRtuDevice, ProductId, ModbusDeviceTabViewModel> Create)> Tabs =
             new List<(Func<ProductId, bool>, Func<ModbusRtuDevice, ProductId, ModbusDeviceTabViewModel>)>
             {
+                (id => id == ProductId.SP910, (device, id) => new ViewModels.SP910FactoryViewModel(device, id)),
+                (id => id == ProductId.SP308, (device, id) => new ViewModels.SP308FactoryViewModel(device, id)),
             };
 
         public ModbusDeviceTabViewModel CreateFactoryTab(ModbusRtuDevice device, ProductId id)

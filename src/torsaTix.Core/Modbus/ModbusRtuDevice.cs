@@ -38,6 +38,10 @@ namespace torsaTix.Modbus
             ModbusRtuMaster master;
             switch (system.ProductId)
             {
+                case ProductId.SP910:
+                case ProductId.SP308:
+                    master = new SP910ModbusRtuMaster(address, StreamResource);
+                    break;
                 default:
                     master = new ModbusRtuMaster(address, StreamResource);
                     break;

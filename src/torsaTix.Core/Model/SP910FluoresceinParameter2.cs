@@ -8,10 +8,12 @@ namespace torsaTix.Model
         public float SlopeHigh;
         public float OffsetHigh;
         public ushort S470DiHigh;
+        public ushort Cs470High;
         public ushort AutoMinHigh;
         public ushort AutoMaxHigh;
         public ushort ChangeLimitLow;
         public ushort ChangeLimitMid;
         public ushort ChangeLimitHigh;
+        public ushort[] Rsv = new ushort[13];
     }
 }

@@ -3,9 +3,9 @@ namespace torsaTix.Model
     /// <summary>SP910 turbidity calibration.</summary>
     public class SP910TurbidityParameter
     {
-        public ushort Min;
-        public ushort Max;
-        public ushort ChangeLimit;
+        public float Min;
+        public float Max;
+        public float ChangeLimit;
         public byte LedNumLow;
         public byte PdNumLow;
         public ushort LedCurrentLow;
@@ -24,5 +24,6 @@ namespace torsaTix.Model
         public ushort AutoMinHigh;
         public ushort AutoMaxHigh;
         public ushort CalLimitHigh;
+        public float[] Rsv = new float[4];
     }
 }

@@ -1,5 +1,4 @@
 using Acr.UserDialogs;
-using MvvmCross.Commands;
 using Newtonsoft.Json;
 using OxyPlot;
 using OxyPlot.Series;
@@ -16,25 +15,21 @@ namespace torsaTix.PC.ViewModels
     /// <summary>
     /// Implementation of TabViewModel used for checking device attached over Modbus
     /// </summary>
-    class SP910FactoryViewModel : ModebusDeviceTabCsvViewModel
+    partial class SP910FactoryViewModel : ModebusDeviceTabCsvViewModel
     {
-        private SP910ModbusRtuMaster _sfcMaster;
 
         #region isoturb
         /// <summary>
         /// Message
         /// </summary>
-        public string Message { get; set; }
 
         /// <summary>
         /// System product number loaded from Modbus/Device object
         /// </summary>
-        public uint SysProductNumber { get; set; }
 
         /// <summary>
         /// System serial number loaded from Modbus/Device object
         /// </summary>
-        public string SysSerial { get; set; }
 
 
         /// <summary>
@@ -836,8 +831,6 @@ namespace torsaTix.PC.ViewModels
             }
         }
 
-        public Color16mmAD[] Color16mmAD;
-        public SP910ColorimetryParameter1 ColorimetryPara1;
         private int color16mmNum;
         private ReactiveUI.ReactiveCommand color16mmTestCommand;
         private ReactiveUI.ReactiveCommand color16mmShowAllCommand;

@@ -2,16 +2,8 @@ namespace torsaTix.PC.ViewModels
 {
   using System;
   using MvvmCross.ViewModels;
-  using torsaTix.Core.Services;
   using ReactiveUI;
-  using torsaTix.Common.Helper;
-  using torsaTix.Common.Services;
-  using torsaTix.Services;
   using System.Windows;
-  using torsaTix.Rn4020.Models;
-  using torsaTix.Mldp.Models;
-  using torsaTix.Modbus.Models;
-  using torsaTix.Common.Model;
 
   partial class SP910FactoryViewModel : ModebusDeviceTabCsvViewModel
   {

@@ -3,7 +3,6 @@ using System.Threading.Tasks;
 using Modbus.Utility;
 using ReactiveUI;
 using torsaTix.Model;
-using torsaTix.Modbus.SubFuncCode;
 
 namespace torsaTix.PC.ViewModels {
 

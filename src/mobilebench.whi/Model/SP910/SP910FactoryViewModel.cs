@@ -1,11 +1,9 @@
 using System;
 using System.Linq;
 using System.Threading.Tasks;
-using Modbus.Device;
 using torsaTix.Model;
 using System.Reactive;
 using torsaTix.Modbus;
-using MvvmCross.Commands;
 using ReactiveUI.Legacy;
 using System.Reactive.Linq;
 using System.Reactive.Concurrency;

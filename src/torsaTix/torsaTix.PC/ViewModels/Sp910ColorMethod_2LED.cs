@@ -5,13 +5,9 @@ using System.Linq;
 using Acr.UserDialogs;
 
 using MvvmCross;
-using MvvmCross.Commands;
 using MvvmCross.Plugin.File;
 using MvvmCross.ViewModels;
 
-using torsaTix.Mldp;
-using torsaTix.Mldp.PacketData.Command;
-using torsaTix.Mldp.PacketData.Response;
 using torsaTix.Model;
 using torsaTix.Modbus;
 using torsaTix.Rn4020;

@@ -1,8 +1,6 @@
 using System.Runtime.CompilerServices;
 using System.Windows;
 using ReactiveUI;
-using torsaTix.Protocol;
-using torsaTix.Protocol.Rn4020;
 
 namespace torsaTix.PC.ViewModels
 {
@@ -905,7 +903,6 @@ namespace torsaTix.PC.ViewModels
 
         #endregion
 
-        private Visibility _isNewTurb;
 
         public Visibility IsNewTurb
         {
@@ -922,7 +919,6 @@ namespace torsaTix.PC.ViewModels
             }
         }
 
-        private Visibility _isOldTurb;
 
         public Visibility IsOldTurb
         {

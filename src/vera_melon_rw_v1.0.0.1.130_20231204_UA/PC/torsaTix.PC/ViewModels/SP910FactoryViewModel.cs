@@ -1,6 +1,5 @@
 using Acr.UserDialogs;
 using Modbus.Utility;
-using MvvmCross.Commands;
 using MvvmCross.IoC;
 using MvvmCross.Navigation;
 using MvvmCross.Plugin.File;
@@ -12,8 +11,6 @@ using MvvmCross.Plugin.Messenger;
 using MvvmDialogs;
 using System.Windows;
 using System;
-using torsaTix.Core.Helpers;
-using torsaTix.Model.Commands;
 
 namespace torsaTix.PC.ViewModels
 {

@@ -1,0 +1,16 @@
+using System.Collections.Generic;
+using System.Linq;
+
+namespace torsaTix.PC.ViewModels
+{
+    public partial class Sp910ColorMethod
+    {
+        /// <summary>Row index of the method, with the LED and enable choices of its row.</summary>
+        public Sp910ColorMethod(int index)
+        {
+            Index = index;
+            LedList = Sp910ColorLed.LedList.ToList();
+            EnableList = new List<string> { "Enable", "Disable" };
+        }
+    }
+}
