@@ -25,9 +25,9 @@ namespace torsaTix.Modbus
         public const ushort SystemDeviceName = 40106;
         public const ushort SystemSerial = 40114;
         public const ushort SystemHardVersion = 40122;
-        public const ushort SystemCtFlag = 40134;
-        public const ushort SystemDeviceType = 40136;
-        public const ushort SystemTurbType = 40140;           // reserved word 4: turbidity module type
+        public const ushort SystemCtFlag = 40130;
+        public const ushort SystemDeviceType = 40132;         // reserved word 1: device type
+        public const ushort SystemTurbType = 40135;           // reserved word 4: turbidity module type
         public const ushort DeskMenuStart = 40150;            // 8 names of 8 characters
         public const ushort TurbidityStart = 40200;
         public const ushort TurbEpaStart = 40300;

@@ -12,11 +12,12 @@ namespace torsaTix.Model
         public ushort CommStatus;
         public ushort CalibStatus;
         public ushort ConfigStatus;
-        public char[] DeviceName = new char[16];
+        public ushort IsChemtreat;
+        public ushort IsBrarelia;
         public char[] Serial = new char[16];
         public char[] HardVersion = new char[8];
         public char[] SoftVersion = new char[8];
-        public ushort IsChemtreat;
+        public char[] DeviceName = new char[16];
         public ushort[] Rsv = new ushort[7];
     }
 }

@@ -1,0 +1,120 @@
+using System;
+using System.Threading.Tasks;
+using Acr.UserDialogs;
+using torsaTix.Modbus;
+using torsaTix.Model;
+using torsaTix.PC.ViewModels;
+using Xunit;
+
+namespace torsaTix.Tests
+{
+    /// <summary>
+    /// The SP910 family's jobs. The user method tab runs here; the SP910 and SP308 factory tabs hold WPF types
+    /// (Visibility), which do not load under the test host, so their jobs go one step below them, through the master.
+    /// </summary>
+    public class SP910FamilyTests : IDisposable
+    {
+        private SimulatedInstrument _instrument = new SimulatedInstrument("SP910");
+
+        public void Dispose() => _instrument.Dispose();
+
+        private async Task<SP910ModbusRtuMaster> MasterAsync()
+        {
+            await _instrument.IdentifyAsync();
+            return Assert.IsType<SP910ModbusRtuMaster>(_instrument.Device.ModbusRtuMaster);
+        }
+
+        private sealed class Progress : IProgressDialog
+        {
+            public int PercentComplete { get; set; }
+
+            public void Dispose()
+            {
+            }
+        }
+
+        [Fact]
+        public async Task UserMethodsWrittenByTheTabAreReadBack()
+        {
+            await _instrument.IdentifyAsync();
+            var tab = new SP910UserMethodViewModel(_instrument.Device, ProductId.SP910);
+            tab.ColorimetryUserMethodList.Add(new Sp910ColorMethod(0) { Name = "Fe", LedWave = "525", Dp1 = 1.25f, sDisable = "Disable", Form1 = "Fe" });
+            await tab.WriteColorimetryUserMethod(new Progress());
+            tab.ColorimetryUserMethodList.Clear();
+            await tab.GetColorimetryUserMethod();
+
+            var method = Assert.Single(tab.ColorimetryUserMethodList);
+            Assert.Equal(("Fe", "525", 1.25f, "Disable", (ushort)201), (method.Name, method.LedWave, method.Dp1, method.sDisable, method.Id));
+        }
+
+        [Fact]
+        public async Task SystemWritesAndWorkStatusAreReadBack()
+        {
+            var master = await MasterAsync();
+            Assert.True(await master.SysSetSerial("SP9-0042"));
+            Assert.True(await master.SysSetProductNumber(91004));
+            Assert.True(await master.SysSetCtFlag(true));
+            Assert.Equal("OK!", await master.SetWorkStatus("factory"));
+
+            var sys = await master.GetSystemParametersAsync();
+
+            Assert.Equal("SP9-0042", new string(sys.Serial).TrimEnd('\0'));
+            Assert.Equal(91004u, sys.ProductNumber);
+            Assert.Equal(master.SysBrareliaFlag, sys.IsChemtreat);
+            Assert.Equal("Factory work status!", await master.GetWorkStatus());
+        }
+
+        [Fact]
+        public async Task TurbidityFloatsBytesAndReservedRoundTrip()
+        {
+            var master = await MasterAsync();
+            var para = new SP910TurbidityParameter { Min = 0.02f, Max = 1000f, LedNumHigh = 3, SlopeLow = -1.5e-3f, CalLimitHigh = 65535 };
+            para.Rsv[3] = 7.5f;
+            Assert.True(await master.SetTurbidityParameters(para));
+
+            var back = await master.GetTurbiditygParameters();
+
+            Assert.Equal((0.02f, 1000f, (byte)3, -1.5e-3f, (ushort)65535, 7.5f), (back.Min, back.Max, back.LedNumHigh, back.SlopeLow, back.CalLimitHigh, back.Rsv[3]));
+        }
+
+        [Fact]
+        public async Task FluoresceinNameAndRangesRoundTrip()
+        {
+            var master = await MasterAsync();
+            var para = new SP910FluoresceinParameter1 { Name = "FLCN-1".ToCharArray(), Min = 0.5f, Max = 500f, Cs470Mid = 12 };
+            Assert.Equal("success", await master.SetFluoresceinParameters1(para));
+
+            var back = await master.GetFluoresceinParameters1();
+
+            Assert.Equal("FLCN-1", new string(back.Name).TrimEnd('\0'));
+            Assert.Equal((0.5f, 500f, (ushort)12), (back.Min, back.Max, back.Cs470Mid));
+        }
+
+        [Fact]
+        public async Task NoAnswerGivesEachJobsFailureValue()
+        {
+            var master = await MasterAsync();
+            _instrument.Dispose();
+
+            Assert.Null(await master.GetFluoresceinParameters1());
+            Assert.Equal("failed", await master.SetFluoresceinParameters2(new SP910FluoresceinParameter2()));
+            Assert.Equal((ushort)0xffff, await master.DColorGetDefaultMethodNum());
+            Assert.Equal("Failed!", await master.TurbidityAutoCurrent(1));
+            Assert.Equal("failed", await master.GetWorkStatus());
+        }
+
+        [Fact]
+        public async Task SP308DataIsReadInBlocksToItsLastRegister()
+        {
+            _instrument.Dispose();
+            _instrument = new SimulatedInstrument("SP308");
+            var master = await MasterAsync();
+            Assert.True(await master.WritSingleRegister(SP910ModbusRtuMaster.SP308DataStart + SP910ModbusRtuMaster.SP308DataLength - 1, 4242));
+
+            var data = await master.SP308ReadData();
+
+            Assert.Equal(SP910ModbusRtuMaster.SP308DataLength, data.Length);
+            Assert.Equal(4242, data[^1]);
+        }
+    }
+}
