@@ -1,6 +1,11 @@
 using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reactive;
+using System.Reactive.Threading.Tasks;
 using System.Threading.Tasks;
 using Acr.UserDialogs;
+using torsaTix.Core;
 using torsaTix.Modbus;
 using torsaTix.Model;
 using torsaTix.PC.ViewModels;
@@ -9,8 +14,8 @@ using Xunit;
 namespace torsaTix.Tests
 {
     /// <summary>
-    /// The SP910 family's jobs. The user method tab runs here; the SP910 and SP308 factory tabs hold WPF types
-    /// (Visibility), which do not load under the test host, so their jobs go one step below them, through the master.
+    /// The SP910 family's jobs. The user method and SP308 tabs run here; the SP910 factory tab holds WPF types (Visibility),
+    /// which do not load under the test host, so its jobs go one step below it, through the master.
     /// </summary>
     public class SP910FamilyTests : IDisposable
     {
@@ -103,18 +108,35 @@ namespace torsaTix.Tests
             Assert.Equal("failed", await master.GetWorkStatus());
         }
 
+        /// <summary>Runs one of the tab's commands to its end; the SP308 tab is internal to the program, so by name.</summary>
+        private static Task RunAsync(object tab, string command)
+        {
+            var cmd = tab.GetType().GetProperty(command).GetValue(tab);
+            var observable = cmd.GetType().GetMethod("Execute").Invoke(cmd, new object[] { Unit.Default });
+            var toTask = typeof(TaskObservableExtensions).GetMethods().First(m => m.Name == "ToTask" && m.GetParameters().Length == 1);
+            return (Task)toTask.MakeGenericMethod(cmd.GetType().GetGenericArguments()[1]).Invoke(null, new[] { observable });
+        }
+
         [Fact]
-        public async Task SP308DataIsReadInBlocksToItsLastRegister()
+        public async Task SP308TabWritesTheSerialReadsItBackAndMeasuresAllItsData()
         {
             _instrument.Dispose();
             _instrument = new SimulatedInstrument("SP308");
-            var master = await MasterAsync();
+            var tab = await _instrument.CreateTabAsync<ModbusDeviceTabViewModel>();
+            var master = Assert.IsType<SP910ModbusRtuMaster>(tab.ModbusRtuMaster);
             Assert.True(await master.WritSingleRegister(SP910ModbusRtuMaster.SP308DataStart + SP910ModbusRtuMaster.SP308DataLength - 1, 4242));
+            tab.GetType().GetProperty("SysSerial").SetValue(tab, "SP3-0042");
+            tab.GetType().GetProperty("LedNum").SetValue(tab, (ushort)9);
 
-            var data = await master.SP308ReadData();
+            await RunAsync(tab, "SysSetSerialCommand");
+            tab.GetType().GetProperty("SysSerial").SetValue(tab, "");
+            await RunAsync(tab, "SysReadCommand");
+            await RunAsync(tab, "MeasureCommand");
 
-            Assert.Equal(SP910ModbusRtuMaster.SP308DataLength, data.Length);
-            Assert.Equal(4242, data[^1]);
+            Assert.Equal("SP3-0042", tab.GetType().GetProperty("SysSerial").GetValue(tab));
+            Assert.Equal(7, await master.ReadSingleRegister(SP910ModbusRtuMaster.SP308LedRegister));
+            var data = Assert.Single((List<SP308Data>)tab.GetType().GetField("DataList").GetValue(tab));
+            Assert.Equal(4242, data.Data[SP910ModbusRtuMaster.SP308DataLength - 1]);
         }
     }
 }
