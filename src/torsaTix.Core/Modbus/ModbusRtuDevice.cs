@@ -42,6 +42,11 @@ namespace torsaTix.Modbus
                 case ProductId.SP308:
                     master = new SP910ModbusRtuMaster(address, StreamResource);
                     break;
+                case ProductId.PH_ORP:
+                case ProductId.PH_ORP_2:
+                case ProductId.PH_ORP_3:
+                    master = new pH_ORP_ModbusBleMaster(address, StreamResource);
+                    break;
                 case ProductId.SP400:
                 case ProductId.SP400NCA:
                     master = new SP400ModbusRtuMaster(address, StreamResource);
