@@ -38,6 +38,10 @@ namespace torsaTix.Modbus
             ModbusRtuMaster master;
             switch (system.ProductId)
             {
+                case ProductId.SP910:
+                case ProductId.SP308:
+                    master = new SP910ModbusRtuMaster(address, StreamResource);
+                    break;
                 case ProductId.PH_ORP:
                 case ProductId.PH_ORP_2:
                 case ProductId.PH_ORP_3:
