@@ -536,6 +536,19 @@ namespace torsaTix.PC.ViewModels
             }
         }
 
+        private string _deviceName;
+        public string DeviceName
+        {
+            get => _deviceName;
+            set
+            {
+                if (string.Equals(_deviceName, value, StringComparison.Ordinal))
+                    return;
+                _deviceName = value;
+                RaisePropertyChanged(nameof(this.DeviceName));
+            }
+        }
+
         private ushort _dac4mA;
         public ushort DAC4mA
         { get => _dac4mA;

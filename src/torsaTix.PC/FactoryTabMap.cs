@@ -15,6 +15,13 @@ namespace torsaTix.PC
         private static readonly List<(Func<ProductId, bool> IsProduct, Func<ModbusRtuDevice, ProductId, ModbusDeviceTabViewModel> Create)> Tabs =
             new List<(Func<ProductId, bool>, Func<ModbusRtuDevice, ProductId, ModbusDeviceTabViewModel>)>
             {
+                (id => id == ProductId.BTA100, (device, id) => new ViewModels.BTA100FactoryViewModel(device, id)),
+                (id => id == ProductId.BTAX00, (device, id) => new ViewModels.BTAX00FactoryViewModel(device, id)),
+                (id => id.IsBTA400(), (device, id) => new ViewModels.BTAXXXFactoryViewModel(device, id)),
+                (id => id == ProductId.MA_BLE_2 || id == ProductId.PPP4 || id == ProductId.MA_WB, (device, id) => new ViewModels.MaBle2FactoryViewModel(device, id)),
+                (id => id == ProductId.UC50, (device, id) => new ViewModels.UC50FactoryViewModel(device, id)),
+                (id => id == ProductId.ST590, (device, id) => new ViewModels.Probe.ST590FactoryViewModel(device.ModbusRtuMaster, new DevicePageParameter { ProductId = id })),
+                (id => id.IsCorrosion() || id.IsST500xx(), (device, id) => new ViewModels.Probe.Cr200FactoryViewModel(device.ModbusRtuMaster, new DevicePageParameter { ProductId = id })),
             };
 
         public ModbusDeviceTabViewModel CreateFactoryTab(ModbusRtuDevice device, ProductId id)

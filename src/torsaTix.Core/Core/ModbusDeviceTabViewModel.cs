@@ -17,6 +17,15 @@ namespace torsaTix.Core
             ProductId = id;
         }
 
+        /// <summary>A tab driving the given master (the probe tabs).</summary>
+        protected ModbusDeviceTabViewModel(ModbusRtuMaster master, DevicePageParameter param)
+        {
+            _master = master;
+            ProductId = param.ProductId;
+        }
+
+        private readonly ModbusRtuMaster _master;
+
         private string _header;
         public string Header
         {
@@ -26,7 +35,7 @@ namespace torsaTix.Core
 
         public ModbusRtuDevice ModbusRtuDevice { get; }
 
-        public ModbusRtuMaster ModbusRtuMaster => ModbusRtuDevice?.ModbusRtuMaster;
+        public ModbusRtuMaster ModbusRtuMaster => _master ?? ModbusRtuDevice?.ModbusRtuMaster;
 
         public ProductId ProductId { get; }
 

@@ -38,6 +38,31 @@ namespace torsaTix.Modbus
             ModbusRtuMaster master;
             switch (system.ProductId)
             {
+                case ProductId.BTA100:
+                    master = new BTA100ModbusRtuMaster(address, StreamResource);
+                    break;
+                case ProductId.BTAX00:
+                    master = new BTAX00ModbusRtuMaster(address, StreamResource);
+                    break;
+                case ProductId.BTA400:
+                case ProductId.BTA400C:
+                    master = new BTAXXXModbusRtuMaster(address, StreamResource);
+                    break;
+                case ProductId.MA_BLE_2:
+                case ProductId.PPP4:
+                case ProductId.MA_WB:
+                    master = new MaBle2ModbusRtuMaster(address, StreamResource);
+                    break;
+                case ProductId.UC50:
+                    master = new UC50ModbusRtuMaster(address, StreamResource);
+                    break;
+                case ProductId.ST590:
+                case ProductId.CR200:
+                case ProductId.CR300:
+                case ProductId.ST500:
+                case ProductId.ST510:
+                    master = new ProbeModbusMaster(address, StreamResource);
+                    break;
                 default:
                     master = new ModbusRtuMaster(address, StreamResource);
                     break;

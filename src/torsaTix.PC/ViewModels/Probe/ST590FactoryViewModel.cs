@@ -1,4 +1,3 @@
-using MvvmCross.Commands;
 using ReactiveUI;
 using System;
 using System.Threading.Tasks;

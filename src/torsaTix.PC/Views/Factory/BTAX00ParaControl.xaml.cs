@@ -1,0 +1,19 @@
+using System.Windows.Controls;
+using torsaTix.PC.ViewModels;
+
+namespace torsaTix.PC.Views.Factory
+{
+    /// <summary>Online devices of the BTA-X00 tab; choosing one shows the values read for it.</summary>
+    public partial class BTAX00ParaControl : UserControl
+    {
+        public BTAX00ParaControl()
+        {
+            InitializeComponent();
+        }
+
+        private void DeviceIndex_SelectionChanged(object sender, SelectionChangedEventArgs e)
+        {
+            (DataContext as BTAX00FactoryViewModel)?.DeviceSelectionChanged();
+        }
+    }
+}
