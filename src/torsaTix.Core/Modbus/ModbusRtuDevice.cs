@@ -63,6 +63,11 @@ namespace torsaTix.Modbus
                 case ProductId.ST510:
                     master = new ProbeModbusMaster(address, StreamResource);
                     break;
+                case ProductId.PH_ORP:
+                case ProductId.PH_ORP_2:
+                case ProductId.PH_ORP_3:
+                    master = new pH_ORP_ModbusBleMaster(address, StreamResource);
+                    break;
                 case ProductId.SP400:
                 case ProductId.SP400NCA:
                     master = new SP400ModbusRtuMaster(address, StreamResource);
