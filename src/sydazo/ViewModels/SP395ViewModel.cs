@@ -1,4 +1,3 @@
-using MvvmCross.Commands;
 using MvvmCross.Plugin.File;
 using ReactiveUI;
 using System;

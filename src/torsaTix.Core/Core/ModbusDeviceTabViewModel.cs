@@ -28,7 +28,7 @@ namespace torsaTix.Core
 
         public ModbusRtuMaster ModbusRtuMaster => ModbusRtuDevice?.ModbusRtuMaster;
 
-        public ProductId ProductId { get; }
+        public ProductId ProductId { get; set; }
 
         public virtual Task StartTab()
         {

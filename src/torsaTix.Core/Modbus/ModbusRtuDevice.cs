@@ -38,6 +38,11 @@ namespace torsaTix.Modbus
             ModbusRtuMaster master;
             switch (system.ProductId)
             {
+                case ProductId.SP395:
+                case ProductId.SP395T:
+                case ProductId.SP395N:
+                    master = new SP395ModbusRtuMaster(address, StreamResource);
+                    break;
                 default:
                     master = new ModbusRtuMaster(address, StreamResource);
                     break;

@@ -19,5 +19,6 @@ namespace torsaTix.Model
         public ushort CondEndingPointAbsLimitSolution;
         public float[] Rg = new float[4];
         public float[] SampleRX = new float[4];
+        public byte[] Rsv = new byte[4];
     }
 }

@@ -1,8 +1,6 @@
 using System.Windows;
 using System.Windows.Controls;
 using torsaTix.PC.ViewModels;
-using torsaTix.PC.ViewModels.Factory;
-using torsaTix.PC.Views.Dialog;
 
 namespace torsaTix.PC.Views.Factory
 {

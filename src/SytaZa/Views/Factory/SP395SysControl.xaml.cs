@@ -1,7 +1,5 @@
 using System.Windows.Controls;
 using torsaTix.PC.ViewModels;
-using torsaTix.PC.ViewModels.Factory;
-using torsaTix.PC.Views.Dialog;
 
 namespace torsaTix.PC.Views.Factory
 {
