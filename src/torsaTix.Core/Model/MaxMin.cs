@@ -1,9 +1,9 @@
 namespace torsaTix.Model
 {
-    /// <summary>Auto-current window of one channel.</summary>
+    /// <summary>Range of an auto current (a value type: callers fill the elements of a new array).</summary>
     public struct MaxMin
     {
-        public ushort Min;
         public ushort Max;
+        public ushort Min;
     }
 }
