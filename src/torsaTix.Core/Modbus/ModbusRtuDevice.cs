@@ -75,6 +75,11 @@ namespace torsaTix.Modbus
                 case ProductId id when id.IsSP700() || id.IsSP700B():
                     master = new SP700ModbusRtuMaster(address, StreamResource) { macAddress = Address };
                     break;
+                case ProductId.SP395:
+                case ProductId.SP395T:
+                case ProductId.SP395N:
+                    master = new SP395ModbusRtuMaster(address, StreamResource);
+                    break;
                 case ProductId.SP400:
                 case ProductId.SP400NCA:
                     master = new SP400ModbusRtuMaster(address, StreamResource);
