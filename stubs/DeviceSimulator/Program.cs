@@ -12,6 +12,7 @@ namespace DeviceSimulator
             string serial = "00000001";
             string version = "v1.0";
             string serialPort = null;
+            string rn4020Port = null;
             int port = 5020;
 
             for (int i = 0; i < args.Length; i += 2)
@@ -24,8 +25,9 @@ namespace DeviceSimulator
                     case "--version": version = value; break;
                     case "--port": port = int.Parse(value); break;
                     case "--serial-port": serialPort = value; break;
+                    case "--rn4020-port": rn4020Port = value; break;
                     default:
-                        Console.Error.WriteLine("usage: DeviceSimulator [--product NAME] [--serial SN] [--version V] [--port PORT] [--serial-port PATH]");
+                        Console.Error.WriteLine("usage: DeviceSimulator [--product NAME] [--serial SN] [--version V] [--port PORT] [--serial-port PATH] [--rn4020-port PATH]");
                         return 2;
                 }
             }
@@ -36,6 +38,11 @@ namespace DeviceSimulator
                 if (serialPort != null)
                 {
                     simulator.StartSerial(serialPort);
+                }
+
+                if (rn4020Port != null)
+                {
+                    simulator.StartSerial(rn4020Port, true);
                 }
 
                 Console.WriteLine($"{product} {serial} {version}: Modbus RTU on 127.0.0.1:{port}" + (serialPort != null ? $" and {serialPort}" : ""));

@@ -18,6 +18,9 @@ namespace DeviceSimulator
     /// </summary>
     public sealed class Simulator : IDisposable
     {
+        /// <summary>The BLE address the simulated RN4020 dongle finds the instrument at.</summary>
+        public const string BleMacAddress = "001EC0000042";
+
         private readonly ushort[] _registers = new ushort[65536];
         private readonly CancellationTokenSource _stop = new CancellationTokenSource();
         private TcpListener _listener;
@@ -32,7 +35,10 @@ namespace DeviceSimulator
             IdentityBlock.SetText(_registers, start + IdentityBlock.HardVersion, IdentityBlock.VersionLength, version);
             IdentityBlock.SetText(_registers, start + IdentityBlock.FwVersion, IdentityBlock.VersionLength, version);
             IdentityBlock.SetText(_registers, start + IdentityBlock.DeviceName, IdentityBlock.DeviceNameLength, id.ToString());
+            _name = id.ToString();
         }
+
+        private readonly string _name;
 
         /// <summary>Listens on 127.0.0.1:port (0 for a free port); gives the port.</summary>
         public int Start(int port)
@@ -43,12 +49,49 @@ namespace DeviceSimulator
             return ((IPEndPoint)_listener.LocalEndpoint).Port;
         }
 
-        /// <summary>Answers on a serial device too (9600 8N1).</summary>
-        public void StartSerial(string path)
+        /// <summary>Answers on a serial device too (9600 8N1); behind an RN4020 BLE dongle when rn4020 is set.</summary>
+        public void StartSerial(string path, bool rn4020 = false)
         {
             _serialPort = new System.IO.Ports.SerialPort(path, 9600);
             _serialPort.Open();
-            _ = Task.Run(() => ServeAsync(_serialPort.BaseStream));
+            _ = Task.Run(() => rn4020 ? ServeDongleAsync(_serialPort.BaseStream) : ServeAsync(_serialPort.BaseStream));
+        }
+
+        /// <summary>
+        /// Plain answers of an RN4020 dongle to its ASCII commands (lines ending CR LF): a scan finds this instrument,
+        /// connecting to it works; "I" (MLDP) makes the link transparent, and Modbus RTU is served from then on.
+        /// </summary>
+        private async Task ServeDongleAsync(Stream stream)
+        {
+            var reader = new StreamReader(stream, System.Text.Encoding.ASCII);
+            string line;
+            try
+            {
+                while ((line = (await reader.ReadLineAsync(_stop.Token))?.Trim()) != null)
+                {
+                    string answer = line switch
+                    {
+                        "V" => "RN4020 V1.33.5 (simulator)",
+                        "SF,1" or "X" or "K" => "AOK",
+                        "R,1" => "Reboot\r\nCMD",
+                        "F" => $"AOK\r\n{BleMacAddress},0,{_name},-40",
+                        "I" => "MLDP",
+                        _ when line.StartsWith("SR,") || line.StartsWith("SS,") => "AOK",
+                        _ when line == "E,0," + BleMacAddress => "AOK\r\nConnected",
+                        _ => "ERR",
+                    };
+                    var bytes = System.Text.Encoding.ASCII.GetBytes(answer + "\r\n");
+                    await stream.WriteAsync(bytes, 0, bytes.Length, _stop.Token);
+                    if (line == "I")
+                    {
+                        await ServeAsync(stream);
+                        return;
+                    }
+                }
+            }
+            catch (Exception e) when (e is OperationCanceledException || e is IOException || e is ObjectDisposedException)
+            {
+            }
         }
 
         public void Dispose()

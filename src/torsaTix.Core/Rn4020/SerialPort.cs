@@ -13,9 +13,9 @@ namespace torsaTix.Rn4020
 
         private readonly System.IO.Ports.SerialPort _port;
 
-        public SerialPort(string portName, int baudRate)
+        public SerialPort(string portName, int baudRate, System.IO.Ports.Parity parity = System.IO.Ports.Parity.None)
         {
-            _port = new System.IO.Ports.SerialPort(portName, baudRate);
+            _port = new System.IO.Ports.SerialPort(portName, baudRate, parity);
         }
 
         /// <summary>Send byte by byte: set for the instruments whose BLE module drops fast bytes (BOX5-, pH/ORP_).</summary>

@@ -1,0 +1,34 @@
+using System;
+using MvvmCross.ViewModels;
+using torsaTix.Mldp;
+using torsaTix.Model;
+using torsaTix.Shared;
+
+namespace torsaTix.Core.ViewModels
+{
+    /// <summary>One entry of the device list: who the instrument is and how it is reached.</summary>
+    public class ItemViewModel : MvxViewModel
+    {
+        private MldpStatus _status;
+
+        public ProductId ProductId { get; set; }
+
+        public string SerialNumber { get; set; }
+
+        public string HardVersion { get; set; }
+
+        public string FwVersion { get; set; }
+
+        public Guid DeviceGuid { get; set; }
+
+        public string MacAddress { get; set; }
+
+        public DeviceSource Source { get; set; }
+
+        public MldpStatus Status
+        {
+            get => _status;
+            set => SetProperty(ref _status, value);
+        }
+    }
+}

@@ -1,0 +1,14 @@
+using torsaTix.Modbus;
+using torsaTix.Model;
+
+namespace torsaTix.Core.ViewModels
+{
+    /// <summary>Device list entry of a level sensor.</summary>
+    public class LevelItemViewModel : DeviceItemViewModel
+    {
+        public LevelItemViewModel(SystemParam system, ModbusRtuDevice device, bool isBootMode)
+            : base(system, device, isBootMode)
+        {
+        }
+    }
+}
