@@ -1,6 +1,9 @@
+using Acr.UserDialogs;
 using MvvmCross.IoC;
 using MvvmCross.Platforms.Wpf.Core;
 using torsaTix.Core.DevicePageFactory;
+using torsaTix.Core.Services;
+using torsaTix.PC.WpfUserDialog;
 
 namespace torsaTix.PC
 {
@@ -12,6 +15,8 @@ namespace torsaTix.PC
         protected override void InitializeLastChance(IMvxIoCProvider iocProvider)
         {
             iocProvider.RegisterSingleton<IFactoryTabMap>(new FactoryTabMap());
+            iocProvider.RegisterSingleton<IUserDialogs>(new WpfUserDialogs());
+            iocProvider.RegisterSingleton<IBleDeviceService>(new BleDeviceService());
         }
     }
 }

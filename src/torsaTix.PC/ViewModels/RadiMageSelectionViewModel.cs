@@ -94,7 +94,7 @@ namespace torsaTix.PC.ViewModels
         }
         public async Task ConnectBle()
         {
-            var dialog = Locator.CurrentMutable.GetService<IDialogService>();
+            var dialog = Locator.Current.GetService<IDialogService>();
             //判断蓝牙是否可用
             if (!IsBluetoothEnable())
             {

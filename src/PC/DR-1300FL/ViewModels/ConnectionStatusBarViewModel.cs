@@ -11,6 +11,7 @@ using System.Linq;
 using System.Threading.Tasks;
 using System.Windows;
 using torsaTix.PC.Helpers;
+using torsaTix.Modbus;
 using torsaTix.PC.Messages;
 using torsaTix.PC.WpfUserDialog;
 using torsaTix.Rn4020;
@@ -96,7 +97,7 @@ namespace torsaTix.PC.ViewModels
 
         public async Task ConfigureBle()
         {
-            IDialogService dialogServide = Locator.CurrentMutable.GetService<IDialogService>();
+            IDialogService dialogServide = Locator.Current.GetService<IDialogService>();
           
 
             if (_rn4020Adapter != null)
@@ -207,7 +208,7 @@ namespace torsaTix.PC.ViewModels
 
         public int ConfigBleAdapter()
         {
-            IDialogService dialogServide = Locator.CurrentMutable.GetService<IDialogService>();
+            IDialogService dialogServide = Locator.Current.GetService<IDialogService>();
 
             if (_rn4020Adapter != null)
             {
@@ -251,7 +252,7 @@ namespace torsaTix.PC.ViewModels
                 return;
             }
 
-            IDialogService dialogServide = Locator.CurrentMutable.GetService<IDialogService>();
+            IDialogService dialogServide = Locator.Current.GetService<IDialogService>();
             if (_rn4020Adapter != null)
             {
                 _rn4020Adapter.Close();
