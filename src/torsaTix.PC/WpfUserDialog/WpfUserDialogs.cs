@@ -45,7 +45,7 @@ namespace torsaTix.PC.WpfUserDialog
         }
 
         /// <summary>Shows message as an error that closes itself after timeoutMillis.</summary>
-        public virtual void ShowError(string message, int timeoutMillis)
+        public void ShowError(string message, int timeoutMillis)
         {
             Application.Current.Dispatcher.Invoke(() =>
             {
