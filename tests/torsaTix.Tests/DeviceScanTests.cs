@@ -88,6 +88,19 @@ namespace torsaTix.Tests
         }
 
         [Fact]
+        public async Task DisconnectAllDropsTheItemsAndTheirLinks()
+        {
+            using var instrument = new SimulatedInstrument("LS202");
+            await _scan.ConnectRtuDevice(instrument.Device.Guid, instrument.Device, null, 0, ProductId.UNKNOWN, DeviceSource.Wifi);
+
+            _scan.Disconnect();
+            await Until(() => _scan.Devices.Count == 0);
+
+            Assert.Empty(_scan.Devices);
+            Assert.Empty(Mvx.Resolve<IBleDeviceService>().BleModbuses);
+        }
+
+        [Fact]
         public async Task ConnectWithoutAnswerListsNothing()
         {
             var device = new SerialModbusRtuDevice(false, null, "COM9", Guid.NewGuid(), false);
