@@ -20,8 +20,6 @@ namespace torsaTix.PC.ViewModels
             set => SetProperty(ref _deviceSsid, value);
         }
 
-        public bool NoWifiAvailable => _wifiScan.NoWifiAvailable;
-
         public ReactiveCommand ScanCommand { get; }
     }
 }

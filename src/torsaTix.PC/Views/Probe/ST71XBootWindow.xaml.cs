@@ -9,11 +9,8 @@ namespace torsaTix.PC.Views.Probe
         public ST71XBootWindow(ModbusRtuDevice device)
         {
             InitializeComponent();
-            Device = device;
             DeviceName.Text = device.Name;
         }
-
-        public ModbusRtuDevice Device { get; }
 
         private void Ok_Click(object sender, RoutedEventArgs e)
         {
