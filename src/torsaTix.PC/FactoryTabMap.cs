@@ -27,6 +27,7 @@ namespace torsaTix.PC
                 (id => id == ProductId.MA_BLE_2 || id == ProductId.PPP4 || id == ProductId.MA_WB, (device, id) => new ViewModels.MaBle2FactoryViewModel(device, id)),
                 (id => id == ProductId.UC50, (device, id) => new ViewModels.UC50FactoryViewModel(device, id)),
                 (id => id == ProductId.ST590, (device, id) => new ViewModels.Probe.ST590FactoryViewModel(device.ModbusRtuMaster, new DevicePageParameter { ProductId = id })),
+                (id => id.IsSp395(), (device, id) => new ViewModels.SP395FactoryViewModel(device, id)),
                 (id => id.IsCorrosion() || id.IsST500xx(), (device, id) => new ViewModels.Probe.Cr200FactoryViewModel(device.ModbusRtuMaster, new DevicePageParameter { ProductId = id })),
             };
 

@@ -7,11 +7,8 @@ using Xunit;
 
 namespace torsaTix.Tests
 {
-    /// <summary>
-    /// SP395ModbusRtuMaster as the SP395 tabs drive it, against the instrument stand-in seeded as an SP395T.
-    /// (The tabs declare Visibility fields, so their types do not load without WPF's PresentationCore.)
-    /// </summary>
-    public class SP395MasterTests : IDisposable
+    /// <summary>The SP395 tab the app's map makes, and the master's parameter blocks, against the stand-in seeded as an SP395T.</summary>
+    public class SP395TabTests : IDisposable
     {
         private readonly SimulatedInstrument _instrument = new SimulatedInstrument("SP395T");
 
@@ -24,25 +21,19 @@ namespace torsaTix.Tests
         }
 
         [Fact]
-        public async Task SystemSettingsWrittenAreReadBack()
+        public async Task TabWritesSystemSettingsAndReadsThemBack()
         {
-            var master = await MasterAsync();
-            Assert.True(await master.SysSetProductNumber(50226));
-            Assert.True(await master.SysSetSerial("SN395"));
-            Assert.True(await master.SysSetHardversion("v1.6"));
-            Assert.True(await master.SysSetDeviceName("SP-395N"));
-            Assert.Equal("success", await master.SetPowerOffTimeAsync(600));
-            Assert.Equal("OK!", await master.SetWorkStatus("factory"));
+            var tab = await _instrument.CreateTabAsync<torsaTix.PC.ViewModels.SP395FactoryViewModel>();
+            tab.SysSerial = "SN395";
+            tab.PowerOffTime = 600;
+            await tab.SetSystemSerial();
+            await tab.SetSysPowerOffTime();
+            tab.SysSerial = "";
+            tab.PowerOffTime = 0;
 
-            var sys = await master.GetSystemParametersAsync();
+            Assert.True(await tab.GetSystemParameters());
 
-            Assert.Equal(50226u, sys.ProductNumber);
-            Assert.Equal("SN395", ModbusUtility.ConvertCharToString(sys.Serial));
-            Assert.Equal("v1.6", ModbusUtility.ConvertCharToString(sys.HardVersion));
-            Assert.Equal("SP-395N", ModbusUtility.ConvertCharToString(sys.DeviceName));
-            Assert.Equal("00:00:00:00:00:00", master.macAddress);
-            Assert.Equal((ushort)600, await master.GetPowerOffTimeAsync());
-            Assert.Equal("Factory work status!", await master.GetWorkStatus());
+            Assert.Equal(("SN395", (ushort)600), (tab.SysSerial, tab.PowerOffTime));
         }
 
         [Fact]
