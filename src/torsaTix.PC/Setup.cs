@@ -1,6 +1,8 @@
 using Acr.UserDialogs;
 using MvvmCross.IoC;
 using MvvmCross.Platforms.Wpf.Core;
+using MvvmDialogs;
+using Splat;
 using torsaTix.Core.DevicePageFactory;
 using torsaTix.Core.Services;
 using torsaTix.PC.WpfUserDialog;
@@ -17,6 +19,7 @@ namespace torsaTix.PC
             iocProvider.RegisterSingleton<IFactoryTabMap>(new FactoryTabMap());
             iocProvider.RegisterSingleton<IUserDialogs>(new WpfUserDialogs());
             iocProvider.RegisterSingleton<IBleDeviceService>(new BleDeviceService());
+            Locator.CurrentMutable.RegisterConstant(new DialogService(), typeof(IDialogService));
         }
     }
 }
