@@ -17,6 +17,8 @@ namespace torsaTix.PC
         private static readonly List<(Func<ProductId, bool> IsProduct, Func<ModbusRtuDevice, ProductId, ModbusDeviceTabViewModel> Create)> Tabs =
             new List<(Func<ProductId, bool>, Func<ModbusRtuDevice, ProductId, ModbusDeviceTabViewModel>)>
             {
+                (id => id == ProductId.LS202 || id == ProductId.LS200, (device, id) => new LevelSensorFactoryViewModel(device, id)),
+                (id => id.IsLSP100Series() || id.IsLSP101Series(), (device, id) => new PressLevelSensorFactoryViewModel(device, id)),
             };
 
         public ModbusDeviceTabViewModel CreateFactoryTab(ModbusRtuDevice device, ProductId id)

@@ -50,6 +50,9 @@ namespace torsaTix.Modbus
                 case ProductId.SP360:
                     master = new SP360ModbusRtuMaster(address, StreamResource);
                     break;
+                case ProductId id when id.IsLevelSensor():
+                    master = new LevelModbusBleMaster(address, StreamResource);
+                    break;
                 default:
                     master = new ModbusRtuMaster(address, StreamResource);
                     break;

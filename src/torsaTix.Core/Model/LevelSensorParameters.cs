@@ -23,5 +23,15 @@ namespace torsaTix.Model
         public ushort MeasurePeriod;
         public float SectionalArea;
         public ushort VGAGAIN;
+        public uint MeasureResult;
+        public byte IsBTLEOpen;
+        public byte BTLEWorkMode;
+        public byte IsTurnOffWhenFailed;
+        public byte rsv;
+        public ushort UnitFlag;
+        public float DisWithUnit;
+
+        /// <summary>The BLE work mode as shown.</summary>
+        public string GetBTLEWorkMode() => "Mode " + BTLEWorkMode;
     }
 }

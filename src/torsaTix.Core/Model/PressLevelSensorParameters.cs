@@ -17,5 +17,10 @@ namespace torsaTix.Model
         public float SectionalArea;
         public float Temperature;
         public ushort UnitFlag;
+        public ushort ScreenOffTime;
+        public ushort PowerOffTime;
+
+        /// <summary>The BLE work mode as shown.</summary>
+        public string GetBTLEWorkMode() => "Mode " + BTLEWorkMode;
     }
 }

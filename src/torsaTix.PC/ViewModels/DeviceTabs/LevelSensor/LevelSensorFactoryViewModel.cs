@@ -9,12 +9,8 @@ using System.Text;
 using System.Threading.Tasks;
 using System.Windows;
 using System.Windows.Controls;
-using torsaTix.Core.Contracts;
-using torsaTix.Core.Helpers;
 using torsaTix.Model;
 using torsaTix.Modbus;
-using torsaTix.PC.Dialogs.SerialPort;
-using protocol = torsaTix.Modbus.ModbusRtuProtocolCommand;
 using SimpleWifi;
 using Splat;
 
