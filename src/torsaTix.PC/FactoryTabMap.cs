@@ -19,6 +19,17 @@ namespace torsaTix.PC
             {
                 (id => id == ProductId.LS202 || id == ProductId.LS200, (device, id) => new LevelSensorFactoryViewModel(device, id)),
                 (id => id.IsLSP100Series() || id.IsLSP101Series(), (device, id) => new PressLevelSensorFactoryViewModel(device, id)),
+                (id => id.IsSP710(), (device, id) => new ViewModels.SP710FactoryViewModel(device, id)),
+                (id => id.IsSP700() || id.IsSP700B(), (device, id) => new ViewModels.Sp700FactoryViewModel(device, id)),
+                (id => id == ProductId.SP910, (device, id) => new ViewModels.SP910FactoryViewModel(device, id)),
+                (id => id == ProductId.SP308, (device, id) => new ViewModels.SP308FactoryViewModel(device, id)),
+                (id => id == ProductId.BTA100, (device, id) => new ViewModels.BTA100FactoryViewModel(device, id)),
+                (id => id == ProductId.BTAX00, (device, id) => new ViewModels.BTAX00FactoryViewModel(device, id)),
+                (id => id.IsBTA400(), (device, id) => new ViewModels.BTAXXXFactoryViewModel(device, id)),
+                (id => id == ProductId.MA_BLE_2 || id == ProductId.PPP4 || id == ProductId.MA_WB, (device, id) => new ViewModels.MaBle2FactoryViewModel(device, id)),
+                (id => id == ProductId.UC50, (device, id) => new ViewModels.UC50FactoryViewModel(device, id)),
+                (id => id == ProductId.ST590, (device, id) => new ViewModels.Probe.ST590FactoryViewModel(device.ModbusRtuMaster, new DevicePageParameter { ProductId = id })),
+                (id => id.IsCorrosion() || id.IsST500xx(), (device, id) => new ViewModels.Probe.Cr200FactoryViewModel(device.ModbusRtuMaster, new DevicePageParameter { ProductId = id })),
             };
 
         public ModbusDeviceTabViewModel CreateFactoryTab(ModbusRtuDevice device, ProductId id)

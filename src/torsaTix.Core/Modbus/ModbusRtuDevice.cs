@@ -38,10 +38,47 @@ namespace torsaTix.Modbus
             ModbusRtuMaster master;
             switch (system.ProductId)
             {
+                case ProductId.SP910:
+                case ProductId.SP308:
+                    master = new SP910ModbusRtuMaster(address, StreamResource);
+                    break;
+                case ProductId.BTA100:
+                    master = new BTA100ModbusRtuMaster(address, StreamResource);
+                    break;
+                case ProductId.BTAX00:
+                    master = new BTAX00ModbusRtuMaster(address, StreamResource);
+                    break;
+                case ProductId.BTA400:
+                case ProductId.BTA400C:
+                    master = new BTAXXXModbusRtuMaster(address, StreamResource);
+                    break;
+                case ProductId.MA_BLE_2:
+                case ProductId.PPP4:
+                case ProductId.MA_WB:
+                    master = new MaBle2ModbusRtuMaster(address, StreamResource);
+                    break;
+                case ProductId.UC50:
+                    master = new UC50ModbusRtuMaster(address, StreamResource);
+                    break;
+                case ProductId.ST590:
+                case ProductId.CR200:
+                case ProductId.CR300:
+                case ProductId.ST500:
+                case ProductId.ST510:
+                    master = new ProbeModbusMaster(address, StreamResource);
+                    break;
                 case ProductId.PH_ORP:
                 case ProductId.PH_ORP_2:
                 case ProductId.PH_ORP_3:
                     master = new pH_ORP_ModbusBleMaster(address, StreamResource);
+                    break;
+                case ProductId id when id.IsSP700() || id.IsSP700B():
+                    master = new SP700ModbusRtuMaster(address, StreamResource) { macAddress = Address };
+                    break;
+                case ProductId.SP395:
+                case ProductId.SP395T:
+                case ProductId.SP395N:
+                    master = new SP395ModbusRtuMaster(address, StreamResource);
                     break;
                 case ProductId.SP400:
                 case ProductId.SP400NCA:
