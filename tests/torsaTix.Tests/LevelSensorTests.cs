@@ -3,9 +3,14 @@ using System.Reactive;
 using System.Reactive.Linq;
 using System.Threading.Tasks;
 using Modbus.Utility;
+using MvvmCross;
+using MvvmCross.Plugin.Messenger;
 using ReactiveUI;
+using torsaTix.Core;
+using torsaTix.Core.DevicePageFactory;
 using torsaTix.Modbus;
 using torsaTix.Model;
+using torsaTix.PC;
 using torsaTix.PC.ViewModels;
 using Xunit;
 
@@ -162,39 +167,58 @@ namespace torsaTix.Tests
             Assert.EndsWith("Read sensor parameters failed!", tab.Message);
         }
 
-        // The pressure level tab holds WPF Visibility fields, so it does not load under the test host: its master paths are tested.
         [Fact]
         public async Task PressParametersWrittenAreReadBack()
         {
             using var instrument = new SimulatedInstrument("LSP100");
-            await instrument.IdentifyAsync();
-            var master = (LevelModbusBleMaster)instrument.Device.ModbusRtuMaster;
+            var tab = await instrument.CreateTabAsync<PressLevelSensorFactoryViewModel>();
+            tab.Height = 3.25f;
+            tab.Density = 1.02f;
+            tab.LogPeriod = 15;
+            tab.UnitFlagIndex = 2;
+            await Run(tab.WriteCommand);
+            tab.Height = 0;
+            tab.UnitFlagIndex = 0;
 
-            Assert.True(await master.SetPressParameters(new PressLevelSensorParameters { Height = 3.25f, Density = 1.02f, LogPeriod = 15, PowerOffTime = 900 }));
-            Assert.True(await master.PressSetUnitFlag(0x12));
-            var read = await master.GetPressParameters();
+            await Run(tab.ReadCommand);
 
-            Assert.Equal(new object[] { 3.25f, 1.02f, (ushort)15, (ushort)900, (ushort)0x12 }, new object[] { read.Height, read.Density, read.LogPeriod, read.PowerOffTime, read.UnitFlag });
+            Assert.Equal(new object[] { 3.25f, 1.02f, (ushort)15, 2 }, new object[] { tab.Height, tab.Density, tab.LogPeriod, tab.UnitFlagIndex });
         }
 
         [Fact]
-        public async Task PressLogIsReadFromTheSelectedRecordAndCleared()
+        public async Task PressLogIsReadNewestFirstAndCleared()
         {
+            Mvx.IoCProvider.RegisterSingleton<IMvxMessenger>(new MvxMessengerHub());
             using var instrument = new SimulatedInstrument("LSP100");
-            await instrument.IdentifyAsync();
-            var log = new CorrosionLevelDatalogMaster(instrument.Device.ModbusRtuMaster, ProductId.LSP100);
+            var tab = await instrument.CreateTabAsync<PressLevelSensorFactoryViewModel>();
             var master = instrument.Device.ModbusRtuMaster;
             await master.WriteMultipleRegistersAsync(CorrosionLevelDatalogMaster.LevelLogInfoStart, new ushort[] { 2, 0, 8 });
             var level = Floats(1.5f);
             await master.WriteMultipleRegistersAsync(CorrosionLevelDatalogMaster.LevelLogDataStart, new ushort[] { 2, 0, 3600, 0, level[0], level[1], 37, 0, 1, 0, 0, 0, 0, 0, 36, 0 });
 
-            var info = await log.ReadLevelLogInfor();
-            var records = await log.ReadLevelLogs(2, 2, info.ItemLength, info.Count);
+            await Run(tab.ReadDatalogInfoCommand);
+            await Run(tab.ReadAllLogCommand);
+            await tab.ClearAllDatalog();
 
-            Assert.Equal(new object[] { 2u, 3600u, 1.5f, (ushort)37, 1u }, new object[] { records[0].Index, records[0].TimeStamp, records[0].Level, records[0].Battery10, records[1].Index });
+            Assert.Equal(new uint[] { 2, 1 }, new[] { tab.FileLogRecordList[0].Index, tab.FileLogRecordList[1].Index });
+            Assert.Equal(new[] { 1.5f, 3.7f }, new[] { tab.FileLogRecordList[0].Level, tab.FileLogRecordList[0].Battery });
+            Assert.Equal("01/01/1970 01:00", tab.FileLogRecordList[0].Time);
             Assert.Equal(new ushort[] { 2, 0, 2 }, await master.ReadHoldingRegistersAsync(CorrosionLevelDatalogMaster.LevelLogSelectStart, 3));
-            Assert.True(await log.ClearDatalog());
-            Assert.Equal(ModbusRtuMaster.DatalogClearCode, (await master.ReadHoldingRegistersAsync(ModbusRtuMaster.DatalogCommand, 1))[0]);
+            Assert.Equal(0, tab.DatalogNums);
+        }
+
+        [Fact]
+        public async Task LevelPageHoldsTheSystemTabAndTheFactoryTab()
+        {
+            Mvx.IoCProvider.RegisterSingleton<IFactoryTabMap>(new FactoryTabMap());
+            using var instrument = new SimulatedInstrument("LSP101");
+            var system = await instrument.IdentifyAsync();
+            var page = new PC.ViewModels.LevelPageViewModel();
+
+            await page.ExplicitPrepareAsync(instrument.Device, new DevicePageParameter { ProductId = system.ProductId, SerialNum = system.SerialNumber });
+
+            Assert.IsType<SpXXXBootViewModel>(page.DevicePageItems[0]);
+            Assert.IsType<PressLevelSensorFactoryViewModel>(page.DevicePageItems[1]);
         }
 
         [Fact]

@@ -1,11 +1,6 @@
-using CSerial;
 using torsaTix.Core;
-using torsaTix.Core.Modbus.Tcp;
-using torsaTix.Core.ViewModels.SP930;
 using torsaTix.Mldp;
 using torsaTix.Modbus;
-using torsaTix.PC.ActionViewModels;
-using torsaTix.PC.SmsEditor;
 using torsaTix.Rn4020;
 
 namespace torsaTix.PC.ViewModels
