@@ -1,4 +1,6 @@
+using System.Windows;
 using System.Windows.Controls;
+using torsaTix.PC.ViewModels;
 
 namespace torsaTix.PC.Views.Factory
 {
@@ -9,5 +11,7 @@ namespace torsaTix.PC.Views.Factory
         {
             InitializeComponent();
         }
+
+        private void OnLoaded(object sender, RoutedEventArgs e) => (DataContext as LevelSensorFactoryViewModel)?.OnLoaded();
     }
 }
