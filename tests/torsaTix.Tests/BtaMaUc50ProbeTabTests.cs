@@ -1,5 +1,4 @@
 using System;
-using System.Reactive.Threading.Tasks;
 using System.Threading.Tasks;
 using torsaTix.Core;
 using torsaTix.Modbus;
@@ -12,13 +11,7 @@ namespace torsaTix.Tests
     /// <summary>The BTA, MA-BLE-2, UC50 and probe tabs as the app's FactoryTabMap makes them, driven by their commands.</summary>
     public class BtaMaUc50ProbeTabTests
     {
-        /// <summary>Executes the tab's command (internal tabs too) and waits for it.</summary>
-        private static Task Run(object tab, string command, object parameter = null)
-        {
-            var cmd = tab.GetType().GetProperty(command).GetValue(tab);
-            object run = cmd.GetType().GetMethod("Execute").Invoke(cmd, new[] { parameter });
-            return (Task)TaskObservableExtensions.ToTask((dynamic)run);
-        }
+        private static Task Run(object tab, string command, object parameter = null) => SimulatedInstrument.Run(tab, command, parameter);
 
         private static object Get(object tab, string name) => tab.GetType().GetProperty(name).GetValue(tab);
 

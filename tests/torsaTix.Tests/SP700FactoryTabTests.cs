@@ -8,10 +8,7 @@ using Xunit;
 
 namespace torsaTix.Tests
 {
-    /// <summary>
-    /// The SP700 family's jobs through the master the device gets. The SP700 factory tab itself holds WPF types
-    /// (Visibility), which do not load under the test host here, so these go one step below it.
-    /// </summary>
+    /// <summary>The SP710 tab the app's map makes, and the SP700 family's parameter blocks through the master the device gets.</summary>
     public class SP700FactoryTabTests : IDisposable
     {
         private readonly SimulatedInstrument _instrument = new SimulatedInstrument("SP700");
@@ -25,18 +22,23 @@ namespace torsaTix.Tests
         }
 
         [Fact]
-        public async Task SystemWritesAreReadBack()
+        public async Task Sp710TabWritesSerialAndPowerOffTimeAndReadsThemBack()
         {
-            var master = await MasterAsync();
-            Assert.True(await master.SysSetSerial("SP7-0042"));
-            Assert.True(await master.SysSetDeviceName("Boiler 3"));
-            Assert.True(await master.SysSetProductNumber(50302));
+            using var sp710 = new SimulatedInstrument("SP710");
+            dynamic tab = new Tab(await sp710.CreateTabAsync<torsaTix.Core.ModbusDeviceTabViewModel>());
+            tab.SysSerial = "SP7-0042";
+            tab.PowerOffTime = (ushort)600;
+            tab.SysHardVersion = "v1.5";
+            await tab.Run("SysSetSerialCommand");
+            await tab.Run("SysSetHardVersionCommand");
+            await tab.Run("SetPowerOffTimeCommand");
+            tab.SysSerial = "";
+            tab.PowerOffTime = (ushort)0;
 
-            var para = await master.GetSystemParametersAsync();
+            await tab.Run("SysReadCommand");
 
-            Assert.Equal("SP7-0042", new string(para.Serial).TrimEnd('\0'));
-            Assert.Equal("Boiler 3", para.SDeviceName);
-            Assert.Equal(50302u, para.ProductNumber);
+            Assert.Equal("SP7-0042", (string)tab.SysSerial);
+            Assert.Equal((ushort)600, (ushort)tab.PowerOffTime);
         }
 
         [Fact]

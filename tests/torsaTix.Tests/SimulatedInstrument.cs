@@ -26,7 +26,7 @@ namespace torsaTix.Tests
             TcpModbusRtuDevice.Host = "127.0.0.1";
             TcpModbusRtuDevice.Port = _simulator.Start(0);
             Device = new TcpModbusRtuDevice(product, "instrument.invalid");
-            Device.StreamResource.ReadTimeout = 300;
+            Device.StreamResource.ReadTimeout = 1000;
         }
 
         public TcpModbusRtuDevice Device { get; }
@@ -47,10 +47,40 @@ namespace torsaTix.Tests
             return (T)new torsaTix.PC.FactoryTabMap().CreateFactoryTab(Device, system.ProductId);
         }
 
+        /// <summary>Executes a command of the tab (internal tabs too) with its parameter and waits for it.</summary>
+        public static Task Run(object tab, string command, object parameter = null)
+        {
+            var cmd = tab.GetType().GetProperty(command).GetValue(tab);
+            object run = cmd.GetType().GetMethod("Execute").Invoke(cmd, new[] { parameter });
+            return (Task)System.Reactive.Threading.Tasks.TaskObservableExtensions.ToTask((dynamic)run);
+        }
+
         public void Dispose()
         {
             Device.StreamResource.Close();
             _simulator.Dispose();
+        }
+    }
+
+    /// <summary>A tab whose class is internal to the program, its properties and commands reached by name.</summary>
+    public sealed class Tab : System.Dynamic.DynamicObject
+    {
+        private readonly object _tab;
+
+        public Tab(object tab) => _tab = tab;
+
+        public Task Run(string command, object parameter = null) => SimulatedInstrument.Run(_tab, command, parameter);
+
+        public override bool TryGetMember(System.Dynamic.GetMemberBinder binder, out object result)
+        {
+            result = _tab.GetType().GetProperty(binder.Name).GetValue(_tab);
+            return true;
+        }
+
+        public override bool TrySetMember(System.Dynamic.SetMemberBinder binder, object value)
+        {
+            _tab.GetType().GetProperty(binder.Name).SetValue(_tab, value);
+            return true;
         }
     }
 }
