@@ -87,6 +87,14 @@ namespace torsaTix.Modbus
                 case ProductId.SP360:
                     master = new SP360ModbusRtuMaster(address, StreamResource);
                     break;
+                case ProductId.SP800:
+                case ProductId.SP1900:
+                    master = new SP800ModbusRtuMaster(address, StreamResource);
+                    break;
+                case ProductId.SP910OIL:
+                case ProductId.DR1300_FL:
+                    master = new SP910OILModbusRtuMaster(address, StreamResource);
+                    break;
                 default:
                     master = new ModbusRtuMaster(address, StreamResource);
                     break;

@@ -74,15 +74,15 @@ namespace torsaTix.Modbus
         public string macAddress { get; set; }
 
         // ---- commands ----
-        private Task<bool> Command(ushort code) => WriteSingleRegisterAsync(CommandRegister, code);
+        protected Task<bool> Command(ushort code) => WriteSingleRegisterAsync(CommandRegister, code);
 
-        private async Task<ushort[]> CommandResult(ushort code, ushort count = ResultLength) =>
+        protected async Task<ushort[]> CommandResult(ushort code, ushort count = ResultLength) =>
             await Command(code) ? await ReadHoldingRegistersAsync(ResultStart, count) : null;
 
         private async Task<bool> CommandValue(ushort code, float value) =>
             await WriteMultipleRegistersAsync(ValueRegister, new Writer().F(value).ToArray()) && await Command(code);
 
-        private async Task<ushort[]> SelectResult(ushort code, int selection, ushort count) =>
+        protected async Task<ushort[]> SelectResult(ushort code, int selection, ushort count) =>
             await WriteSingleRegisterAsync(SelectRegister, (ushort)selection) ? await CommandResult(code, count) : null;
 
         private async Task<string> AutoCurrent(ushort code, int selection)
@@ -91,13 +91,13 @@ namespace torsaTix.Modbus
             return result != null && result[0] == 0 ? "Success!" : "Failed!";
         }
 
-        private async Task<T> Read<T>(ushort start, int length, Func<Reader, T> decode) where T : class
+        protected async Task<T> Read<T>(ushort start, int length, Func<Reader, T> decode) where T : class
         {
             var regs = await ReadHoldingRegistersAsync(start, (ushort)length);
             return regs == null ? null : decode(new Reader(regs));
         }
 
-        private Task<bool> Write(ushort start, Writer writer) => WriteMultipleRegistersAsync(start, writer.ToArray());
+        protected Task<bool> Write(ushort start, Writer writer) => WriteMultipleRegistersAsync(start, writer.ToArray());
 
         public async Task<ushort> ReadSingleRegister(ushort address) => (await ReadHoldingRegistersAsync(address, 1))?[0] ?? 0;
 
@@ -135,7 +135,7 @@ namespace torsaTix.Modbus
 
         public Task<bool> SysSetCtFlag(bool set) => WriteSingleRegisterAsync(SystemCtFlag, set ? SysBrareliaFlag : (ushort)0);
 
-        public Task<bool> SysSP910SetTurbType(byte type) => WriteSingleRegisterAsync(SystemTurbType, type);
+        public Task<bool> SysSP910SetTurbType(ushort type) => WriteSingleRegisterAsync(SystemTurbType, type);
 
         public Task<string[]> GetDeskMenu() => Read(DeskMenuStart, 32, r => Array.ConvertAll(new string[8], _ => new string(r.C(8)).TrimEnd('\0')));
 
@@ -441,7 +441,7 @@ namespace torsaTix.Modbus
         }
 
         /// <summary>Takes the fields of a parameter block in order.</summary>
-        private sealed class Reader
+        protected sealed class Reader
         {
             private readonly ushort[] _regs;
             private int _i;
@@ -467,7 +467,7 @@ namespace torsaTix.Modbus
         }
 
         /// <summary>Puts the fields of a parameter block in order.</summary>
-        private sealed class Writer : List<ushort>
+        protected sealed class Writer : List<ushort>
         {
             public Writer U(ushort v)
             {

@@ -3,15 +3,12 @@ using System.Linq;
 using System.Text;
 using System.Threading.Tasks;
 using System.Windows;
-using MvvmCross.Core.ViewModels;
 using ReactiveUI;
 using ReactiveUI.Legacy;
 using torsaTix.Modbus;
 using torsaTix.Model;
 using torsaTix.PC.Views.Factory;
 using torsaTix.Core;
-using torsaTix.PC.Utility;
-using Modbus.IO;
 using Modbus.Utility;
 
 namespace torsaTix.PC.ViewModels

@@ -1,5 +1,4 @@
 using System.Windows.Controls;
-using torsaTix.PC.ViewModels.Factory;
 
 namespace torsaTix.PC.Views.Factory {
     public partial class SP910OILChannel1Control : UserControl {

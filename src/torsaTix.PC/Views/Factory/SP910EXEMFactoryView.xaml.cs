@@ -1,0 +1,17 @@
+using System.Windows;
+using MvvmCross.Platforms.Wpf.Views;
+using torsaTix.PC.ViewModels;
+
+namespace torsaTix.PC.Views.Factory
+{
+    /// <summary>Factory tab of the SP910EXEM (DR1300-FL): SP910EXEMFactoryViewModel.</summary>
+    public partial class SP910EXEMFactoryView : MvxWpfView
+    {
+        public SP910EXEMFactoryView()
+        {
+            InitializeComponent();
+        }
+
+        private void View_Loaded(object sender, RoutedEventArgs e) => (DataContext as SP910EXEMFactoryViewModel)?.OnLoaded();
+    }
+}
