@@ -17,6 +17,8 @@ namespace torsaTix.PC
         private static readonly List<(Func<ProductId, bool> IsProduct, Func<ModbusRtuDevice, ProductId, ModbusDeviceTabViewModel> Create)> Tabs =
             new List<(Func<ProductId, bool>, Func<ModbusRtuDevice, ProductId, ModbusDeviceTabViewModel>)>
             {
+                (id => id == ProductId.LS202 || id == ProductId.LS200, (device, id) => new LevelSensorFactoryViewModel(device, id)),
+                (id => id.IsLSP100Series() || id.IsLSP101Series(), (device, id) => new PressLevelSensorFactoryViewModel(device, id)),
                 (id => id.IsSP710(), (device, id) => new ViewModels.SP710FactoryViewModel(device, id)),
                 (id => id.IsSP700() || id.IsSP700B(), (device, id) => new ViewModels.Sp700FactoryViewModel(device, id)),
                 (id => id == ProductId.SP910, (device, id) => new ViewModels.SP910FactoryViewModel(device, id)),
@@ -30,6 +32,7 @@ namespace torsaTix.PC
                 (id => id == ProductId.MA_BLE_2 || id == ProductId.PPP4 || id == ProductId.MA_WB, (device, id) => new ViewModels.MaBle2FactoryViewModel(device, id)),
                 (id => id == ProductId.UC50, (device, id) => new ViewModels.UC50FactoryViewModel(device, id)),
                 (id => id == ProductId.ST590, (device, id) => new ViewModels.Probe.ST590FactoryViewModel(device.ModbusRtuMaster, new DevicePageParameter { ProductId = id })),
+                (id => id.IsSp395(), (device, id) => new ViewModels.SP395FactoryViewModel(device, id)),
                 (id => id.IsCorrosion() || id.IsST500xx(), (device, id) => new ViewModels.Probe.Cr200FactoryViewModel(device.ModbusRtuMaster, new DevicePageParameter { ProductId = id })),
             };
 

@@ -95,6 +95,9 @@ namespace torsaTix.Modbus
                 case ProductId.DR1300_FL:
                     master = new SP910OILModbusRtuMaster(address, StreamResource);
                     break;
+                case ProductId id when id.IsLevelSensor():
+                    master = new LevelModbusBleMaster(address, StreamResource);
+                    break;
                 default:
                     master = new ModbusRtuMaster(address, StreamResource);
                     break;
