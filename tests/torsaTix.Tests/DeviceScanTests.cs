@@ -7,6 +7,7 @@ using System.Threading.Tasks;
 using MvvmCross;
 using ReactiveUI;
 using simulator::DeviceSimulator;
+using torsaTix.Core;
 using torsaTix.Core.Services;
 using torsaTix.Core.ViewModels;
 using torsaTix.Modbus;

@@ -38,6 +38,10 @@ namespace torsaTix.Modbus
         public const ushort CmdPtsaCalSlope = 4;
         public const ushort CalSuccess = 1;
 
+        // Corrosion probes' readings: general corrosion rate, localized (pitting) rate, temperature.
+        public const ushort CorrosionReadingsStart = 46000;
+        public const int CorrosionReadingsCount = 3;
+
         public ProbeModbusMaster(byte slaveAddress, ModbusStreamAdapter streamAdapter) : base(slaveAddress, streamAdapter)
         {
         }
@@ -113,6 +117,8 @@ namespace torsaTix.Modbus
         public Task<bool> ST590PtsaCalDI() => WriteSingleRegisterAsync(CommandRegister, CmdPtsaCalDI);
 
         public Task<bool> ST590PtsaCalSlope() => WriteSingleRegisterAsync(CommandRegister, CmdPtsaCalSlope);
+
+        public Task<float[]> ReadCorrosionReadings() => ReadFloats(CorrosionReadingsStart, CorrosionReadingsCount);
 
         private async Task<string> ReadText(ushort start, ushort count)
         {

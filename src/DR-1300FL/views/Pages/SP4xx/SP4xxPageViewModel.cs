@@ -1,17 +1,11 @@
 using MvvmCross;
 using MvvmDialogs;
-using MvvmDialogs.FrameworkDialogs.OpenFile;
 using System;
 using System.Windows;
 using torsaTix.Core.DevicePageFactory;
-using torsaTix.Core.ViewModels.FW;
 using torsaTix.Modbus;
 using torsaTix.Mldp;
-using torsaTix.Core.BtlParser;
 using torsaTix.Core.ViewModels.SP910;
-using torsaTix.Core.Dialog;
-using torsaTix.Core.DevicePageFactory.File;
-using torsaTix.Core.DataModel;
 using torsaTix.Core.ViewModels.SP7X9X4X;
 using torsaTix.Core;
 using torsaTix.Model;

@@ -1,7 +1,9 @@
+using torsaTix.Core.ViewModels;
 using torsaTix.Modbus;
+using torsaTix.Modbus.Boot;
 using torsaTix.Model;
 
-namespace torsaTix.Core.ViewModels
+namespace torsaTix.Core
 {
     /// <summary>Device list entry of an SP-3xx/4xx sensor or EM400.</summary>
     public class Sp4XxItemViewModel : DeviceItemViewModel
@@ -10,5 +12,8 @@ namespace torsaTix.Core.ViewModels
             : base(system, device, isBootMode)
         {
         }
+
+        /// <summary>The YModem sender of an instrument sitting in its YModem boot loader; null otherwise.</summary>
+        public YModemBoot YModemBoot { get; set; }
     }
 }
