@@ -15,6 +15,7 @@ namespace torsaTix.PC
         private static readonly List<(Func<ProductId, bool> IsProduct, Func<ModbusRtuDevice, ProductId, ModbusDeviceTabViewModel> Create)> Tabs =
             new List<(Func<ProductId, bool>, Func<ModbusRtuDevice, ProductId, ModbusDeviceTabViewModel>)>
             {
+                (id => id.IsSP710PP(), (device, id) => new ViewModels.SP710PPFactoryViewModel(device, id)),
             };
 
         public ModbusDeviceTabViewModel CreateFactoryTab(ModbusRtuDevice device, ProductId id)

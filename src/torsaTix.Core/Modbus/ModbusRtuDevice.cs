@@ -38,6 +38,11 @@ namespace torsaTix.Modbus
             ModbusRtuMaster master;
             switch (system.ProductId)
             {
+                case ProductId.SP380:
+                case ProductId.SP380P:
+                case ProductId.SP710PP:
+                    master = new SP380ModbusRtuMaster(address, StreamResource);
+                    break;
                 default:
                     master = new ModbusRtuMaster(address, StreamResource);
                     break;

@@ -29,5 +29,11 @@ namespace torsaTix.Model
         public ushort s470dDI;
         public float[] gainIndexV = new float[8];
         public float[] originScmp = new float[8];
+        public char[] Name = new char[16];
+        public ushort T365PGA;
+        public ushort S365PGA;
+        public ushort S410PGA;
+        public ushort S470PGA;
+        public ushort CalibResult;
     }
 }

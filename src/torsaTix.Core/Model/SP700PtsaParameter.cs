@@ -27,5 +27,8 @@ namespace torsaTix.Model
         public ushort s365d;
         public ushort t420d;
         public ushort s420d;
+        public char[] Name = new char[16];
+        public ushort CalResult;
+        public float s365dOff;
     }
 }

@@ -16,5 +16,7 @@ namespace torsaTix.Model
         public ushort MidAutoCurrentMax;
         public ushort HighAutoCurrentMin;
         public ushort HighAutoCurrentMax;
+        public char[] Name = new char[16];
+        public ushort[] Rsv = new ushort[2];
     }
 }

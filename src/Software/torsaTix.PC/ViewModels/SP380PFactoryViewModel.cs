@@ -7,7 +7,6 @@ using System.IO;
 using System.Windows;
 
 using System.Text.RegularExpressions;
-using torsaTix.CommonUtility;
 using torsaTix.Modbus;
 using OxyPlot;
 using OxyPlot.Series;
@@ -2256,7 +2255,7 @@ namespace torsaTix.PC.ViewModels
             PtsaPara.S365PGA = PtsaS365PGA;
             PtsaPara.S410PGA = PtsaS410PGA;
             PtsaPara.S470PGA = PtsaS470PGA;
-            PtsaPara.Solution = PtsaSolution;
+            PtsaPara.Solution = (ushort)PtsaSolution;
             PtsaPara.MinRange = PtsaMinValue;
             PtsaPara.MaxRange = PtsaMaxValue;
             PtsaPara.ColorThreshold = PtsaColorThreshold;
@@ -3049,7 +3048,7 @@ namespace torsaTix.PC.ViewModels
             PolymerPara.S365PGA = PolymerS365PGA;
             PolymerPara.S410PGA = PolymerS410PGA;
             PolymerPara.S470PGA = PolymerS470PGA;
-            PolymerPara.Solution = PolymerSolution;
+            PolymerPara.Solution = (ushort)PolymerSolution;
             PolymerPara.MinRange = PolymerMinValue;
             PolymerPara.MaxRange = PolymerMaxValue;
             PolymerPara.ColorThreshold = PolymerColorThreshold;

@@ -1,7 +1,6 @@
 using System.Windows;
 using System.Windows.Controls;
 using torsaTix.PC.ViewModels;
-using torsaTix.PC.ViewModels.Factory;
 
 namespace torsaTix.PC.Views.Factory
 {
