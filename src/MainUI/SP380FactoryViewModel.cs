@@ -8,6 +8,7 @@ using System.Xml.XPath;
 using System.Xml.Serialization;
 
 using torsaTix.Model;
+using synetoTemperatureCal;
 using Modbus.Utility;
 using torsaTix.Modbus;
 

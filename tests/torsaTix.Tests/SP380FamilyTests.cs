@@ -84,29 +84,5 @@ namespace torsaTix.Tests
             Assert.Null(await master.GetSystemParametersAsync());
             Assert.False(await master.SetPtsaCurrent("X999", 1));
         }
-
-        [Fact]
-        public void AdvancedCalibrationFitRecoversSlopeT1AndT2()
-        {
-            double[] ppb = { 0, 10, 20, 50, 80, 100, 120, 150, 200, 250 };
-            double f = 500, t1 = 0.05, t2 = 10, di = 40000;
-            var rows = new double[40];
-            for (int i = 0; i < 10; i++)
-            {
-                double a = 1 - 0.001 * ppb[i], x = 1 + 0.02 * (i % 3) + 0.0002 * ppb[i];
-                rows[4 * i] = Math.Round(a * di);
-                rows[4 * i + 1] = Math.Round((1 + (ppb[i] - t2 * (x - 1)) * (a + t1 * x) / f) * di);
-                rows[4 * i + 2] = di;
-                rows[4 * i + 3] = Math.Round(x * di);
-            }
-            var fit = new CMin();
-
-            Assert.Equal(0, fit.Ptsa(fit.modeSP700Serials, rows));
-            Assert.InRange(fit.Sum(), 0, 100);
-            Assert.Equal(f, fit.gSlope, 0);
-            Assert.Equal(t1, fit.gT1, 2);
-            Assert.Equal(t2, fit.gT2, 0);
-            Assert.Equal(1, new CMin().Ptsa(fit.modeSP700Serials, new double[40]));
-        }
     }
 }

@@ -10,6 +10,7 @@ using ReactiveUI;
 
 using System.Reactive;
 using torsaTix.Model;
+using synetoTemperatureCal;
 using torsaTix.Modbus;
 using System.Text.RegularExpressions;
 using Modbus.Utility;
