@@ -10,7 +10,6 @@ using ReactiveUI;
 
 using System.Reactive;
 using torsaTix.Model;
-using synetoTemperatureCal;
 using torsaTix.Modbus;
 using System.Text.RegularExpressions;
 using Modbus.Utility;
@@ -2003,9 +2002,9 @@ namespace torsaTix.PC.ViewModels
             PtsaAdvCalRsd = residual;
             if (residual >= 0 && residual < 100)
             {
-                PtsaAdvT1 = fit.gT1;
-                PtsaAdvT2 = fit.gT2;
-                PtsaAdvSlope = fit.gSlope;
+                PtsaAdvT1 = (float)fit.gT1;
+                PtsaAdvT2 = (float)fit.gT2;
+                PtsaAdvSlope = (float)fit.gSlope;
                 PtsaAdvWriteEnable = true;
             }
             else
@@ -2043,9 +2042,9 @@ namespace torsaTix.PC.ViewModels
                 PtsaAdvCalRsd = rsd;
                 if (rsd >= 0 && rsd < 300)
                 {
-                    PtsaAdvCalF1 = Min.gSlope;
-                    PtsaAdvCalT1 = Min.gT1;
-                    PtsaAdvCalT2 = Min.gT2;
+                    PtsaAdvCalF1 = (float)Min.gSlope;
+                    PtsaAdvCalT1 = (float)Min.gT1;
+                    PtsaAdvCalT2 = (float)Min.gT2;
                     PtsaAdvWriteEnable = true;
                 }
                 else
