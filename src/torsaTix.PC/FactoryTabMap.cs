@@ -18,6 +18,8 @@ namespace torsaTix.PC
             new List<(Func<ProductId, bool>, Func<ModbusRtuDevice, ProductId, ModbusDeviceTabViewModel>)>
             {
                 (id => id.IsSP710PP(), (device, id) => new ViewModels.SP710PPFactoryViewModel(device, id)),
+                (id => id.IsSp380(), (device, id) => new ViewModels.SP380FactoryViewModel(device, id)),
+                (id => id.IsSp380P(), (device, id) => new ViewModels.SP380PFactoryViewModel(device, id)),
             };
 
         public ModbusDeviceTabViewModel CreateFactoryTab(ModbusRtuDevice device, ProductId id)

@@ -84,5 +84,40 @@ namespace torsaTix.Tests
             Assert.Null(await master.GetSystemParametersAsync());
             Assert.False(await master.SetPtsaCurrent("X999", 1));
         }
+
+        [Fact]
+        public async Task Sp380OldLayoutNameConfigAndFluoresceinLimitsRoundTrip()
+        {
+            var master = await MasterAsync();
+            Assert.Equal("success", await master.SetPtsaParameterAsync(new SP380PtsaParametr { P2 = 1.5f, FcDi = 77, Rsv = 9 }));
+            var names = new SP380NameConfig { FlcnNameFlag = 42330, FlcnFactor = 0.5f, FlcnName = "FLCN".PadRight(16, '\0').ToCharArray() };
+            Assert.True(await master.SetNameConfigPara(names));
+            var flcn = new SP380FluoresceinParameter();
+            flcn.AutoCurrentLimit[2].Max = 900;
+            flcn.Slope[1] = 3.25f;
+            Assert.True(await master.SetFluoresceinParametersAsync(flcn));
+
+            var ptsa = await master.GetPtsaParametersAsync();
+            var namesBack = await master.GetNameConfigPara();
+            var flcnBack = await master.GetFluoresceinParametersAsync();
+
+            Assert.Equal((1.5f, (ushort)77, (ushort)9), (ptsa.P2, ptsa.FcDi, ptsa.Rsv));
+            Assert.Equal((ushort)42330, namesBack.FlcnNameFlag);
+            Assert.Equal("FLCN", global::Modbus.Utility.ModbusUtility.ConvertCharToString(namesBack.FlcnName));
+            Assert.Equal(0.5f, namesBack.FlcnFactor);
+            Assert.Equal((ushort)900, flcnBack.AutoCurrentLimit[2].Max);
+            Assert.Equal(3.25f, flcnBack.Slope[1]);
+        }
+
+        [Fact]
+        public async Task FactoryTabFirmwareUpdateIsNotAUserUpdate()
+        {
+            var master = await MasterAsync();
+            var update = new torsaTix.Core.ViewModels.SP7X9X4X.SpUpdateFirmwareViewModel(master) { isUser = false };
+
+            Assert.Equal(0, await update.UpdateFirmwareAsync("app.bin", 4, new byte[] { 1, 2, 3, 4 }, null, true, 1, 1, true));
+
+            Assert.Equal((ushort)0, (await master.ReadHoldingRegistersAsync(ModbusRtuMaster.FirmwareCommandRegister + 3, 1))[0]);
+        }
     }
 }

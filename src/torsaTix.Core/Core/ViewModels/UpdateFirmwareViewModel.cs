@@ -11,5 +11,8 @@ namespace torsaTix.Core.ViewModels
             get => _progress;
             set => SetProperty(ref _progress, value);
         }
+
+        /// <summary>False when a factory tab updates the firmware: the update is then a factory one, whatever the system tab says.</summary>
+        public bool isUser { get; set; } = true;
     }
 }

@@ -28,7 +28,7 @@ namespace torsaTix.Core.ViewModels.SP7X9X4X
         public async Task<int> UpdateFirmwareAsync(string fileName, int length, byte[] bytes, Action<int> progress, bool isUser, int fileIndex, int fileCount, bool isApp)
         {
             FileName = fileName;
-            if (!await _master.StartFirmwareUpdateAsync(length, isUser, isApp))
+            if (!await _master.StartFirmwareUpdateAsync(length, isUser && this.isUser, isApp))
             {
                 return 1;
             }
