@@ -15,10 +15,19 @@ namespace torsaTix.Core
             ProductId = id;
         }
 
+        /// <summary>A tab driving the given master (the probe tabs).</summary>
+        protected ModbusDeviceTabViewModel(ModbusRtuMaster master, DevicePageParameter param) : base(null)
+        {
+            _master = master;
+            ProductId = param.ProductId;
+        }
+
+        private readonly ModbusRtuMaster _master;
+
         public ModbusRtuDevice ModbusRtuDevice { get; }
 
-        public ModbusRtuMaster ModbusRtuMaster => ModbusRtuDevice?.ModbusRtuMaster;
+        public ModbusRtuMaster ModbusRtuMaster => _master ?? ModbusRtuDevice?.ModbusRtuMaster;
 
-        public ProductId ProductId { get; }
+        public ProductId ProductId { get; set; }
     }
 }
