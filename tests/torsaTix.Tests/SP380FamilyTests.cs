@@ -1,123 +1,140 @@
 using System;
+using System.Reactive.Linq;
+using System.Reactive.Threading.Tasks;
 using System.Threading.Tasks;
+using ReactiveUI;
 using torsaTix.Modbus;
 using torsaTix.Model;
+using torsaTix.PC.ViewModels;
 using Xunit;
 
 namespace torsaTix.Tests
 {
-    /// <summary>
-    /// SP380ModbusRtuMaster as the SP380-family tabs drive it, against the instrument stand-in seeded as an SP710PP.
-    /// (The tabs themselves declare Visibility fields, so their types do not load without WPF's PresentationCore.)
-    /// </summary>
+    /// <summary>The SP380, SP380P and SP710PP factory tabs the app's map makes, against the instrument stand-in.</summary>
     public class SP380FamilyTests : IDisposable
     {
-        private readonly SimulatedInstrument _instrument = new SimulatedInstrument("SP710PP");
+        private SimulatedInstrument _instrument;
 
-        public void Dispose() => _instrument.Dispose();
+        public void Dispose() => _instrument?.Dispose();
 
-        private async Task<SP380ModbusRtuMaster> MasterAsync()
+        private async Task<T> TabAsync<T>(string product) where T : torsaTix.Core.ModbusDeviceTabViewModel
         {
-            await _instrument.IdentifyAsync();
-            return Assert.IsType<SP380ModbusRtuMaster>(_instrument.Device.ModbusRtuMaster);
+            _instrument = new SimulatedInstrument(product);
+            return await _instrument.CreateTabAsync<T>();
+        }
+
+        private SP380ModbusRtuMaster Master => Assert.IsType<SP380ModbusRtuMaster>(_instrument.Device.ModbusRtuMaster);
+
+        /// <summary>Executes the command as a bound button does and waits until it has run.</summary>
+        private static async Task Run(ReactiveCommand command, object parameter = null)
+        {
+            var done = command.IsExecuting.Skip(1).FirstAsync(busy => !busy).ToTask();
+            ((System.Windows.Input.ICommand)command).Execute(parameter);
+            await done;
         }
 
         [Fact]
-        public async Task PtsaParametersWrittenAreReadBack()
+        public async Task PtsaReadFillsTheSP710PPTab()
         {
-            var master = await MasterAsync();
-            var para = new SP700PtsaParameter { f1 = 512.5f, t1 = 0.05f, cS420 = 321, s365dOff = 1.25f };
+            var tab = await TabAsync<SP710PPFactoryViewModel>("SP710PP");
+            var para = new SP700PtsaParameter { f1 = 512.5f, t1 = 0.05f, cS420 = 321 };
             global::Modbus.Utility.ModbusUtility.ConvertStringToChar("PTSA-1", 16).CopyTo(para.Name, 0);
-            Assert.True(await master.SetPtsaParameter(para));
+            Assert.True(await Master.SetPtsaParameter(para));
 
-            var back = await master.GetPtsaParameters();
+            await Run(tab.PtsaReadCommand);
 
-            Assert.Equal(512.5f, back.f1);
-            Assert.Equal(0.05f, back.t1);
-            Assert.Equal((ushort)321, back.cS420);
-            Assert.Equal(1.25f, back.s365dOff);
-            Assert.Equal("PTSA-1", global::Modbus.Utility.ModbusUtility.ConvertCharToString(back.Name));
-            Assert.Equal(new ushort[] { 0, 0, 0, 321 }, await master.SP710GetPtsaCurrent());
+            Assert.Equal((512.5f, 0.05f, (ushort)321, "PTSA-1"), (tab.PtsaSlope, tab.PtsaT1, tab.PtsacS420, tab.PtsaProductName));
         }
 
         [Fact]
-        public async Task PtsaAndPolymerBlocksAreApartAndTheNameIsDecoded()
+        public async Task PolymerWriteThenReadBringsTheValuesBack()
         {
-            var master = await MasterAsync();
-            var polymer = new SP380P_PPPara { f1 = 2.5f, cS470 = 640 };
-            polymer.gainIndexV[7] = 200;
-            global::Modbus.Utility.ModbusUtility.ConvertStringToChar("PP-7", 16).CopyTo(polymer.Name, 0);
-            Assert.True(await master.SP380PSetPolymerPara(polymer));
-            Assert.True(await master.SP380PSetPtsaPara(new SP380P_PPPara { f1 = 9 }));
+            var tab = await TabAsync<SP710PPFactoryViewModel>("SP710PP");
+            (tab.PolymerName, tab.PolymerSlope, tab.PolymerCs470, tab.PolymerRsv) = ("PP-7", 2.5f, (ushort)640, new ushort[] { 1, 2, 3, 4 });
+            await Run(tab.PolymerWriteCommand);
+            (tab.PolymerName, tab.PolymerSlope, tab.PolymerCs470) = ("", 0, 0);
 
-            var back = await master.SP380PGetPolymerPara();
+            await Run(tab.PolymerReadCommand);
 
-            Assert.Equal(2.5f, back.f1);
-            Assert.Equal((ushort)640, back.cS470);
-            Assert.Equal(200f, back.gainIndexV[7]);
-            Assert.Equal("PP-7", back.sName);
-            Assert.Equal(9f, (await master.SP380PGetPtsaPara()).f1);
+            Assert.Equal(("PP-7", 2.5f, (ushort)640), (tab.PolymerName, tab.PolymerSlope, tab.PolymerCs470));
+            Assert.Equal(new ushort[] { 1, 2, 3, 4 }, tab.PolymerRsv);
         }
 
         [Fact]
-        public async Task SystemTextWrittenIsReadBackAndWorkStatusFollows()
+        public async Task WorkStatusSetThenReadAndNoAnswerGivesFailed()
         {
-            var master = await MasterAsync();
-            Assert.True(await master.SysSetSerial("SP710PP-0042"));
-            Assert.Equal("OK!", await master.SetWorkStatus("factory"));
+            var tab = await TabAsync<SP710PPFactoryViewModel>("SP710PP");
+            await Run(tab.SetWorkStatusCommand, "factory");
+            await Run(tab.GetWorkStatusCommand);
+            Assert.Equal("Factory work status!", tab.WorkStatus);
 
-            var sys = await master.GetSystemParametersAsync();
-
-            Assert.Equal("SP710PP-0042", new string(sys.Serial).TrimEnd('\0'));
-            Assert.Equal("Factory work status!", await master.GetWorkStatus());
-        }
-
-        [Fact]
-        public async Task NoAnswerGivesTheFailureValues()
-        {
-            var master = await MasterAsync();
             _instrument.Dispose();
-
-            Assert.Equal("failed", await master.GetWorkStatus());
-            Assert.Equal("failed", await master.ParamLoadFactoryDefault());
-            Assert.Equal((ushort)0, await master.GetPowerOffTimeAsync());
-            Assert.Null(await master.GetSystemParametersAsync());
-            Assert.False(await master.SetPtsaCurrent("X999", 1));
+            await Run(tab.GetWorkStatusCommand);
+            Assert.Equal("failed", tab.WorkStatus);
         }
 
         [Fact]
-        public async Task Sp380OldLayoutNameConfigAndFluoresceinLimitsRoundTrip()
+        public async Task PtsaValueStatusBitsAndFloatAreDecoded()
         {
-            var master = await MasterAsync();
-            Assert.Equal("success", await master.SetPtsaParameterAsync(new SP380PtsaParametr { P2 = 1.5f, FcDi = 77, Rsv = 9 }));
-            var names = new SP380NameConfig { FlcnNameFlag = 42330, FlcnFactor = 0.5f, FlcnName = "FLCN".PadRight(16, '\0').ToCharArray() };
-            Assert.True(await master.SetNameConfigPara(names));
-            var flcn = new SP380FluoresceinParameter();
-            flcn.AutoCurrentLimit[2].Max = 900;
-            flcn.Slope[1] = 3.25f;
-            Assert.True(await master.SetFluoresceinParametersAsync(flcn));
+            var tab = await TabAsync<SP710PPFactoryViewModel>("SP710PP");
+            var value = new ushort[] { 0x0004, 0, 0 };
+            global::Modbus.Utility.ModbusUtility.SetUint32(value, 1, (uint)BitConverter.SingleToInt32Bits(98.5f));
+            Assert.True(await Master.WriteMultipleRegistersAsync(SP380ModbusRtuMaster.PtsaValueStart, value));
 
-            var ptsa = await master.GetPtsaParametersAsync();
-            var namesBack = await master.GetNameConfigPara();
-            var flcnBack = await master.GetFluoresceinParametersAsync();
+            await Run(tab.PtsaMeasureCommand);
 
-            Assert.Equal((1.5f, (ushort)77, (ushort)9), (ptsa.P2, ptsa.FcDi, ptsa.Rsv));
-            Assert.Equal((ushort)42330, namesBack.FlcnNameFlag);
-            Assert.Equal("FLCN", global::Modbus.Utility.ModbusUtility.ConvertCharToString(namesBack.FlcnName));
-            Assert.Equal(0.5f, namesBack.FlcnFactor);
-            Assert.Equal((ushort)900, flcnBack.AutoCurrentLimit[2].Max);
-            Assert.Equal(3.25f, flcnBack.Slope[1]);
+            Assert.Contains("PTSA: over range!", tab.Message);
+            Assert.DoesNotContain("color too high", tab.Message);
+            Assert.Contains("PTSA value: 98.5 ppb.", tab.Message);
+        }
+
+        [Fact]
+        public async Task SP380PPtsaAndPolymerWritesAreReadBackApart()
+        {
+            var tab = await TabAsync<SP380PFactoryViewModel>("SP380P");
+            (tab.Ptsaf, tab.PtsacS470, tab.PtsaProductName, tab.Polymerf) = (9.5f, (ushort)470, "PT-380", 2.5f);
+            await Run(tab.WritePtsaParaCommand);
+            await Run(tab.WritePolymerParaCommand);
+            (tab.Ptsaf, tab.PtsacS470, tab.PtsaProductName, tab.Polymerf) = (0, 0, "", 0);
+
+            await Run(tab.ReadPtsaParaCommand);
+            await Run(tab.ReadPolymerParaCommand);
+
+            Assert.Equal((9.5f, (ushort)470, "PT-380", 2.5f), (tab.Ptsaf, tab.PtsacS470, tab.PtsaProductName, tab.Polymerf));
+        }
+
+        [Fact]
+        public async Task SP380SystemOffTimesAndOldLayoutPtsaWithItsNameFlagRoundTrip()
+        {
+            var tab = await TabAsync<SP380FactoryViewModel>("SP380");
+            (tab.SysHardVersion, tab.PowerOffTime, tab.ScreenOffTime) = ("v1.2", 30, 10);
+            await Run(tab.SysSetHardVersionCommand);
+            await Run(tab.SetPowerOffTimeCommand);
+            await Run(tab.SetScreenOffTimeCommand);
+            (tab.PowerOffTime, tab.ScreenOffTime) = (0, 0);
+            await Run(tab.SysReadCommand);
+            Assert.Equal(("v1.2", (ushort)30, (ushort)10), (tab.SysHardVersion, tab.PowerOffTime, tab.ScreenOffTime));
+
+            // hardware before v1.5: the PTSA commands take the SP380 layout and the name config
+            (tab.PtsaP2, tab.PtsaFcDi, tab.PtsaName, tab.PtsaNameFlagIndex, tab.FlcnName) = (1.5f, (ushort)77, "PT", 1, "FL");
+            await Run(tab.PtsaWriteCommand);
+            (tab.PtsaP2, tab.PtsaFcDi, tab.PtsaName, tab.PtsaNameFlagIndex) = (0, 0, "", 0);
+            await Run(tab.PtsaReadCommand);
+
+            Assert.Equal((1.5f, (ushort)77, "PT", 1, 0), (tab.PtsaP2, tab.PtsaFcDi, tab.PtsaName, tab.PtsaNameFlagIndex, tab.FlcnNameFlagIndex));
+            Assert.Equal((ushort)42330, (await Master.GetNameConfigPara()).PtsaNameFlag);
         }
 
         [Fact]
         public async Task FactoryTabFirmwareUpdateIsNotAUserUpdate()
         {
-            var master = await MasterAsync();
-            var update = new torsaTix.Core.ViewModels.SP7X9X4X.SpUpdateFirmwareViewModel(master) { isUser = false };
+            _instrument = new SimulatedInstrument("SP380");
+            await _instrument.IdentifyAsync();
+            var update = new torsaTix.Core.ViewModels.SP7X9X4X.SpUpdateFirmwareViewModel(Master) { isUser = false };
 
             Assert.Equal(0, await update.UpdateFirmwareAsync("app.bin", 4, new byte[] { 1, 2, 3, 4 }, null, true, 1, 1, true));
 
-            Assert.Equal((ushort)0, (await master.ReadHoldingRegistersAsync(ModbusRtuMaster.FirmwareCommandRegister + 3, 1))[0]);
+            Assert.Equal((ushort)0, (await Master.ReadHoldingRegistersAsync(ModbusRtuMaster.FirmwareCommandRegister + 3, 1))[0]);
         }
     }
 }
