@@ -126,6 +126,19 @@ namespace torsaTix.Tests
         }
 
         [Fact]
+        public async Task SP380FluoresceinWriteThenReadBringsTheValuesBack()
+        {
+            var tab = await TabAsync<SP380FactoryViewModel>("SP380");
+            (tab.FluoresceinName, tab.FluoresceinSlope1, tab.FluoresceincS470Mid) = ("FLCN", 3.25f, (ushort)900);
+            await Run(tab.FluoresceinWriteCommand);
+            (tab.FluoresceinName, tab.FluoresceinSlope1, tab.FluoresceincS470Mid) = ("", 0, 0);
+
+            await Run(tab.FluoresceinReadCommand);
+
+            Assert.Equal(("FLCN", 3.25f, (ushort)900), (tab.FluoresceinName, tab.FluoresceinSlope1, tab.FluoresceincS470Mid));
+        }
+
+        [Fact]
         public async Task FactoryTabFirmwareUpdateIsNotAUserUpdate()
         {
             _instrument = new SimulatedInstrument("SP380");
