@@ -1,17 +1,17 @@
 using torsaTix.Core;
-using torsaTix.Modbus;
 using torsaTix.Model;
+using torsaTix.Modbus;
 
 namespace torsaTix.PC.ViewModels
 {
-    /// <summary>Firmware update of the SP400-platform instruments (SP400, SP350, SP360, SP380, SP395, EM400), from their page or factory tab.</summary>
+    /// <summary>The system and firmware part of the SP4xx pages and tabs: the SP7xx/SP9xx firmware update through the master.</summary>
     public class SP400BootViewModel : SpXXXBootViewModel
     {
-        public SP400BootViewModel(ModbusRtuDevice rtuDevice, DevicePageParameter param) : base(rtuDevice, param)
+        public SP400BootViewModel(ModbusRtuDevice rtuDevice, ProductId id) : this(rtuDevice, new DevicePageParameter { ProductId = id })
         {
         }
 
-        public SP400BootViewModel(ModbusRtuDevice rtuDevice, ProductId id) : this(rtuDevice, new DevicePageParameter { ProductId = id })
+        public SP400BootViewModel(ModbusRtuDevice rtuDevice, DevicePageParameter param) : base(rtuDevice, param)
         {
         }
     }
