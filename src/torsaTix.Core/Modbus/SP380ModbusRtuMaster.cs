@@ -66,7 +66,7 @@ namespace torsaTix.Modbus
         {
         }
 
-        /// <summary>MAC address read with the system parameters.</summary>
+        /// <summary>MAC address read with the system parameters, as 12 hex digits (it names the saved parameter files).</summary>
         public string macAddress { get; private set; }
 
         private Task<bool> Command(ushort code, ushort argument = 0)
@@ -169,7 +169,7 @@ namespace torsaTix.Modbus
                 DeviceName = Chars(r, DeviceNameOffset, 8),
             };
             Array.Copy(r, 32, p.Rsv, 0, 7);
-            macAddress = string.Join(":", Array.ConvertAll(ModbusUtility.GetAsciiBytes(r, 39, 3), b => b.ToString("X2")));
+            macAddress = Convert.ToHexString(ModbusUtility.GetAsciiBytes(r, 39, 3));
             return p;
         }
 
