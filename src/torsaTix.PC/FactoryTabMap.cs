@@ -20,6 +20,8 @@ namespace torsaTix.PC
                 (id => id.IsSP710PP(), (device, id) => new ViewModels.SP710PPFactoryViewModel(device, id)),
                 (id => id.IsSp380(), (device, id) => new ViewModels.SP380FactoryViewModel(device, id)),
                 (id => id.IsSp380P(), (device, id) => new ViewModels.SP380PFactoryViewModel(device, id)),
+                (id => id == ProductId.LS202 || id == ProductId.LS200, (device, id) => new LevelSensorFactoryViewModel(device, id)),
+                (id => id.IsLSP100Series() || id.IsLSP101Series(), (device, id) => new PressLevelSensorFactoryViewModel(device, id)),
                 (id => id.IsSP710(), (device, id) => new ViewModels.SP710FactoryViewModel(device, id)),
                 (id => id.IsSP700() || id.IsSP700B(), (device, id) => new ViewModels.Sp700FactoryViewModel(device, id)),
                 (id => id == ProductId.SP910, (device, id) => new ViewModels.SP910FactoryViewModel(device, id)),
