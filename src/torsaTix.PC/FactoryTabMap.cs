@@ -19,6 +19,9 @@ namespace torsaTix.PC
             {
                 (id => id.IsSP710(), (device, id) => new ViewModels.SP710FactoryViewModel(device, id)),
                 (id => id.IsSP700() || id.IsSP700B(), (device, id) => new ViewModels.Sp700FactoryViewModel(device, id)),
+                (id => id == ProductId.SP710P, (device, id) => new ViewModels.SP710PFactoryViewModel(device, id)),
+                (id => id.IsSp200(), (device, id) => new ViewModels.SP200FactoryViewModel(device, id)),
+                (id => id.IsSp210(), (device, id) => new ViewModels.SP210FactoryViewModel(device, id)),
                 (id => id == ProductId.SP910, (device, id) => new ViewModels.SP910FactoryViewModel(device, id)),
                 (id => id == ProductId.SP308, (device, id) => new ViewModels.SP308FactoryViewModel(device, id)),
                 (id => id == ProductId.BTA100, (device, id) => new ViewModels.BTA100FactoryViewModel(device, id)),

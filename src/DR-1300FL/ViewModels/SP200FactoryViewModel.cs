@@ -5,7 +5,6 @@ using System.Threading.Tasks;
 using Acr.UserDialogs;
 using Modbus.Utility;
 using MvvmCross.Commands;
-using MvvmCross.Localization;
 using ReactiveUI;
 using ReactiveUI.Legacy;
 using torsaTix.Modbus;

@@ -4,10 +4,7 @@ using System.IO.Compression;
 using MvvmCross.Commands;
 using MvvmCross.ViewModels;
 using System.Reactive.Linq;
-using torsaTix.Model.Common;
-using torsaTix.Model.Common.Entity;
 using MvvmCross.Plugin.Messenger;
-using torsaTix.Model.Common.Instruments.SP200;
 using ReactiveUI.Legacy;
 using Acr.UserDialogs;
 

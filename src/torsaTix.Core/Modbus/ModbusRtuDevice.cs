@@ -72,6 +72,9 @@ namespace torsaTix.Modbus
                 case ProductId.PH_ORP_3:
                     master = new pH_ORP_ModbusBleMaster(address, StreamResource);
                     break;
+                case ProductId.SP710P:
+                case ProductId.SP200:
+                case ProductId.SP210:
                 case ProductId id when id.IsSP700() || id.IsSP700B():
                     master = new SP700ModbusRtuMaster(address, StreamResource) { macAddress = Address };
                     break;

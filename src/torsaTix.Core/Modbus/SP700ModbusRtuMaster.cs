@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Threading.Tasks;
 using Modbus.Utility;
 using torsaTix.Model;
@@ -73,6 +74,26 @@ namespace torsaTix.Modbus
         public const ushort pHModuleBlock = 0x0540;
         public const ushort pHModuleBlockLength = 33;
         public const ushort pHModuleBatteryRegister = 0x0561;
+
+        // SP710P, SP200, SP210: colorimetry methods and turbidity (SP710P), date and time, SP200 colorimetry, SP210 bleach.
+        public const ushort SP710PColorMethodBlock = 0x1000;
+        public const ushort SP710PColorMethodLength = 30;
+        public const ushort SP710PTurbBlock = 0x1100;
+        public const ushort SP710PTurbBlockLength = 91;
+        public const ushort DateTimeBlock = 0x1160;
+        public const ushort SP210ColorBlock = 0x1180;
+        public const ushort SP210ColorBlockLength = 57;
+        public const ushort SP200ColorParaBlock = 0x1200;
+        public const ushort SP200ColorParaLength = 20;
+        public const ushort SP200LedBlock = 0x1220;
+        public const ushort SP200LedLength = 7;
+        public const ushort SP200SlopeTableBlock = 0x1260;
+        public const ushort SP200MethodBlock = 0x1400;
+        public const ushort SP200MethodLength = 100;
+        public const ushort CmdSP200SaveParaAsFactory = 0x80;
+        public const ushort CmdSP200RestoreFactoryPara = 0x81;
+        public const ushort CmdSP200RestoreCodePara = 0x82;
+        public const ushort CmdSP200AutoCurrent = 0x83;
 
         // Command codes.
         public const ushort CmdRebootBle = 0x01;
@@ -699,5 +720,235 @@ namespace torsaTix.Modbus
         /// <summary>Status, DP1 (float), DP2 (float).</summary>
         public Task<ushort[]> ColorCalResumeDefault() => CommandResultAsync(CmdColorResumeDefault, 5);
         #endregion
+
+        // SP710P, SP200, SP210
+        /// <summary>Reads registers in order: ushorts, floats and text.</summary>
+        private class Reader
+        {
+            private readonly ushort[] _r;
+            private int _k;
+            public Reader(ushort[] r) => _r = r;
+            public ushort U() => _r[_k++];
+            public float F() { _k += 2; return ModbusUtility.GetSingle(_r[_k - 1], _r[_k - 2]); }
+            public char[] T(int chars) { var t = Text(_r, _k, chars); _k += chars / 2; return t; }
+        }
+
+        public async Task<SP710PColorParameter> SP710PGetColorParameters(ushort index)
+        {
+            var r = await ReadHoldingRegistersAsync((ushort)(SP710PColorMethodBlock + index * SP710PColorMethodLength), SP710PColorMethodLength);
+            if (r == null)
+                return null;
+            var p = new SP710PColorParameter
+            {
+                MethodId = index, Name = Text(r, 0, 16), AdChannel = r[8], ZeroValue = r[12], SampleValue = r[13],
+                Max = F(r, 14), Slope = F(r, 16), Intercept = F(r, 18), DefSlope = F(r, 20), DefIntercept = F(r, 22), Absb = F(r, 24),
+                UnitId = r[26], Current = r[27], PGA = r[28],
+            };
+            Array.Copy(r, 9, p.Time, 0, 3);
+            p.SName = ModbusUtility.ConvertCharToString(p.Name);
+            return p;
+        }
+
+        public Task<bool> SP710PSetColorParameter(SP710PColorParameter p, ushort index)
+        {
+            var r = new ushort[SP710PColorMethodLength];
+            Text(r, 0, p.Name);
+            r[8] = p.AdChannel;
+            Array.Copy(p.Time, 0, r, 9, 3);
+            r[12] = p.ZeroValue; r[13] = p.SampleValue;
+            F(r, 14, p.Max); F(r, 16, p.Slope); F(r, 18, p.Intercept); F(r, 20, p.DefSlope); F(r, 22, p.DefIntercept); F(r, 24, p.Absb);
+            r[26] = p.UnitId; r[27] = p.Current; r[28] = p.PGA;
+            return WriteMultipleRegistersAsync((ushort)(SP710PColorMethodBlock + index * SP710PColorMethodLength), r);
+        }
+
+        public async Task<SP710P_TurbPara> SP710PGetTurbPara()
+        {
+            var r = await ReadHoldingRegistersAsync(SP710PTurbBlock, SP710PTurbBlockLength);
+            if (r == null)
+                return null;
+            var d = new Reader(r);
+            var p = new SP710P_TurbPara();
+            foreach (var g in new[] { p.Low, p.Mid, p.High })
+            {
+                g.Slope = d.F(); g.Intercept = d.F(); g.cS365 = d.U(); g.S365PGA = d.U(); g.s365dDI = d.F(); g.CalSo1 = d.F(); g.CalSo2 = d.F();
+                g.CalAD1 = d.U(); g.CalAD2 = d.U(); g.AutoMin = d.U(); g.AutoMax = d.U(); g.ChangeLimit = d.U();
+            }
+            p.MinValue = d.F(); p.MaxValue = d.F();
+            for (int i = 0; i < 8; i++)
+                p.originScmp[i] = d.F();
+            for (int i = 0; i < 8; i++)
+                p.gainIndexV[i] = d.F();
+            p.s365dOff = d.F(); p.cT365 = d.U(); p.T365PGA = d.U();
+            return p;
+        }
+
+        public Task<bool> SP710PSetTurbPara(SP710P_TurbPara p)
+        {
+            var w = new List<ushort>();
+            foreach (var g in new[] { p.Low, p.Mid, p.High })
+            {
+                w.AddRange(Float(g.Slope, g.Intercept)); w.Add(g.cS365); w.Add(g.S365PGA); w.AddRange(Float(g.s365dDI, g.CalSo1, g.CalSo2));
+                w.AddRange(new[] { g.CalAD1, g.CalAD2, g.AutoMin, g.AutoMax, g.ChangeLimit });
+            }
+            w.AddRange(Float(p.MinValue, p.MaxValue)); w.AddRange(Float(p.originScmp)); w.AddRange(Float(p.gainIndexV));
+            w.AddRange(Float(p.s365dOff)); w.Add(p.cT365); w.Add(p.T365PGA);
+            return WriteMultipleRegistersAsync(SP710PTurbBlock, w.ToArray());
+        }
+
+        public Task<bool> SetSystemDateTime()
+        {
+            var t = DateTime.Now;
+            return WriteMultipleRegistersAsync(DateTimeBlock, new[] { (ushort)t.Year, (ushort)t.Month, (ushort)t.Day, (ushort)t.Hour, (ushort)t.Minute, (ushort)t.Second });
+        }
+
+        public Task<bool> SP200SaveParaAsFactory() => CommandAsync(CmdSP200SaveParaAsFactory);
+
+        public Task<bool> SP200RestoreFactoryPara() => CommandAsync(CmdSP200RestoreFactoryPara);
+
+        public Task<bool> SP200RestoreCodePara() => CommandAsync(CmdSP200RestoreCodePara);
+
+        /// <summary>Starts the auto current of LED ledNum (from 1).</summary>
+        public Task<bool> SP200AutoCurrent(ushort ledNum) => CommandAsync(CmdSP200AutoCurrent, ledNum);
+
+        public async Task<SP200ColorimetryLedInfo> SP200GetColorLedInfo()
+        {
+            var r = await ReadHoldingRegistersAsync(SP200LedBlock, SP200LedLength * SP200ColorimetryLedInfo.LedCount);
+            if (r == null)
+                return null;
+            var d = new Reader(r);
+            var p = new SP200ColorimetryLedInfo();
+            for (int i = 0; i < p.LedInfos.Length; i++)
+                p.LedInfos[i] = new SP200ColorimetryLedInfo.Led { LedNum = d.U(), PdCh = d.U(), Current = d.U(), AutoMin = d.U(), AutoMax = d.U(), pd_dark = d.U(), pd_ad = d.U() };
+            return p;
+        }
+
+        public Task<bool> SP200SetColorLedInfo(SP200ColorimetryLedInfo p)
+        {
+            var w = new List<ushort>();
+            foreach (var l in p.LedInfos)
+                w.AddRange(new[] { l.LedNum, l.PdCh, l.Current, l.AutoMin, l.AutoMax, l.pd_dark, l.pd_ad });
+            return WriteMultipleRegistersAsync(SP200LedBlock, w.ToArray());
+        }
+
+        public async Task<SP200ColorPara> SP200GetColorPara()
+        {
+            var r = await ReadHoldingRegistersAsync(SP200ColorParaBlock, SP200ColorParaLength);
+            if (r == null)
+                return null;
+            var d = new Reader(r);
+            var p = new SP200ColorPara { CurMethodId = d.U(), LastMethodId = d.U(), MethodNum = d.U(), UnitIndex = d.U(), unit0 = d.T(8), unit1 = d.T(8), unit2 = d.T(8), unit3 = d.T(8) };
+            p.sUnit = Array.ConvertAll(new[] { p.unit0, p.unit1, p.unit2, p.unit3 }, ModbusUtility.ConvertCharToString);
+            return p;
+        }
+
+        public Task<bool> SP200SetColorPara(SP200ColorPara p)
+        {
+            var w = new List<ushort> { p.CurMethodId, p.LastMethodId, p.MethodNum, p.UnitIndex };
+            foreach (var u in new[] { p.unit0, p.unit1, p.unit2, p.unit3 })
+                w.AddRange(Text(u, 4));
+            return WriteMultipleRegistersAsync(SP200ColorParaBlock, w.ToArray());
+        }
+
+        public async Task<SP200ColorMethod> SP200GetColorMethodOne(int index)
+        {
+            var r = await ReadHoldingRegistersAsync((ushort)(SP200MethodBlock + index * SP200MethodLength), SP200MethodLength);
+            if (r == null)
+                return null;
+            var d = new Reader(r);
+            var p = new SP200ColorMethod { methodId = d.U(), name = d.T(16), Form_Count = d.U(), FormIndex = d.U() };
+            p.sName = ModbusUtility.ConvertCharToString(p.name);
+            var forms = new string[4];
+            for (int i = 0; i < 4; i++)
+                forms[i] = ModbusUtility.ConvertCharToString(d.T(8));
+            (p.sForm1, p.sForm2, p.sForm3, p.sForm4) = (forms[0], forms[1], forms[2], forms[3]);
+            for (int i = 0; i < 4; i++)
+                p.formcoefficient[i] = d.F();
+            p.LedChannelCount = d.U();
+            foreach (var a in new[] { p.LedNum, p.PdCh, p.timeCount, p.zeroPdValue, p.samplePdValue })
+                for (int i = 0; i < a.Length; i++)
+                    a[i] = d.U();
+            p.max = d.F(); p.slope = d.F(); p.intercept = d.F(); p.defSlope = d.F(); p.defIntercept = d.F();
+            for (int i = 0; i < 6; i++)
+                p.absb[i] = d.F();
+            p.currentabsb = d.F(); p.sampleConcAbsbHigh = d.F(); p.sampleConcAbsbLow = d.F(); p.AbsbHigh = d.F(); p.AbsbLow = d.F(); p.absbresult = d.F();
+            p.UnitIndex = d.U();
+            return p;
+        }
+
+        /// <summary>Writes every method; false at the first that fails.</summary>
+        public async Task<bool> SP200SetColorMethod(SP200ColorMethod[] methods)
+        {
+            for (int m = 0; m < methods.Length; m++)
+            {
+                var p = methods[m];
+                var w = new List<ushort> { p.methodId };
+                w.AddRange(Text(p.name, 8)); w.Add(p.Form_Count); w.Add(p.FormIndex);
+                foreach (var f in new[] { p.sForm1, p.sForm2, p.sForm3, p.sForm4 })
+                    w.AddRange(Text(f, 4));
+                w.AddRange(Float(p.formcoefficient)); w.Add(p.LedChannelCount);
+                foreach (var a in new[] { p.LedNum, p.PdCh, p.timeCount, p.zeroPdValue, p.samplePdValue })
+                    w.AddRange(a);
+                w.AddRange(Float(p.max, p.slope, p.intercept, p.defSlope, p.defIntercept)); w.AddRange(Float(p.absb));
+                w.AddRange(Float(p.currentabsb, p.sampleConcAbsbHigh, p.sampleConcAbsbLow, p.AbsbHigh, p.AbsbLow, p.absbresult)); w.Add(p.UnitIndex);
+                if (!await WriteMultipleRegistersAsync((ushort)(SP200MethodBlock + m * SP200MethodLength), w.ToArray()))
+                    return false;
+            }
+            return true;
+        }
+
+        /// <summary>Slope and intercept (floats) of each of count methods.</summary>
+        public async Task<SP200SlopeTable> SP200GetSlopeTable(ushort count)
+        {
+            var r = await ReadHoldingRegistersAsync(SP200SlopeTableBlock, (ushort)(4 * count));
+            if (r == null)
+                return null;
+            var p = new SP200SlopeTable { Slope = new float[count], Intercept = new float[count] };
+            for (int i = 0; i < count; i++)
+            {
+                p.Slope[i] = F(r, 4 * i);
+                p.Intercept[i] = F(r, 4 * i + 2);
+            }
+            return p;
+        }
+
+        public Task<bool> SP200SetSlopeTable(SP200SlopeTable p, ushort count)
+        {
+            var r = new ushort[4 * count];
+            for (int i = 0; i < count && i < p.Slope.Length; i++)
+            {
+                F(r, 4 * i, p.Slope[i]);
+                F(r, 4 * i + 2, p.Intercept[i]);
+            }
+            return WriteMultipleRegistersAsync(SP200SlopeTableBlock, r);
+        }
+
+        public async Task<SP210ColorPara> SP210GetColorPara()
+        {
+            var r = await ReadHoldingRegistersAsync(SP210ColorBlock, SP210ColorBlockLength);
+            if (r == null)
+                return null;
+            var d = new Reader(r);
+            return new SP210ColorPara
+            {
+                CT365 = d.U(), CS365 = d.U(), CT420 = d.U(), CS420 = d.U(), LowLedCh = d.U(), HighLedCh = d.U(), LowPGA = d.U(), HighPGA = d.U(),
+                Min = d.F(), Max = d.F(), DefLowDP1 = d.F(), DefLowDP2 = d.F(), DefHighDP1 = d.F(), DefHighDP2 = d.F(),
+                LowDP1 = d.F(), LowDP2 = d.F(), HighDP1 = d.F(), HighDP2 = d.F(), SwitchAbsLimit = d.F(),
+                LowCalDIZeroAD = d.U(), HighCalDIZeroAD = d.U(), LowCalSolution1AD = d.U(), HighCalSolution1AD = d.U(), HighCalSolution2AD = d.U(),
+                LowCalSolution1Absb = d.F(), LowCalTemperatureC = d.F(), HighCalSolution1Absb = d.F(), HighCalSolution2Absb = d.F(), HighCalTemperatureC = d.F(),
+                LowMeasureZeroAd = d.U(), LowMeasureReadAd = d.U(), HighMeasureZeroAd = d.U(), HighMeasureReadAd = d.U(),
+                LowMeasureAbsb = d.F(), LowMeasureTemperatureC = d.F(), HighMeasureAbsb = d.F(), HighMeasureTemperatureC = d.F(),
+            };
+        }
+
+        public Task<bool> SP210SetColorPara(SP210ColorPara p)
+        {
+            var w = new List<ushort> { p.CT365, p.CS365, p.CT420, p.CS420, p.LowLedCh, p.HighLedCh, p.LowPGA, p.HighPGA };
+            w.AddRange(Float(p.Min, p.Max, p.DefLowDP1, p.DefLowDP2, p.DefHighDP1, p.DefHighDP2, p.LowDP1, p.LowDP2, p.HighDP1, p.HighDP2, p.SwitchAbsLimit));
+            w.AddRange(new[] { p.LowCalDIZeroAD, p.HighCalDIZeroAD, p.LowCalSolution1AD, p.HighCalSolution1AD, p.HighCalSolution2AD });
+            w.AddRange(Float(p.LowCalSolution1Absb, p.LowCalTemperatureC, p.HighCalSolution1Absb, p.HighCalSolution2Absb, p.HighCalTemperatureC));
+            w.AddRange(new[] { p.LowMeasureZeroAd, p.LowMeasureReadAd, p.HighMeasureZeroAd, p.HighMeasureReadAd });
+            w.AddRange(Float(p.LowMeasureAbsb, p.LowMeasureTemperatureC, p.HighMeasureAbsb, p.HighMeasureTemperatureC));
+            return WriteMultipleRegistersAsync(SP210ColorBlock, w.ToArray());
+        }
     }
 }

@@ -11,5 +11,6 @@ namespace torsaTix.Model
         public char[] unit1 = new char[8];
         public char[] unit2 = new char[8];
         public char[] unit3 = new char[8];
+        public string[] sUnit = new string[4];
     }
 }

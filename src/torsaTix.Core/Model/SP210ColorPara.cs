@@ -37,8 +37,8 @@ namespace torsaTix.Model
         public float LowMeasureTemperatureC;
         public ushort LowMeasureZeroAd;
         public ushort LowPGA;
-        public ushort Min;
-        public ushort Max;
+        public float Min;
+        public float Max;
         public float SwitchAbsLimit;
     }
 }

@@ -15,7 +15,6 @@ using System.Windows;
 using CsvHelper.Configuration;
 using MvvmDialogs;
 using OxyPlot;
-using System.Ext;
 
 namespace torsaTix.PC.ViewModels
 {
