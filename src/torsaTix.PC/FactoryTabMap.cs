@@ -27,6 +27,10 @@ namespace torsaTix.PC
                 (id => id == ProductId.MA_BLE_2 || id == ProductId.PPP4 || id == ProductId.MA_WB, (device, id) => new ViewModels.MaBle2FactoryViewModel(device, id)),
                 (id => id == ProductId.UC50, (device, id) => new ViewModels.UC50FactoryViewModel(device, id)),
                 (id => id == ProductId.ST590, (device, id) => new ViewModels.Probe.ST590FactoryViewModel(device.ModbusRtuMaster, new DevicePageParameter { ProductId = id })),
+                (id => id == ProductId.SP400 || id == ProductId.SP400NCA, (device, id) => new ViewModels.SP400FactoryViewModel(device, id)),
+                (id => id == ProductId.SP360, (device, id) => new ViewModels.SP360FactoryViewModel(device, id)),
+                (id => id.IsSp350() || id.IsSp355(), (device, id) => new ViewModels.SP350FactoryViewModel(device, id)),
+                (id => id == ProductId.EM400 || id == ProductId.EM401, (device, id) => new ViewModels.EM400FactoryViewModel(device, id)),
                 (id => id.IsCorrosion() || id.IsST500xx(), (device, id) => new ViewModels.Probe.Cr200FactoryViewModel(device.ModbusRtuMaster, new DevicePageParameter { ProductId = id })),
             };
 

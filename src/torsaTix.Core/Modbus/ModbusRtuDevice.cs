@@ -87,6 +87,13 @@ namespace torsaTix.Modbus
                 case ProductId.SP360:
                     master = new SP360ModbusRtuMaster(address, StreamResource);
                     break;
+                case ProductId id when id.IsSp350() || id.IsSp355():
+                    master = new SP350ModbusRtuMaster(address, StreamResource);
+                    break;
+                case ProductId.EM400:
+                case ProductId.EM401:
+                    master = new EM400ModbusRtuMaster(address, StreamResource);
+                    break;
                 default:
                     master = new ModbusRtuMaster(address, StreamResource);
                     break;

@@ -25,6 +25,8 @@ namespace torsaTix.Modbus
         public const ushort CmdCondMeasure = 9;
         public const ushort CmdReadTemperature = 10;
         public const ushort CmdCondTestData = 11;
+        public const ushort CmdPtsaShieldCheck = 14;
+        public const ushort CmdCondCalResistor = 15;      // argument: resistor index (210, 5110, 49900, 200000 ohm)
         public const ushort WorkStatusRegister = 1100;    // FactoryWork or UserWork
         public const ushort FactoryWork = 1;
         public const ushort UserWork = 0;
@@ -135,21 +137,11 @@ namespace torsaTix.Modbus
             var p = new SP400Parameter { IsSystemParameter = (byte)(regs[0] >> 8), Rsv1 = (byte)regs[0] };
             c.I = 1;
             p.ParameterVersion = c.U();
-            var k = p.Cond;
-            (k.TempCp, k.Rg1, k.Rg2, k.Rg3, k.Rg4, k.Cond_K, k.SampleRX1) = (c.F(), c.F(), c.F(), c.F(), c.F(), c.F(), c.F());
-            (k.SampleRX2, k.SampleRX3, k.SampleRX4, k.Cond_B, k.Rlead, k.Intercept) = (c.F(), c.F(), c.F(), c.F(), c.F(), c.F());
+            Get(c, p.Cond);
             p.Cond2.nPow = c.F();
             c.U(p.Cond2.Rsv);
-            var t = p.Ptsa;
-            (t.f1, t.t1, t.t2, t.p1, t.p2) = (c.F(), c.F(), c.F(), c.F(), c.F());
-            (t.t365Di, t.s365Di, t.t420Di, t.s420Di, t.avgNum) = (c.U(), c.U(), c.U(), c.U(), c.U());
-            (t.cT365, t.cS365, t.cT420, t.cS420, t.rsv) = (c.U(), c.U(), c.U(), c.U(), c.U());
-            for (int i = 0; i < p.Ptsa2.AutoCurrent.Length; i++)
-            {
-                p.Ptsa2.AutoCurrent[i].Min = c.U();
-                p.Ptsa2.AutoCurrent[i].Max = c.U();
-            }
-            c.U(p.Ptsa2.Rsv);
+            Get(c, p.Ptsa);
+            Get(c, p.Ptsa2);
             (p.Temperature.temp_k, p.Temperature.temp_b, p.Temperature2.temp_R0, p.Temperature2.temp_RTDA) = (c.F(), c.F(), c.F(), c.F());
             p.Temperature2.unit = c.U();
             c.U(p.Temperature2.Rsv);
@@ -164,17 +156,11 @@ namespace torsaTix.Modbus
         {
             var c = new Cursor(new ushort[ParameterLength]);
             c.Put((ushort)(p.IsSystemParameter << 8 | p.Rsv1), p.ParameterVersion);
-            var k = p.Cond;
-            c.Put(k.TempCp, k.Rg1, k.Rg2, k.Rg3, k.Rg4, k.Cond_K, k.SampleRX1, k.SampleRX2, k.SampleRX3, k.SampleRX4, k.Cond_B, k.Rlead, k.Intercept, p.Cond2.nPow);
+            Put(c, p.Cond);
+            c.Put(p.Cond2.nPow);
             c.Put(p.Cond2.Rsv);
-            var t = p.Ptsa;
-            c.Put(t.f1, t.t1, t.t2, t.p1, t.p2);
-            c.Put(t.t365Di, t.s365Di, t.t420Di, t.s420Di, t.avgNum, t.cT365, t.cS365, t.cT420, t.cS420, t.rsv);
-            foreach (var range in p.Ptsa2.AutoCurrent)
-            {
-                c.Put(range.Min, range.Max);
-            }
-            c.Put(p.Ptsa2.Rsv);
+            Put(c, p.Ptsa);
+            Put(c, p.Ptsa2);
             c.Put(p.Temperature.temp_k, p.Temperature.temp_b, p.Temperature2.temp_R0, p.Temperature2.temp_RTDA);
             c.Put(p.Temperature2.unit);
             c.Put(p.Temperature2.Rsv);
@@ -200,6 +186,47 @@ namespace torsaTix.Modbus
             (p.Solution, p.CalResult, p.S365SwitchGate, p.cT365, p.cS365, p.cT420, p.cS420) = (c.U(), c.U(), c.U(), c.U(), c.U(), c.U(), c.U());
             (p.t365Di, p.s365Di, p.t420Di, p.s420Di, p.t365d, p.s365d, p.t420d, p.s420d) = (c.U(), c.U(), c.U(), c.U(), c.U(), c.U(), c.U(), c.U());
             return p;
+        }
+
+        /// <summary>Conductivity, PTSA and PTSA part 2 pieces of a whole parameter block, in field order.</summary>
+        protected static void Get(Cursor c, SP400Parameter.CondPara k)
+        {
+            (k.TempCp, k.Rg1, k.Rg2, k.Rg3, k.Rg4, k.Cond_K, k.SampleRX1) = (c.F(), c.F(), c.F(), c.F(), c.F(), c.F(), c.F());
+            (k.SampleRX2, k.SampleRX3, k.SampleRX4, k.Cond_B, k.Rlead, k.Intercept) = (c.F(), c.F(), c.F(), c.F(), c.F(), c.F());
+        }
+
+        protected static void Put(Cursor c, SP400Parameter.CondPara k) =>
+            c.Put(k.TempCp, k.Rg1, k.Rg2, k.Rg3, k.Rg4, k.Cond_K, k.SampleRX1, k.SampleRX2, k.SampleRX3, k.SampleRX4, k.Cond_B, k.Rlead, k.Intercept);
+
+        protected static void Get(Cursor c, SP400Parameter.PtsaPara t)
+        {
+            (t.f1, t.t1, t.t2, t.p1, t.p2) = (c.F(), c.F(), c.F(), c.F(), c.F());
+            (t.t365Di, t.s365Di, t.t420Di, t.s420Di, t.avgNum) = (c.U(), c.U(), c.U(), c.U(), c.U());
+            (t.cT365, t.cS365, t.cT420, t.cS420, t.rsv) = (c.U(), c.U(), c.U(), c.U(), c.U());
+        }
+
+        protected static void Put(Cursor c, SP400Parameter.PtsaPara t)
+        {
+            c.Put(t.f1, t.t1, t.t2, t.p1, t.p2);
+            c.Put(t.t365Di, t.s365Di, t.t420Di, t.s420Di, t.avgNum, t.cT365, t.cS365, t.cT420, t.cS420, t.rsv);
+        }
+
+        protected static void Get(Cursor c, SP400Parameter.Ptsa2Para p)
+        {
+            for (int i = 0; i < p.AutoCurrent.Length; i++)
+            {
+                (p.AutoCurrent[i].Min, p.AutoCurrent[i].Max) = (c.U(), c.U());
+            }
+            c.U(p.Rsv);
+        }
+
+        protected static void Put(Cursor c, SP400Parameter.Ptsa2Para p)
+        {
+            foreach (var range in p.AutoCurrent)
+            {
+                c.Put(range.Min, range.Max);
+            }
+            c.Put(p.Rsv);
         }
 
         public Task<bool> SetPtsaParameter(SP700PtsaParameter p)
@@ -283,6 +310,12 @@ namespace torsaTix.Modbus
 
         /// <summary>Status, T365d, S365d, T420d, S420d.</summary>
         public Task<ushort[]> PtsaReadCalSolution() => Command(CmdPtsaCalSolution, 0, 5);
+
+        /// <summary>Status (0: shielded), dark of T365, S365, T420, S420.</summary>
+        public Task<ushort[]> PtsaShieldCheck() => Command(CmdPtsaShieldCheck, 0, 5);
+
+        /// <summary>Status (0: calibrated), measured resistance (float).</summary>
+        public Task<ushort[]> CondCalResistor(ushort index) => Command(CmdCondCalResistor, index, 3);
 
         public async Task<SP700ConductivityParameter> GetCondParameters()
         {

@@ -10,15 +10,19 @@ namespace synetoTemperatureCal
         /// <summary>Standard solution series (ppb) of the SP700 advanced calibration, one per point.</summary>
         public readonly int modeSP700Serials = 0;
 
-        /// <summary>Standard solution series of the SP710 advanced calibration (first and second hardware).</summary>
+        /// <summary>Standard solution series of the SP710 advanced calibration, one per hardware generation.</summary>
         public readonly int modeSP710Serials1 = 1;
         public readonly int modeSP710Serials2 = 2;
+        public readonly int modeSP710Serials3 = 3;
+        public readonly int modeSP710Serials4 = 4;
 
         private static readonly double[][] Series =
         {
             new double[] { 0, 10, 20, 40, 60, 80, 100, 120, 150, 200 },
             new double[] { 0, 20, 40, 60, 80, 100, 120, 140, 160, 200 },
             new double[] { 0, 25, 50, 75, 100, 125, 150, 175, 200, 250 },
+            new double[] { 0, 30, 60, 90, 120, 150, 180, 210, 240, 300 },
+            new double[] { 0, 40, 80, 120, 160, 200, 240, 280, 320, 400 },
         };
 
         private double _sum = -1;

@@ -1,0 +1,168 @@
+using System;
+using System.Reactive.Threading.Tasks;
+using System.Threading.Tasks;
+using System.Windows;
+using torsaTix.Modbus;
+using torsaTix.Model;
+using torsaTix.PC.ViewModels;
+using Xunit;
+
+namespace torsaTix.Tests
+{
+    /// <summary>The SP400, SP360, SP350 and EM400 tabs as the app's FactoryTabMap makes them, driven by their commands and jobs.</summary>
+    public class SP4xxTabTests
+    {
+        private static Task Run(object tab, string command, object parameter = null)
+        {
+            var cmd = tab.GetType().GetProperty(command).GetValue(tab);
+            object run = cmd.GetType().GetMethod("Execute").Invoke(cmd, new[] { parameter });
+            return (Task)TaskObservableExtensions.ToTask((dynamic)run);
+        }
+
+        /// <summary>Puts a command's status and values where the instrument leaves them.</summary>
+        private static Task<bool> Result(ModbusRtuDevice device, params ushort[] values) =>
+            device.ModbusRtuMaster.WriteMultipleRegistersAsync(SP400ModbusRtuMaster.ResultStart, values);
+
+        [Fact]
+        public async Task Sp400OldParameterBlockIsWrittenAndReadBack()
+        {
+            using var instrument = new SimulatedInstrument("SP400");
+            var tab = await instrument.CreateTabAsync<SP400FactoryViewModel>();
+            tab.IsOldVer = Visibility.Visible;
+            tab.CondIntercept = 2.5f; tab.LogFlag = 0xAA55; tab.PtsaSlope = 1.25f;
+            await Run(tab, nameof(tab.WriteCommand));
+            tab.CondIntercept = tab.PtsaSlope = 0; tab.LogFlag = 0;
+
+            await Run(tab, nameof(tab.ReadCommand));
+
+            Assert.Equal((2.5f, (ushort)0xAA55, 1.25f), (tab.CondIntercept, tab.LogFlag, tab.PtsaSlope));
+        }
+
+        [Fact]
+        public async Task Sp400CalculatedSlopeIsWrittenAndReadBack()
+        {
+            using var instrument = new SimulatedInstrument("SP400");
+            var tab = await instrument.CreateTabAsync<SP400FactoryViewModel>();
+            await Run(tab, nameof(tab.PtsaReadCommand));
+            tab.PtsaCalSlope = 1.75f;
+
+            Assert.True(await tab.PtsaCalWriteSlope());
+            tab.PtsaSlope = 0;
+            await Run(tab, nameof(tab.PtsaReadCommand));
+
+            Assert.Equal(1.75f, tab.PtsaSlope);
+        }
+
+        [Fact]
+        public async Task Sp400ResistorCalibrationFollowsTheInstrumentsStatus()
+        {
+            using var instrument = new SimulatedInstrument("SP400");
+            var tab = await instrument.CreateTabAsync<SP400FactoryViewModel>();
+            await Result(instrument.Device, 1);
+            await Run(tab, nameof(tab.CondCalRCommand));
+            Assert.EndsWith("Calibrate resistor failed!", tab.Message);
+
+            await Result(instrument.Device, 0, 0, 0x4352);
+            await Run(tab, nameof(tab.CondCalRCommand));
+            Assert.Contains("Calibrate resistor success! R = 210", tab.Message);
+        }
+
+        [Fact]
+        public async Task NoAnswerGivesTheFailureValues()
+        {
+            var instrument = new SimulatedInstrument("SP400");
+            var tab = await instrument.CreateTabAsync<SP400FactoryViewModel>();
+            var master = (SP400ModbusRtuMaster)tab.ModbusRtuMaster;
+            instrument.Dispose();
+
+            Assert.Equal("failed", await master.GetWorkStatus());
+            Assert.Equal(0, await master.GetPowerOffTimeAsync());
+            Assert.Null(await master.GetSystemParametersAsync());
+        }
+
+        [Fact]
+        public async Task Sp360FluoresceinIsWrittenAndReadBack()
+        {
+            using var instrument = new SimulatedInstrument("SP360");
+            var tab = await instrument.CreateTabAsync<SP360FactoryViewModel>();
+            tab.FluoresceinOffset3 = -0.75f; tab.FluoresceinCurrent3 = 100;
+            await Run(tab, nameof(tab.FluoresceinWriteCommand));
+            tab.FluoresceinOffset3 = 0; tab.FluoresceinCurrent3 = 0;
+
+            await Run(tab, nameof(tab.FluoresceinReadCommand));
+
+            Assert.Equal((-0.75f, (ushort)100), (tab.FluoresceinOffset3, tab.FluoresceinCurrent3));
+        }
+
+        [Fact]
+        public async Task Sp350OldParameterBlockAndProductNameAreWrittenAndReadBack()
+        {
+            using var instrument = new SimulatedInstrument("SP350");
+            var tab = await instrument.CreateTabAsync<SP350FactoryViewModel>();
+            tab.IsOldVer = Visibility.Visible;
+            tab.PtsaName = "Brand A"; tab.PtsaFactor = 1.5f; tab.PtsaNameFlagIndex = 1; tab.CondIntercept = 2.5f;
+            await Run(tab, nameof(tab.WriteCommand));
+            tab.PtsaName = null; tab.PtsaFactor = tab.CondIntercept = 0; tab.PtsaNameFlagIndex = 0;
+
+            await Run(tab, nameof(tab.ReadCommand));
+
+            Assert.Equal(("Brand A", 1.5f, 1, 2.5f), (tab.PtsaName, tab.PtsaFactor, tab.PtsaNameFlagIndex, tab.CondIntercept));
+        }
+
+        [Fact]
+        public async Task Sp350PtsaProductListIsWrittenAndReadBack()
+        {
+            using var instrument = new SimulatedInstrument("SP355");
+            var tab = await instrument.CreateTabAsync<SP350FactoryViewModel>();
+            await Run(tab, nameof(tab.ReadPtsaListCommad));
+            tab.PtsaList.Add(new SP350PtsaList { Name = "Brand B", Factor = 0.8f });
+            tab.PtsaListNum = 1;
+
+            await Run(tab, nameof(tab.WritePtsaListCommand));
+
+            var item = Assert.Single(tab.PtsaList);
+            Assert.Equal(("Brand B", 0.8f), (item.Name, item.Factor));
+        }
+
+        [Fact]
+        public async Task Sp350PtsaTestDataShowsTheValuesInPpb()
+        {
+            using var instrument = new SimulatedInstrument("SP350");
+            var tab = await instrument.CreateTabAsync<SP350FactoryViewModel>();
+            await instrument.Device.ModbusRtuMaster.WriteMultipleRegistersAsync(SP350ModbusRtuMaster.PtsaTestDataStart, new ushort[] { 11, 12, 13, 14, 1005 });
+
+            await Run(tab, nameof(tab.PtsaReadTestCommand));
+
+            Assert.Contains("11\t12\t13\t14\t100.5ppb", tab.Message);
+        }
+
+        [Fact]
+        public async Task Em400OldParameterBlockIsWrittenAndReadBack()
+        {
+            using var instrument = new SimulatedInstrument("EM401");
+            var tab = await instrument.CreateTabAsync<EM400FactoryViewModel>();
+            tab.PtsaMaxValueOld = 300; tab.CondIntercept = 2.5f; tab.rxCorr = 0.25f;
+            await Run(tab, nameof(tab.WriteCommand));
+            tab.PtsaMaxValueOld = 0; tab.CondIntercept = tab.rxCorr = 0;
+
+            await Run(tab, nameof(tab.ReadCommand));
+
+            Assert.Equal(((ushort)300, 2.5f, 0.25f), (tab.PtsaMaxValueOld, tab.CondIntercept, tab.rxCorr));
+        }
+
+        [Fact]
+        public async Task Em400CompensationMakesTheAdGiveTheSolution()
+        {
+            using var instrument = new SimulatedInstrument("EM400");
+            var tab = await instrument.CreateTabAsync<EM400FactoryViewModel>();
+            tab.originScmp7 = 5;
+            await Run(tab, nameof(tab.Ptsa2WriteCommand));
+            tab.PtsaT365Di = 1000; tab.PtsaS365Di = 500; tab.PtsaT420Di = tab.PtsaS420Di = 1000; tab.PtsaSlope = 100; tab.PtsaT1 = tab.PtsaT2 = 0;
+            await Result(instrument.Device, 0, 0, 1000, 0, 800, 0, 1000, 0, 1000);
+
+            Assert.True(await tab._PTSA2CompensationSet(100, 7));
+
+            Assert.Equal(205f, tab.originScmp7);
+        }
+    }
+}
