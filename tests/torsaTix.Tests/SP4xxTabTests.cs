@@ -95,6 +95,23 @@ namespace torsaTix.Tests
         }
 
         [Fact]
+        public async Task Sp350SerialAndWorkStatusAreWrittenAndReadBack()
+        {
+            using var instrument = new SimulatedInstrument("SP350");
+            var tab = await instrument.CreateTabAsync<SP350FactoryViewModel>();
+            tab.SysSerial = "SP3-0042"; tab.SysHardVersion = "1.4";
+            await Run(tab, nameof(tab.SysSetSerialCommand));
+            await Run(tab, nameof(tab.SysSetHardVersionCommand));
+            await Run(tab, nameof(tab.SetWorkStatusCommand), "factory");
+            tab.SysSerial = tab.WorkStatus = null;
+
+            await Run(tab, nameof(tab.SysReadCommand));
+            await Run(tab, nameof(tab.GetWorkStatusCommand));
+
+            Assert.Equal(("SP3-0042", "Factory work status!", Visibility.Visible), (tab.SysSerial, tab.WorkStatus, tab.IsOldVer));
+        }
+
+        [Fact]
         public async Task Sp350OldParameterBlockAndProductNameAreWrittenAndReadBack()
         {
             using var instrument = new SimulatedInstrument("SP350");
