@@ -17,6 +17,8 @@ namespace torsaTix.PC
         private static readonly List<(Func<ProductId, bool> IsProduct, Func<ModbusRtuDevice, ProductId, ModbusDeviceTabViewModel> Create)> Tabs =
             new List<(Func<ProductId, bool>, Func<ModbusRtuDevice, ProductId, ModbusDeviceTabViewModel>)>
             {
+                (id => id == ProductId.LS202 || id == ProductId.LS200, (device, id) => new LevelSensorFactoryViewModel(device, id)),
+                (id => id.IsLSP100Series() || id.IsLSP101Series(), (device, id) => new PressLevelSensorFactoryViewModel(device, id)),
                 (id => id.IsSP710(), (device, id) => new ViewModels.SP710FactoryViewModel(device, id)),
                 (id => id.IsSP700() || id.IsSP700B(), (device, id) => new ViewModels.Sp700FactoryViewModel(device, id)),
                 (id => id == ProductId.SP910, (device, id) => new ViewModels.SP910FactoryViewModel(device, id)),
@@ -31,6 +33,7 @@ namespace torsaTix.PC
                 (id => id == ProductId.SP360, (device, id) => new ViewModels.SP360FactoryViewModel(device, id)),
                 (id => id.IsSp350() || id.IsSp355(), (device, id) => new ViewModels.SP350FactoryViewModel(device, id)),
                 (id => id == ProductId.EM400 || id == ProductId.EM401, (device, id) => new ViewModels.EM400FactoryViewModel(device, id)),
+                (id => id.IsSp395(), (device, id) => new ViewModels.SP395FactoryViewModel(device, id)),
                 (id => id.IsCorrosion() || id.IsST500xx(), (device, id) => new ViewModels.Probe.Cr200FactoryViewModel(device.ModbusRtuMaster, new DevicePageParameter { ProductId = id })),
             };
 

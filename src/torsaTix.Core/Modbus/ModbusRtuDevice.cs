@@ -94,6 +94,9 @@ namespace torsaTix.Modbus
                 case ProductId.EM401:
                     master = new EM400ModbusRtuMaster(address, StreamResource);
                     break;
+                case ProductId id when id.IsLevelSensor():
+                    master = new LevelModbusBleMaster(address, StreamResource);
+                    break;
                 default:
                     master = new ModbusRtuMaster(address, StreamResource);
                     break;
