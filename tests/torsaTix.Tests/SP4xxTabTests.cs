@@ -2,6 +2,8 @@ using System;
 using System.Reactive.Threading.Tasks;
 using System.Threading.Tasks;
 using System.Windows;
+using Acr.UserDialogs;
+using MvvmCross;
 using torsaTix.Modbus;
 using torsaTix.Model;
 using torsaTix.PC.ViewModels;
@@ -165,6 +167,34 @@ namespace torsaTix.Tests
             await Run(tab, nameof(tab.ReadCommand));
 
             Assert.Equal(((ushort)300, 2.5f, 0.25f), (tab.PtsaMaxValueOld, tab.CondIntercept, tab.rxCorr));
+        }
+
+        private sealed class Dialogs : IUserDialogs, IProgressDialog
+        {
+            public int PercentComplete { get; set; }
+            public Task AlertAsync(string message, string title = null) => Task.CompletedTask;
+            public Task<bool> ConfirmAsync(string message, string title = null) => Task.FromResult(true);
+            public Task<PromptResult> PromptAsync(PromptConfig config) => Task.FromResult<PromptResult>(null);
+            public IProgressDialog Loading(string title = null, Action onCancel = null, string cancelText = null, bool show = true, MaskType? maskType = null) => this;
+            public void Dispose()
+            {
+            }
+        }
+
+        [Fact]
+        public async Task Em400DataLogFilesAndCountsAreListed()
+        {
+            using var instrument = new SimulatedInstrument("EM400");
+            var tab = await instrument.CreateTabAsync<EM400FactoryViewModel>();
+            Mvx.IoCProvider.RegisterSingleton<IUserDialogs>(new Dialogs());
+            var master = instrument.Device.ModbusRtuMaster;
+            await master.WriteMultipleRegistersAsync(ModbusRtuMaster.DatalogInfoStart, new ushort[] { 1, 4, 0x4C4F, 0x4731 });
+            await master.WriteSingleRegisterAsync(ModbusRtuMaster.DatalogCountRegister, 3);
+
+            await Run(tab, nameof(tab.ReadFileListCommand));
+
+            var file = Assert.Single(tab.SLogFileNameList);
+            Assert.Equal(("LOG1", 3), (file.FileName, (int)file.RecordCount));
         }
 
         [Fact]
