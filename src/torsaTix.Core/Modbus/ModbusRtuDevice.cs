@@ -103,6 +103,13 @@ namespace torsaTix.Modbus
                 case ProductId.DR1300_FL:
                     master = new SP910OILModbusRtuMaster(address, StreamResource);
                     break;
+                case ProductId id when id.IsSp350() || id.IsSp355():
+                    master = new SP350ModbusRtuMaster(address, StreamResource);
+                    break;
+                case ProductId.EM400:
+                case ProductId.EM401:
+                    master = new EM400ModbusRtuMaster(address, StreamResource);
+                    break;
                 case ProductId id when id.IsLevelSensor():
                     master = new LevelModbusBleMaster(address, StreamResource);
                     break;
