@@ -75,6 +75,11 @@ namespace torsaTix.Modbus
                 case ProductId id when id.IsSP700() || id.IsSP700B():
                     master = new SP700ModbusRtuMaster(address, StreamResource) { macAddress = Address };
                     break;
+                case ProductId.SP600:
+                case ProductId.SP505:
+                case ProductId.HM1700:
+                    master = new SP700ModbusRtuMaster(address, StreamResource) { macAddress = Address };
+                    break;
                 case ProductId.SP395:
                 case ProductId.SP395T:
                 case ProductId.SP395N:

@@ -111,6 +111,21 @@ namespace torsaTix.Modbus
         public const ushort FactoryWorkStatus = 1;
         public const ushort UserWorkStatus = 0;
 
+        // SP600, SP505, HM1700: conductivity (two cells), colorimetry, turbidity blocks; method i at SP600ColorMethodBlock + i * SP600ColorMethodLength.
+        public const ushort SP600CondBlock = 0x0900;
+        public const ushort SP600CondBlockLength = 41;
+        public const ushort SP600Cond2Block = 0x0930;
+        public const ushort SP600Cond2BlockLength = 24;
+        public const ushort CondParaInTempBlock = 0x0950;
+        public const ushort CondParaInTempLength = 8;
+        public const ushort SP600ColorBlock = 0x0960;
+        public const ushort SP600ColorBlockLength = 16;
+        public const ushort SP600ColorCurrent = SP600ColorBlock + 8;
+        public const ushort HM1700TurbBlock = 0x0970;
+        public const ushort HM1700TurbBlockLength = 39;
+        public const ushort SP600ColorMethodBlock = 0x0A00;
+        public const ushort SP600ColorMethodLength = 40;
+
         public SP700ModbusRtuMaster(byte slaveAddress, ModbusStreamAdapter streamAdapter) : base(slaveAddress, streamAdapter)
         {
         }
@@ -699,5 +714,161 @@ namespace torsaTix.Modbus
         /// <summary>Status, DP1 (float), DP2 (float).</summary>
         public Task<ushort[]> ColorCalResumeDefault() => CommandResultAsync(CmdColorResumeDefault, 5);
         #endregion
+
+        // SP600, SP505, HM1700
+        public async Task<SP600ConductivityParameter> SP600GetCondParameters()
+        {
+            var r = await ReadHoldingRegistersAsync(SP600CondBlock, SP600CondBlockLength);
+            if (r == null)
+                return null;
+            var p = new SP600ConductivityParameter
+            {
+                Form = r[0], CondSolution = ModbusUtility.GetUInt32(r, 1), UserDefineCond = ModbusUtility.GetUInt32(r, 3),
+                CondK = F(r, 5), Intercept = F(r, 7), PowFactor = F(r, 9), TdsFactor = F(r, 11), TempCp = F(r, 13),
+                Rmeasure = F(r, 15), CondEndingPointLimit = F(r, 17), CondEndingPointLimitSolution = r[19],
+                CondEndingPointAbsLimit = F(r, 20), CondEndingPointAbsLimitSolution = r[22], EnableBits = r[39], Rsv = r[40],
+            };
+            for (int i = 0; i < 4; i++)
+            {
+                p.Rg[i] = F(r, 23 + 2 * i);
+                p.SampleRX[i] = F(r, 31 + 2 * i);
+            }
+            return p;
+        }
+
+        public Task<bool> SP600SetCondParameter(SP600ConductivityParameter p)
+        {
+            var r = new ushort[SP600CondBlockLength];
+            r[0] = p.Form;
+            ModbusUtility.SetUint32(r, 1, p.CondSolution);
+            ModbusUtility.SetUint32(r, 3, p.UserDefineCond);
+            F(r, 5, p.CondK); F(r, 7, p.Intercept); F(r, 9, p.PowFactor); F(r, 11, p.TdsFactor); F(r, 13, p.TempCp);
+            F(r, 15, p.Rmeasure); F(r, 17, p.CondEndingPointLimit); r[19] = p.CondEndingPointLimitSolution;
+            F(r, 20, p.CondEndingPointAbsLimit); r[22] = p.CondEndingPointAbsLimitSolution;
+            for (int i = 0; i < 4; i++)
+            {
+                F(r, 23 + 2 * i, p.Rg[i]);
+                F(r, 31 + 2 * i, p.SampleRX[i]);
+            }
+            r[39] = p.EnableBits; r[40] = p.Rsv;
+            return WriteMultipleRegistersAsync(SP600CondBlock, r);
+        }
+
+        public async Task<SP600ConductivityParameter2> SP600GetCondParameters2()
+        {
+            var r = await ReadHoldingRegistersAsync(SP600Cond2Block, SP600Cond2BlockLength);
+            if (r == null)
+                return null;
+            var p = new SP600ConductivityParameter2();
+            for (int i = 0; i < 4; i++)
+            {
+                p.Rs[i] = F(r, 2 * i);
+                p.Rp[i] = F(r, 8 + 2 * i);
+                p.VolCompFactor[i] = F(r, 16 + 2 * i);
+            }
+            return p;
+        }
+
+        public Task<bool> SP600SetCondParameter2(SP600ConductivityParameter2 p)
+        {
+            var r = new ushort[SP600Cond2BlockLength];
+            for (int i = 0; i < 4; i++)
+            {
+                F(r, 2 * i, p.Rs[i]);
+                F(r, 8 + 2 * i, p.Rp[i]);
+                F(r, 16 + 2 * i, p.VolCompFactor[i]);
+            }
+            return WriteMultipleRegistersAsync(SP600Cond2Block, r);
+        }
+
+        /// <summary>VolCompFactor0, Rs, Rp, VolCompFactor.</summary>
+        public async Task<float[]> GetCondParaInTemp()
+        {
+            var r = await ReadHoldingRegistersAsync(CondParaInTempBlock, CondParaInTempLength);
+            return r == null ? null : new[] { F(r, 0), F(r, 2), F(r, 4), F(r, 6) };
+        }
+
+        public Task<bool> SetCondParaInTemp(ushort[] values) => WriteMultipleRegistersAsync(CondParaInTempBlock, values);
+
+        public async Task<SP600ColorParameter> SP600GetColorPara()
+        {
+            var r = await ReadHoldingRegistersAsync(SP600ColorBlock, SP600ColorBlockLength);
+            return r == null ? null : new SP600ColorParameter
+            {
+                CRangeT365Min = r[0], CRangeT365Max = r[1], CRangeS365Min = r[2], CRangeS365Max = r[3],
+                CRangeT420Min = r[4], CRangeT420Max = r[5], CRangeS420Min = r[6], CRangeS420Max = r[7],
+                cT365 = r[8], cS365 = r[9], cT420 = r[10], cS420 = r[11], CurMethodId = r[12], MethodNum = r[13], Rsv = new[] { r[14], r[15] },
+            };
+        }
+
+        /// <summary>Writes cT365, cS365, cT420, cS420.</summary>
+        public Task<bool> SP600SetColorCurrent(ushort[] current) => WriteMultipleRegistersAsync(SP600ColorCurrent, current);
+
+        public async Task<SP600ColorMethod> SP600GetColorMethod(ushort index)
+        {
+            var r = await ReadHoldingRegistersAsync((ushort)(SP600ColorMethodBlock + index * SP600ColorMethodLength), SP600ColorMethodLength);
+            if (r == null)
+                return null;
+            var p = new SP600ColorMethod
+            {
+                MethodId = index, Name = Text(r, 0, 16), Form = Text(r, 8, 16), AdChannel = r[16], ZeroValue = r[20], SampleValue = r[21],
+                Max = F(r, 22), Slope = F(r, 24), Intercept = F(r, 26), DefSlope = F(r, 28), DefIntercept = F(r, 30), Absb = F(r, 32), UnitId = r[34],
+            };
+            Array.Copy(r, 17, p.Time, 0, 3);
+            return p;
+        }
+
+        public Task<bool> SP600SetColorMethod(SP600ColorMethod p, ushort index)
+        {
+            var r = new ushort[SP600ColorMethodLength];
+            Text(r, 0, p.Name);
+            Text(r, 8, p.Form);
+            r[16] = p.AdChannel;
+            Array.Copy(p.Time, 0, r, 17, 3);
+            r[20] = p.ZeroValue; r[21] = p.SampleValue;
+            F(r, 22, p.Max); F(r, 24, p.Slope); F(r, 26, p.Intercept); F(r, 28, p.DefSlope); F(r, 30, p.DefIntercept); F(r, 32, p.Absb);
+            r[34] = p.UnitId;
+            return WriteMultipleRegistersAsync((ushort)(SP600ColorMethodBlock + index * SP600ColorMethodLength), r);
+        }
+
+        public async Task<HM1700TurbidityParameter> GetHM1700TurbParameters()
+        {
+            var r = await ReadHoldingRegistersAsync(HM1700TurbBlock, HM1700TurbBlockLength);
+            if (r == null)
+                return null;
+            var p = new HM1700TurbidityParameter
+            {
+                MaxValue = F(r, 6), s470PGA = r[8], Rsv1 = r[9], LowAutoCurrentMin = r[28], LowAutoCurrentMax = r[29],
+                MidAutoCurrentMin = r[30], MidAutoCurrentMax = r[31], HighAutoCurrentMin = r[32], HighAutoCurrentMax = r[33], Rsv = new[] { r[37], r[38] },
+            };
+            for (int i = 0; i < 3; i++)
+            {
+                p.CalSolution[i] = F(r, 2 * i);
+                p.Slope[i] = F(r, 10 + 2 * i);
+                p.Offset[i] = F(r, 16 + 2 * i);
+                p.s470Di[i] = r[22 + i];
+                p.cS470[i] = r[25 + i];
+                p.ChangeLimit[i] = r[34 + i];
+            }
+            return p;
+        }
+
+        public Task<bool> SetHM1700TurbParameter(HM1700TurbidityParameter p)
+        {
+            var r = new ushort[HM1700TurbBlockLength];
+            for (int i = 0; i < 3; i++)
+            {
+                F(r, 2 * i, p.CalSolution[i]);
+                F(r, 10 + 2 * i, p.Slope[i]);
+                F(r, 16 + 2 * i, p.Offset[i]);
+                r[22 + i] = p.s470Di[i];
+                r[25 + i] = p.cS470[i];
+                r[34 + i] = p.ChangeLimit[i];
+            }
+            F(r, 6, p.MaxValue);
+            r[8] = p.s470PGA; r[9] = p.Rsv1; r[28] = p.LowAutoCurrentMin; r[29] = p.LowAutoCurrentMax; r[30] = p.MidAutoCurrentMin;
+            r[31] = p.MidAutoCurrentMax; r[32] = p.HighAutoCurrentMin; r[33] = p.HighAutoCurrentMax; r[37] = p.Rsv[0]; r[38] = p.Rsv[1];
+            return WriteMultipleRegistersAsync(HM1700TurbBlock, r);
+        }
     }
 }

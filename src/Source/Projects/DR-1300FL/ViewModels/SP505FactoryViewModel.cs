@@ -17,7 +17,6 @@ using torsaTix.Model;
 using torsaTix.Model.SubFuncCode;
 using torsaTix.Modbus;
 using Modbus.Utility;
-using static torsaTix.Model.Spp71XData;
 
 namespace torsaTix.PC.ViewModels
 {

@@ -1,0 +1,18 @@
+using System;
+using System.Threading.Tasks;
+
+namespace torsaTix.PC.ViewModels
+{
+    /// <summary>Conductivity resistor calibration.</summary>
+    partial class SP505FactoryViewModel
+    {
+        public async Task ConductivityCalResistor()
+        {
+            float cond = await _sfcMaster.CalResCondParameter();
+            if (cond > 0)
+                Message += Environment.NewLine + "Conductivity calibrate resistor success!" + Environment.NewLine + "Conductivity: " + cond;
+            else
+                Message += Environment.NewLine + "Conductivity calibrate resistor failed!";
+        }
+    }
+}
