@@ -17,11 +17,7 @@ using Xunit;
 
 namespace torsaTix.Tests
 {
-    /// <summary>
-    /// Device pages opened for the instrument stand-in, the firmware update of the system tab and the image check. The app's page
-    /// classes make the app's system tab (SpXXXBootViewModel), whose first-commit base holds a WPF Visibility, so the pages are
-    /// opened through their Core base, which the app's pages derive from.
-    /// </summary>
+    /// <summary>Device pages opened for the instrument stand-in, the firmware update of the system tab and the image check.</summary>
     public class DevicePageTests
     {
         public DevicePageTests()
@@ -53,15 +49,25 @@ namespace torsaTix.Tests
         public async Task Sp710PageHasTheSeededIdentityTheSystemTabAndTheFactoryTabOfTheMap()
         {
             using var instrument = new SimulatedInstrument("SP710");
-            var page = await OpenAsync(instrument, new Core.ViewModels.SP700ViewModel());
+            var page = await OpenAsync(instrument, new PC.ViewModels.SP700ViewModel());
 
             Assert.Equal(ProductId.SP710, page.SystemParam.ProductId);
             Assert.Equal("SN0042", page.SystemParam.SerialNumber);
             Assert.Equal("v1.5", page.SystemParam.FwVersion);
             Assert.Equal(2, page.DevicePageItems.Count);
-            Assert.IsType<SystemXFViewModel>(page.DevicePageItems[0]);
-            var factoryTab = new FactoryTabMap().CreateFactoryTab(instrument.Device, ProductId.SP710);
-            Assert.IsType(factoryTab?.GetType() ?? typeof(SPxxxNoticeViewModel), page.DevicePageItems[1]);
+            Assert.IsType<SpXXXBootViewModel>(page.DevicePageItems[0]);
+            Assert.Equal("SP710FactoryViewModel", page.DevicePageItems[1].GetType().Name);
+        }
+
+        [Fact]
+        public async Task Dr1300FlPageOpensTheSp910ExemTab()
+        {
+            using var instrument = new SimulatedInstrument("DR1300_FL");
+            var page = await OpenAsync(instrument, new PC.ViewModels.SP910ViewModel());
+
+            Assert.IsType<SpXXXBootViewModel>(page.DevicePageItems[0]);
+            Assert.Equal(2, page.DevicePageItems.Count);
+            Assert.IsType<SP910EXEMFactoryViewModel>(page.DevicePageItems[1]);
         }
 
         [Fact]
