@@ -16,5 +16,8 @@ namespace torsaTix.Core
         public bool IsBoot { get; set; }
 
         public byte ModbusAddress { get; set; }
+
+        /// <summary>The unit a level sensor's page shows its values in.</summary>
+        public MetricUnit MetricUnit { get; set; }
     }
 }

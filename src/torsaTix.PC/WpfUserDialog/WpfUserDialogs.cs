@@ -12,6 +12,9 @@ namespace torsaTix.PC.WpfUserDialog
     /// <summary>The app's IUserDialogs: message boxes, the prompt and progress dialogs, shown on the UI thread.</summary>
     public class WpfUserDialogs : IUserDialogs
     {
+        /// <summary>The main window's view model, which the dialogs are shown over.</summary>
+        public ViewModels.MainViewModel MainViewModel { get; set; }
+
         public Task AlertAsync(string message, string title = null)
         {
             Show(message, title, MessageBoxButton.OK, MessageBoxImage.Information);

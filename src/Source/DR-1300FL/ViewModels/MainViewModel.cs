@@ -1,6 +1,5 @@
 using MvvmCross.Navigation;
 using MvvmCross.Presenters;
-using MvvmCross.Presenters.Hints;
 using System;
 using System.Collections.Generic;
 using System.Windows;
@@ -12,17 +11,13 @@ using torsaTix.PC.WpfUserDialog;
 using MvvmCross;
 using ReactiveUI;
 using torsaTix.PC.Messages;
-using torsaTix.Core.Utilities;
 using System.IO;
-using torsaTix.PC.Dialog;
 using Splat;
 using Windows.UI.Notifications;
-using torsaTix.Core.Messages;
 using MvvmCross.Platforms.Wpf.Presenters;
 using System.Windows.Controls;
 using torsaTix.PC.ViewModels.Probe;
 using MvvmCross.ViewModels;
-using torsaTix.PC.ViewModels.Gateway;
 using torsaTix.Core.ViewModels.SP910;
 
 namespace torsaTix.PC.ViewModels

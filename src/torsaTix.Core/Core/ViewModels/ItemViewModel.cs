@@ -25,6 +25,9 @@ namespace torsaTix.Core.ViewModels
 
         public DeviceSource Source { get; set; }
 
+        /// <summary>Names the instrument among those connected: its product and serial number.</summary>
+        public string Key => ProductId + "_" + SerialNumber;
+
         public MldpStatus Status
         {
             get => _status;

@@ -10,5 +10,8 @@ namespace torsaTix.Core.ViewModels
             : base(system, device, isBootMode)
         {
         }
+
+        /// <summary>The unit the level sensor's page shows its values in.</summary>
+        public UnitViewModel UnitViewModel { get; } = new UnitViewModel();
     }
 }

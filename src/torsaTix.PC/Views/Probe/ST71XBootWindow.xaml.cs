@@ -1,15 +1,52 @@
+using System.IO;
 using System.Windows;
+using Microsoft.Win32;
 using torsaTix.Modbus;
+using torsaTix.Modbus.Boot;
 
 namespace torsaTix.PC.Views.Probe
 {
-    /// <summary>An ST71X that answers only in its YModem boot loader: OK keeps its link for the firmware update, Cancel lets it go.</summary>
+    /// <summary>
+    /// An ST71X in its YModem boot loader: the firmware image is sent to it by YModem, over the link it was found on or, opened
+    /// from the main menu, over the serial port chosen here. OK keeps the link, Cancel lets it go.
+    /// </summary>
     public partial class ST71XBootWindow : Window
     {
+        private readonly ModbusRtuDevice _device;
+
+        public ST71XBootWindow() : this(null)
+        {
+        }
+
         public ST71XBootWindow(ModbusRtuDevice device)
         {
             InitializeComponent();
-            DeviceName.Text = device.Name;
+            _device = device;
+            DeviceName.Text = device?.Name;
+            Ports.ItemsSource = System.IO.Ports.SerialPort.GetPortNames();
+            Ports.Visibility = device == null ? Visibility.Visible : Visibility.Collapsed;
+        }
+
+        private async void Update_Click(object sender, RoutedEventArgs e)
+        {
+            var dialog = new OpenFileDialog { Filter = "Firmware (*.bin)|*.bin" };
+            if (dialog.ShowDialog(this) != true || (_device == null && Ports.SelectedItem == null))
+            {
+                return;
+            }
+            ModbusStreamAdapter link = _device?.StreamResource;
+            if (link == null)
+            {
+                var port = new torsaTix.Rn4020.SerialPort((string)Ports.SelectedItem, 115200);
+                port.Open();
+                link = new ModbusRtuSerialAdapter(port, false, false);
+            }
+            var sent = await new YModemBoot(link).SendAsync(Path.GetFileName(dialog.FileName), File.ReadAllBytes(dialog.FileName), p => Dispatcher.Invoke(() => Progress.Value = p));
+            if (_device == null)
+            {
+                link.Close();
+            }
+            MessageBox.Show(this, sent ? "OK" : Properties.Resources.ST71XBootWindow_error, Title);
         }
 
         private void Ok_Click(object sender, RoutedEventArgs e)
