@@ -320,7 +320,7 @@ namespace torsaTix.PC.ViewModels
 
         public void Disconnect()
         {
-            foreach (var item in Devices)
+            foreach (var item in Devices.ToList())
             {
                 (item as DeviceItemViewModel)?.DisconnectCommand.Execute();
             }

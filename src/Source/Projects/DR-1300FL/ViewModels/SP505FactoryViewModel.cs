@@ -973,7 +973,7 @@ namespace torsaTix.PC.ViewModels
                 return false;
             }
             ColorCRangeT365Min = sp.CRangeT365Min;
-            ColorCRangeT365Max = sp.CRangeS365Max;
+            ColorCRangeT365Max = sp.CRangeT365Max;
             ColorCRangeS365Min = sp.CRangeS365Min;
             ColorCRangeS365Max = sp.CRangeS365Max;
             ColorCRangeT420Min = sp.CRangeT420Min;
