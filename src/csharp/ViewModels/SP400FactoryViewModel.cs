@@ -4474,8 +4474,8 @@ namespace torsaTix.PC.ViewModels {
             TemperatureUnit = (ushort)(parameter.Unit - 1);
             TemperatureFactor = parameter.Factor;
 
-            for (int i = 0; i < CondRsv.Length; i++) {
-                CondRsv[i] = parameter.Rsv[i];
+            for (int i = 0; i < TemperatureRsv.Length; i++) {
+                TemperatureRsv[i] = parameter.Rsv[i];
             }
             return true;
         }

@@ -11,14 +11,14 @@ namespace torsaTix.Modbus
     /// </summary>
     public partial class ModbusRtuMaster
     {
-        public const ushort DatalogInfoStart = 50000;           // file number, name length in bytes
-        public const ushort DatalogNamesStart = 50002;          // the file names, one after the other
-        public const ushort DatalogCommand = 50390;             // command register
+        public const ushort DatalogInfoStart = 57000;           // file number, name length in bytes
+        public const ushort DatalogNamesStart = 57002;          // the file names, one after the other
+        public const ushort DatalogCommand = 57390;             // command register
         public const ushort DatalogClearCode = 1;
-        public const ushort DatalogCountRegister = 50398;       // record count of the file named at DatalogCountSelect
-        public const ushort DatalogCountSelect = 50400;
-        public const ushort DatalogRecordSelect = 50500;        // file index, record index, record type (0xFFFF: any)
-        public const ushort DatalogRecordStart = 50510;         // no (2), type, year, month, day, hour, minute, second, content
+        public const ushort DatalogCountRegister = 57398;       // record count of the file named at DatalogCountSelect
+        public const ushort DatalogCountSelect = 57400;
+        public const ushort DatalogRecordSelect = 57500;        // file index, record index, record type (0xFFFF: any)
+        public const ushort DatalogRecordStart = 57510;         // no (2), type, year, month, day, hour, minute, second, content
         public const int DatalogRecordHead = 9;
         public const int DatalogContentLength = 16;             // registers of content; SP700B records hold twice as much
 
