@@ -13,10 +13,7 @@ using Xunit;
 
 namespace torsaTix.Tests
 {
-    /// <summary>
-    /// The SP910 family's jobs. The user method and SP308 tabs run here; the SP910 factory tab holds WPF types (Visibility),
-    /// which do not load under the test host, so its jobs go one step below it, through the master.
-    /// </summary>
+    /// <summary>The SP910 family's jobs: the SP910, user method and SP308 tabs, and the SP910 parameter blocks through the master.</summary>
     public class SP910FamilyTests : IDisposable
     {
         private SimulatedInstrument _instrument = new SimulatedInstrument("SP910");
@@ -53,20 +50,16 @@ namespace torsaTix.Tests
         }
 
         [Fact]
-        public async Task SystemWritesAndWorkStatusAreReadBack()
+        public async Task Sp910TabWritesTheSerialAndReadsItBack()
         {
-            var master = await MasterAsync();
-            Assert.True(await master.SysSetSerial("SP9-0042"));
-            Assert.True(await master.SysSetProductNumber(91004));
-            Assert.True(await master.SysSetCtFlag(true));
-            Assert.Equal("OK!", await master.SetWorkStatus("factory"));
+            dynamic tab = new Tab(await _instrument.CreateTabAsync<ModbusDeviceTabViewModel>());
+            tab.SysSerial = "SP9-0042";
+            await tab.Run("SysSetSerialCommand");
+            tab.SysSerial = "";
 
-            var sys = await master.GetSystemParametersAsync();
+            await tab.Run("SysReadCommand");
 
-            Assert.Equal("SP9-0042", new string(sys.Serial).TrimEnd('\0'));
-            Assert.Equal(91004u, sys.ProductNumber);
-            Assert.Equal(master.SysBrareliaFlag, sys.IsChemtreat);
-            Assert.Equal("Factory work status!", await master.GetWorkStatus());
+            Assert.Equal("SP9-0042", (string)tab.SysSerial);
         }
 
         [Fact]
