@@ -222,20 +222,21 @@ namespace torsaTix.Tests
         }
 
         [Fact]
-        public async Task StrappingTableIsTheVolumeList()
+        public async Task StrappingTablePageShowsTheVolumeListOfTheSensor()
         {
-            using var instrument = new SimulatedInstrument("LSP100");
+            using var instrument = new SimulatedInstrument("LS202");
             await instrument.IdentifyAsync();
             var master = (LevelModbusBleMaster)instrument.Device.ModbusRtuMaster;
             var table = new StrappingTableSettings { Enabled = true, ItemNum = 1 };
             table.Items.Add(new StrappingTableItem { ID = 1, Height = 0.5f, Volume = 120f });
             table.Items.Add(new StrappingTableItem { ID = 2, Height = 9f, Volume = 9f });
-
             Assert.True(await master.SetStrappinTableSettings(table));
-            var read = await master.GetStrappinTableSettings();
+            var page = new LevelStrappingTablePCViewModel(master, MetricUnit.InchGallon, "LS202", "SN0042");
 
-            Assert.True(read.Enabled);
-            Assert.Equal(new object[] { 1, 0.5f, 120f }, new object[] { read.Items.Count, read.Items[0].Height, read.Items[0].Volume });
+            await page.StartPage();
+
+            Assert.True(page.StrappingTableEnabled);
+            Assert.Equal(("0.50", "120.00", null), (page.Height1, page.Volume1, page.Height2));
         }
     }
 }

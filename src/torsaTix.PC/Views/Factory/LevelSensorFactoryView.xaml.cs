@@ -1,5 +1,9 @@
 using System.Windows;
 using System.Windows.Controls;
+using MvvmCross;
+using MvvmCross.Navigation;
+using torsaTix.Modbus;
+using torsaTix.Model;
 using torsaTix.PC.ViewModels;
 
 namespace torsaTix.PC.Views.Factory
@@ -13,5 +17,13 @@ namespace torsaTix.PC.Views.Factory
         }
 
         private void OnLoaded(object sender, RoutedEventArgs e) => (DataContext as LevelSensorFactoryViewModel)?.OnLoaded();
+
+        /// <summary>Opens the strapping table of this sensor over the tab's master.</summary>
+        private void StrappingTable_Click(object sender, RoutedEventArgs e)
+        {
+            var tab = (LevelSensorFactoryViewModel)DataContext;
+            var table = new LevelStrappingTablePCViewModel(tab.ModbusRtuMaster as LevelModbusBleMaster, MetricUnit.MeterLiter, tab.ProductId.ToString(), tab.SysSerial);
+            Mvx.Resolve<IMvxNavigationService>().Navigate(table);
+        }
     }
 }

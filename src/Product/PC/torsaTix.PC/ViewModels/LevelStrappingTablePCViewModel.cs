@@ -13,7 +13,7 @@ using System.Reactive.Linq;
 
 namespace torsaTix.PC.ViewModels
 {
-    public class LevelStrappingTablePCViewModel : MvxViewModel
+    public partial class LevelStrappingTablePCViewModel : MvxViewModel
     {
         protected LevelModbusBleMaster _levelRtuMaster;
         string _pruductType;
