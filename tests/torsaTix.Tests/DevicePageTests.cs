@@ -60,14 +60,15 @@ namespace torsaTix.Tests
         }
 
         [Fact]
-        public async Task Dr1300FlPageOpensTheSp910ExemTab()
+        public async Task Dr1300FlPageOpensTheSp910ExemTabAndTheUserMethods()
         {
             using var instrument = new SimulatedInstrument("DR1300_FL");
             var page = await OpenAsync(instrument, new PC.ViewModels.SP910ViewModel());
 
             Assert.IsType<SpXXXBootViewModel>(page.DevicePageItems[0]);
-            Assert.Equal(2, page.DevicePageItems.Count);
+            Assert.Equal(3, page.DevicePageItems.Count);
             Assert.IsType<SP910EXEMFactoryViewModel>(page.DevicePageItems[1]);
+            Assert.Same(page.UserMethod, page.DevicePageItems[2]);
         }
 
         [Fact]

@@ -51,6 +51,8 @@ namespace torsaTix.PC.ViewModels
                 }
 
                 DevicePageItems.Add(tabViewModel);
+                UserMethod = new SP910UserMethodViewModel(rtuDevice, param.ProductId);
+                DevicePageItems.Add(UserMethod);
             }
 
             return result;
