@@ -92,24 +92,24 @@ namespace torsaTix.Modbus
             }
             var d = new BTAXXX_OnlinDevice { PN = ModbusUtility.GetUInt32(r, 0), SN = ModbusUtility.GetUInt32(r, 2), Status = r[4] };
             d.LS202.MeasureResult = r[5];
-            d.LS202.SectionalArea = GetFloat(r, 6);
-            d.LS202.BucketMaxHeight = GetFloat(r, 8);
-            d.LS202.BucketMinHeight = GetFloat(r, 10);
+            d.LS202.SectionalArea = F(r, 6);
+            d.LS202.BucketMaxHeight = F(r, 8);
+            d.LS202.BucketMinHeight = F(r, 10);
             d.LS202.BatteryVoltage = r[12];
             d.LS202.ErrorCode = r[13];
-            d.LS202.Dst = GetFloat(r, 14);
-            d.LS202.Level = GetFloat(r, 16);
-            d.LS202.Volume = GetFloat(r, 18);
-            d.LS202.Dosage = GetFloat(r, 20);
-            d.LS202.Remain = GetFloat(r, 22);
-            d.LS202.Current = GetFloat(r, 24);
+            d.LS202.Dst = F(r, 14);
+            d.LS202.Level = F(r, 16);
+            d.LS202.Volume = F(r, 18);
+            d.LS202.Dosage = F(r, 20);
+            d.LS202.Remain = F(r, 22);
+            d.LS202.Current = F(r, 24);
             d.LS202.DACCurrent = r[26];
-            d.CR200.General = GetFloat(r, 27);
-            d.CR200.Localized = GetFloat(r, 29);
-            d.CR200.Temperature = GetFloat(r, 31);
+            d.CR200.General = F(r, 27);
+            d.CR200.Localized = F(r, 29);
+            d.CR200.Temperature = F(r, 31);
             d.CR200.Battery = r[33];
             d.CR200.ErrorCode = r[34];
-            d.CR200.Current = GetFloat(r, 35);
+            d.CR200.Current = F(r, 35);
             d.CR200.DACCurrent = r[37];
             return d;
         }

@@ -76,7 +76,7 @@ namespace torsaTix.Modbus
 
         public Task<bool> SysRestoryFactoryPara() => Command(CmdRestoreFactoryPara);
 
-        public Task<bool> SetmAAsync(float mA) => Command(CmdSetmA, F32(mA));
+        public Task<bool> SetmAAsync(float mA) => Command(CmdSetmA, Float(mA));
 
         public Task<bool> CancelmAAsync() => Command(CmdCancelmA);
 
@@ -129,13 +129,13 @@ namespace torsaTix.Modbus
             }
             return new LevelSensorParameters
             {
-                MeasureResult = ModbusUtility.GetUInt32(r, 0), SectionalArea = Single(r, 2), BucketMaxHeight = Single(r, 4), BucketMinHeight = Single(r, 6),
+                MeasureResult = ModbusUtility.GetUInt32(r, 0), SectionalArea = F(r, 2), BucketMaxHeight = F(r, 4), BucketMinHeight = F(r, 6),
                 Hex4mA = r[8], Hex20mA = r[9], LowDistance = r[10], HighDistance = r[11], MeasurePeriod = r[12], FilterStrength = r[13], CurrentDirection = r[14],
                 FirstCalibPointLength = ModbusUtility.GetUInt32(r, 15), SecondCalibPointLength = ModbusUtility.GetUInt32(r, 17), ThirdCalibPointLength = ModbusUtility.GetUInt32(r, 19),
                 FirstCalibPointRealLength = ModbusUtility.GetUInt32(r, 21), SecondCalibPointRealLength = ModbusUtility.GetUInt32(r, 23), ThirdCalibPointRealLength = ModbusUtility.GetUInt32(r, 25),
                 DeadZone = r[27], VGAGAIN = r[28], BTLEMac = Chars(r, 29, 9), BTLEVersion = Chars(r, 38, 8),
                 IsBTLEOpen = (byte)(r[46] >> 8), BTLEWorkMode = (byte)r[46], IsTurnOffWhenFailed = (byte)(r[47] >> 8), rsv = (byte)r[47],
-                UnitFlag = r[48], DisWithUnit = Single(r, 49),
+                UnitFlag = r[48], DisWithUnit = F(r, 49),
             };
         }
 
@@ -143,7 +143,7 @@ namespace torsaTix.Modbus
         {
             var r = new List<ushort>();
             r.AddRange(U32(p.MeasureResult));
-            r.AddRange(F32(p.SectionalArea, p.BucketMaxHeight, p.BucketMinHeight));
+            r.AddRange(Float(p.SectionalArea, p.BucketMaxHeight, p.BucketMinHeight));
             r.AddRange(new[] { p.Hex4mA, p.Hex20mA, p.LowDistance, p.HighDistance, p.MeasurePeriod, p.FilterStrength, p.CurrentDirection });
             r.AddRange(U32(p.FirstCalibPointLength, p.SecondCalibPointLength, p.ThirdCalibPointLength, p.FirstCalibPointRealLength, p.SecondCalibPointRealLength, p.ThirdCalibPointRealLength));
             r.Add(p.DeadZone);
@@ -180,19 +180,19 @@ namespace torsaTix.Modbus
 
         public Task<float[]> GetMainBoardSlope1() => ReadFloats(MainBoardStart + 8, 1);
 
-        public Task<bool> SetMainBoardSlope1(float value) => WriteMultipleRegistersAsync(MainBoardStart + 8, F32(value));
+        public Task<bool> SetMainBoardSlope1(float value) => WriteMultipleRegistersAsync(MainBoardStart + 8, Float(value));
 
         public Task<float[]> GetMainBoardIntercept1() => ReadFloats(MainBoardStart + 10, 1);
 
-        public Task<bool> SetMainBoardIntercept1(float value) => WriteMultipleRegistersAsync(MainBoardStart + 10, F32(value));
+        public Task<bool> SetMainBoardIntercept1(float value) => WriteMultipleRegistersAsync(MainBoardStart + 10, Float(value));
 
         public Task<float[]> GetMainBoardSlope2() => ReadFloats(MainBoardStart + 12, 1);
 
-        public Task<bool> SetMainBoardSlope2(float value) => WriteMultipleRegistersAsync(MainBoardStart + 12, F32(value));
+        public Task<bool> SetMainBoardSlope2(float value) => WriteMultipleRegistersAsync(MainBoardStart + 12, Float(value));
 
         public Task<float[]> GetMainBoardIntercept2() => ReadFloats(MainBoardStart + 14, 1);
 
-        public Task<bool> SetMainBoardIntercept2(float value) => WriteMultipleRegistersAsync(MainBoardStart + 14, F32(value));
+        public Task<bool> SetMainBoardIntercept2(float value) => WriteMultipleRegistersAsync(MainBoardStart + 14, Float(value));
 
         public Task<uint[]> GetMainBoardFilterRatio() => ReadUInts(MainBoardStart + 16, 1);
 
@@ -213,7 +213,7 @@ namespace torsaTix.Modbus
             }
             return new PressLevelSensorParameters
             {
-                Height = Single(r, 0), SectionalArea = Single(r, 2), BucketMaxHeight = Single(r, 4), BucketMinHeight = Single(r, 6), Temperature = Single(r, 8), Density = Single(r, 10),
+                Height = F(r, 0), SectionalArea = F(r, 2), BucketMaxHeight = F(r, 4), BucketMinHeight = F(r, 6), Temperature = F(r, 8), Density = F(r, 10),
                 Hex4mA = r[12], Hex20mA = r[13], MeasurePeriod = r[14], LogPeriod = r[15], ScreenOffTime = r[16], PowerOffTime = r[17],
                 BTLEMac = Chars(r, 18, 9), BTLEVersion = Chars(r, 27, 8), BTLEWorkMode = r[35], UnitFlag = r[36],
             };
@@ -221,7 +221,7 @@ namespace torsaTix.Modbus
 
         public Task<bool> SetPressParameters(PressLevelSensorParameters p)
         {
-            var r = new List<ushort>(F32(p.Height, p.SectionalArea, p.BucketMaxHeight, p.BucketMinHeight, p.Temperature, p.Density));
+            var r = new List<ushort>(Float(p.Height, p.SectionalArea, p.BucketMaxHeight, p.BucketMinHeight, p.Temperature, p.Density));
             r.AddRange(new[] { p.Hex4mA, p.Hex20mA, p.MeasurePeriod, p.LogPeriod, p.ScreenOffTime, p.PowerOffTime });
             return WriteMultipleRegistersAsync(PressStart, r.ToArray());
         }
@@ -257,7 +257,7 @@ namespace torsaTix.Modbus
             var r = new List<ushort>();
             foreach (var item in items)
             {
-                r.AddRange(F32(item.Height, item.Volume));
+                r.AddRange(Float(item.Height, item.Volume));
             }
             return WriteMultipleRegistersAsync((ushort)(VolumeListStart + 4 * index), r.ToArray());
         }
@@ -326,7 +326,7 @@ namespace torsaTix.Modbus
             var f = new float[count];
             for (int i = 0; i < count; i++)
             {
-                f[i] = Single(r, 2 * i);
+                f[i] = F(r, 2 * i);
             }
             return f;
         }
@@ -346,9 +346,7 @@ namespace torsaTix.Modbus
             return u;
         }
 
-        private static float Single(ushort[] r, int index) => ModbusUtility.GetSingle(r[index + 1], r[index]);
 
-        private static ushort[] F32(params float[] values) => U32(Array.ConvertAll(values, v => (uint)BitConverter.SingleToInt32Bits(v)));
 
         private static ushort[] U32(params uint[] values)
         {
@@ -360,17 +358,6 @@ namespace torsaTix.Modbus
             return r;
         }
 
-        private static char[] Chars(ushort[] r, int index, int count) => Array.ConvertAll(ModbusUtility.GetAsciiBytes(r, index, count), b => (char)b);
 
-        private static ushort[] Text(string text, int count)
-        {
-            var chars = ModbusUtility.ConvertStringToChar(text, 2 * count);
-            var r = new ushort[count];
-            for (int i = 0; i < count; i++)
-            {
-                r[i] = (ushort)((chars[2 * i] & 0xFF) << 8 | chars[2 * i + 1] & 0xFF);
-            }
-            return r;
-        }
     }
 }

@@ -83,7 +83,7 @@ namespace torsaTix.Modbus
         public async Task<float[]> ReadFloat(ushort modbusAddr, ushort register)
         {
             var r = await new ModbusRtuMaster((byte)modbusAddr, StreamAdapter).ReadHoldingRegistersAsync(register, 2);
-            return r == null ? null : new[] { GetFloat(r, 0) };
+            return r == null ? null : new[] { F(r, 0) };
         }
 
         private static string Parity(ushort code) => code < Parities.Length ? Parities[code] : code.ToString();

@@ -1,3 +1,4 @@
+using System;
 using System.Threading.Tasks;
 using Modbus.Utility;
 
@@ -14,7 +15,7 @@ namespace torsaTix.Modbus
         public async Task<float> ReadSingleFloat(ushort address)
         {
             var r = await ReadHoldingRegistersAsync(address, 2);
-            return r == null ? float.NaN : GetFloat(r, 0);
+            return r == null ? float.NaN : F(r, 0);
         }
 
         protected Task<bool> WriteMultipleRegistersAsync(int start, ushort[] values) => WriteMultipleRegistersAsync((ushort)start, values);
@@ -47,6 +48,44 @@ namespace torsaTix.Modbus
             return r;
         }
 
-        protected static float GetFloat(ushort[] r, int i) => ModbusUtility.GetSingle(r[i + 1], r[i]);
+        /// <summary>The float at register i (low word first).</summary>
+        protected static float F(ushort[] r, int i) => ModbusUtility.GetSingle(r[i + 1], r[i]);
+
+        protected static void F(ushort[] r, int i, float value) => ModbusUtility.SetUint32(r, i, (uint)System.BitConverter.SingleToInt32Bits(value));
+
+        /// <summary>Puts text, two characters a register, high byte first, from register i.</summary>
+        protected static void Chars(ushort[] r, int i, char[] text)
+        {
+            for (int k = 0; k < text.Length / 2; k++)
+            {
+                r[i + k] = (ushort)((byte)text[2 * k] << 8 | (byte)text[2 * k + 1]);
+            }
+        }
+
+        /// <summary>Takes the fields of a parameter block in order.</summary>
+        protected sealed class Reader
+        {
+            private readonly ushort[] _regs;
+            private int _i;
+
+            public Reader(ushort[] regs) => _regs = regs;
+
+            public ushort U() => _regs[_i++];
+
+            public byte B() => (byte)_regs[_i++];
+
+            public ushort[] Us(int n) => Array.ConvertAll(new ushort[n], _ => U());
+
+            public float F() => ModbusUtility.GetSingle(_regs[_i + 1], _regs[(_i += 2) - 2]);
+
+            public uint L() => ModbusUtility.GetUInt32(_regs, (_i += 2) - 2);
+
+            public char[] C(int n)
+            {
+                var bytes = ModbusUtility.GetAsciiBytes(_regs, _i, n / 2);
+                _i += n / 2;
+                return Array.ConvertAll(bytes, b => (char)b);
+            }
+        }
     }
 }

@@ -136,7 +136,7 @@ namespace torsaTix.Modbus
             var values = new float[count];
             for (int i = 0; i < count; i++)
             {
-                values[i] = GetFloat(r, 2 * i);
+                values[i] = F(r, 2 * i);
             }
             return values;
         }

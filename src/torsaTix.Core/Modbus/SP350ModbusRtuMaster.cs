@@ -72,7 +72,7 @@ namespace torsaTix.Modbus
             for (int i = 0; i < list.Num && i < SP350PtsaProductList.MaxItems; i++)
             {
                 var name = Chars(regs, 3 + 10 * i, 8);
-                list.List[i] = new SP350PtsaProducItem { Name = name, sName = ModbusUtility.ConvertCharToString(name), Factor = Single(regs, 11 + 10 * i) };
+                list.List[i] = new SP350PtsaProducItem { Name = name, sName = ModbusUtility.ConvertCharToString(name), Factor = F(regs, 11 + 10 * i) };
             }
             return list;
         }

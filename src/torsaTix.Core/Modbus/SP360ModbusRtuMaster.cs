@@ -35,7 +35,7 @@ namespace torsaTix.Modbus
             var p = new SP360FlcnParameter();
             for (int i = 0; i < 3; i++)
             {
-                (p.slope[i], p.intercept[i]) = (Single(regs, 2 * i), Single(regs, 6 + 2 * i));
+                (p.slope[i], p.intercept[i]) = (F(regs, 2 * i), F(regs, 6 + 2 * i));
             }
             c.I = 12;
             c.U(p.s470di);

@@ -79,19 +79,8 @@ namespace torsaTix.Modbus
             return await Command(code) ? await ReadHoldingRegistersAsync(start, count) : null;
         }
 
-        private static float F(ushort[] r, int i) => ModbusUtility.GetSingle(r[i + 1], r[i]);
 
-        private static void F(ushort[] r, int i, float value) => ModbusUtility.SetUint32(r, i, (uint)BitConverter.SingleToInt32Bits(value));
 
-        private static char[] Chars(ushort[] r, int i, int count) => Array.ConvertAll(ModbusUtility.GetAsciiBytes(r, i, count), b => (char)b);
-
-        private static void Chars(ushort[] r, int i, char[] text)
-        {
-            for (int k = 0; k < text.Length / 2; k++)
-            {
-                r[i + k] = (ushort)((byte)text[2 * k] << 8 | (byte)text[2 * k + 1]);
-            }
-        }
 
         private static ushort[] Text(string text, int count)
         {

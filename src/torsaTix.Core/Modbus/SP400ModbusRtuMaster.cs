@@ -249,8 +249,8 @@ namespace torsaTix.Modbus
             var p = new SP710PtsaParameter2();
             for (int i = 0; i < 8; i++)
             {
-                p.gainIndexV[i] = Single(regs, 2 * i);
-                p.originScmp[i] = Single(regs, 16 + 2 * i);
+                p.gainIndexV[i] = F(regs, 2 * i);
+                p.originScmp[i] = F(regs, 16 + 2 * i);
             }
             return p;
         }
@@ -330,8 +330,8 @@ namespace torsaTix.Modbus
             (p.CondEndingPointLimitSolution, p.CondEndingPointAbsLimit, p.CondEndingPointAbsLimitSolution) = (c.U(), c.F(), c.U());
             for (int i = 0; i < 4; i++)
             {
-                p.Rg[i] = Single(regs, 23 + 2 * i);
-                p.SampleRX[i] = Single(regs, 31 + 2 * i);
+                p.Rg[i] = F(regs, 23 + 2 * i);
+                p.SampleRX[i] = F(regs, 31 + 2 * i);
             }
             Bytes(regs, 39, p.Rsv);
             return p;
@@ -392,7 +392,7 @@ namespace torsaTix.Modbus
         public async Task<float[]> ReadTemperature()
         {
             var result = await Command(CmdReadTemperature, 0, 5);
-            return result == null ? null : new[] { Single(result, 1), Single(result, 3) };
+            return result == null ? null : new[] { F(result, 1), F(result, 3) };
         }
 
         /// <summary>Writes the command's code and argument, then reads its status and count - 1 values; null when either fails.</summary>
@@ -412,20 +412,8 @@ namespace torsaTix.Modbus
             return WriteMultipleRegistersAsync(start, c.R);
         }
 
-        protected static float Single(ushort[] regs, int index) => ModbusUtility.GetSingle(regs[index + 1], regs[index]);
 
-        protected static char[] Chars(ushort[] regs, int index, int count) => Array.ConvertAll(ModbusUtility.GetAsciiBytes(regs, index, count), b => (char)b);
 
-        protected static ushort[] Text(string text, int count)
-        {
-            var chars = ModbusUtility.ConvertStringToChar(text, 2 * count);
-            var regs = new ushort[count];
-            for (int i = 0; i < count; i++)
-            {
-                regs[i] = (ushort)((chars[2 * i] & 0xFF) << 8 | chars[2 * i + 1] & 0xFF);
-            }
-            return regs;
-        }
 
         protected static void Bytes(ushort[] regs, int index, byte[] bytes)
         {
@@ -449,7 +437,7 @@ namespace torsaTix.Modbus
             public float F()
             {
                 I += 2;
-                return Single(R, I - 2);
+                return ModbusRtuMaster.F(R, I - 2);
             }
 
             public ushort U() => R[I++];

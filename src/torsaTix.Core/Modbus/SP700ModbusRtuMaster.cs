@@ -155,26 +155,6 @@ namespace torsaTix.Modbus
         public string macAddress { get; set; }
 
         #region register helpers
-        private static float F(ushort[] r, int i) => ModbusUtility.GetSingle(r[i + 1], r[i]);
-
-        private static void F(ushort[] r, int i, float v) => ModbusUtility.SetUint32(r, i, BitConverter.SingleToUInt32Bits(v));
-
-        private static char[] Text(ushort[] r, int i, int chars) =>
-            Array.ConvertAll(ModbusUtility.GetAsciiBytes(r, i, chars / 2), b => (char)b);
-
-        private static void Text(ushort[] r, int i, char[] text)
-        {
-            for (int k = 0; k < text.Length / 2; k++)
-                r[i + k] = (ushort)((byte)text[2 * k] << 8 | (byte)text[2 * k + 1]);
-        }
-
-        private static ushort[] TextRegisters(string text, int chars)
-        {
-            var r = new ushort[chars / 2];
-            Text(r, 0, ModbusUtility.ConvertStringToChar(text, chars));
-            return r;
-        }
-
         private static string Result(bool ok, string success) => ok ? success : "failed";
 
         private Task<bool> CommandAsync(ushort code, ushort argument = 0) =>
@@ -184,12 +164,7 @@ namespace torsaTix.Modbus
         private async Task<ushort[]> CommandResultAsync(ushort code, ushort count, ushort argument = 0) =>
             await CommandAsync(code, argument) ? await ReadHoldingRegistersAsync(ResultBlock, count) : null;
 
-        private async Task<bool> WriteFloatAsync(ushort address, float value)
-        {
-            var r = new ushort[2];
-            F(r, 0, value);
-            return await WriteMultipleRegistersAsync(address, r);
-        }
+        private Task<bool> WriteFloatAsync(ushort address, float value) => WriteMultipleRegistersAsync(address, Float(value));
         #endregion
 
         #region system
@@ -208,11 +183,11 @@ namespace torsaTix.Modbus
 
         public async Task<string> ParamLoadFactoryDefault() => Result(await CommandAsync(CmdFactoryDefault), "success");
 
-        public Task<bool> SysSetDeviceName(string name) => WriteMultipleRegistersAsync(SysDeviceName, TextRegisters(name, 16));
+        public Task<bool> SysSetDeviceName(string name) => WriteMultipleRegistersAsync(SysDeviceName, Text(name, 8));
 
-        public Task<bool> SysSetSerial(string serial) => WriteMultipleRegistersAsync(SysSerial, TextRegisters(serial, 16));
+        public Task<bool> SysSetSerial(string serial) => WriteMultipleRegistersAsync(SysSerial, Text(serial, 8));
 
-        public Task<bool> SysSetHardversion(string version) => WriteMultipleRegistersAsync(SysHardVersion, TextRegisters(version, 8));
+        public Task<bool> SysSetHardversion(string version) => WriteMultipleRegistersAsync(SysHardVersion, Text(version, 4));
 
         public Task<bool> SysSetProductNumber(uint pn)
         {
@@ -244,7 +219,7 @@ namespace torsaTix.Modbus
             {
                 RunStatus = r[0], CommStatus = r[1], CalibStatus = r[2], ConfigStatus = r[3],
                 ProductNumber = ModbusUtility.GetUInt32(r, 4),
-                Serial = Text(r, 6, 16), HardVersion = Text(r, 14, 8), SoftVersion = Text(r, 18, 8), DeviceName = Text(r, 22, 16),
+                Serial = Chars(r, 6, 8), HardVersion = Chars(r, 14, 4), SoftVersion = Chars(r, 18, 4), DeviceName = Chars(r, 22, 8),
                 IsBrarelia = r[30], IsChemtreat = r[38],
             };
             Array.Copy(r, 31, p.Rsv, 0, p.Rsv.Length);
@@ -281,7 +256,7 @@ namespace torsaTix.Modbus
                 f1 = F(r, 0), t1 = F(r, 2), t2 = F(r, 4), Ratio = F(r, 6), MinRange = F(r, 8), MaxRange = F(r, 10),
                 ColorThreshold = F(r, 12), TurbThreshold = F(r, 14), Solution = r[16],
                 cT365 = r[17], cS365 = r[18], cT420 = r[19], cS420 = r[20],
-                t365Di = r[21], s365Di = r[22], t420Di = r[23], s420Di = r[24], Name = Text(r, 25, 16),
+                t365Di = r[21], s365Di = r[22], t420Di = r[23], s420Di = r[24], Name = Chars(r, 25, 8),
             };
             p.SName = ModbusUtility.ConvertCharToString(p.Name);
             return p;
@@ -294,7 +269,7 @@ namespace torsaTix.Modbus
             F(r, 12, p.ColorThreshold); F(r, 14, p.TurbThreshold);
             r[16] = p.Solution; r[17] = p.cT365; r[18] = p.cS365; r[19] = p.cT420; r[20] = p.cS420;
             r[21] = p.t365Di; r[22] = p.s365Di; r[23] = p.t420Di; r[24] = p.s420Di;
-            Text(r, 25, p.Name);
+            Chars(r, 25, p.Name);
             return WriteMultipleRegistersAsync(PtsaBlock, r);
         }
 
@@ -353,7 +328,7 @@ namespace torsaTix.Modbus
                 f1 = F(r, 0), t1 = F(r, 2), t2 = F(r, 4), Ratio = F(r, 6), MinRange = F(r, 8), MaxRange = F(r, 10),
                 ColorThreshold = F(r, 12), TurbThreshold = F(r, 14), Solution = r[16],
                 cT365 = r[17], cS365 = r[18], cT420 = r[19], cS420 = r[20],
-                t365Di = r[21], s365Di = r[22], t420Di = r[23], s420Di = r[24], Name = Text(r, 25, 16),
+                t365Di = r[21], s365Di = r[22], t420Di = r[23], s420Di = r[24], Name = Chars(r, 25, 8),
                 CalResult = r[33], S365SwitchGate = r[34], t365d = r[35], s365d = r[36], t420d = r[37], s420d = r[38], s365dOff = F(r, 39),
             };
         }
@@ -365,7 +340,7 @@ namespace torsaTix.Modbus
             F(r, 12, p.ColorThreshold); F(r, 14, p.TurbThreshold);
             r[16] = p.Solution; r[17] = p.cT365; r[18] = p.cS365; r[19] = p.cT420; r[20] = p.cS420;
             r[21] = p.t365Di; r[22] = p.s365Di; r[23] = p.t420Di; r[24] = p.s420Di;
-            Text(r, 25, p.Name);
+            Chars(r, 25, p.Name);
             r[33] = p.CalResult; r[34] = p.S365SwitchGate; r[35] = p.t365d; r[36] = p.s365d; r[37] = p.t420d; r[38] = p.s420d;
             F(r, 39, p.s365dOff);
             return WriteMultipleRegistersAsync(SP710PtsaBlock, r);
@@ -494,14 +469,14 @@ namespace torsaTix.Modbus
         public async Task<SP700pHORPParameter> GetpHORPParameters()
         {
             var r = await ReadHoldingRegistersAsync(pHORPBlock, pHORPBlockLength);
-            return r == null ? null : new SP700pHORPParameter { Serail = Text(r, 0, 16), BaundMac = Text(r, 8, 12), StableLimit100mV = r[14] };
+            return r == null ? null : new SP700pHORPParameter { Serail = Chars(r, 0, 8), BaundMac = Chars(r, 8, 6), StableLimit100mV = r[14] };
         }
 
         public async Task<string> SetpHORPParameter(SP700pHORPParameter p)
         {
             var r = new ushort[pHORPBlockLength];
-            Text(r, 0, p.Serail);
-            Text(r, 8, p.BaundMac);
+            Chars(r, 0, p.Serail);
+            Chars(r, 8, p.BaundMac);
             r[14] = p.StableLimit100mV;
             return Result(await WriteMultipleRegistersAsync(pHORPBlock, r), "success");
         }
@@ -511,7 +486,7 @@ namespace torsaTix.Modbus
             var r = await ReadHoldingRegistersAsync(SP710pHORPBlock, SP710pHORPBlockLength);
             if (r == null)
                 return null;
-            var p = new SP710pHORPParameter { Serail = Text(r, 0, 16), BaundMac = Text(r, 8, 12), StableLimitmV = F(r, 14) };
+            var p = new SP710pHORPParameter { Serail = Chars(r, 0, 8), BaundMac = Chars(r, 8, 6), StableLimitmV = F(r, 14) };
             p.SBondMac = ModbusUtility.ConvertCharToString(p.BaundMac);
             p.SSerail = ModbusUtility.ConvertCharToString(p.Serail);
             return p;
@@ -636,7 +611,7 @@ namespace torsaTix.Modbus
                 return null;
             var p = new SP710FluoresceinParameter
             {
-                Name = Text(r, 0, 16), Ratio = F(r, 8), LowAutoCurrentMin = r[31], LowAutoCurrentMax = r[32],
+                Name = Chars(r, 0, 8), Ratio = F(r, 8), LowAutoCurrentMin = r[31], LowAutoCurrentMax = r[32],
                 MidAutoCurrentMin = r[33], MidAutoCurrentMax = r[34], HighAutoCurrentMin = r[35], HighAutoCurrentMax = r[36],
             };
             for (int i = 0; i < 3; i++)
@@ -655,7 +630,7 @@ namespace torsaTix.Modbus
         public async Task<string> Set710FluoresceinParameter(SP710FluoresceinParameter p)
         {
             var r = new ushort[SP710FluoresceinBlockLength];
-            Text(r, 0, p.Name);
+            Chars(r, 0, p.Name);
             F(r, 8, p.Ratio);
             for (int i = 0; i < 3; i++)
             {
@@ -695,7 +670,7 @@ namespace torsaTix.Modbus
                 return null;
             var p = new SP700ColorParameter
             {
-                MethodId = index, Name = Text(r, 0, 16), AdChannel = r[8], ZeroValue = r[12], SampleValue = r[13],
+                MethodId = index, Name = Chars(r, 0, 8), AdChannel = r[8], ZeroValue = r[12], SampleValue = r[13],
                 Max = F(r, 14), Slope = F(r, 16), Intercept = F(r, 18), DefSlope = F(r, 20), DefIntercept = F(r, 22), Absb = F(r, 24),
                 UnitId = r[26],
             };
@@ -707,7 +682,7 @@ namespace torsaTix.Modbus
         public Task<bool> SetColorParameter(SP700ColorParameter p, ushort index)
         {
             var r = new ushort[ColorMethodLength];
-            Text(r, 0, p.Name);
+            Chars(r, 0, p.Name);
             r[8] = p.AdChannel;
             Array.Copy(p.Time, 0, r, 9, 3);
             r[12] = p.ZeroValue; r[13] = p.SampleValue;
@@ -737,17 +712,6 @@ namespace torsaTix.Modbus
         #endregion
 
         // SP710P, SP200, SP210
-        /// <summary>Reads registers in order: ushorts, floats and text.</summary>
-        private class Reader
-        {
-            private readonly ushort[] _r;
-            private int _k;
-            public Reader(ushort[] r) => _r = r;
-            public ushort U() => _r[_k++];
-            public float F() { _k += 2; return ModbusUtility.GetSingle(_r[_k - 1], _r[_k - 2]); }
-            public char[] T(int chars) { var t = Text(_r, _k, chars); _k += chars / 2; return t; }
-        }
-
         public async Task<SP710PColorParameter> SP710PGetColorParameters(ushort index)
         {
             var r = await ReadHoldingRegistersAsync((ushort)(SP710PColorMethodBlock + index * SP710PColorMethodLength), SP710PColorMethodLength);
@@ -755,7 +719,7 @@ namespace torsaTix.Modbus
                 return null;
             var p = new SP710PColorParameter
             {
-                MethodId = index, Name = Text(r, 0, 16), AdChannel = r[8], ZeroValue = r[12], SampleValue = r[13],
+                MethodId = index, Name = Chars(r, 0, 8), AdChannel = r[8], ZeroValue = r[12], SampleValue = r[13],
                 Max = F(r, 14), Slope = F(r, 16), Intercept = F(r, 18), DefSlope = F(r, 20), DefIntercept = F(r, 22), Absb = F(r, 24),
                 UnitId = r[26], Current = r[27], PGA = r[28],
             };
@@ -767,7 +731,7 @@ namespace torsaTix.Modbus
         public Task<bool> SP710PSetColorParameter(SP710PColorParameter p, ushort index)
         {
             var r = new ushort[SP710PColorMethodLength];
-            Text(r, 0, p.Name);
+            Chars(r, 0, p.Name);
             r[8] = p.AdChannel;
             Array.Copy(p.Time, 0, r, 9, 3);
             r[12] = p.ZeroValue; r[13] = p.SampleValue;
@@ -851,7 +815,7 @@ namespace torsaTix.Modbus
             if (r == null)
                 return null;
             var d = new Reader(r);
-            var p = new SP200ColorPara { CurMethodId = d.U(), LastMethodId = d.U(), MethodNum = d.U(), UnitIndex = d.U(), unit0 = d.T(8), unit1 = d.T(8), unit2 = d.T(8), unit3 = d.T(8) };
+            var p = new SP200ColorPara { CurMethodId = d.U(), LastMethodId = d.U(), MethodNum = d.U(), UnitIndex = d.U(), unit0 = d.C(8), unit1 = d.C(8), unit2 = d.C(8), unit3 = d.C(8) };
             p.sUnit = Array.ConvertAll(new[] { p.unit0, p.unit1, p.unit2, p.unit3 }, ModbusUtility.ConvertCharToString);
             return p;
         }
@@ -870,11 +834,11 @@ namespace torsaTix.Modbus
             if (r == null)
                 return null;
             var d = new Reader(r);
-            var p = new SP200ColorMethod { methodId = d.U(), name = d.T(16), Form_Count = d.U(), FormIndex = d.U() };
+            var p = new SP200ColorMethod { methodId = d.U(), name = d.C(16), Form_Count = d.U(), FormIndex = d.U() };
             p.sName = ModbusUtility.ConvertCharToString(p.name);
             var forms = new string[4];
             for (int i = 0; i < 4; i++)
-                forms[i] = ModbusUtility.ConvertCharToString(d.T(8));
+                forms[i] = ModbusUtility.ConvertCharToString(d.C(8));
             (p.sForm1, p.sForm2, p.sForm3, p.sForm4) = (forms[0], forms[1], forms[2], forms[3]);
             for (int i = 0; i < 4; i++)
                 p.formcoefficient[i] = d.F();
@@ -1062,7 +1026,7 @@ namespace torsaTix.Modbus
                 return null;
             var p = new SP600ColorMethod
             {
-                MethodId = index, Name = Text(r, 0, 16), Form = Text(r, 8, 16), AdChannel = r[16], ZeroValue = r[20], SampleValue = r[21],
+                MethodId = index, Name = Chars(r, 0, 8), Form = Chars(r, 8, 8), AdChannel = r[16], ZeroValue = r[20], SampleValue = r[21],
                 Max = F(r, 22), Slope = F(r, 24), Intercept = F(r, 26), DefSlope = F(r, 28), DefIntercept = F(r, 30), Absb = F(r, 32), UnitId = r[34],
             };
             Array.Copy(r, 17, p.Time, 0, 3);
@@ -1072,8 +1036,8 @@ namespace torsaTix.Modbus
         public Task<bool> SP600SetColorMethod(SP600ColorMethod p, ushort index)
         {
             var r = new ushort[SP600ColorMethodLength];
-            Text(r, 0, p.Name);
-            Text(r, 8, p.Form);
+            Chars(r, 0, p.Name);
+            Chars(r, 8, p.Form);
             r[16] = p.AdChannel;
             Array.Copy(p.Time, 0, r, 17, 3);
             r[20] = p.ZeroValue; r[21] = p.SampleValue;

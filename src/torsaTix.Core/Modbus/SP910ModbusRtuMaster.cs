@@ -440,32 +440,6 @@ namespace torsaTix.Modbus
             return data;
         }
 
-        /// <summary>Takes the fields of a parameter block in order.</summary>
-        protected sealed class Reader
-        {
-            private readonly ushort[] _regs;
-            private int _i;
-
-            public Reader(ushort[] regs) => _regs = regs;
-
-            public ushort U() => _regs[_i++];
-
-            public byte B() => (byte)_regs[_i++];
-
-            public ushort[] Us(int n) => Array.ConvertAll(new ushort[n], _ => U());
-
-            public float F() => ModbusUtility.GetSingle(_regs[_i + 1], _regs[(_i += 2) - 2]);
-
-            public uint L() => ModbusUtility.GetUInt32(_regs, (_i += 2) - 2);
-
-            public char[] C(int n)
-            {
-                var bytes = ModbusUtility.GetAsciiBytes(_regs, _i, n / 2);
-                _i += n / 2;
-                return Array.ConvertAll(bytes, b => (char)b);
-            }
-        }
-
         /// <summary>Puts the fields of a parameter block in order.</summary>
         protected sealed class Writer : List<ushort>
         {
