@@ -8,22 +8,15 @@ namespace torsaTix.Modbus
     /// <summary>
     /// Master of the SP380 family (SP380, SP380P, SP710PP): system block, work status, PTSA, polymer and fluorescein modules.
     /// </summary>
-    public class SP380ModbusRtuMaster : ModbusRtuMaster
+    public class SP380ModbusRtuMaster : SP700ModbusRtuMaster
     {
-        public const ushort CommandRegister = 100;          // command code, argument
-        public const ushort WorkStatusRegister = 102;       // 1 factory, 0 user
-        public const ushort PtsaMeasureEnableRegister = 103;
-        public const ushort FlcnMeasureEnableRegister = 104;
         public const ushort VersionFlagsRegister = 105;     // bit 0: SP400 series new version
-        public const ushort PowerOffTimeRegister = 110;
-        public const ushort ScreenOffTimeRegister = 111;
-        public const ushort DateTimeStart = 112;            // year, month, day, hour, minute, second
         public const ushort SystemStart = 200;              // product number (2), 6 status words, serial, versions, name, rsv, MAC
         public const ushort SystemLength = 42;
         public const ushort SerialOffset = 8;
         public const ushort HardVersionOffset = 16;
         public const ushort DeviceNameOffset = 24;
-        public const ushort PtsaStart = 300;                // SP700 layout PTSA block
+        public const ushort PtsaStart = 0x0600;             // SP700 layout PTSA block, clear of the SP700 master's registers
         public const ushort PtsaLength = 41;
         public const ushort PtsaCurrentOffset = 10;         // cT365, cS365, cT420, cS420
         public const ushort Sp380PtsaStart = 400;
@@ -34,114 +27,26 @@ namespace torsaTix.Modbus
         public const ushort NameConfigLength = 22;
         public const ushort Sp380FlcnStart = 480;
         public const ushort Sp380FlcnLength = 32;
-        public const ushort Sp710FlcnStart = 520;
-        public const ushort Sp710FlcnLength = 39;
-        public const ushort Sp710Ptsa2Start = 560;
-        public const ushort Sp710Ptsa2Length = 32;
         public const ushort Sp380PPtsaStart = 600;
         public const ushort Sp380PPolymerStart = 700;
         public const ushort Sp380PParaLength = 75;
         public const ushort Sp710PPPolymerStart = 800;
         public const ushort Sp710PPPolymerLength = 26;
-        public const ushort PtsaAdStart = 900;              // dark, AD of T365, S365, T420 (S410), S420 (S470)
-        public const ushort PtsaValueStart = 910;           // status bits, value (float)
-        public const ushort CalZeroResultStart = 913;       // status, t365Di, s365Di, t420Di, s420Di
-        public const ushort CalSolutionStart = 918;         // solution (float)
-        public const ushort CalSolutionResultStart = 920;   // status, t365d, s365d, t420d, s420d
-        public const ushort AdvCalResultStart = 930;        // 10 rows of T365, S365, T420, S420
-        public const ushort AdvCalResultLength = 40;
-        public const ushort AutoCurrentRangeStart = 970;    // min, max of T365, S365, T420, S420
-        public const ushort FlcnAdStart = 980;              // dark, AD of the low, mid, high range
+        public const ushort PtsaValueStart = ResultBlock;    // the inherited PtsaReadValue reads the measure command's outcome here
         public const ushort PolymerAdStart = 990;
         public const ushort PolymerValueStart = 994;        // status, value (float)
-
-        public const ushort FactoryDefaultCode = 1;
-        public const ushort PtsaAutoCurrentCode = 2;
-        public const ushort PtsaAdvCalCode = 3;
-        public const ushort PtsaCalZeroCode = 4;
-        public const ushort PtsaCalSolutionCode = 5;
-        public const ushort FlcnAutoCurrentCode = 6;
 
         public SP380ModbusRtuMaster(byte slaveAddress, ModbusStreamAdapter streamAdapter) : base(slaveAddress, streamAdapter)
         {
         }
 
-        /// <summary>MAC address read with the system parameters, as 12 hex digits (it names the saved parameter files).</summary>
-        public string macAddress { get; private set; }
-
-        private Task<bool> Command(ushort code, ushort argument = 0)
-        {
-            return WriteMultipleRegistersAsync(CommandRegister, new[] { code, argument });
-        }
-
-        private async Task<ushort[]> CommandThenRead(ushort code, ushort start, ushort count)
-        {
-            return await Command(code) ? await ReadHoldingRegistersAsync(start, count) : null;
-        }
-
-
-
-
-        private static ushort[] Text(string text, int count)
-        {
-            var r = new ushort[count];
-            Chars(r, 0, ModbusUtility.ConvertStringToChar(text, 2 * count));
-            return r;
-        }
-
         // ----- system -----
-
-        public async Task<string> SetWorkStatus(string selection)
-        {
-            return await WriteSingleRegisterAsync(WorkStatusRegister, (ushort)(selection == "factory" ? 1 : 0)) ? "OK!" : "failed";
-        }
-
-        public async Task<string> GetWorkStatus()
-        {
-            var r = await ReadHoldingRegistersAsync(WorkStatusRegister, 1);
-            return r == null ? "failed" : r[0] == 1 ? "Factory work status!" : "User work status!";
-        }
-
-        public async Task<string> ParamLoadFactoryDefault()
-        {
-            return await Command(FactoryDefaultCode) ? "success" : "failed";
-        }
 
         public Task<bool> SysSetDeviceName(string name) => WriteMultipleRegistersAsync((ushort)(SystemStart + DeviceNameOffset), Text(name, 8));
 
         public Task<bool> SysSetSerial(string serial) => WriteMultipleRegistersAsync((ushort)(SystemStart + SerialOffset), Text(serial, 8));
 
         public Task<bool> SysSetHardversion(string version) => WriteMultipleRegistersAsync((ushort)(SystemStart + HardVersionOffset), Text(version, 4));
-
-        public async Task<string> SetScreenOffTimeAsync(ushort time)
-        {
-            return await WriteSingleRegisterAsync(ScreenOffTimeRegister, time) ? "success" : "failed";
-        }
-
-        public async Task<string> SetPowerOffTimeAsync(ushort time)
-        {
-            return await WriteSingleRegisterAsync(PowerOffTimeRegister, time) ? "success" : "failed";
-        }
-
-        /// <summary>Screen-off time, 0 when it cannot be read.</summary>
-        public async Task<ushort> GetScreenOffTimeAsync()
-        {
-            var r = await ReadHoldingRegistersAsync(ScreenOffTimeRegister, 1);
-            return r == null ? (ushort)0 : r[0];
-        }
-
-        /// <summary>Power-off time, 0 when it cannot be read.</summary>
-        public async Task<ushort> GetPowerOffTimeAsync()
-        {
-            var r = await ReadHoldingRegistersAsync(PowerOffTimeRegister, 1);
-            return r == null ? (ushort)0 : r[0];
-        }
-
-        public Task<bool> SetSystemDateTime()
-        {
-            var now = DateTime.Now;
-            return WriteMultipleRegistersAsync(DateTimeStart, new[] { (ushort)now.Year, (ushort)now.Month, (ushort)now.Day, (ushort)now.Hour, (ushort)now.Minute, (ushort)now.Second });
-        }
 
         public async Task<SysParameter> GetSystemParametersAsync()
         {
@@ -168,14 +73,6 @@ namespace torsaTix.Modbus
             var r = await ReadHoldingRegistersAsync(VersionFlagsRegister, 1);
             return r == null ? null : new[] { (r[0] & 1) != 0 };
         }
-
-        public Task<ushort[]> GetPtsaMeasureStatus() => ReadHoldingRegistersAsync(PtsaMeasureEnableRegister, 1);
-
-        public Task<bool> EnablePtsaMeasure(bool enable) => WriteSingleRegisterAsync(PtsaMeasureEnableRegister, (ushort)(enable ? 1 : 0));
-
-        public Task<ushort[]> GetFlcnMeasureStatus() => ReadHoldingRegistersAsync(FlcnMeasureEnableRegister, 1);
-
-        public Task<bool> EnableFlcnMeasure(bool enable) => WriteSingleRegisterAsync(FlcnMeasureEnableRegister, (ushort)(enable ? 1 : 0));
 
         // ----- PTSA, SP700 layout -----
 
@@ -214,67 +111,13 @@ namespace torsaTix.Modbus
 
         public async Task<bool> SetPtsaCurrent(string channel, ushort current)
         {
-            int index = Array.IndexOf(new[] { "T365", "S365", "T420", "S420" }, channel);
+            int index = Array.IndexOf(PtsaChannels, channel);
             return index >= 0 && await WriteSingleRegisterAsync((ushort)(PtsaStart + PtsaCurrentOffset + index), current);
         }
 
         public async Task<string> PtsaAutoCurrent()
         {
-            return await Command(PtsaAutoCurrentCode) ? "success!" : "failed!";
-        }
-
-        public Task<ushort[]> PtsaAutoReadPara() => ReadHoldingRegistersAsync(AutoCurrentRangeStart, 8);
-
-        public Task<bool> PtsaAutoWritePara(ushort[] ranges) => WriteMultipleRegistersAsync(AutoCurrentRangeStart, ranges);
-
-        public Task<ushort[]> PtsaReadAd() => ReadHoldingRegistersAsync(PtsaAdStart, 8);
-
-        /// <summary>Status bits (1 color, 2 turbidity, 4 over, 8 under range) and the value as a float.</summary>
-        public Task<ushort[]> PtsaReadValue() => ReadHoldingRegistersAsync(PtsaValueStart, 3);
-
-        public async Task<string> PtsaAdvCal(ushort number)
-        {
-            return await Command(PtsaAdvCalCode, number) ? "success" : "failed";
-        }
-
-        public Task<ushort[]> PtsaReadAdvCalResult() => ReadHoldingRegistersAsync(AdvCalResultStart, AdvCalResultLength);
-
-        public Task<ushort[]> PtsaCalZero() => CommandThenRead(PtsaCalZeroCode, CalZeroResultStart, 5);
-
-        public async Task<bool> PtsaSetCalSolution(float solution)
-        {
-            var r = new ushort[2];
-            F(r, 0, solution);
-            return await WriteMultipleRegistersAsync(CalSolutionStart, r) && await Command(PtsaCalSolutionCode);
-        }
-
-        public Task<ushort[]> PtsaReadCalSolution() => ReadHoldingRegistersAsync(CalSolutionResultStart, 5);
-
-        public async Task<SP710PtsaParameter2> SP710GetPtsaParameters2()
-        {
-            var r = await ReadHoldingRegistersAsync(Sp710Ptsa2Start, Sp710Ptsa2Length);
-            if (r == null)
-            {
-                return null;
-            }
-            var p = new SP710PtsaParameter2();
-            for (int i = 0; i < 8; i++)
-            {
-                p.gainIndexV[i] = F(r, 2 * i);
-                p.originScmp[i] = F(r, 16 + 2 * i);
-            }
-            return p;
-        }
-
-        public Task<bool> SP710SetPtsaParameter2(SP710PtsaParameter2 p)
-        {
-            var r = new ushort[Sp710Ptsa2Length];
-            for (int i = 0; i < 8; i++)
-            {
-                F(r, 2 * i, p.gainIndexV[i]);
-                F(r, 16 + 2 * i, p.originScmp[i]);
-            }
-            return WriteMultipleRegistersAsync(Sp710Ptsa2Start, r);
+            return await CommandAsync(CmdPtsaAutoCurrent) ? "success!" : "failed!";
         }
 
         // ----- PTSA, SP380 layout (hardware before v1.5) -----
@@ -390,56 +233,11 @@ namespace torsaTix.Modbus
             return WriteMultipleRegistersAsync(Sp380FlcnStart, r);
         }
 
-        public async Task<SP710FluoresceinParameter> Get710FluoresceinParameters()
-        {
-            var r = await ReadHoldingRegistersAsync(Sp710FlcnStart, Sp710FlcnLength);
-            if (r == null)
-            {
-                return null;
-            }
-            var p = new SP710FluoresceinParameter
-            {
-                Name = Chars(r, 0, 8), Ratio = F(r, 8),
-                LowAutoCurrentMin = r[31], LowAutoCurrentMax = r[32], MidAutoCurrentMin = r[33],
-                MidAutoCurrentMax = r[34], HighAutoCurrentMin = r[35], HighAutoCurrentMax = r[36],
-            };
-            for (int i = 0; i < 3; i++)
-            {
-                p.Slope[i] = F(r, 10 + 2 * i);
-                p.Offset[i] = F(r, 16 + 2 * i);
-                p.ChangeLimit[i] = r[22 + i];
-                p.cS470[i] = r[25 + i];
-                p.s470Di[i] = r[28 + i];
-            }
-            Array.Copy(r, 37, p.Rsv, 0, p.Rsv.Length);
-            return p;
-        }
-
-        public async Task<string> Set710FluoresceinParameter(SP710FluoresceinParameter p)
-        {
-            var r = new ushort[Sp710FlcnLength];
-            Chars(r, 0, p.Name); F(r, 8, p.Ratio);
-            for (int i = 0; i < 3; i++)
-            {
-                F(r, 10 + 2 * i, p.Slope[i]);
-                F(r, 16 + 2 * i, p.Offset[i]);
-                r[22 + i] = p.ChangeLimit[i];
-                r[25 + i] = p.cS470[i];
-                r[28 + i] = p.s470Di[i];
-            }
-            new[] { p.LowAutoCurrentMin, p.LowAutoCurrentMax, p.MidAutoCurrentMin, p.MidAutoCurrentMax, p.HighAutoCurrentMin, p.HighAutoCurrentMax }.CopyTo(r, 31);
-            p.Rsv.CopyTo(r, 37);
-            return await WriteMultipleRegistersAsync(Sp710FlcnStart, r) ? "success" : "failed";
-        }
-
         /// <summary>Auto current of range 1 (low), 2 (mid) or 3 (high).</summary>
         public async Task<string> FluoresceinAutoCurrent(int range)
         {
-            return await Command(FlcnAutoCurrentCode, (ushort)range) ? "Success!" : "failed!";
+            return await CommandAsync(CmdFluoresceinAutoCurrent, (ushort)range) ? "Success!" : "failed!";
         }
-
-        /// <summary>Dark and AD of range 1 (low), 2 (mid) or 3 (high).</summary>
-        public Task<ushort[]> FluoresceinReadAd(int range) => ReadHoldingRegistersAsync((ushort)(FlcnAdStart + 2 * (range - 1)), 2);
 
         // ----- SP380P PTSA and polymer, SP710PP polymer -----
 

@@ -126,7 +126,7 @@ namespace torsaTix.Modbus
 
         public const ushort LanguageEnglish = 0;
         public const ushort LanguageChinese = 1;
-        private static readonly string[] PtsaChannels = { "T365", "S365", "T420", "S420" };
+        protected static readonly string[] PtsaChannels = { "T365", "S365", "T420", "S420" };
         private static readonly string[] FlcnChannels = { "low", "mid", "high" };
 
         public const ushort FactoryWorkStatus = 1;
@@ -157,7 +157,7 @@ namespace torsaTix.Modbus
         #region register helpers
         private static string Result(bool ok, string success) => ok ? success : "failed";
 
-        private Task<bool> CommandAsync(ushort code, ushort argument = 0) =>
+        protected Task<bool> CommandAsync(ushort code, ushort argument = 0) =>
             WriteMultipleRegistersAsync(CommandRegister, new[] { code, argument });
 
         /// <summary>Runs a command and reads count registers of its outcome; null when either fails.</summary>
