@@ -4,15 +4,13 @@ using torsaTix.Model;
 
 namespace torsaTix.Modbus
 {
-    /// <summary>Master of the SP350/SP355: the SP400's system, PTSA and command transactions, its own whole parameter block, the PTSA product list and the PTSA data test.</summary>
+    /// <summary>Master of the SP350/SP355: the SP400's system, PTSA and command transactions and the PTSA data test, its own whole parameter block and the PTSA product list.</summary>
     public class SP350ModbusRtuMaster : SP400ModbusRtuMaster
     {
-        public const ushort CmdRestorePtsaList = 16;
-        public const ushort CmdPtsaStartTestData = 17;
+        public const ushort CmdRestorePtsaList = 0x17;
         public const ushort PtsaListStart = 1800;          // enable flag (0x1122: enabled), count, selected, 10 x (name (8), factor)
         public const ushort PtsaListLength = 103;
-        public const ushort PtsaTestDataStart = 1910;      // 10 x (t365d, s365d, t420d, s420d, value x 10)
-        public const ushort PtsaTestDataLength = 50;
+        public const ushort PtsaTestDataStart = PtsaTestDataBlock;      // 10 x (t365d, s365d, t420d, s420d, value x 10)
         public const ushort SP350ParameterLength = 96;     // SP350Parameter at ParameterStart, in field order
 
         public SP350ModbusRtuMaster(byte slaveAddress, ModbusStreamAdapter streamAdapter) : base(slaveAddress, streamAdapter)
@@ -92,9 +90,5 @@ namespace torsaTix.Modbus
         public Task<bool> WritePtsalistEnableFlag(ushort flag) => WriteSingleRegisterAsync(PtsaListStart, flag);
 
         public async Task<bool> RestoreDefaultPtsaList() => (await Command(CmdRestorePtsaList, 0, 1))?[0] == 0;
-
-        public async Task<bool> PtsaStartTestData() => await Command(CmdPtsaStartTestData, 0, 0) != null;
-
-        public Task<ushort[]> PtsaReadTestData() => ReadHoldingRegistersAsync(PtsaTestDataStart, PtsaTestDataLength);
     }
 }

@@ -3,11 +3,10 @@ using torsaTix.Model;
 
 namespace torsaTix.Modbus
 {
-    /// <summary>Master of the SP360: the SP400's system and work status transactions, and fluorescein in three ranges.</summary>
+    /// <summary>Master of the SP360: the SP400's system and work status transactions, the SP700's fluorescein AD read, and fluorescein in three ranges.</summary>
     public class SP360ModbusRtuMaster : SP400ModbusRtuMaster
     {
-        public const ushort CmdFluoresceinAutoCurrent = 12;   // argument: range 1 (low), 2 (mid), 3 (high)
-        public const ushort CmdFluoresceinReadAd = 13;        // argument: range
+        public new const ushort CmdFluoresceinAutoCurrent = 12;   // argument: range 1 (low), 2 (mid), 3 (high)
         public const ushort FluoresceinStart = 1700;          // slope (3 floats), intercept (3 floats), s470di (3), cS470 (3), auto current min, max (3 x 2), change limit (3), t365di, ct365, solution
         public const ushort FluoresceinLength = 30;
 
@@ -15,14 +14,11 @@ namespace torsaTix.Modbus
         {
         }
 
-        public async Task<string> FluoresceinAutoCurrent(int range)
+        public new async Task<string> FluoresceinAutoCurrent(int range)
         {
             var result = await Command(CmdFluoresceinAutoCurrent, (ushort)range, 1);
             return result != null && result[0] == 0 ? "Success!" : "failed";
         }
-
-        /// <summary>Dark and AD of the range.</summary>
-        public async Task<ushort[]> FluoresceinReadAd(int range) => (await Command(CmdFluoresceinReadAd, (ushort)range, 3))?[1..];
 
         public async Task<SP360FlcnParameter> GetFluoresceinParametersAsync()
         {
