@@ -14,8 +14,8 @@ namespace torsaTix.Modbus
     {
         public const ushort ResultStart = ResultBlock;    // status, values
         public const ushort CmdPtsaShieldCheck = 14;
-        public const ushort LogFlagRegister = 1109;       // 0xAA55: log enabled
-        public const ushort PtsaStart = 1300;             // name (8), f1, t1, t2, ratio, min, max, color, turbidity, s365dOff, solution, result, switch gate, currents (4), Di (4), d (4)
+        public const ushort LogFlagRegister = 1530;       // 0xAA55: log enabled
+        public const ushort PtsaStart = 1540;             // name (8), f1, t1, t2, ratio, min, max, color, turbidity, s365dOff, solution, result, switch gate, currents (4), Di (4), d (4)
         public const ushort PtsaLength = 41;
         public const ushort PtsaAdvCalStart = 1404;       // f1, t1, t2
         public const ushort ParameterStart = 2000;        // SP400Parameter, in field order

@@ -155,16 +155,16 @@ namespace torsaTix.Modbus
         public string macAddress { get; set; }
 
         #region register helpers
-        private static string Result(bool ok, string success) => ok ? success : "failed";
+        protected static string Result(bool ok, string success) => ok ? success : "failed";
 
-        private Task<bool> CommandAsync(ushort code, ushort argument = 0) =>
+        protected Task<bool> CommandAsync(ushort code, ushort argument = 0) =>
             WriteMultipleRegistersAsync(CommandRegister, new[] { code, argument });
 
         /// <summary>Runs a command and reads count registers of its outcome; null when either fails.</summary>
-        private async Task<ushort[]> CommandResultAsync(ushort code, ushort count, ushort argument = 0) =>
+        protected async Task<ushort[]> CommandResultAsync(ushort code, ushort count, ushort argument = 0) =>
             await CommandAsync(code, argument) ? await ReadHoldingRegistersAsync(ResultBlock, count) : null;
 
-        private Task<bool> WriteFloatAsync(ushort address, float value) => WriteMultipleRegistersAsync(address, Float(value));
+        protected Task<bool> WriteFloatAsync(ushort address, float value) => WriteMultipleRegistersAsync(address, Float(value));
         #endregion
 
         #region system
