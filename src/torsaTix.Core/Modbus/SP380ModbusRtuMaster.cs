@@ -42,13 +42,13 @@ namespace torsaTix.Modbus
 
         // ----- system -----
 
-        public Task<bool> SysSetDeviceName(string name) => WriteMultipleRegistersAsync((ushort)(SystemStart + DeviceNameOffset), Text(name, 8));
+        public new Task<bool> SysSetDeviceName(string name) => WriteMultipleRegistersAsync((ushort)(SystemStart + DeviceNameOffset), Text(name, 8));
 
-        public Task<bool> SysSetSerial(string serial) => WriteMultipleRegistersAsync((ushort)(SystemStart + SerialOffset), Text(serial, 8));
+        public new Task<bool> SysSetSerial(string serial) => WriteMultipleRegistersAsync((ushort)(SystemStart + SerialOffset), Text(serial, 8));
 
-        public Task<bool> SysSetHardversion(string version) => WriteMultipleRegistersAsync((ushort)(SystemStart + HardVersionOffset), Text(version, 4));
+        public new Task<bool> SysSetHardversion(string version) => WriteMultipleRegistersAsync((ushort)(SystemStart + HardVersionOffset), Text(version, 4));
 
-        public async Task<SysParameter> GetSystemParametersAsync()
+        public new async Task<SysParameter> GetSystemParametersAsync()
         {
             var r = await ReadHoldingRegistersAsync(SystemStart, SystemLength);
             if (r == null)
@@ -76,7 +76,7 @@ namespace torsaTix.Modbus
 
         // ----- PTSA, SP700 layout -----
 
-        public async Task<SP700PtsaParameter> GetPtsaParameters()
+        public new async Task<SP700PtsaParameter> GetPtsaParameters()
         {
             var r = await ReadHoldingRegistersAsync(PtsaStart, PtsaLength);
             if (r == null)
@@ -94,7 +94,7 @@ namespace torsaTix.Modbus
             };
         }
 
-        public Task<bool> SetPtsaParameter(SP700PtsaParameter p)
+        public new Task<bool> SetPtsaParameter(SP700PtsaParameter p)
         {
             var r = new ushort[PtsaLength];
             F(r, 0, p.f1); F(r, 2, p.t1); F(r, 4, p.t2);
@@ -107,15 +107,15 @@ namespace torsaTix.Modbus
         }
 
         /// <summary>LED currents of T365, S365, T420, S420.</summary>
-        public Task<ushort[]> SP710GetPtsaCurrent() => ReadHoldingRegistersAsync(PtsaStart + PtsaCurrentOffset, 4);
+        public new Task<ushort[]> SP710GetPtsaCurrent() => ReadHoldingRegistersAsync(PtsaStart + PtsaCurrentOffset, 4);
 
-        public async Task<bool> SetPtsaCurrent(string channel, ushort current)
+        public new async Task<bool> SetPtsaCurrent(string channel, ushort current)
         {
             int index = Array.IndexOf(PtsaChannels, channel);
             return index >= 0 && await WriteSingleRegisterAsync((ushort)(PtsaStart + PtsaCurrentOffset + index), current);
         }
 
-        public async Task<string> PtsaAutoCurrent()
+        public new async Task<string> PtsaAutoCurrent()
         {
             return await CommandAsync(CmdPtsaAutoCurrent) ? "success!" : "failed!";
         }
@@ -234,7 +234,7 @@ namespace torsaTix.Modbus
         }
 
         /// <summary>Auto current of range 1 (low), 2 (mid) or 3 (high).</summary>
-        public async Task<string> FluoresceinAutoCurrent(int range)
+        public new async Task<string> FluoresceinAutoCurrent(int range)
         {
             return await CommandAsync(CmdFluoresceinAutoCurrent, (ushort)range) ? "Success!" : "failed!";
         }
