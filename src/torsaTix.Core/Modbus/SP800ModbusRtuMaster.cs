@@ -21,7 +21,7 @@ namespace torsaTix.Modbus
         {
         }
 
-        public Task<bool> SysSaveParaAsFactory() => Command(CmdSaveAsFactory);
+        public Task<bool> SysSaveParaAsFactory() => CommandAsync(CmdSaveAsFactory);
 
         public Task<bool> SysEnableTurbModel(bool enable) => WriteSingleRegisterAsync(TurbModelEnableRegister, (ushort)(enable ? 1 : 0));
 

@@ -1,33 +1,23 @@
 using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;
-using Modbus.Utility;
 using torsaTix.Model;
 
 namespace torsaTix.Modbus
 {
     /// <summary>
-    /// Master of the SP910 family (SP910, SP91X, SP308): system block, work status, turbidity, fluorescein, PTSA and colorimetry.
+    /// Master of the SP910 family (SP910, SP91X, SP308): the SP700 master's system, work status, off times, PTSA, fluorescein
+    /// and colorimetry transactions, with the SP910's own turbidity, fluorescein, PTSA and colorimetry blocks and commands.
     /// </summary>
-    public class SP910ModbusRtuMaster : ModbusRtuMaster
+    public class SP910ModbusRtuMaster : SP700ModbusRtuMaster
     {
-        public const ushort CommandRegister = 40000;          // a command code is written here
-        public const ushort ResultStart = 40001;              // status, then the values of the last command
-        public const ushort ResultLength = 8;
+        public const ushort ResultStart = ResultBlock;        // the inherited command helpers read a command's outcome here
         public const ushort ValueRegister = 40010;            // float argument of a command
         public const ushort SelectRegister = 40012;           // channel argument of a command
-        public const ushort WorkStatusRegister = 40020;       // 1: factory, 0: user
         public const ushort BootVersionRegister = 40021;
-        public const ushort ScreenOffTimeRegister = 40022;
-        public const ushort PowerOffTimeRegister = 40023;
-        public const ushort SystemStart = 40100;              // status (4), PN (2), name, serial, hard and soft version, CT flag, reserved (7)
-        public const ushort SystemPn = 40104;
-        public const ushort SystemDeviceName = 40106;
-        public const ushort SystemSerial = 40114;
-        public const ushort SystemHardVersion = 40122;
-        public const ushort SystemCtFlag = 40130;
-        public const ushort SystemDeviceType = 40132;         // reserved word 1: device type
-        public const ushort SystemTurbType = 40135;           // reserved word 4: turbidity module type
+        public const ushort SystemCtFlag = SysBlock + 38;     // IsChemtreat of the inherited system read
+        public const ushort SystemDeviceType = SysBlock + 32; // reserved word 1: device type
+        public const ushort SystemTurbType = SysBlock + 35;   // reserved word 4: turbidity module type
         public const ushort DeskMenuStart = 40150;            // 8 names of 8 characters
         public const ushort TurbidityStart = 40200;
         public const ushort TurbEpaStart = 40300;
@@ -55,13 +45,12 @@ namespace torsaTix.Modbus
         public const ushort SP308DataLength = 1296;
         public const ushort ReadBlock = 120;
 
-        public const ushort CmdRebootBle = 1, CmdFactoryDefault = 2, CmdTurbReadAd = 10, CmdTurbRead = 11, CmdTurbZero = 12,
-            CmdTurbSample1 = 13, CmdTurbSample2 = 14, CmdTurbAutoCurrent = 15, CmdNewTurbAutoCurrent = 16, CmdNewTurbReadAd = 17,
-            CmdFlcnReadAd = 20, CmdFlcnAutoCurrent = 21, CmdFlcnRead = 22, CmdFlcnZero = 23, CmdFlcnLow = 24, CmdFlcnMid = 25,
-            CmdFlcnHigh = 26, CmdPtsaRead = 30, CmdPtsaReadAd = 31, CmdPtsaAutoCurrent = 32, CmdPtsaZero = 33, CmdPtsaSolution = 34,
-            CmdPtsaS365 = 35, CmdPtsaShieldCheck = 36, CmdPtsaAdvCal = 37, CmdPtsaAdvSolve = 38, CmdColorReadAd = 40, CmdColorAutoCurrent = 41,
-            CmdColorSetMethod = 42, CmdColorZero = 43, CmdColorMeasure = 44, CmdColorBlank = 45, CmdColorSample = 46,
-            CmdColorSlope = 47, CmdColorDefault = 48, CmdSP308Measure = 50;
+        // Command codes, clear of the SP700 codes the inherited transactions use.
+        public const ushort CmdTurbReadAd = 10, CmdTurbRead = 11, CmdTurbZero = 12, CmdTurbSample1 = 13, CmdTurbSample2 = 14,
+            CmdTurbAutoCurrent = 15, CmdNewTurbAutoCurrent = 27, CmdNewTurbReadAd = 28, CmdFlcnAutoCurrent = 29, CmdFlcnRead = 30,
+            CmdFlcnZero = 23, CmdFlcnLow = 24, CmdFlcnMid = 25, CmdFlcnHigh = 26, CmdPtsaS365 = 35, CmdPtsaShieldCheck = 36,
+            CmdPtsaAdvSolve = 38, CmdColorReadAd = 40, CmdColorAutoCurrent = 41, CmdSP308Measure = 50;
+        public new const ushort CmdPtsaAutoCurrent = 31, CmdPtsaAdvCal = 37;
 
         public SP910ModbusRtuMaster(byte slaveAddress, ModbusStreamAdapter streamAdapter) : base(slaveAddress, streamAdapter)
         {
@@ -70,20 +59,11 @@ namespace torsaTix.Modbus
         /// <summary>Value of the system block's CT flag when the instrument is a Chemtreat (Brarelia) one.</summary>
         public readonly ushort SysBrareliaFlag = 0x5A5A;
 
-        /// <summary>MAC address of the instrument's BLE module, set by the link that reaches it.</summary>
-        public string macAddress { get; set; }
-
         // ---- commands ----
-        protected Task<bool> Command(ushort code) => WriteSingleRegisterAsync(CommandRegister, code);
-
-        protected async Task<ushort[]> CommandResult(ushort code, ushort count = ResultLength) =>
-            await Command(code) ? await ReadHoldingRegistersAsync(ResultStart, count) : null;
-
-        private async Task<bool> CommandValue(ushort code, float value) =>
-            await WriteMultipleRegistersAsync(ValueRegister, new Writer().F(value).ToArray()) && await Command(code);
+        private async Task<bool> CommandValue(ushort code, float value) => await WriteFloatAsync(ValueRegister, value) && await CommandAsync(code);
 
         protected async Task<ushort[]> SelectResult(ushort code, int selection, ushort count) =>
-            await WriteSingleRegisterAsync(SelectRegister, (ushort)selection) ? await CommandResult(code, count) : null;
+            await WriteSingleRegisterAsync(SelectRegister, (ushort)selection) ? await CommandResultAsync(code, count) : null;
 
         private async Task<string> AutoCurrent(ushort code, int selection)
         {
@@ -106,33 +86,6 @@ namespace torsaTix.Modbus
         // ---- system ----
         public Task<ushort[]> ReadBootVersion() => ReadHoldingRegistersAsync(BootVersionRegister, 1);
 
-        public Task<bool> RebootBTLE() => Command(CmdRebootBle);
-
-        public async Task<string> SetWorkStatus(string selection) =>
-            await WriteSingleRegisterAsync(WorkStatusRegister, (ushort)(selection == "factory" ? 1 : 0)) ? "OK!" : "failed";
-
-        public async Task<string> GetWorkStatus()
-        {
-            var regs = await ReadHoldingRegistersAsync(WorkStatusRegister, 1);
-            return regs == null ? "failed" : regs[0] == 1 ? "Factory work status!" : "User work status!";
-        }
-
-        public async Task<string> ParamLoadFactoryDefault() => await Command(CmdFactoryDefault) ? "success" : "failed";
-
-        public Task<SysParameter> GetSystemParametersAsync() => Read(SystemStart, 38, r => new SysParameter
-        {
-            RunStatus = r.U(), CommStatus = r.U(), CalibStatus = r.U(), ConfigStatus = r.U(), ProductNumber = r.L(),
-            DeviceName = r.C(16), Serial = r.C(16), HardVersion = r.C(8), SoftVersion = r.C(8), IsChemtreat = r.U(), Rsv = r.Us(7),
-        });
-
-        public Task<bool> SysSetProductNumber(uint pn) => Write(SystemPn, new Writer().L(pn));
-
-        public Task<bool> SysSetDeviceName(string name) => Write(SystemDeviceName, new Writer().S(name, 16));
-
-        public Task<bool> SysSetSerial(string serial) => Write(SystemSerial, new Writer().S(serial, 16));
-
-        public Task<bool> SysSetHardversion(string version) => Write(SystemHardVersion, new Writer().S(version, 8));
-
         public Task<bool> SysSetCtFlag(bool set) => WriteSingleRegisterAsync(SystemCtFlag, set ? SysBrareliaFlag : (ushort)0);
 
         public Task<bool> SysSP910SetTurbType(ushort type) => WriteSingleRegisterAsync(SystemTurbType, type);
@@ -148,34 +101,26 @@ namespace torsaTix.Modbus
 
         public Task<bool> SysSP800SetDeviceType(ushort type) => WriteSingleRegisterAsync(SystemDeviceType, type);
 
-        public async Task<string> SetScreenOffTimeAsync(ushort time) => await WriteSingleRegisterAsync(ScreenOffTimeRegister, time) ? "success" : "failed";
-
-        public async Task<string> SetPowerOffTimeAsync(ushort time) => await WriteSingleRegisterAsync(PowerOffTimeRegister, time) ? "success" : "failed";
-
-        public Task<ushort> GetScreenOffTimeAsync() => ReadSingleRegister(ScreenOffTimeRegister);
-
-        public Task<ushort> GetPowerOffTimeAsync() => ReadSingleRegister(PowerOffTimeRegister);
-
         // ---- turbidity ----
-        public Task<ushort[]> TurbidityReadAd() => CommandResult(CmdTurbReadAd, 4);
+        public Task<ushort[]> TurbidityReadAd() => CommandResultAsync(CmdTurbReadAd, 4);
 
-        public Task<ushort[]> TurbidityReadValue() => CommandResult(CmdTurbRead, 2);
+        public Task<ushort[]> TurbidityReadValue() => CommandResultAsync(CmdTurbRead, 2);
 
-        public Task<ushort[]> TurbidityCalZero() => CommandResult(CmdTurbZero, 3);
+        public Task<ushort[]> TurbidityCalZero() => CommandResultAsync(CmdTurbZero, 3);
 
-        public Task<bool> TurbiditySetCalSample1(float value) => WriteMultipleRegistersAsync(ValueRegister, new Writer().F(value).ToArray());
+        public Task<bool> TurbiditySetCalSample1(float value) => WriteFloatAsync(ValueRegister, value);
 
-        public Task<bool> TurbiditySetCalSample2(float value) => WriteMultipleRegistersAsync(ValueRegister, new Writer().F(value).ToArray());
+        public Task<bool> TurbiditySetCalSample2(float value) => WriteFloatAsync(ValueRegister, value);
 
-        public Task<ushort[]> TurbidityReadCalSample1() => CommandResult(CmdTurbSample1, 3);
+        public Task<ushort[]> TurbidityReadCalSample1() => CommandResultAsync(CmdTurbSample1, 3);
 
-        public Task<ushort[]> TurbidityReadCalSample2() => CommandResult(CmdTurbSample2, 3);
+        public Task<ushort[]> TurbidityReadCalSample2() => CommandResultAsync(CmdTurbSample2, 3);
 
         public Task<string> TurbidityAutoCurrent(int selection) => AutoCurrent(CmdTurbAutoCurrent, selection);
 
         public Task<string> NewTurbAutoCurrent(ushort selection) => AutoCurrent(CmdNewTurbAutoCurrent, selection);
 
-        public Task<ushort[]> NewTurbReadAd() => CommandResult(CmdNewTurbReadAd, 4);
+        public Task<ushort[]> NewTurbReadAd() => CommandResultAsync(CmdNewTurbReadAd, 4);
 
         public Task<SP910TurbidityParameter> GetTurbiditygParameters() => Read(TurbidityStart, Encode(new SP910TurbidityParameter()).Count, r => new SP910TurbidityParameter
         {
@@ -239,13 +184,11 @@ namespace torsaTix.Modbus
             .F(p.OffsetHigh).U(p.S470DiHigh).U(p.Cs470High).U(p.AutoMinHigh).U(p.AutoMaxHigh).U(p.ChangeLimitLow).U(p.ChangeLimitMid)
             .U(p.ChangeLimitHigh).Us(p.Rsv, 13);
 
-        public Task<ushort[]> FluoresceinReadAd(int selection) => SelectResult(CmdFlcnReadAd, selection, 2);
+        public new Task<string> FluoresceinAutoCurrent(int selection) => AutoCurrent(CmdFlcnAutoCurrent, selection);
 
-        public Task<string> FluoresceinAutoCurrent(int selection) => AutoCurrent(CmdFlcnAutoCurrent, selection);
+        public Task<ushort[]> FlcnReadValue() => CommandResultAsync(CmdFlcnRead, 3);
 
-        public Task<ushort[]> FlcnReadValue() => CommandResult(CmdFlcnRead, 3);
-
-        public Task<ushort[]> FlcnCalZero() => CommandResult(CmdFlcnZero, 4);
+        public Task<ushort[]> FlcnCalZero() => CommandResultAsync(CmdFlcnZero, 4);
 
         public Task<bool> FlcnSetCalLowSolution(float value) => CommandValue(CmdFlcnLow, value);
 
@@ -260,7 +203,7 @@ namespace torsaTix.Modbus
         public Task<ushort[]> FlcnReadCalHighSolution() => ReadHoldingRegistersAsync(ResultStart, 4);
 
         // ---- PTSA ----
-        public Task<SP910PtsaParameter> GetPtsaParameters() => Read(PtsaStart, Encode(new SP910PtsaParameter()).Count, r => new SP910PtsaParameter
+        public new Task<SP910PtsaParameter> GetPtsaParameters() => Read(PtsaStart, Encode(new SP910PtsaParameter()).Count, r => new SP910PtsaParameter
         {
             SProductName = new string(r.C(8)).TrimEnd('\0'), ProductFactor = r.F(), Slope = r.F(), T1 = r.F(), T2 = r.F(), MinRange = r.F(),
             MaxRange = r.F(), ColorLimit = r.F(), TurbLimit = r.F(), T365Di = r.U(), S365Di = r.U(), T420Di = r.U(), S420Di = r.U(),
@@ -280,26 +223,16 @@ namespace torsaTix.Modbus
             .U(p.T365AutoCurrentMin).U(p.T365AutoCurrentMax).U(p.S365AutoCurrentMin).U(p.S365AutoCurrentMax)
             .U(p.T420AutoCurrentMin).U(p.T420AutoCurrentMax).U(p.S420AutoCurrentMin).U(p.S420AutoCurrentMax);
 
-        public Task<ushort[]> PtsaReadValue() => CommandResult(CmdPtsaRead, 3);
+        public new Task<string> PtsaAutoCurrent() => AutoCurrent(CmdPtsaAutoCurrent, 0);
 
-        public Task<ushort[]> PtsaReadAd() => CommandResult(CmdPtsaReadAd, 8);
-
-        public Task<string> PtsaAutoCurrent() => AutoCurrent(CmdPtsaAutoCurrent, 0);
-
-        public Task<ushort[]> PtsaCalZero() => CommandResult(CmdPtsaZero, 3);
-
-        public Task<bool> PtsaSetCalSolution(float value) => WriteMultipleRegistersAsync(ValueRegister, new Writer().F(value).ToArray());
-
-        public Task<ushort[]> PtsaReadCalSolution() => CommandResult(CmdPtsaSolution, 3);
-
-        public Task<ushort[]> PtsaReadS365Data() => CommandResult(CmdPtsaS365, 4);
+        public Task<ushort[]> PtsaReadS365Data() => CommandResultAsync(CmdPtsaS365, 4);
 
         public Task<ushort[]> PtsaShieldCheck(int group) => SelectResult(CmdPtsaShieldCheck, group, 3);
 
-        public async Task<bool> PtsaAdvCal(ushort point) => await WriteSingleRegisterAsync(SelectRegister, point) && await Command(CmdPtsaAdvCal);
+        public new async Task<bool> PtsaAdvCal(ushort point) => await WriteSingleRegisterAsync(SelectRegister, point) && await CommandAsync(CmdPtsaAdvCal);
 
         /// <summary>Status and the 4 ADs of the advanced calibration point just measured.</summary>
-        public Task<ushort[]> PtsaReadAdvCalResult() => ReadHoldingRegistersAsync(ResultStart, 5);
+        public new Task<ushort[]> PtsaReadAdvCalResult() => ReadHoldingRegistersAsync(ResultStart, 5);
 
         /// <summary>Status, slope, t1 and t2 solved by the instrument from the points given.</summary>
         public async Task<ushort[]> PtsaAdvCalculate(ushort[] data, ushort count) =>
@@ -400,30 +333,16 @@ namespace torsaTix.Modbus
             return Write(AutoCurrentLimitStart, writer);
         }
 
-        public async Task<ushort[]> ColorimetryReadAd() => await Command(CmdColorReadAd) ? await ReadHoldingRegistersAsync(ColorAdStart, 2 * SP910ColorimetryLedInfo.LedNum) : null;
+        public async Task<ushort[]> ColorimetryReadAd() => await CommandAsync(CmdColorReadAd) ? await ReadHoldingRegistersAsync(ColorAdStart, 2 * SP910ColorimetryLedInfo.LedNum) : null;
 
-        public Task<bool> ColorimetryAutoCurrent() => Command(CmdColorAutoCurrent);
+        public Task<bool> ColorimetryAutoCurrent() => CommandAsync(CmdColorAutoCurrent);
 
         public Task<ushort[]> ColorimetryReadAutoCurrentResult() => ReadHoldingRegistersAsync(ResultStart, 1);
-
-        public async Task<bool> ColorimetrySetCurMethod(ushort id) => await WriteSingleRegisterAsync(SelectRegister, id) && await Command(CmdColorSetMethod);
-
-        public Task<ushort[]> ColorZeroCurMethod() => CommandResult(CmdColorZero, 1);
-
-        public Task<ushort[]> ColoremetryReadCurMethod() => CommandResult(CmdColorMeasure, 7);
-
-        public Task<ushort[]> ColorCalBlack() => CommandResult(CmdColorBlank, 3);
-
-        public Task<bool> ColorCalSetSample(float value) => WriteMultipleRegistersAsync(ValueRegister, new Writer().F(value).ToArray());
-
-        public Task<ushort[]> ColorCalSlope() => CommandResult(CmdColorSample, 3);
-
-        public Task<ushort[]> ColorCalResumeDefault() => CommandResult(CmdColorDefault, 5);
 
         // ---- SP308 ----
         public Task<bool> SP308SetLedNum(ushort led) => WriteSingleRegisterAsync(SP308LedRegister, led);
 
-        public Task<bool> SP308Measure() => Command(CmdSP308Measure);
+        public Task<bool> SP308Measure() => CommandAsync(CmdSP308Measure);
 
         public async Task<ushort[]> SP308ReadData()
         {
@@ -455,17 +374,17 @@ namespace torsaTix.Modbus
                 return this;
             }
 
-            public Writer F(float v) => L((uint)BitConverter.SingleToInt32Bits(v));
+            public Writer F(float v) => Put(Float(v));
 
-            public Writer L(uint v) => U((ushort)v).U((ushort)(v >> 16));
+            public Writer C(char[] c, int n) => Put(Text(c ?? Array.Empty<char>(), n / 2));
 
-            public Writer C(char[] c, int n)
+            public Writer S(string s, int n) => Put(Text(s, n / 2));
+
+            private Writer Put(ushort[] regs)
             {
-                for (int i = 0; i < n; i += 2) Add((ushort)((c != null && i < c.Length ? (byte)c[i] : 0) << 8 | (c != null && i + 1 < c.Length ? (byte)c[i + 1] : 0)));
+                AddRange(regs);
                 return this;
             }
-
-            public Writer S(string s, int n) => C(ModbusUtility.ConvertStringToChar(s, n), n);
         }
     }
 }

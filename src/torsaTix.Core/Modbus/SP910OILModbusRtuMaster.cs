@@ -20,7 +20,7 @@ namespace torsaTix.Modbus
         public const ushort GarlaviaPNStart = 55900;
         public const int GarlaviaPNLen = 16;
         public const ushort CmdOilZero24mm = 60, CmdOilZero16mm = 61, CmdOilRead24mm = 62, CmdOilRead16mm = 63,
-            CmdOilCurve24mm = 64, CmdOilCurve16mm = 65, CmdExemZero = 66, CmdExemRead = 67;
+            CmdOilCurve24mm = 70, CmdOilCurve16mm = 71, CmdExemZero = 72, CmdExemRead = 73; // clear of the SP700 pH codes
 
         public SP910OILModbusRtuMaster(byte slaveAddress, ModbusStreamAdapter streamAdapter) : base(slaveAddress, streamAdapter)
         {
@@ -47,13 +47,13 @@ namespace torsaTix.Modbus
 
         /// <summary>Selects the curve the next zero and measure of the cell use.</summary>
         public async Task<bool> SetCurCurveIndex(bool is24mm, ushort index) =>
-            await WriteSingleRegisterAsync(SelectRegister, index) && await Command(is24mm ? CmdOilCurve24mm : CmdOilCurve16mm);
+            await WriteSingleRegisterAsync(SelectRegister, index) && await CommandAsync(is24mm ? CmdOilCurve24mm : CmdOilCurve16mm);
 
         /// <summary>Zero ADs of t365, s365, t420, s420 at the low, then the high gain.</summary>
-        public Task<ushort[]> GetCurveZero(bool is24mm) => CommandResult(is24mm ? CmdOilZero24mm : CmdOilZero16mm, 8);
+        public Task<ushort[]> GetCurveZero(bool is24mm) => CommandResultAsync(is24mm ? CmdOilZero24mm : CmdOilZero16mm, 8);
 
         /// <summary>Status, ADs of t365, s365, t420, s420, then the value (float).</summary>
-        public Task<ushort[]> GetCurveMeasureValue(bool is24mm) => CommandResult(is24mm ? CmdOilRead24mm : CmdOilRead16mm, 7);
+        public Task<ushort[]> GetCurveMeasureValue(bool is24mm) => CommandResultAsync(is24mm ? CmdOilRead24mm : CmdOilRead16mm, 7);
 
         private static SP910OIL_T_Led Led(Reader r) => new SP910OIL_T_Led { LedNum = r.B(), LedToPDNum = r.B(), Current = r.U() };
 
