@@ -26,7 +26,6 @@ namespace torsaTix.Modbus
         public const ushort Fluorescein2Start = 40600;
         public const ushort PtsaStart = 40700;
         public const ushort PtsaAdvDataStart = 40800;        // ADs of the advanced calibration points (4 each)
-        public const ushort PtsaAdvDataLength = 40;
         public const ushort LedInfoStart = 41000;             // LED current (11), LED to PD map (11)
         public const ushort AutoCurrentLimitStart = 41030;    // min, max of each LED
         public const ushort ColorAdStart = 41060;             // dark, AD of each LED
