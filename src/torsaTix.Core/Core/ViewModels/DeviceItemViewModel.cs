@@ -34,10 +34,10 @@ namespace torsaTix.Core.ViewModels
 
         public MvxAsyncCommand DisconnectCommand { get; }
 
-        /// <summary>Closes the link off the caller's thread, forgets the device and tells the device list to drop it.</summary>
+        /// <summary>Closes the link, forgets the device and tells the device list to drop it.</summary>
         private async Task Disconnect()
         {
-            await Task.Run(() => ModbusRtuDevice.DisconnectAsyc(0, true));
+            await ModbusRtuDevice.DisconnectAsyc(0, true);
             Mvx.Resolve<IBleDeviceService>().BleModbuses.Remove(DeviceGuid);
             Status = MldpStatus.Disconnected;
             MessageBus.Current.SendMessage(new DisconnectDeviceMessage(ProductId, SerialNumber));
