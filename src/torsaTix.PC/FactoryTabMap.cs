@@ -34,7 +34,6 @@ namespace torsaTix.PC
                 (id => id.IsHM1700(), (device, id) => new ViewModels.HM1700FactoryViewModel(device, id)),
                 (id => id == ProductId.SP800 || id == ProductId.SP1900, (device, id) => new ViewModels.SP800FactoryViewModel(device, id)),
                 (id => id == ProductId.SP910OIL, (device, id) => new ViewModels.SP910OILFactoryViewModel(device, id)),
-                (id => id == ProductId.DR1300_FL, (device, id) => new ViewModels.SP910EXEMFactoryViewModel(device, id)),
                 (id => id == ProductId.BTA100, (device, id) => new ViewModels.BTA100FactoryViewModel(device, id)),
                 (id => id == ProductId.BTAX00, (device, id) => new ViewModels.BTAX00FactoryViewModel(device, id)),
                 (id => id.IsBTA400(), (device, id) => new ViewModels.BTAXXXFactoryViewModel(device, id)),

@@ -44,7 +44,9 @@ namespace torsaTix.Tests
         public async Task<T> CreateTabAsync<T>() where T : ModbusDeviceTabViewModel
         {
             var system = await IdentifyAsync();
-            return (T)new torsaTix.PC.FactoryTabMap().CreateFactoryTab(Device, system.ProductId);
+            // the DR1300-FL's factory tab is made by its SP910 page, not the map
+            return (T)(new torsaTix.PC.FactoryTabMap().CreateFactoryTab(Device, system.ProductId)
+                ?? (system.ProductId == ProductId.DR1300_FL ? new torsaTix.PC.ViewModels.SP910EXEMFactoryViewModel(Device, system.ProductId) : null));
         }
 
         /// <summary>Executes a command of the tab (internal tabs too) with its parameter and waits for it.</summary>

@@ -50,7 +50,8 @@ namespace torsaTix.PC.ViewModels
                     tabViewModel = new SP910EXEMFactoryViewModel(rtuDevice, param.ProductId);
                 }
 
-                DevicePageItems.Add(tabViewModel);
+                if (tabViewModel != null)
+                    DevicePageItems.Add(tabViewModel);
                 UserMethod = new SP910UserMethodViewModel(rtuDevice, param.ProductId);
                 DevicePageItems.Add(UserMethod);
             }

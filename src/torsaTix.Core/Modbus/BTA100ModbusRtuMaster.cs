@@ -7,13 +7,14 @@ namespace torsaTix.Modbus
     /// <summary>Master of the BTA-100: system block, work status and device parameters; the BTA, MA-BLE-2 and UC50 masters build on it.</summary>
     public class BTA100ModbusRtuMaster : ModbusRtuMaster
     {
-        // System block: product number, statuses, serial, versions, device name, reserved.
-        public const ushort SystemStart = 0x0000;
+        // System block: the identity block (product number, mode, serial, versions, device name), then statuses, reserved.
+        public const ushort SystemStart = IdentityBlock.Start;
         public const ushort SystemLength = 39;
-        public const int SerialOffset = 8;
-        public const int HardVersionOffset = 16;
-        public const int SoftVersionOffset = 20;
-        public const int DeviceNameOffset = 24;
+        public const int SerialOffset = IdentityBlock.Serial;
+        public const int HardVersionOffset = IdentityBlock.HardVersion;
+        public const int SoftVersionOffset = IdentityBlock.FwVersion;
+        public const int DeviceNameOffset = IdentityBlock.DeviceName;
+        public const int StatusOffset = IdentityBlock.Length;
         public const int RsvOffset = 32;
         public const ushort WorkStatusRegister = 0x0030;
         public const ushort CommandRegister = 0x0040;
@@ -38,8 +39,9 @@ namespace torsaTix.Modbus
             }
             var p = new SysParameter
             {
-                ProductNumber = ModbusUtility.GetUInt32(r, 0),
-                RunStatus = r[2], CommStatus = r[3], CalibStatus = r[4], ConfigStatus = r[5], IsChemtreat = r[6], IsBrarelia = r[7],
+                ProductNumber = r[IdentityBlock.Product],
+                RunStatus = r[StatusOffset], CommStatus = r[StatusOffset + 1], CalibStatus = r[StatusOffset + 2], ConfigStatus = r[StatusOffset + 3],
+                IsChemtreat = r[StatusOffset + 4], IsBrarelia = r[StatusOffset + 5],
                 Serial = Chars(r, SerialOffset, 8), HardVersion = Chars(r, HardVersionOffset, 4),
                 SoftVersion = Chars(r, SoftVersionOffset, 4), DeviceName = Chars(r, DeviceNameOffset, 8),
             };

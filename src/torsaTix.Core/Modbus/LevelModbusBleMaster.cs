@@ -24,7 +24,7 @@ namespace torsaTix.Modbus
         public const ushort CmdScanAfterShock = 8;
         public const ushort CmdStoreData = 9;             // argument: data number
         public const ushort CmdStoreData4096 = 10;        // argument: data number
-        public const ushort SysStart = 200;               // run, comm, calib, config status, product number (2), serial (8), hard (4), soft (4), name (8), IsBrarelia, reserved (7)
+        public const ushort SysStart = IdentityBlock.Start - 4; // product number to name are the identity block's registers; run, comm, calib, config status, product number (2), serial (8), hard (4), soft (4), name (8), IsBrarelia, reserved (7)
         public const ushort SysLength = 38;
         public const ushort PowerOffTimeRegister = 240;
         public const ushort ScreenOffTimeRegister = 241;
@@ -64,7 +64,7 @@ namespace torsaTix.Modbus
 
         public Task<bool> SysSetHardversion(string version) => WriteMultipleRegistersAsync(SysStart + 14, Text(version, 4));
 
-        public Task<bool> SysSetProductNumber(uint number) => WriteMultipleRegistersAsync(SysStart + 4, U32(number));
+        public Task<bool> SysSetProductNumber(uint number) => WriteSingleRegisterAsync(SysStart + 4, (ushort)number);
 
         public Task<bool> SetSystemDateTime()
         {
@@ -90,7 +90,7 @@ namespace torsaTix.Modbus
             var sys = new SysParameter
             {
                 RunStatus = regs[0], CommStatus = regs[1], CalibStatus = regs[2], ConfigStatus = regs[3],
-                ProductNumber = ModbusUtility.GetUInt32(regs, 4),
+                ProductNumber = regs[4],
                 Serial = Chars(regs, 6, 8), HardVersion = Chars(regs, 14, 4), SoftVersion = Chars(regs, 18, 4), DeviceName = Chars(regs, 22, 8),
                 IsBrarelia = regs[30],
             };

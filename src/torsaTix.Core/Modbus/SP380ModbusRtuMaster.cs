@@ -11,11 +11,12 @@ namespace torsaTix.Modbus
     public class SP380ModbusRtuMaster : SP700ModbusRtuMaster
     {
         public const ushort VersionFlagsRegister = 105;     // bit 0: SP400 series new version
-        public const ushort SystemStart = 200;              // product number (2), 6 status words, serial, versions, name, rsv, MAC
+        public const ushort SystemStart = IdentityBlock.Start; // the identity block (product number, mode, serial, versions, name), 6 status words, rsv, MAC
         public const ushort SystemLength = 42;
-        public const ushort SerialOffset = 8;
-        public const ushort HardVersionOffset = 16;
-        public const ushort DeviceNameOffset = 24;
+        public const ushort SerialOffset = IdentityBlock.Serial;
+        public const ushort HardVersionOffset = IdentityBlock.HardVersion;
+        public const ushort DeviceNameOffset = IdentityBlock.DeviceName;
+        public const ushort StatusOffset = IdentityBlock.Length;
         public const ushort PtsaStart = 0x0600;             // SP700 layout PTSA block, clear of the SP700 master's registers
         public const ushort PtsaLength = 41;
         public const ushort PtsaCurrentOffset = 10;         // cT365, cS365, cT420, cS420
@@ -57,9 +58,10 @@ namespace torsaTix.Modbus
             }
             var p = new SysParameter
             {
-                ProductNumber = ModbusUtility.GetUInt32(r, 0),
-                RunStatus = r[2], CommStatus = r[3], CalibStatus = r[4], ConfigStatus = r[5], IsChemtreat = r[6], IsBrarelia = r[7],
-                Serial = Chars(r, SerialOffset, 8), HardVersion = Chars(r, HardVersionOffset, 4), SoftVersion = Chars(r, 20, 4),
+                ProductNumber = r[IdentityBlock.Product],
+                RunStatus = r[StatusOffset], CommStatus = r[StatusOffset + 1], CalibStatus = r[StatusOffset + 2], ConfigStatus = r[StatusOffset + 3],
+                IsChemtreat = r[StatusOffset + 4], IsBrarelia = r[StatusOffset + 5],
+                Serial = Chars(r, SerialOffset, 8), HardVersion = Chars(r, HardVersionOffset, 4), SoftVersion = Chars(r, IdentityBlock.FwVersion, 4),
                 DeviceName = Chars(r, DeviceNameOffset, 8),
             };
             Array.Copy(r, 32, p.Rsv, 0, 7);

@@ -14,7 +14,7 @@ namespace torsaTix.Modbus
     {
         // System block: the SP700 master's, then the BLE MAC.
         public new const ushort SysBlockLength = 41;
-        public const ushort SysMac = 0x0026;
+        public const ushort SysMac = SysBlock + 0x26;
 
         // HST/NDSA block (hardware before v1.5): HST, HST solution, HST auto windows, NDSA, NDSA solution, names.
         public const ushort ParamBlock = 0x0D00;
@@ -83,7 +83,7 @@ namespace torsaTix.Modbus
             }
             var r = new Regs(block);
             var p = new SysParameter { RunStatus = r.U(), CommStatus = r.U(), CalibStatus = r.U(), ConfigStatus = r.U() };
-            p.ProductNumber = r.U32();
+            p.ProductNumber = (ushort)r.U32();
             p.Serial = r.T(16);
             p.HardVersion = r.T(8);
             p.SoftVersion = r.T(8);

@@ -12,13 +12,13 @@ namespace torsaTix.Modbus
     /// </summary>
     public class SP700ModbusRtuMaster : ModbusRtuMaster
     {
-        // System block: statuses, product number, serial, versions, device name, flags.
-        public const ushort SysBlock = 0x0000;
+        // System block: statuses, product number, serial, versions, device name, flags; product number to device name are the identity block's registers.
+        public const ushort SysBlock = IdentityBlock.Start - 4;
         public const ushort SysBlockLength = 39;
-        public const ushort SysProductNumber = 0x0004;
-        public const ushort SysSerial = 0x0006;
-        public const ushort SysHardVersion = 0x000E;
-        public const ushort SysDeviceName = 0x0016;
+        public const ushort SysProductNumber = SysBlock + 4;
+        public const ushort SysSerial = SysBlock + 6;
+        public const ushort SysHardVersion = SysBlock + 14;
+        public const ushort SysDeviceName = SysBlock + 22;
         public const ushort WorkStatusRegister = 0x0030;
         public const ushort ScreenOffTimeRegister = 0x0032;
         public const ushort PowerOffTimeRegister = 0x0033;
@@ -189,12 +189,8 @@ namespace torsaTix.Modbus
 
         public Task<bool> SysSetHardversion(string version) => WriteMultipleRegistersAsync(SysHardVersion, Text(version, 4));
 
-        public Task<bool> SysSetProductNumber(uint pn)
-        {
-            var r = new ushort[2];
-            ModbusUtility.SetUint32(r, 0, pn);
-            return WriteMultipleRegistersAsync(SysProductNumber, r);
-        }
+        /// <summary>One register: the next is the identity block's mode.</summary>
+        public Task<bool> SysSetProductNumber(uint pn) => WriteSingleRegisterAsync(SysProductNumber, (ushort)pn);
 
         public async Task<string> SetScreenOffTimeAsync(ushort sec) => Result(await WriteSingleRegisterAsync(ScreenOffTimeRegister, sec), "success");
 
@@ -218,7 +214,7 @@ namespace torsaTix.Modbus
             var p = new SysParameter
             {
                 RunStatus = r[0], CommStatus = r[1], CalibStatus = r[2], ConfigStatus = r[3],
-                ProductNumber = ModbusUtility.GetUInt32(r, 4),
+                ProductNumber = r[4],
                 Serial = Chars(r, 6, 8), HardVersion = Chars(r, 14, 4), SoftVersion = Chars(r, 18, 4), DeviceName = Chars(r, 22, 8),
                 IsBrarelia = r[30], IsChemtreat = r[38],
             };

@@ -63,10 +63,10 @@ namespace torsaTix.Model
 
         public static bool IsSp910(this ProductId id) => id == ProductId.SP910 || id == ProductId.SP910OIL;
 
-        /// <summary>The SP-910 platform: SP-910 models, SP-800, SP-1900 and the DR-1300FL.</summary>
+        /// <summary>The SP-910 platform: SP-910 models, SP-308, SP-800, SP-1900 and the DR-1300FL.</summary>
         public static bool IsSp91X(this ProductId id)
         {
-            return id.IsSp910() || id == ProductId.SP800 || id == ProductId.SP1900 || id == ProductId.DR1300_FL;
+            return id.IsSp910() || id == ProductId.SP308 || id == ProductId.SP800 || id == ProductId.SP1900 || id == ProductId.DR1300_FL;
         }
 
         public static bool IsHM1700(this ProductId id) => id == ProductId.HM1700;
@@ -100,6 +100,7 @@ namespace torsaTix.Model
 
         public static bool IsST500xx(this ProductId id) => id == ProductId.ST500 || id == ProductId.ST510;
 
-        public static bool IsProbe(this ProductId id) => id.IsST500xx() || id == ProductId.ST590;
+        /// <summary>The products of the generic probe page (system tab, then the app's factory tab): the ST probes and the UC50.</summary>
+        public static bool IsProbe(this ProductId id) => id.IsST500xx() || id == ProductId.ST590 || id == ProductId.UC50;
     }
 }

@@ -48,6 +48,12 @@ namespace torsaTix.PC.ViewModels
         public MainViewModel() : base(null)
         {
             DeviceScanViewModel = new DeviceScanViewModel(this);
+            // a kept page goes with its list entry, so that a new connection gets a page over its own link
+            DeviceScanViewModel.Devices.CollectionChanged += (s, e) =>
+            {
+                foreach (ItemViewModel item in e.OldItems ?? Array.Empty<ItemViewModel>())
+                    ContentPages.Remove(item.Key);
+            };
             ConnectionStatusBarViewModel = new ConnectionStatusBarViewModel(this);
             ConnectViaSystemBleViewModel = new ConnectViaSystemBleViewModel(this);
 
