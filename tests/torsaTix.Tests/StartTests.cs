@@ -97,6 +97,23 @@ namespace torsaTix.Tests
         }
 
         [Fact]
+        public async Task AKeptPageIsDroppedWithItsEntrySoAReconnectGetsAPageOverTheNewLink()
+        {
+            using var instrument = new SimulatedInstrument("CR300");
+            var (main, page) = await ChooseAsync(2);
+            ((DeviceItemViewModel)main.DeviceScanViewModel.Devices[0]).DisconnectCommand.Execute();
+            for (int i = 0; i < 100 && main.DeviceScanViewModel.Devices.Count > 0; i++)
+            {
+                await Task.Delay(50);
+            }
+
+            var (_, again) = await ChooseAsync(2, main);
+
+            Assert.NotSame(page, again);
+            Assert.Equal("CR300", again.SystemParam.ProductId.ToString());
+        }
+
+        [Fact]
         public void ProductConfigComesFromTheFirmwareFilesJson()
         {
             var file = Path.Combine(Directory.CreateTempSubdirectory().FullName, "SP710.json");
