@@ -97,7 +97,7 @@ namespace torsaTix.Tests
         }
 
         [Fact]
-        public async Task AKeptPageIsDroppedWithItsEntrySoAReconnectGetsAPageOverTheNewLink()
+        public async Task AKeptPageIsDroppedWithItsEntryAndTheNewPagesSystemTabHasTheIdentity()
         {
             using var instrument = new SimulatedInstrument("CR300");
             var (main, page) = await ChooseAsync(2);
@@ -110,7 +110,7 @@ namespace torsaTix.Tests
             var (_, again) = await ChooseAsync(2, main);
 
             Assert.NotSame(page, again);
-            Assert.Equal("CR300", again.SystemParam.ProductId.ToString());
+            Assert.Equal(("SN0042", "v1.5"), (again.System.SerialNum, again.System.SystemParam.FwVersion));
         }
 
         [Fact]
