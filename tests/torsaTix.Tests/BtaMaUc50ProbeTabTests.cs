@@ -55,8 +55,9 @@ namespace torsaTix.Tests
         {
             using var instrument = new SimulatedInstrument("BTA400");
             var tab = await instrument.CreateTabAsync<BTAXXXFactoryViewModel>();
-            tab.BoundName3 = "CR left"; tab.BoundCRFlag3 = 1; tab.BoundCRLocalizdMax2 = 250;
+            tab.BoundName3 = "CR left"; tab.BoundCRFlag3 = 1; tab.BoundCRLocalizdMax2 = 250; tab.BoundMac2 = "AA:BB:CC:DD:EE:FF";
             await Run(tab, nameof(tab.SetBoundNameCommand), "3");
+            await Run(tab, nameof(tab.SetBoundMACCommand), "2");
             await Run(tab, nameof(tab.SetBoundCRLocalizdMaxCommand));
             var online = new ushort[38];
             online[0] = 51006 & 0xFFFF; online[1] = 51006 >> 16; online[4] = 1; online[35] = 0x0000; online[36] = 0x4190; // CR-200, 18.0 mA
@@ -66,8 +67,24 @@ namespace torsaTix.Tests
             await Run(tab, nameof(tab.ReadParaCommand));
             await Run(tab, nameof(tab.ReadOnlineDeviceNumCommand));
 
-            Assert.Equal(("CR left", (ushort)0, (ushort)1, (ushort)250), (tab.BoundName3, tab.BoundCRFlag1, tab.BoundCRFlag3, tab.BoundCRLocalizdMax2));
+            Assert.Equal(("CR left", (ushort)0, (ushort)1, (ushort)250, "AA:BB:CC:DD:EE:FF"), (tab.BoundName3, tab.BoundCRFlag1, tab.BoundCRFlag3, tab.BoundCRLocalizdMax2, tab.BoundMac2));
             Assert.Equal(("CR-200", "ON LINE", 18.0f), (tab.DeviceType, tab.DeviceStatus, tab.CRCurrent));
+        }
+
+        [Fact]
+        public async Task BtaX00ListsEveryOnlineDeviceAndShowsTheChosenOne()
+        {
+            using var instrument = new SimulatedInstrument("BTAX00");
+            var tab = await instrument.CreateTabAsync<BTAX00FactoryViewModel>();
+            await tab.ModbusRtuMaster.WriteMultipleRegisters(BTAX00ModbusRtuMaster.OnlineNumRegister, new ushort[] { 16 });
+            await tab.ModbusRtuMaster.WriteMultipleRegisters(BTAX00ModbusRtuMaster.OnlineStart + 15 * BTAX00ModbusRtuMaster.OnlineStride, new ushort[] { 51006, 0 });
+
+            await Run(tab, nameof(tab.ReadOnlineDeiveCommand));
+            tab.DeviceIndex = 15;
+            tab.DeviceSelectionChanged();
+
+            Assert.Equal((16, "16"), (tab.DeviceIndexList.Count, tab.DeviceIndexList[15]));
+            Assert.Equal("CR200", tab.DeviceType);
         }
 
         [Fact]

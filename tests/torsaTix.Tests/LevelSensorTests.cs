@@ -1,9 +1,11 @@
 using System;
+using System.IO;
 using System.Reactive;
 using System.Reactive.Linq;
 using System.Threading.Tasks;
 using Modbus.Utility;
 using MvvmCross;
+using MvvmCross.Plugin.File;
 using MvvmCross.Plugin.Messenger;
 using ReactiveUI;
 using torsaTix.Core;
@@ -222,21 +224,103 @@ namespace torsaTix.Tests
         }
 
         [Fact]
-        public async Task StrappingTablePageShowsTheVolumeListOfTheSensor()
+        public async Task StrappingTableRoundTripsThroughTheTabAndTheWindow()
+        {
+            using var instrument = new SimulatedInstrument("LS202");
+            var tab = await instrument.CreateTabAsync<LevelSensorFactoryViewModel>();
+            var master = (LevelModbusBleMaster)tab.ModbusRtuMaster;
+            tab.VolumeListAddOne(-1);
+            tab.VolumeList[0].Height = 0.5f;
+            tab.VolumeList[0].Volume = 100f;
+            await Run(tab.WriteVolumeListCommand);
+            await Run(tab.EnableVolumeListCommand);
+            var window = new LevelStrappingTablePCViewModel(master, MetricUnit.MeterLiter, "LS202", "SN0042");
+            await window.StartPage();
+            var table = new StrappingTableSettings { Enabled = true, ItemNum = 1 };
+            table.Items.Add(new StrappingTableItem { ID = 1, Height = 2.25f, Volume = 40f });   // as the window hands it over, in m and L
+            Assert.True(await master.SetStrappinTableSettings(table));
+
+            await Run(tab.ReadVolumeListCommand);
+
+            Assert.Equal(("0.500", "100.0"), (window.Height1, window.Volume1));
+            Assert.Equal((2.25f, 40f), (tab.VolumeList[0].Height, tab.VolumeList[0].Volume));
+        }
+
+        [Fact]
+        public async Task StrappingWindowReadsAFullTable()
         {
             using var instrument = new SimulatedInstrument("LS202");
             await instrument.IdentifyAsync();
             var master = (LevelModbusBleMaster)instrument.Device.ModbusRtuMaster;
-            var table = new StrappingTableSettings { Enabled = true, ItemNum = 1 };
-            table.Items.Add(new StrappingTableItem { ID = 1, Height = 0.5f, Volume = 120f });
-            table.Items.Add(new StrappingTableItem { ID = 2, Height = 9f, Volume = 9f });
-            Assert.True(await master.SetStrappinTableSettings(table));
-            var page = new LevelStrappingTablePCViewModel(master, MetricUnit.InchGallon, "LS202", "SN0042");
+            var items = new LeveleSensorVolumeListItem[20];
+            for (int i = 0; i < items.Length; i++)
+            {
+                items[i] = new LeveleSensorVolumeListItem { Height = 0.25f * (i + 1), Volume = 10f * (i + 1) };
+            }
+            await master.WriteVolumeList(0, items);
+            await master.WriteVolumeList(20, items);
+            await master.SetVolumeListEnableFlag(LevelModbusBleMaster.VolumeEnableFlag);
+            await master.SetVolumeListItemNum(40);
+            var window = new LevelStrappingTablePCViewModel(master, MetricUnit.MeterLiter, "LS202", "SN0042");
 
-            await page.StartPage();
+            await window.StartPage();
 
-            Assert.True(page.StrappingTableEnabled);
-            Assert.Equal(("0.50", "120.00", null), (page.Height1, page.Volume1, page.Height2));
+            Assert.Equal(("4.000", "160.0"), (window.Height16, window.Volume16));
+        }
+
+        [Fact]
+        public async Task PressPowerOffTimeIsTheSystemOne()
+        {
+            using var instrument = new SimulatedInstrument("LSP100");
+            var tab = await instrument.CreateTabAsync<PressLevelSensorFactoryViewModel>();
+            tab.PowerOffTime = 900;
+            tab.ScreenOffTime = 30;
+            await Run(tab.WriteCommand);
+            await Run(tab.SysReadCommand);
+            tab.SysPowerOffTime = 1200;
+            await Run(tab.SysSetPowerOffTimeCommand);
+
+            await Run(tab.ReadCommand);
+
+            Assert.Equal((ushort)30, tab.SysScreenOffTime);
+            Assert.Equal((ushort)1200, tab.PowerOffTime);
+        }
+
+        [Fact]
+        public async Task PressLogRecordsShorterThanARecordAreNone()
+        {
+            Mvx.IoCProvider.RegisterSingleton<IMvxMessenger>(new MvxMessengerHub());
+            using var instrument = new SimulatedInstrument("LSP100");
+            var tab = await instrument.CreateTabAsync<PressLevelSensorFactoryViewModel>();
+            await instrument.Device.ModbusRtuMaster.WriteMultipleRegistersAsync(CorrosionLevelDatalogMaster.LevelLogInfoStart, new ushort[] { 2, 0, 4 });
+
+            await Run(tab.ReadDatalogInfoCommand);
+            await Run(tab.ReadAllLogCommand);
+
+            Assert.Empty(tab.FileLogRecordList);
+            Assert.EndsWith("Read logs finished!", tab.Message);
+        }
+
+        [Fact]
+        public async Task RawDataCsvHoldsTheSetRead()
+        {
+            Mvx.IoCProvider.RegisterSingleton<IMvxFileStore>(new MvxFileStore(Path.GetTempPath()));
+            using var instrument = new SimulatedInstrument("LS202");
+            var tab = await instrument.CreateTabAsync<LevelSensorFactoryViewModel>();
+            var window = new ushort[50];
+            for (int i = 0; i < window.Length; i++)
+            {
+                window[i] = (ushort)(i + 1);
+            }
+            await instrument.Device.ModbusRtuMaster.WriteMultipleRegistersAsync(LevelModbusBleMaster.DataWindowStart, window);
+            tab.DataNum = 2;
+            tab.DataReadIndex = 1;
+
+            await Run(tab.DataReadOneCommand);
+
+            var csv = File.ReadAllLines(tab.NativePathName);
+            File.Delete(tab.NativePathName);
+            Assert.Contains(",,1,1,,,16769,19", csv);   // the set read from offset 0, then its last 128 registers
         }
     }
 }

@@ -272,19 +272,19 @@ namespace torsaTix.PC.ViewModels
                                 cs4.WriteField("Para");
                                 if (one.Data != null)
                                 {
-                                    for (int i= 0; i < one.Data[0].Length - 128; i++)
+                                    for (int i= 0; i < one.Data[one.Index].Length - 128; i++)
                                     {
                                         cs4.NextRecord();
                                         cs4.WriteField("");
                                         cs4.WriteField("");
                                         cs4.WriteField(i + 1);
-                                        cs4.WriteField(one.Data[0][i]);
+                                        cs4.WriteField(one.Data[one.Index][i]);
                                         if (i < 128)
                                         {
                                             cs4.WriteField("");
                                             cs4.WriteField("");
-                                            cs4.WriteField(one.Data[0].Length - 128 + i + 1);
-                                            cs4.WriteField(one.Data[0][one.Data[0].Length - 128 + i]);
+                                            cs4.WriteField(one.Data[one.Index].Length - 128 + i + 1);
+                                            cs4.WriteField(one.Data[one.Index][one.Data[one.Index].Length - 128 + i]);
                                         }
                                     }
                                 }
@@ -364,13 +364,13 @@ namespace torsaTix.PC.ViewModels
                                 cs4.WriteField("Data");
                                 if (one.Data != null)
                                 {
-                                    for (int i = 0; i < one.Data[0].Length; i++)
+                                    for (int i = 0; i < one.Data[one.Index].Length; i++)
                                     {
                                         cs4.NextRecord();
                                         cs4.WriteField("");
                                         cs4.WriteField("");
                                         cs4.WriteField(i + 1);
-                                        cs4.WriteField(one.Data[0][i]);
+                                        cs4.WriteField(one.Data[one.Index][i]);
                                     }
                                 }
 

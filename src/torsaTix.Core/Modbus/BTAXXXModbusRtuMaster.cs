@@ -9,13 +9,13 @@ namespace torsaTix.Modbus
     {
         public const ushort ModbusAddrRegister = 0x0031;
 
-        // Parameters: BLE MAC, BLE version, BLE work mode, DAC 4/20 mA, 4 bound MACs, 4 bound names, 4 CR-200 localized max, CR flags.
-        public const ushort XParaLength = 84;
+        // Parameters: BLE MAC, BLE version, BLE work mode, DAC 4/20 mA, 4 bound MACs (9 each), 4 bound names, 4 CR-200 localized max, CR flags.
+        public const ushort XParaLength = 88;
         public const int BTLEWorkModeOffset = 12;
         public const int BoundMacOffset = 15;
-        public const int BoundNameOffset = 47;
-        public const int BoundCRLocalizdMaxOffset = 79;
-        public const int BoundCRFlagOffset = 83;
+        public const int BoundNameOffset = 51;
+        public const int BoundCRLocalizdMaxOffset = 83;
+        public const int BoundCRFlagOffset = 87;
 
         public const ushort ScanNumRegister = 0x0200;
         public const ushort ScanStart = 0x0210;
@@ -49,8 +49,8 @@ namespace torsaTix.Modbus
             var p = new BTAXXXPara
             {
                 BTLEMac = Chars(r, 0, 8), BTLEVersion = Chars(r, 8, 4), BTLEWorkMode = r[BTLEWorkModeOffset], DAC4mA = r[13], DAC20mA = r[14],
-                BoundMac1 = Chars(r, BoundMacOffset, 8), BoundMac2 = Chars(r, BoundMacOffset + 8, 8),
-                BoundMac3 = Chars(r, BoundMacOffset + 16, 8), BoundMac4 = Chars(r, BoundMacOffset + 24, 8),
+                BoundMac1 = Chars(r, BoundMacOffset, 9), BoundMac2 = Chars(r, BoundMacOffset + 9, 9),
+                BoundMac3 = Chars(r, BoundMacOffset + 18, 9), BoundMac4 = Chars(r, BoundMacOffset + 27, 9),
                 BoundName1 = Chars(r, BoundNameOffset, 8), BoundName2 = Chars(r, BoundNameOffset + 8, 8),
                 BoundName3 = Chars(r, BoundNameOffset + 16, 8), BoundName4 = Chars(r, BoundNameOffset + 24, 8),
                 BoundCRFlag = r[BoundCRFlagOffset],
@@ -61,7 +61,7 @@ namespace torsaTix.Modbus
 
         public Task<bool> SetBTLEWorkMode(ushort mode) => WriteSingleRegisterAsync(ParaStart + BTLEWorkModeOffset, mode);
 
-        public Task<bool> SetBoundMac(int index, string mac) => WriteMultipleRegistersAsync(ParaStart + BoundMacOffset + 8 * index, Text(mac, 8));
+        public Task<bool> SetBoundMac(int index, string mac) => WriteMultipleRegistersAsync(ParaStart + BoundMacOffset + 9 * index, Text(mac, 9));
 
         public Task<bool> SetBoundName(int index, string name) => WriteMultipleRegistersAsync(ParaStart + BoundNameOffset + 8 * index, Text(name, 8));
 

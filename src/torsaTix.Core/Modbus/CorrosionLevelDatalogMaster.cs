@@ -31,9 +31,13 @@ namespace torsaTix.Modbus
             return r == null ? null : new LevelLogInfo { Count = (int)ModbusUtility.GetUInt32(r, 0), ItemLength = r[2] };
         }
 
-        /// <summary>count records from index down (of total), each itemLength registers; null when they cannot be read.</summary>
+        /// <summary>count records from index down (of total), each itemLength registers (none when shorter than a record); null when they cannot be read.</summary>
         public async Task<List<LSP100Log>> ReadLevelLogs(int index, int count, int itemLength, int total)
         {
+            if (itemLength < 7)
+            {
+                return new List<LSP100Log>();
+            }
             var select = new ushort[3];
             ModbusUtility.SetUint32(select, 0, (uint)index);
             select[2] = (ushort)count;

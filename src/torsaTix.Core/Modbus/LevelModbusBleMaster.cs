@@ -40,8 +40,8 @@ namespace torsaTix.Modbus
         public const ushort LevelTurnOffRegister = LevelStart + 47;
         public const ushort LevelUnitRegister = LevelStart + 48;
         public const ushort MainBoardStart = 400;         // firmware version, hardware version, status, VGA, slope1, intercept1, slope2, intercept2, filter ratio (2 each)
-        public const ushort PressStart = 500;             // height, area, max, min, temperature, density (floats), hex 4/20 mA, measure, log period, screen, power off time
-        public const ushort PressWriteLength = 18;        // then BLE MAC (9), BLE version (8), BLE work mode, unit flag
+        public const ushort PressStart = 500;             // height, area, max, min, temperature, density (floats), hex 4/20 mA, measure, log period
+        public const ushort PressWriteLength = 16;        // then 2 unused (screen and power off time are the system block's ScreenOffTimeRegister, PowerOffTimeRegister), BLE MAC (9), BLE version (8), BLE work mode, unit flag
         public const ushort PressLength = 37;
         public const ushort PressUnitRegister = PressStart + 36;
         public const ushort MeasureStart = 600;           // distance, level, volume, usage volume, current hex, current mA (floats)
@@ -214,16 +214,17 @@ namespace torsaTix.Modbus
             return new PressLevelSensorParameters
             {
                 Height = F(r, 0), SectionalArea = F(r, 2), BucketMaxHeight = F(r, 4), BucketMinHeight = F(r, 6), Temperature = F(r, 8), Density = F(r, 10),
-                Hex4mA = r[12], Hex20mA = r[13], MeasurePeriod = r[14], LogPeriod = r[15], ScreenOffTime = r[16], PowerOffTime = r[17],
+                Hex4mA = r[12], Hex20mA = r[13], MeasurePeriod = r[14], LogPeriod = r[15], ScreenOffTime = await GetScreenOffTimeAsync(), PowerOffTime = await GetPowerOffTimeAsync(),
                 BTLEMac = Chars(r, 18, 9), BTLEVersion = Chars(r, 27, 8), BTLEWorkMode = r[35], UnitFlag = r[36],
             };
         }
 
-        public Task<bool> SetPressParameters(PressLevelSensorParameters p)
+        public async Task<bool> SetPressParameters(PressLevelSensorParameters p)
         {
             var r = new List<ushort>(Float(p.Height, p.SectionalArea, p.BucketMaxHeight, p.BucketMinHeight, p.Temperature, p.Density));
-            r.AddRange(new[] { p.Hex4mA, p.Hex20mA, p.MeasurePeriod, p.LogPeriod, p.ScreenOffTime, p.PowerOffTime });
-            return WriteMultipleRegistersAsync(PressStart, r.ToArray());
+            r.AddRange(new[] { p.Hex4mA, p.Hex20mA, p.MeasurePeriod, p.LogPeriod });
+            return await WriteMultipleRegistersAsync(PressStart, r.ToArray())
+                && await WriteSingleRegisterAsync(ScreenOffTimeRegister, p.ScreenOffTime) && await WriteSingleRegisterAsync(PowerOffTimeRegister, p.PowerOffTime);
         }
 
         public Task<bool> PressSetUnitFlag(ushort flag) => WriteSingleRegisterAsync(PressUnitRegister, flag);
@@ -262,19 +263,26 @@ namespace torsaTix.Modbus
             return WriteMultipleRegistersAsync((ushort)(VolumeListStart + 4 * index), r.ToArray());
         }
 
-        /// <summary>The volume list as the strapping table: enabled when the flag is VolumeEnableFlag, items numbered from 1.</summary>
+        /// <summary>
+        /// The volume list (m, L) as the strapping table reads it (inch, gallon): enabled when the flag is VolumeEnableFlag,
+        /// items numbered from 1, read one by one; SetStrappinTableSettings takes them in m and L.
+        /// </summary>
         public async Task<StrappingTableSettings> GetStrappinTableSettings()
         {
             var info = await GetVolumeListInfo();
-            var list = info == null ? null : await GetVolumeList(0, info[1]);
-            if (list == null)
+            if (info == null)
             {
                 return null;
             }
             var settings = new StrappingTableSettings { Enabled = info[0] == VolumeEnableFlag, ItemNum = info[1] };
-            for (int i = 0; i < list.Length; i++)
+            for (int i = 0; i < info[1]; i++)
             {
-                settings.Items.Add(new StrappingTableItem { ID = i + 1, Height = list[i].Height, Volume = list[i].Volume });
+                var item = await GetVolumeList(i, 1);
+                if (item == null)
+                {
+                    return null;
+                }
+                settings.Items.Add(new StrappingTableItem { ID = i + 1, Height = Metrics.Mm2Inch(item[0].Height * 1000f), Volume = Metrics.M3Gallon(item[0].Volume / 1000f) });
             }
             return settings;
         }

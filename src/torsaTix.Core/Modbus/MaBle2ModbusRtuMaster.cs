@@ -33,7 +33,7 @@ namespace torsaTix.Modbus
             var r = p == null ? null : await ReadHoldingRegistersAsync(MacStart, MacLength);
             if (r != null)
             {
-                macAddress = string.Join(":", Array.ConvertAll(ModbusUtility.GetAsciiBytes(r, 0, MacLength), b => b.ToString("X2")));
+                macAddress = string.Concat(Array.ConvertAll(ModbusUtility.GetAsciiBytes(r, 0, MacLength), b => b.ToString("X2")));
             }
             return p;
         }

@@ -147,6 +147,8 @@ namespace torsaTix.PC.ViewModels
             this.ReadVolumeListCommand = ReactiveCommand.CreateFromTask<bool>(GetVolumeList);
             this.WriteVolumeListCommand = ReactiveCommand.CreateFromTask<bool>(SetVolumeList);
             this.EnableVolumeListCommand = ReactiveCommand.CreateFromTask(SetVolumeListEnableFlag);
+            this.VolumeListAddOneCommand = ReactiveCommand.Create<int>(VolumeListAddOne);
+            this.VolumeListDeleteOneCommand = ReactiveCommand.Create<int>(VolumeListDeleteOne);
 
             this.VolumeList = new ReactiveList<VolumeListItem>();
             this.ReadMeasureInfoCommand = ReactiveCommand.CreateFromTask<bool>(GetMeasureInfo);
@@ -155,6 +157,7 @@ namespace torsaTix.PC.ViewModels
             this.ReadDatalogInfoCommand = ReactiveCommand.CreateFromTask(ReadDatalogInfo);
             this.ReadAllLogCommand = ReactiveCommand.CreateFromTask(ReadAllDatalog);
             this.ReadPartLogCommand = ReactiveCommand.CreateFromTask(ReadPartDatalog);
+            this.ClearAllLogCommand = ReactiveCommand.CreateFromTask<bool>(ClearAllDatalog);
             this.SaveDataLogCommand = ReactiveCommand.Create(SaveDatalogCsvFile);
         }
 
@@ -1245,12 +1248,12 @@ namespace torsaTix.PC.ViewModels
             bool b = CsvLSP100DatalogSave(para);
             if (b == false)
             {
-                Message = Message + Environment.NewLine + "Parameters save failed!";
+                Message = Message + Environment.NewLine + "Datalog save failed!";
                 return;
             }
             else
             {
-                Message = Message + Environment.NewLine + "Parameters save success!";
+                Message = Message + Environment.NewLine + "Datalog save success!";
             }
             return;
 

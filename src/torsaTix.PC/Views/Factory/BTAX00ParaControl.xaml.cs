@@ -11,9 +11,13 @@ namespace torsaTix.PC.Views.Factory
             InitializeComponent();
         }
 
+        /// <summary>Shows the chosen device; none is chosen while the tab refills its device list.</summary>
         private void DeviceIndex_SelectionChanged(object sender, SelectionChangedEventArgs e)
         {
-            (DataContext as BTAX00FactoryViewModel)?.DeviceSelectionChanged();
+            if (DeviceIndex.SelectedIndex >= 0)
+            {
+                (DataContext as BTAX00FactoryViewModel)?.DeviceSelectionChanged();
+            }
         }
     }
 }

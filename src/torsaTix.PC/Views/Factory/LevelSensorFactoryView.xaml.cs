@@ -1,5 +1,6 @@
 using System.Windows;
 using System.Windows.Controls;
+using System.Windows.Data;
 using MvvmCross;
 using MvvmCross.Navigation;
 using torsaTix.Modbus;
@@ -18,11 +19,14 @@ namespace torsaTix.PC.Views.Factory
 
         private void OnLoaded(object sender, RoutedEventArgs e) => (DataContext as LevelSensorFactoryViewModel)?.OnLoaded();
 
-        /// <summary>Opens the strapping table of this sensor over the tab's master.</summary>
+        /// <summary>Keeps the data number within the sets the sensor stores.</summary>
+        private void DataNum_SourceUpdated(object sender, DataTransferEventArgs e) => (DataContext as LevelSensorFactoryViewModel)?.DataNumChange();
+
+        /// <summary>Opens the strapping table of this sensor over the tab's master, in the sensor's unit (UnitFlagIndex 0 in/gal, 1 m/L, 2 cm/L, as MetricUnit).</summary>
         private void StrappingTable_Click(object sender, RoutedEventArgs e)
         {
             var tab = (LevelSensorFactoryViewModel)DataContext;
-            var table = new LevelStrappingTablePCViewModel(tab.ModbusRtuMaster as LevelModbusBleMaster, MetricUnit.MeterLiter, tab.ProductId.ToString(), tab.SysSerial);
+            var table = new LevelStrappingTablePCViewModel(tab.ModbusRtuMaster as LevelModbusBleMaster, (MetricUnit)tab.UnitFlagIndex, tab.ProductId.ToString(), tab.SysSerial);
             Mvx.Resolve<IMvxNavigationService>().Navigate(table);
         }
     }

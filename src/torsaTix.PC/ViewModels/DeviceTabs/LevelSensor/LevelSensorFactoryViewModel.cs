@@ -206,6 +206,10 @@ namespace torsaTix.PC.ViewModels
 
             EnableVolumeListCommand = ReactiveCommand.CreateFromTask(SetVolumeListEnableFlag);
 
+            VolumeListAddOneCommand = ReactiveCommand.Create<int>(VolumeListAddOne);
+
+            VolumeListDeleteOneCommand = ReactiveCommand.Create<int>(VolumeListDeleteOne);
+
             VolumeList = new ReactiveList<VolumeListItem>();
 
             ReadMeasureInfoCommand = ReactiveCommand.CreateFromTask<bool>(GetMeasureInfo);
@@ -4499,6 +4503,7 @@ namespace torsaTix.PC.ViewModels
             cData.SN = SysSerial;
             cData.MAC = this._sfcMaster.macAddress;
             cData.time = DateTime.Now.ToString("yyyyMMdd-HHmm");
+            cData.Index = DataReadIndex;
 
             if (cData.Data == null)
             {
@@ -4539,6 +4544,7 @@ namespace torsaTix.PC.ViewModels
             cData.SN = SysSerial;
             cData.MAC = this._sfcMaster.macAddress;
             cData.time = DateTime.Now.ToString("yyyyMMdd-HHmm");
+            cData.Index = DataReadIndex;
 
             if (cData.Data == null)
             {

@@ -18,9 +18,9 @@ namespace torsaTix.PC.ViewModels
             {
                 MvvmCross.Plugin.File.IMvxFileStore fileStore = MvvmCross.Mvx.Resolve<MvvmCross.Plugin.File.IMvxFileStore>();
 
-                string path2 = string.Format("{0}_{1}_{2}_Parameter.csv", ProductId, one.SN, one.MAC);
+                string path2 = string.Format("{0}_{1}_{2}_Datalog.csv", ProductId, one.SN, one.MAC);
                 string filePath1 = "torsaTix" + "/" + path2;
-                NativePathName = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, string.Format("{0}_{1}_{2}_Parameter.csv", ProductId, one.SN, one.MAC));
+                NativePathName = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, string.Format("{0}_{1}_{2}_Datalog.csv", ProductId, one.SN, one.MAC));
                 ShareTitle = "Export datalog file";
                 filePath1 = NativePathName;
                 if (fileStore is MvvmCross.Plugin.File.IMvxFileStoreAsync)

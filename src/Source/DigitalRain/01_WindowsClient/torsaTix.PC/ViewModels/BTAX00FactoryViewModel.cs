@@ -1,6 +1,7 @@
 using MvvmDialogs;
 using ReactiveUI;
 using System;
+using System.Collections.ObjectModel;
 using System.IO.Compression;
 using System.Runtime.CompilerServices;
 using System.Threading.Tasks;
@@ -38,6 +39,7 @@ namespace torsaTix.PC.ViewModels
 
         private ushort deviceNum;
         public BTAX00_DEVICE[] Online = new BTAX00_DEVICE[15];
+        public ObservableCollection<string> DeviceIndexList { get; } = new ObservableCollection<string>();
         private int deviceIndex;
         private uint pN;
         private uint sN;
@@ -173,12 +175,12 @@ namespace torsaTix.PC.ViewModels
             if (deviceNum != null)
             {
                 DeviceNum = deviceNum[0];
-                var para = new BTAX00ParaControl();
-                para.DeviceIndex.Items.Clear();
+                Online = new BTAX00_DEVICE[DeviceNum];
+                DeviceIndexList.Clear();
                 for (int i = 1; i <= DeviceNum; ++i)
                 {
                     string str = i.ToString();
-                    para.DeviceIndex.Items.Add(str);
+                    DeviceIndexList.Add(str);
                 }
                 Message += Environment.NewLine + "Get online device number success!";
                 Message += Environment.NewLine + deviceNum[0].ToString() + "device online.";
