@@ -137,6 +137,34 @@ namespace torsaTix.Tests
         }
 
         [Fact]
+        public async Task DR1300CurveIndexChangeShowsThatCurve()
+        {
+            using var instrument = new SimulatedInstrument("DR1300_FL");
+            var tab = await instrument.CreateTabAsync<ModbusDeviceTabViewModel>();
+            var master = Assert.IsType<SP910OILModbusRtuMaster>(tab.ModbusRtuMaster);
+            Assert.True(await master.WriteMultipleRegisters(SP910OILModbusRtuMaster.ExemCurveNumRegister, new ushort[] { 2 }));
+            Assert.True(await master.SP910DR1300_SetOneCurve(1, new SP910DR1300_Curve { Name = "Cl2".ToCharArray(), Max = 600 }));
+            await Run(tab, "CurveReadCommand");
+
+            Set(tab, "CurveCurIndex", 1);
+            tab.GetType().GetMethod("OnCurveSelectionChanged").Invoke(tab, null);
+
+            Assert.Equal(("Cl2", (ushort)600), (Get(tab, "CurveName"), Get(tab, "CurveDR1300Max")));
+        }
+
+        [Fact]
+        public async Task SP800BrareliaFlagIsShownAsWritten()
+        {
+            using var instrument = new SimulatedInstrument("SP800");
+            var tab = await instrument.CreateTabAsync<ModbusDeviceTabViewModel>();
+            await Run(tab, "SysSetBrareliaFlagCommand", "true");
+
+            await Run(tab, "SysReadCommand");
+
+            Assert.Equal(((SP800ModbusRtuMaster)tab.ModbusRtuMaster).SysBrareliaFlag, tab.GetType().GetField("SysIsBrarelia").GetValue(tab));
+        }
+
+        [Fact]
         public async Task DR1300GarlaviaPNIsSetByChoiceAndAnUnknownChoiceWritesNothing()
         {
             using var instrument = new SimulatedInstrument("DR1300_FL");

@@ -50,6 +50,52 @@ namespace torsaTix.Tests
         }
 
         [Fact]
+        public async Task Dr1300UserMethodsKeepTheirIdsAndTheCount()
+        {
+            _instrument.Dispose();
+            _instrument = new SimulatedInstrument("DR1300_FL");
+            await _instrument.IdentifyAsync();
+            var tab = new SP910UserMethodViewModel(_instrument.Device, ProductId.DR1300_FL);
+            tab.ColorimetryUserMethodList.Add(new Sp910ColorMethod(0) { Name = "Fe", LedWave = "525" });
+            tab.ColorimetryUserMethodList.Add(new Sp910ColorMethod(1) { Name = "Mn", LedWave = "525" });
+            await tab.WriteColorimetryUserMethod(new Progress());
+            tab.ColorimetryUserMethodList.Clear();
+            await tab.GetColorimetryUserMethod();
+
+            Assert.Equal(new ushort[] { 201, 202 }, tab.ColorimetryUserMethodList.Select(m => m.Id));
+        }
+
+        [Fact]
+        public async Task Sp910TabReadsChangesAndReadsBackThreeLedMethods()
+        {
+            dynamic tab = new Tab(await _instrument.CreateTabAsync<ModbusDeviceTabViewModel>());
+            var master = Assert.IsType<SP910ModbusRtuMaster>(_instrument.Device.ModbusRtuMaster);
+            Assert.True(await master.WritSingleRegister(SP910ModbusRtuMaster.TColorNumRegister, 1));
+            Assert.True(await master.TColorSetOneDefaultMethod(0, new SP910Method_3LED { Id = 31, Name = "TP".ToCharArray() }, 0));
+            await tab.Run("ReadTColorMethodCommad");
+            Assert.Single((IEnumerable<Sp910ColorMethod_3LED>)tab.ColorTMethodList).Dp1 = 2.5f;
+
+            await tab.Run("WriteTColorMethodCommad");
+            await tab.Run("ReadTColorMethodCommad");
+
+            var method = Assert.Single((IEnumerable<Sp910ColorMethod_3LED>)tab.ColorTMethodList);
+            Assert.Equal(((ushort)31, "TP", 2.5f), (method.Id, method.Name, method.Dp1));
+        }
+
+        [Fact]
+        public async Task Sp910TabShowsAnEpaIsoTurbidityTypeAndChangesItToOld()
+        {
+            dynamic tab = new Tab(await _instrument.CreateTabAsync<ModbusDeviceTabViewModel>());
+            Assert.True(await ((SP910ModbusRtuMaster)_instrument.Device.ModbusRtuMaster).SysSP910SetTurbType(0xA5));
+            await tab.Run("SysReadCommand");
+            Assert.Equal("EPA/ISO", (string)tab.sTurbType);
+
+            await tab.Run("SysChangeTurbTypeCommand");
+
+            Assert.Equal("Old", (string)tab.sTurbType);
+        }
+
+        [Fact]
         public async Task Sp910TabWritesTheSerialAndReadsItBack()
         {
             dynamic tab = new Tab(await _instrument.CreateTabAsync<ModbusDeviceTabViewModel>());
@@ -97,6 +143,8 @@ namespace torsaTix.Tests
             Assert.Null(await master.GetFluoresceinParameters1());
             Assert.Equal("failed", await master.SetFluoresceinParameters2(new SP910FluoresceinParameter2()));
             Assert.Equal((ushort)0xffff, await master.DColorGetDefaultMethodNum());
+            Assert.Equal(-1, await master.ColorimetryGetDefaultMethodNum());
+            Assert.Equal(-1, await master.TColorGetDefaultMethodNum());
             Assert.Equal("Failed!", await master.TurbidityAutoCurrent(1));
             Assert.Equal("failed", await master.GetWorkStatus());
         }

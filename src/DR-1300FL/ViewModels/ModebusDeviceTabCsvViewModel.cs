@@ -112,6 +112,7 @@ namespace torsaTix.PC.ViewModels
                                         csv.WriteField(one.DataList[j].Data[i]);
                                     }
                                 }
+                                csv.NextRecord();
                             }
                         });
                         result = true;

@@ -45,7 +45,7 @@ namespace torsaTix.Modbus
                     break;
                 case ProductId.SP910:
                 case ProductId.SP308:
-                    master = new SP910ModbusRtuMaster(address, StreamResource);
+                    master = new SP910ModbusRtuMaster(address, StreamResource) { macAddress = Address };
                     break;
                 case ProductId.BTA100:
                     master = new BTA100ModbusRtuMaster(address, StreamResource);

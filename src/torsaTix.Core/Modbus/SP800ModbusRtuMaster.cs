@@ -11,6 +11,7 @@ namespace torsaTix.Modbus
     {
         public const ushort TurbModelEnableRegister = 40024;  // 1: turbidity module enabled
         public const ushort ColorModelEnableRegister = 40025; // 1: colorimetry module enabled
+        public const ushort SystemBrareliaFlag = SysBlock + 30; // IsBrarelia of the inherited system read, which the SP800 tab shows
         public const ushort Color4NumRegister = 53500;
         public const ushort Color4Base = 53501;               // methods of MethodLength, as the default table
         public const ushort Color2NumRegister = 56500;
@@ -20,6 +21,8 @@ namespace torsaTix.Modbus
         public SP800ModbusRtuMaster(byte slaveAddress, ModbusStreamAdapter streamAdapter) : base(slaveAddress, streamAdapter)
         {
         }
+
+        public new Task<bool> SysSetCtFlag(bool set) => WriteSingleRegisterAsync(SystemBrareliaFlag, set ? SysBrareliaFlag : (ushort)0);
 
         public Task<bool> SysSaveParaAsFactory() => CommandAsync(CmdSaveAsFactory);
 
@@ -41,10 +44,10 @@ namespace torsaTix.Modbus
         public Task<int> Color4GetDefaultMethodNum() => MethodNum(Color4NumRegister);
 
         public Task<SP910Method> Color4GetOneDefaultMethod(ushort index, ushort offset) =>
-            ColorimetryGetOneDefaultMethod(index, (ushort)(Color4Base - MethodBase + offset));
+            ColorimetryGetOneDefaultMethod(index, (ushort)(Color4Base - MethodStart + offset));
 
         public Task<bool> Color4SetOneDefaultMethod(ushort index, SP910Method method, ushort offset) =>
-            ColorimetrySetOneDefaultMethod(index, method, (ushort)(Color4Base - MethodBase + offset));
+            ColorimetrySetOneDefaultMethod(index, method, (ushort)(Color4Base - MethodStart + offset));
 
         /// <summary>Number of two-LED methods, -1 when it cannot be read.</summary>
         public Task<int> Color2GetDefaultMethodNum() => MethodNum(Color2NumRegister);
@@ -54,7 +57,5 @@ namespace torsaTix.Modbus
 
         public Task<bool> Color2SetOneDefaultMethod(ushort index, SP910Method_2LED method, ushort offset) =>
             DColorSetOneDefaultMethod(index, method, (ushort)(Color2Base - DColorBase + offset));
-
-        private async Task<int> MethodNum(ushort register) => (await ReadHoldingRegistersAsync(register, 1))?[0] ?? -1;
     }
 }

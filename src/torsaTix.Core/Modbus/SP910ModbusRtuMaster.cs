@@ -240,10 +240,16 @@ namespace torsaTix.Modbus
         // ---- colorimetry ----
         public int ColorimetryGetLedNum() => SP910ColorimetryLedInfo.LedNum;
 
-        public Task<ushort> ColorimetryGetDefaultMethodNum() => ReadSingleRegister(MethodNumRegister);
+        /// <summary>Number of default methods, -1 when it cannot be read.</summary>
+        public Task<int> ColorimetryGetDefaultMethodNum() => MethodNum(MethodNumRegister);
+
+        /// <summary>The SP800, SP1900 and DR1300-FL keep their method tables one register on: their user methods (offset 3000) follow the count at 47000.</summary>
+        protected ushort MethodStart => (ushort)(MethodBase + (SystemParam.ProductId.IsSp91X() && !SystemParam.ProductId.IsSp910() ? 1 : 0));
+
+        protected async Task<int> MethodNum(ushort register) => (await ReadHoldingRegistersAsync(register, 1))?[0] ?? -1;
 
         public Task<SP910Method> ColorimetryGetOneDefaultMethod(ushort index, ushort offset = 0) =>
-            Read((ushort)(MethodBase + offset + index * MethodLength), MethodLength, r => new SP910Method
+            Read((ushort)(MethodStart + offset + index * MethodLength), MethodLength, r => new SP910Method
             {
                 Id = r.U(), Name = r.C(8), LedNum = r.U(), TimeSec = r.Us(3), Dp0 = r.F(), Dp1 = r.F(), Dp2 = r.F(), Dp3 = r.F(), Dp4 = r.F(),
                 Max = r.F(), Form1 = r.C(6), Form2 = r.C(6), Form3 = r.C(6), Factor = new[] { r.F(), r.F(), r.F() }, FormId = r.B(),
@@ -251,7 +257,7 @@ namespace torsaTix.Modbus
             });
 
         public Task<bool> ColorimetrySetOneDefaultMethod(ushort index, SP910Method m, ushort offset) =>
-            Write((ushort)(MethodBase + offset + index * MethodLength), new Writer().U(m.Id).C(m.Name, 8).U(m.LedNum).Us(m.TimeSec, 3)
+            Write((ushort)(MethodStart + offset + index * MethodLength), new Writer().U(m.Id).C(m.Name, 8).U(m.LedNum).Us(m.TimeSec, 3)
                 .F(m.Dp0).F(m.Dp1).F(m.Dp2).F(m.Dp3).F(m.Dp4).F(m.Max).C(m.Form1, 6).C(m.Form2, 6).C(m.Form3, 6)
                 .F(m.Factor[0]).F(m.Factor[1]).F(m.Factor[2]).U(m.FormId).U(m.UnitId).U(m.DecNum).U(m.Disable));
 
@@ -270,7 +276,8 @@ namespace torsaTix.Modbus
                 .U(m.LedNum2).U(m.LedCur2).Us(m.TimeSec, 3).F(m.Dp0).F(m.Dp1).F(m.Dp2).F(m.Max).C(m.Form1, 6).C(m.Form2, 6)
                 .C(m.Form3, 6).F(m.Factor[0]).F(m.Factor[1]).F(m.Factor[2]).U(m.FormId).U(m.UnitId).U(m.DecNum).U(m.Disable).U(m.SubAddBits));
 
-        public Task<ushort> TColorGetDefaultMethodNum() => ReadSingleRegister(TColorNumRegister);
+        /// <summary>Number of three-LED methods, -1 when it cannot be read.</summary>
+        public Task<int> TColorGetDefaultMethodNum() => MethodNum(TColorNumRegister);
 
         public Task<SP910Method_3LED> TColorGetOneDefaultMethod(ushort index, ushort offset) =>
             Read((ushort)(TColorBase + offset + index * MethodLength), MethodLength, r => new SP910Method_3LED

@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Threading.Tasks;
 using System.Windows;
 using Microsoft.Office.Interop.Excel;
@@ -15,7 +16,6 @@ namespace torsaTix.PC.ViewModels
     partial class SP910FactoryViewModel
     {
         private static readonly ushort[] ForeignMethodIds = { 53, 54, 55, 56, 57, 61, 69, 70, 74, 75 };
-        public const byte TurbTypeOld = 0, TurbTypeEpaIso = 1;
 
         public ReactiveCommand SysSetChemtreatFlagCommand { get; set; }
         public ReactiveCommand SysSetSP910HAOSHICommand { get; set; }
@@ -40,9 +40,9 @@ namespace torsaTix.PC.ViewModels
             sys.Rsv.CopyTo(SysRsv, 0);
             SysParaVersion = SysRsv[2].ToString("X4");
             TurbType = (byte)SysRsv[4];
-            sTurbType = TurbType == TurbTypeEpaIso ? "EPA/ISO" : "Old";
-            IsNewTurb = TurbType == TurbTypeEpaIso ? Visibility.Visible : Visibility.Hidden;
-            IsOldTurb = TurbType == TurbTypeEpaIso ? Visibility.Hidden : Visibility.Visible;
+            sTurbType = TurbType == TurbType_EPA_ISO ? "EPA/ISO" : "Old";
+            IsNewTurb = TurbType == TurbType_EPA_ISO ? Visibility.Visible : Visibility.Hidden;
+            IsOldTurb = TurbType == TurbType_EPA_ISO ? Visibility.Hidden : Visibility.Visible;
             SysScreenOffTime = await _sfcMaster.GetScreenOffTimeAsync();
             SysPowerOffTime = await _sfcMaster.GetPowerOffTimeAsync();
         }
@@ -111,7 +111,7 @@ namespace torsaTix.PC.ViewModels
 
         public async Task<bool> ChangeTurbType()
         {
-            var type = TurbType == TurbTypeEpaIso ? TurbTypeOld : TurbTypeEpaIso;
+            var type = TurbType == TurbType_EPA_ISO ? TurbType_OLD : TurbType_EPA_ISO;
             bool result = await _sfcMaster.SysSP910SetTurbType(type);
             Report("Change turbidity type", result);
             await GetSystemParameters();
@@ -292,17 +292,19 @@ namespace torsaTix.PC.ViewModels
                         cells[row++, 2] = field.GetValue(block)?.ToString();
                     }
                 }
-                cells[row++, 1] = "Colorimetry";
-                foreach (var m in one.Color1.Where(m => m != null))
+                cells[row++, 1] = "Colorimetry LED";
+                foreach (var (name, values) in new (string, Array)[] { ("LedCurrent", one.ColorLedCurrent), ("LedToPdMap", one.ColorLedToPdMap),
+                    ("AutoCurrentMin", one.ColorLedAutoCurrent.Select(m => m?.Min).ToArray()), ("AutoCurrentMax", one.ColorLedAutoCurrent.Select(m => m?.Max).ToArray()) })
                 {
-                    cells[row, 1] = m.Id;
-                    cells[row, 2] = new string(m.Name).TrimEnd('\0');
-                    cells[row, 3] = m.LedNum;
-                    cells[row, 4] = m.Dp0;
-                    cells[row, 5] = m.Dp1;
-                    cells[row, 6] = m.Dp2;
-                    cells[row++, 7] = SP910Method.DisableByteToString(m.Disable);
+                    cells[row, 1] = name;
+                    for (int i = 0; i < values.Length; i++)
+                    {
+                        cells[row, i + 2] = values.GetValue(i)?.ToString();
+                    }
+                    row++;
                 }
+                row = MethodRows(cells, row, "Colorimetry", one.Color1);
+                row = MethodRows(cells, row, "Colorimetry 2 LED", one.Color2.Take(one.Color2Num).ToArray());
                 xlBook.SaveAs(NativePathName);
                 xApp.Quit();
                 return true;
@@ -312,6 +314,27 @@ namespace torsaTix.PC.ViewModels
                 Message += Environment.NewLine + e.Message;
                 return false;
             }
+        }
+
+        /// <summary>The title, the names of the method's fields, then the fields of each method read, one row each.</summary>
+        private static int MethodRows<T>(Microsoft.Office.Interop.Excel.Range cells, int row, string title, T[] methods)
+        {
+            var fields = typeof(T).GetFields(BindingFlags.Public | BindingFlags.Instance);
+            cells[row++, 1] = title;
+            for (int c = 0; c < fields.Length; c++)
+            {
+                cells[row, c + 1] = fields[c].Name;
+            }
+            foreach (var m in methods.Where(m => m != null))
+            {
+                row++;
+                for (int c = 0; c < fields.Length; c++)
+                {
+                    var v = fields[c].GetValue(m);
+                    cells[row, c + 1] = v is char[] text ? new string(text).TrimEnd('\0') : v is Array a ? string.Join(" ", a.Cast<object>()) : v?.ToString();
+                }
+            }
+            return row + 1;
         }
     }
 }

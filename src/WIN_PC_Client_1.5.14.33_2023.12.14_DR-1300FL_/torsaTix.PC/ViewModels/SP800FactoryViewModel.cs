@@ -30,6 +30,7 @@ namespace torsaTix.PC.ViewModels
 			_sfcMaster = ModbusRtuMaster as SP800ModbusRtuMaster;
 			this.Sp800ModbusDevice = modbusDevice;
 			this.Sp800Id = id;
+			RebootBTLECommand = ReactiveCommand.CreateFromTask(this.RebootBTLEModel);
 			SetWorkStatusCommand = ReactiveCommand.CreateFromTask<String>(this.SetWorkStatus);
 			GetWorkStatusCommand = ReactiveCommand.CreateFromTask(this.GetWorkStatus);
 			SetChinaParaCommand = ReactiveCommand.CreateFromTask<Boolean>(this.SetChinaPara);
@@ -82,6 +83,7 @@ namespace torsaTix.PC.ViewModels
 			TurbidityWriteCommand = ReactiveCommand.CreateFromTask<Boolean>(this.SetTurbidityParameters);
 			TurbidityReadAdCommand = ReactiveCommand.CreateFromTask<string>(this.TurbidityReadAd);
 			TurbidityAutoCurrentCommand = ReactiveCommand.CreateFromTask<string>(this.TurbidityAutoCurrent);
+			TurbidityReadSampleCommand = ReactiveCommand.CreateFromTask(this.TurbidityReadSample);
 			TurbidityMeasureCommand = ReactiveCommand.CreateFromTask(this.TurbidityReadValue);
 			TurbidityCalZeroCommand = ReactiveCommand.CreateFromTask(this.TurbidityReadCalZeroValue);
 			TurbiditySetCalLowSolutionCommand = ReactiveCommand.CreateFromTask(this.TurbiditySetCalSample1);

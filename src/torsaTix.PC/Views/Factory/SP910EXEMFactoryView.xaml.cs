@@ -1,4 +1,5 @@
 using System.Windows;
+using System.Windows.Data;
 using MvvmCross.Platforms.Wpf.Views;
 using torsaTix.PC.ViewModels;
 
@@ -13,5 +14,8 @@ namespace torsaTix.PC.Views.Factory
         }
 
         private void View_Loaded(object sender, RoutedEventArgs e) => (DataContext as SP910EXEMFactoryViewModel)?.OnLoaded();
+
+        /// <summary>A new curve index shows the curve read for it.</summary>
+        private void CurveCurIndex_SourceUpdated(object sender, DataTransferEventArgs e) => (DataContext as SP910EXEMFactoryViewModel)?.OnCurveSelectionChanged();
     }
 }

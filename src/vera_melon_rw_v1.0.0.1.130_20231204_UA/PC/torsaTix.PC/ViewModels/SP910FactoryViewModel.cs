@@ -147,6 +147,7 @@ namespace torsaTix.PC.ViewModels
                 return false;
             }
             TColorimetryPara.Num = (ushort)(Num3 ) ;
+            TColorimetryPara.ColorTMethod = new SP910Method_3LED[Num3];
 
             Message = Message + System.Environment.NewLine + "Read three led color default method...";
 

@@ -188,7 +188,19 @@ namespace torsaTix.PC.ViewModels
             }
         }
 
-        public ushort SysIsChemtreat;
+        private ushort _SysIsChemtreat;
+        public ushort SysIsChemtreat
+        {
+            get { return _SysIsChemtreat; }
+            set
+            {
+                if (_SysIsChemtreat == value)
+                    return;
+                _SysIsChemtreat = value;
+                RaisePropertyChanged(() => SysIsChemtreat);
+            }
+        }
+
         private ushort _SysDeviceType;
         public ushort SysDeviceType
         {
