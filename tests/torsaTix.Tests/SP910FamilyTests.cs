@@ -1,10 +1,13 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using System.Reactive;
 using System.Reactive.Threading.Tasks;
 using System.Threading.Tasks;
 using Acr.UserDialogs;
+using MvvmCross;
+using MvvmCross.Plugin.File;
 using torsaTix.Core;
 using torsaTix.Modbus;
 using torsaTix.Model;
@@ -122,6 +125,23 @@ namespace torsaTix.Tests
         }
 
         [Fact]
+        public async Task Sp910ParameterFileHoldsTheTwoLedMethodsAndTheMac()
+        {
+            var tab = await _instrument.CreateTabAsync<ModbusDeviceTabViewModel>();
+            var master = Assert.IsType<SP910ModbusRtuMaster>(tab.ModbusRtuMaster);
+            Assert.True(await master.WritSingleRegister(SP910ModbusRtuMaster.DColorNumRegister, 1));
+            Assert.True(await master.DColorSetOneDefaultMethod(0, new SP910Method_2LED { Id = 77, Name = "NH3-N".ToCharArray(), LedCur2 = 321 }, 0));
+
+            await SimulatedInstrument.Run(tab, "SP910ParaSaveCommand", "excel");
+
+            var path = (string)tab.GetType().GetProperty("NativePathName").GetValue(tab);
+            var lines = File.ReadAllLines(path);
+            File.Delete(path);
+            Assert.Contains(lines, line => line.StartsWith("MAC,instrument.invalid,"));
+            Assert.Contains(lines, line => line.StartsWith("77,NH3-N,0,0,0,321,"));
+        }
+
+        [Fact]
         public async Task FluoresceinNameAndRangesRoundTrip()
         {
             var master = await MasterAsync();
@@ -178,6 +198,13 @@ namespace torsaTix.Tests
             Assert.Equal(7, await master.ReadSingleRegister(SP910ModbusRtuMaster.SP308LedRegister));
             var data = Assert.Single((List<SP308Data>)tab.GetType().GetField("DataList").GetValue(tab));
             Assert.Equal(4242, data.Data[SP910ModbusRtuMaster.SP308DataLength - 1]);
+
+            Mvx.IoCProvider.RegisterSingleton<IMvxFileStore>(new MvxFileStore(AppContext.BaseDirectory));
+            await RunAsync(tab, "SaveDataCommand");
+            var path = (string)tab.GetType().GetProperty("NativePathName").GetValue(tab);
+            var last = File.ReadAllLines(path).Last();
+            File.Delete(path);
+            Assert.EndsWith("," + SP910ModbusRtuMaster.SP308DataLength + ",4242", last);
         }
     }
 }
