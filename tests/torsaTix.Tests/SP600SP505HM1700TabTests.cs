@@ -1,7 +1,10 @@
 using System;
+using System.IO;
 using System.Reactive.Threading.Tasks;
 using System.Threading.Tasks;
 using Modbus.Utility;
+using MvvmCross;
+using MvvmCross.Plugin.File;
 using torsaTix.Core;
 using torsaTix.Modbus;
 using torsaTix.Model;
@@ -41,21 +44,39 @@ namespace torsaTix.Tests
         }
 
         [Fact]
-        public async Task Sp600RpCalibrationWritesTheRangeRpAndItIsReadBack()
+        public async Task Sp600RpCalibrationWritesItsRpAndKeepsTheRestOfTheBlock()
         {
             using var instrument = new SimulatedInstrument("SP600");
             var tab = await instrument.CreateTabAsync<SP600FactoryViewModel>();
+            var block = new SP600ConductivityParameter2();
+            block.Rs[1] = 12.5f; block.Rp[1] = 7f; block.VolCompFactor[3] = -0.5f;
+            Assert.True(await Master(tab).SP600SetCondParameter2(block));
             var result = new ushort[3];
             ModbusUtility.SetUint32(result, 1, BitConverter.SingleToUInt32Bits(1000f));
             await tab.ModbusRtuMaster.WriteMultipleRegisters(SP700ModbusRtuMaster.ResultBlock, result);
             tab.CondCalRpSolution = 500f;
-            tab.CondRs1 = 12.5f;
 
             await Run(tab, "CondCalRp2Command");
-            tab.CondRp2 = 0; tab.CondRs1 = 0;
-            await Run(tab, "Cond2ReadCommand");
+            var back = await Master(tab).SP600GetCondParameters2();
 
-            Assert.Equal((2000f, 12.5f), (tab.CondRp2, tab.CondRs1));
+            Assert.Equal((2000f, 12.5f, 7f, -0.5f), (back.Rp[2], back.Rs[1], back.Rp[1], back.VolCompFactor[3]));
+        }
+
+        [Fact]
+        public async Task Sp600ParametersSaveWritesTheLoadedMethods()
+        {
+            Mvx.IoCProvider.RegisterSingleton<IMvxFileStore>(new MvxFileStore(AppContext.BaseDirectory));
+            using var instrument = new SimulatedInstrument("SP600");
+            var tab = await instrument.CreateTabAsync<SP600FactoryViewModel>();
+            await Master(tab).WriteMultipleRegisters(SP700ModbusRtuMaster.SP600ColorBlock + 13, new ushort[] { 1 });
+            Assert.True(await Master(tab).SP600SetColorMethod(new SP600ColorMethod { Slope = 1.5f, Name = ModbusUtility.ConvertStringToChar("Cu", 16), Form = ModbusUtility.ConvertStringToChar("Cu2+", 16) }, 0));
+            await Run(tab, "ReadMethodCommad");
+
+            await Run(tab, "SP6000ParaSaveCommand", "csv");
+
+            Assert.EndsWith("Parameters save success!", tab.Message);
+            Assert.Contains(",,0,Cu,0,0,0,0,0,1.5,", File.ReadAllText(tab.NativePathName));
+            File.Delete(tab.NativePathName);
         }
 
         [Fact]
@@ -63,6 +84,8 @@ namespace torsaTix.Tests
         {
             using var instrument = new SimulatedInstrument("SP505");
             var tab = await instrument.CreateTabAsync<SP505FactoryViewModel>();
+            var changed = new System.Collections.Generic.List<string>();
+            tab.PropertyChanged += (_, e) => changed.Add(e.PropertyName);
             Assert.True(await Master(tab).SP600SetCondParameter(new SP600ConductivityParameter { CondK = 0.98f, EnableBits = 1 }));
 
             await Run(tab, "CondReadCommand");
@@ -72,6 +95,8 @@ namespace torsaTix.Tests
             await Run(tab, "CondParaInTempReadCommand");
 
             Assert.Equal((0.98f, true), (tab.CondCondK, tab.EnableTdsBit));
+            Assert.Contains("CondCondK", changed);
+            Assert.Contains("Message", changed);
             Assert.Equal((1.5e5f, -0.75f), (tab.CondRp, tab.CondVolCompFactor));
         }
 
@@ -89,6 +114,24 @@ namespace torsaTix.Tests
             await Run(tab, "TurbReadCommand");
 
             Assert.Equal((800f, (ushort)4000, 1.25f), (Get("TurbCalSolutionHigh"), Get("TurbAutoMaxMid"), Get("TurbSlopeLow")));
+        }
+
+        [Fact]
+        public async Task Hm1700PtsaCalibrationFieldsRoundTrip()
+        {
+            using var instrument = new SimulatedInstrument("HM1700");
+            dynamic tab = new Tab(await instrument.CreateTabAsync<ModbusDeviceTabViewModel>());
+            await tab.Run("PtsaReadCommand");
+            tab.PtsaCalResult = (ushort)2; tab.PtsaS365SwitchGate = (ushort)9; tab.Ptsat365d = (ushort)1; tab.Ptsas365d = (ushort)2;
+            tab.Ptsat420d = (ushort)3; tab.Ptsas420d = (ushort)4; tab.Ptsas365dOff = 0.25f;
+
+            await tab.Run("PtsaWriteCommand");
+            tab.PtsaCalResult = (ushort)0; tab.PtsaS365SwitchGate = (ushort)0; tab.Ptsas420d = (ushort)0; tab.Ptsas365dOff = 0f;
+            await tab.Run("PtsaReadCommand");
+
+            Assert.Equal(((ushort)9, (ushort)1, (ushort)2, (ushort)3, (ushort)4, 0.25f),
+                ((ushort)tab.PtsaS365SwitchGate, (ushort)tab.Ptsat365d, (ushort)tab.Ptsas365d, (ushort)tab.Ptsat420d, (ushort)tab.Ptsas420d, (float)tab.Ptsas365dOff));
+            Assert.EndsWith("Above average slope value", (string)tab.Message);
         }
     }
 }

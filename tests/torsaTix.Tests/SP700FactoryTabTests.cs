@@ -42,6 +42,32 @@ namespace torsaTix.Tests
         }
 
         [Fact]
+        public async Task Sp710FluoresceinMeasureShowsTheValueAndTheThreeAds()
+        {
+            using var sp710 = new SimulatedInstrument("SP710");
+            dynamic tab = new Tab(await sp710.CreateTabAsync<torsaTix.Core.ModbusDeviceTabViewModel>());
+            var block = new ushort[] { 0, 0, 0, 101, 202, 303 };
+            ModbusUtility.SetUint32(block, 1, BitConverter.SingleToUInt32Bits(12.5f));
+            Assert.True(await sp710.Device.ModbusRtuMaster.WriteMultipleRegistersAsync(SP700ModbusRtuMaster.ResultBlock, block));
+
+            await tab.Run("FluoresceinMeaureCommand");
+
+            Assert.EndsWith("Fluorescein:12.5 ppb" + Environment.NewLine + "AD:101, 202, 303", (string)tab.Message);
+        }
+
+        [Fact]
+        public async Task Sp710pHModulePnIsReadBackInTheModuleSystemBlock()
+        {
+            using var sp710 = new SimulatedInstrument("SP710");
+            dynamic tab = new Tab(await sp710.CreateTabAsync<torsaTix.Core.ModbusDeviceTabViewModel>());
+
+            await tab.Run("pHORPWritePNCommand", "2");
+            await tab.Run("pHModuleSysReadCommand");
+
+            Assert.Equal(50309u, (uint)tab.pHModuleSysProductNumber);
+        }
+
+        [Fact]
         public async Task Sp710LanguageAndLedCurrentLandWhereTheirReadsLook()
         {
             using var sp710 = new SimulatedInstrument("SP710");

@@ -32,7 +32,7 @@ namespace torsaTix.Modbus
         public const ushort ResultBlock = 0x0050;
 
         public const ushort PtsaBlock = 0x0100;
-        public const ushort PtsaBlockLength = 33;
+        public const ushort PtsaBlockLength = 41;
         public const ushort PtsaCalSolutionRegister = 0x0130;
         public const ushort CondBlock = 0x0140;
         public const ushort CondBlockLength = 41;
@@ -71,6 +71,7 @@ namespace torsaTix.Modbus
         public const ushort PtsaTestDataBlock = 0x04D0;
         public const ushort PtsaTestDataLength = 50;
         public const ushort pHModuleSysBlock = 0x0510;
+        public const ushort pHModuleProductNumber = pHModuleSysBlock + 4; // the one PN register of the module, read in its system block
         public const ushort pHModuleBlock = 0x0540;
         public const ushort pHModuleBlockLength = 33;
         public const ushort pHModuleBatteryRegister = 0x0561;
@@ -257,6 +258,7 @@ namespace torsaTix.Modbus
                 ColorThreshold = F(r, 12), TurbThreshold = F(r, 14), Solution = r[16],
                 cT365 = r[17], cS365 = r[18], cT420 = r[19], cS420 = r[20],
                 t365Di = r[21], s365Di = r[22], t420Di = r[23], s420Di = r[24], Name = Chars(r, 25, 8),
+                CalResult = r[33], S365SwitchGate = r[34], t365d = r[35], s365d = r[36], t420d = r[37], s420d = r[38], s365dOff = F(r, 39),
             };
             p.SName = ModbusUtility.ConvertCharToString(p.Name);
             return p;
@@ -270,6 +272,8 @@ namespace torsaTix.Modbus
             r[16] = p.Solution; r[17] = p.cT365; r[18] = p.cS365; r[19] = p.cT420; r[20] = p.cS420;
             r[21] = p.t365Di; r[22] = p.s365Di; r[23] = p.t420Di; r[24] = p.s420Di;
             Chars(r, 25, p.Name);
+            r[33] = p.CalResult; r[34] = p.S365SwitchGate; r[35] = p.t365d; r[36] = p.s365d; r[37] = p.t420d; r[38] = p.s420d;
+            F(r, 39, p.s365dOff);
             return WriteMultipleRegistersAsync(PtsaBlock, r);
         }
 
@@ -495,9 +499,10 @@ namespace torsaTix.Modbus
         public async Task<SP700pHORPModelParameter> GetpHORPModelParameters()
         {
             var r = await ReadHoldingRegistersAsync(pHORPModelBlock, pHORPModelBlockLength);
-            return r == null ? null : new SP700pHORPModelParameter
+            var pn = r == null ? null : await ReadHoldingRegistersAsync(pHModuleProductNumber, 2);
+            return pn == null ? null : new SP700pHORPModelParameter
             {
-                ProductNumber = ModbusUtility.GetUInt32(r, 0), pHGainAcid = F(r, 2), pHInterceptAcid = F(r, 4), pHGainBase = F(r, 6),
+                ProductNumber = ModbusUtility.GetUInt32(pn, 0), pHGainAcid = F(r, 2), pHInterceptAcid = F(r, 4), pHGainBase = F(r, 6),
                 pHInterceptBase = F(r, 8), orpSlope = F(r, 10), orpSolution = F(r, 12), pH7Voltage = F(r, 14),
             };
         }
@@ -506,7 +511,7 @@ namespace torsaTix.Modbus
         {
             var r = new ushort[2];
             ModbusUtility.SetUint32(r, 0, pn);
-            return WriteMultipleRegistersAsync(pHORPModelBlock, r);
+            return WriteMultipleRegistersAsync(pHModuleProductNumber, r);
         }
 
         public async Task<string> SetpHORPSerialToE2() => Result(await CommandAsync(CmdpHSerialToE2), "success");
@@ -601,8 +606,8 @@ namespace torsaTix.Modbus
         /// <summary>Dark and AD of range sel (1 low, 2 mid, 3 high).</summary>
         public Task<ushort[]> FluoresceinReadAd(int sel) => CommandResultAsync(CmdFluoresceinReadAd, 2, (ushort)sel);
 
-        /// <summary>Status, then fluorescein (float).</summary>
-        public Task<ushort[]> FluoresceinMeasure() => CommandResultAsync(CmdFluoresceinMeasure, 3);
+        /// <summary>Status, fluorescein (float), then three ADs.</summary>
+        public Task<ushort[]> FluoresceinMeasure() => CommandResultAsync(CmdFluoresceinMeasure, 6);
 
         public async Task<SP710FluoresceinParameter> Get710FluoresceinParameters()
         {

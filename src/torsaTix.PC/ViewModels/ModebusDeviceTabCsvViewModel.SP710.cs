@@ -1,7 +1,9 @@
 using System;
 using System.IO;
 using Microsoft.Office.Interop.Excel;
+using Modbus.Utility;
 using torsaTix.Core;
+using torsaTix.Model;
 using Application = Microsoft.Office.Interop.Excel.Application;
 
 namespace torsaTix.PC.ViewModels
@@ -79,6 +81,23 @@ namespace torsaTix.PC.ViewModels
             workbooks.Close();
             app.Quit();
             return bSavedWasSuccess;
+        }
+
+        /// <summary>The first count SP600/SP505 colorimetry methods as the SP710 parameter files write them.</summary>
+        protected static SP700ColorParameter[] CsvColors(SP600ColorMethod[] methods, int count)
+        {
+            var colors = new SP700ColorParameter[count];
+            for (int i = 0; i < count; i++)
+            {
+                var m = methods[i];
+                colors[i] = new SP700ColorParameter
+                {
+                    MethodId = m.MethodId, Name = m.Name, SName = ModbusUtility.ConvertCharToString(m.Name), AdChannel = m.AdChannel, Time = m.Time,
+                    ZeroValue = m.ZeroValue, SampleValue = m.SampleValue, Max = m.Max, Slope = m.Slope, Intercept = m.Intercept,
+                    DefSlope = m.DefSlope, DefIntercept = m.DefIntercept, Absb = m.Absb, UnitId = m.UnitId,
+                };
+            }
+            return colors;
         }
     }
 }

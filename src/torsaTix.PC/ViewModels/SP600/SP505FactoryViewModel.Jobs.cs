@@ -1,6 +1,9 @@
 using System;
 using System.Threading.Tasks;
 
+// The SP505 tab's properties are plain; PropertyChanged.Fody weaves their change notices, in this class only.
+[assembly: PropertyChanged.FilterType(@"^torsaTix\.PC\.ViewModels\.SP505FactoryViewModel$")]
+
 namespace torsaTix.PC.ViewModels
 {
     /// <summary>Conductivity resistor calibration.</summary>

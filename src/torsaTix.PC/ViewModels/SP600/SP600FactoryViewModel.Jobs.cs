@@ -15,10 +15,10 @@ namespace torsaTix.PC.ViewModels
                 Message += Environment.NewLine + "Conductivity calibrate resistor failed!";
         }
 
-        /// <summary>Rp of range index from the measured conductivity of the solution CondCalRpSolution (uS), written with parameters2.</summary>
+        /// <summary>Rp of range index from the measured conductivity of the solution CondCalRpSolution (uS), written back into parameters2 as read.</summary>
         public async Task<bool> CondCalRp(int index)
         {
-            if (!await MeasureConductivity())
+            if (!await MeasureConductivity() || !await GetCondParameters2())
                 return false;
             float vSol = 1000000.0f / CondMeasureValue, rSol = 1000000.0f / CondCalRpSolution;
             float rIn = vSol * rSol / (rSol - vSol);

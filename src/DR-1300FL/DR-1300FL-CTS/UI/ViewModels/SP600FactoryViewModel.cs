@@ -333,7 +333,7 @@ namespace torsaTix.PC.ViewModels
                 return;
             }
 
-            if (!await GetColorimetryMethod())
+            if (!await GetColorPara())
             {
                 return;
             }
@@ -2091,6 +2091,7 @@ namespace torsaTix.PC.ViewModels
             fp.Temp.Factor = TemperatureFactor;
 
             fp.ColorNum = ColorMethodNum;
+            fp.Color = CsvColors(ColorMethod, fp.ColorNum);
 
             fp.pH.SSerail = pHORPSerial;
             fp.pH.SBondMac = WirelessBaundMac;

@@ -106,7 +106,7 @@ namespace torsaTix.PC.ViewModels
                     return;
                 }
 
-                await GetColorimetryMethod();               
+                await GetColorPara();
             }
         }
 
@@ -1381,6 +1381,7 @@ namespace torsaTix.PC.ViewModels
             csvsp710para.Temp.Unit = this.TemperatureUnit;
             csvsp710para.Temp.Factor = this.TemperatureFactor;
             csvsp710para.ColorNum = ColorMethodNum;
+            csvsp710para.Color = CsvColors(ColorMethod, csvsp710para.ColorNum);
             bool rc;
             if (style == "excel")
             {

@@ -476,6 +476,7 @@ namespace torsaTix.PC.ViewModels
                                     csv.NextRecord();
                                     csv.WriteField("RunTime");
                                     csv.WriteField(one.pHModule.RunTime.ToString()+" S");
+                                    csv.NextRecord();
                                 }
                             }
                         });
