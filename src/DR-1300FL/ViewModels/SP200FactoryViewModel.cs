@@ -68,6 +68,7 @@ namespace torsaTix.PC.ViewModels
 
             SetPowerOffTimeCommand = ReactiveCommand.CreateFromTask(SetSysPowerOffTime);
             SetScreenOffTimeCommand = ReactiveCommand.CreateFromTask(SetSysScreenOffTime);
+            SysFactoryDefaultCommand = ReactiveCommand.CreateFromTask(SetFactoryDefault);
             SetPNCommand = ReactiveCommand.CreateFromTask(SetPN);
             SaveParaAsFactoryCommand = ReactiveCommand.CreateFromTask(SaveParaAsFactory);
             RestoreFactoryParaCommand = ReactiveCommand.CreateFromTask(RestoreFactoryPara);

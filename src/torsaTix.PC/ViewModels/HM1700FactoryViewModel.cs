@@ -319,6 +319,20 @@ namespace torsaTix.PC.ViewModels
             Ptsa2Set10PGACommand = ReactiveCommand.CreateFromTask<bool>(Ptsa2SetCompensationPGA10);
             Ptsa2Set5PGACommand = ReactiveCommand.CreateFromTask<bool>(Ptsa2SetCompensationPGA5);
 
+            // pH/ORP
+            pHORPReadCommand = ReactiveCommand.CreateFromTask<bool>(GetpHORPParameters);
+            pHORPWriteCommand = ReactiveCommand.CreateFromTask(SetpHORPParameters);
+            pHORPRestoreParaCommand = ReactiveCommand.CreateFromTask(RestorepHORPParameters);
+            pHORPReadTestDataCommand = ReactiveCommand.CreateFromTask(GetpHTestData);
+            pHORPWritePNCommand = ReactiveCommand.CreateFromTask<string>(SetpHOrpModulePN);
+            CalibratepHCommand = ReactiveCommand.CreateFromTask<string>(CalibratepH);
+            MeasurepHCommand = ReactiveCommand.CreateFromTask(MeasurepH);
+            SetOrpCalSolutionCommand = ReactiveCommand.CreateFromTask(SetOrpCalibSolution);
+            CalibrateORPCommand = ReactiveCommand.CreateFromTask(CalibrateOrp);
+            MeasureORPCommand = ReactiveCommand.CreateFromTask(MeasureOrp);
+            pHModuleSysReadCommand = ReactiveCommand.CreateFromTask<bool>(pHModuleGetSystemParameters);
+            pHModuleParaReadCommand = ReactiveCommand.CreateFromTask<bool>(pHModuleGetParameters);
+
             // Turbidity
             TurbReadCommand = ReactiveCommand.CreateFromTask<bool>(TurbReadParameters);
             TurbWriteCommand = ReactiveCommand.CreateFromTask<bool>(TurbWriteParameters);

@@ -605,6 +605,7 @@ namespace torsaTix.PC.ViewModels
             SysSetDeviceNameCommand = ReactiveCommand.CreateFromTask<bool>(SetSystemDeviceName);
             SetPowerOffTimeCommand = ReactiveCommand.CreateFromTask(SetSysPowerOffTime);
             SetScreenOffTimeCommand = ReactiveCommand.CreateFromTask(SetSysScreenOffTime);
+            SysFactoryDefaultCommand = ReactiveCommand.CreateFromTask(SetFactoryDefault);
             SetPNCommand = ReactiveCommand.CreateFromTask<bool>(SetPN);
 
 

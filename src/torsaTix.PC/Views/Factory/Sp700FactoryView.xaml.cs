@@ -1,4 +1,6 @@
+using System.Windows;
 using MvvmCross.Platforms.Wpf.Views;
+using torsaTix.PC.ViewModels;
 
 namespace torsaTix.PC.Views.Factory
 {
@@ -9,5 +11,7 @@ namespace torsaTix.PC.Views.Factory
         {
             InitializeComponent();
         }
+
+        private void View_Loaded(object sender, RoutedEventArgs e) => (DataContext as Sp700FactoryViewModel)?.OnLoaded();
     }
 }
