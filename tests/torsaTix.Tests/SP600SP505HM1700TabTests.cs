@@ -63,7 +63,7 @@ namespace torsaTix.Tests
         }
 
         [Fact]
-        public async Task Sp600ParametersSaveWritesTheLoadedMethods()
+        public async Task Sp600ParametersSaveWritesTheLoadedMethodsAndTheLastRow()
         {
             Mvx.IoCProvider.RegisterSingleton<IMvxFileStore>(new MvxFileStore(AppContext.BaseDirectory));
             using var instrument = new SimulatedInstrument("SP600");
@@ -76,6 +76,7 @@ namespace torsaTix.Tests
 
             Assert.EndsWith("Parameters save success!", tab.Message);
             Assert.Contains(",,0,Cu,0,0,0,0,0,1.5,", File.ReadAllText(tab.NativePathName));
+            Assert.Equal("RunTime,0 S", File.ReadAllLines(tab.NativePathName)[^1]);
             File.Delete(tab.NativePathName);
         }
 
