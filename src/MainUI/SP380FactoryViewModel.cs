@@ -2513,7 +2513,7 @@ namespace torsaTix.PC.ViewModels
             float step = Ptsat1Step;
             float min = Ptsat1Min;
             float max = Ptsat1Max;
-            if (!await GetPtsaParameters())
+            if (!(IsOldVer == Visibility.Visible ? await GetPtsaParameters() : await GetPtsaParametersNew()))
             {
                 Message += Environment.NewLine + "Failed!";
                 return;

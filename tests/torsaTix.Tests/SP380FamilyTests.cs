@@ -126,6 +126,29 @@ namespace torsaTix.Tests
         }
 
         [Fact]
+        public async Task SP380V16FitAndFluoresceinWrittenThroughOneLayoutAreReadThroughTheOther()
+        {
+            var tab = await TabAsync<SP380FactoryViewModel>("SP380");
+            tab.SysHardVersion = "v1.6";
+            await Run(tab.SysSetHardVersionCommand);
+            await Run(tab.SysReadCommand);
+            (tab.PtsaAdvSlope, tab.PtsaAdvT1, tab.PtsaAdvT2, tab.PtsaS420Di, tab.PtsacT365) = (2.5f, 0.25f, -0.5f, (ushort)4200, (ushort)365);
+            await Run(tab.PtsaAdvCalWriteCommand);
+            (tab.PtsaSlope, tab.PtsaT1, tab.PtsaT2, tab.PtsaS420Di, tab.PtsacT365) = (0, 0, 0, 0, 0);
+
+            await Run(tab.PtsaReadCommand);
+
+            Assert.Equal((2.5f, 0.25f, -0.5f, (ushort)4200, (ushort)365), (tab.PtsaSlope, tab.PtsaT1, tab.PtsaT2, tab.PtsaS420Di, tab.PtsacT365));
+
+            (tab.FluoresceinSlope1, tab.Fluoresceins470Di1, tab.FluoresceinMidAutoMax, tab.FluoresceinChangeLimitMid) = (3.25f, (ushort)470, (ushort)900, (ushort)12);
+            await Run(tab.FluoresceinWriteCommand);
+            tab.FluoresceinChangeLimitMid = 0;
+            await Run(tab.FluoresceinAutoCurrentCommand, "2");
+
+            Assert.Equal((3.25f, (ushort)470, (ushort)900, (ushort)12), (tab.FluoresceinMidSlope, tab.FluoresceinMidDi, tab.FluoresceinMidMax, tab.FluoresceinChangeLimitMid));
+        }
+
+        [Fact]
         public async Task SP380FluoresceinWriteThenReadBringsTheValuesBack()
         {
             var tab = await TabAsync<SP380FactoryViewModel>("SP380");

@@ -19,13 +19,13 @@ namespace torsaTix.Modbus
         public const ushort PtsaStart = 0x0600;             // SP700 layout PTSA block, clear of the SP700 master's registers
         public const ushort PtsaLength = 41;
         public const ushort PtsaCurrentOffset = 10;         // cT365, cS365, cT420, cS420
-        public const ushort Sp380PtsaStart = 400;
+        public const ushort Sp380PtsaStart = PtsaStart - 6;   // P1, P2, FcDi, Rsv, then f1 ... currents on the SP700 layout's registers
         public const ushort Sp380PtsaLength = 20;
         public const ushort Sp380Ptsa2Start = 420;
         public const ushort Sp380Ptsa2Length = 28;
         public const ushort NameConfigStart = 450;
         public const ushort NameConfigLength = 22;
-        public const ushort Sp380FlcnStart = 480;
+        public const ushort Sp380FlcnStart = SP710FluoresceinBlock + 5;  // Rsv on the SP710 layout's name tail and ratio, then its slope ... limits
         public const ushort Sp380FlcnLength = 32;
         public const ushort Sp380PPtsaStart = 600;
         public const ushort Sp380PPolymerStart = 700;
@@ -120,7 +120,7 @@ namespace torsaTix.Modbus
             return await CommandAsync(CmdPtsaAutoCurrent) ? "success!" : "failed!";
         }
 
-        // ----- PTSA, SP380 layout (hardware before v1.5) -----
+        // ----- PTSA, SP380 layout (hardware before v1.5; the SP700 layout extends it: the fields they share share registers) -----
 
         public async Task<SP380PtsaParametr> GetPtsaParametersAsync()
         {
@@ -131,18 +131,18 @@ namespace torsaTix.Modbus
             }
             return new SP380PtsaParametr
             {
-                F1 = F(r, 0), T1 = F(r, 2), T2 = F(r, 4), P1 = F(r, 6), P2 = F(r, 8),
-                T365Di = r[10], S365Di = r[11], T420Di = r[12], S420Di = r[13], FcDi = r[14],
-                Ct365 = r[15], Cs365 = r[16], Ct420 = r[17], Cs420 = r[18], Rsv = r[19],
+                P1 = F(r, 0), P2 = F(r, 2), FcDi = r[4], Rsv = r[5], F1 = F(r, 6), T1 = F(r, 8), T2 = F(r, 10),
+                T365Di = r[12], S365Di = r[13], T420Di = r[14], S420Di = r[15],
+                Ct365 = r[16], Cs365 = r[17], Ct420 = r[18], Cs420 = r[19],
             };
         }
 
         public async Task<string> SetPtsaParameterAsync(SP380PtsaParametr p)
         {
             var r = new ushort[Sp380PtsaLength];
-            F(r, 0, p.F1); F(r, 2, p.T1); F(r, 4, p.T2); F(r, 6, p.P1); F(r, 8, p.P2);
-            r[10] = p.T365Di; r[11] = p.S365Di; r[12] = p.T420Di; r[13] = p.S420Di; r[14] = p.FcDi;
-            r[15] = p.Ct365; r[16] = p.Cs365; r[17] = p.Ct420; r[18] = p.Cs420; r[19] = p.Rsv;
+            F(r, 0, p.P1); F(r, 2, p.P2); r[4] = p.FcDi; r[5] = p.Rsv; F(r, 6, p.F1); F(r, 8, p.T1); F(r, 10, p.T2);
+            r[12] = p.T365Di; r[13] = p.S365Di; r[14] = p.T420Di; r[15] = p.S420Di;
+            r[16] = p.Ct365; r[17] = p.Cs365; r[18] = p.Ct420; r[19] = p.Cs420;
             return await WriteMultipleRegistersAsync(Sp380PtsaStart, r) ? "success" : "failed";
         }
 
@@ -192,7 +192,7 @@ namespace torsaTix.Modbus
             return WriteMultipleRegistersAsync(NameConfigStart, r);
         }
 
-        // ----- fluorescein -----
+        // ----- fluorescein, SP380 layout (the SP710 layout of v1.5 extends it, as for PTSA) -----
 
         public async Task<SP380FluoresceinParameter> GetFluoresceinParametersAsync()
         {
@@ -204,15 +204,15 @@ namespace torsaTix.Modbus
             var p = new SP380FluoresceinParameter();
             for (int i = 0; i < 3; i++)
             {
-                p.Current[i] = r[i];
-                p.Slope[i] = F(r, 3 + 2 * i);
-                p.Offset[i] = F(r, 9 + 2 * i);
-                p.Di[i] = r[15 + i];
-                p.AutoCurrentLimit[i].Min = r[18 + 2 * i];
-                p.AutoCurrentLimit[i].Max = r[19 + 2 * i];
-                p.ChangeLimit[i] = r[24 + i];
+                p.Slope[i] = F(r, 5 + 2 * i);
+                p.Offset[i] = F(r, 11 + 2 * i);
+                p.ChangeLimit[i] = r[17 + i];
+                p.Current[i] = r[20 + i];
+                p.Di[i] = r[23 + i];
+                p.AutoCurrentLimit[i].Min = r[26 + 2 * i];
+                p.AutoCurrentLimit[i].Max = r[27 + 2 * i];
             }
-            Array.Copy(r, 27, p.Rsv, 0, p.Rsv.Length);
+            Array.Copy(r, 0, p.Rsv, 0, p.Rsv.Length);
             return p;
         }
 
@@ -221,15 +221,15 @@ namespace torsaTix.Modbus
             var r = new ushort[Sp380FlcnLength];
             for (int i = 0; i < 3; i++)
             {
-                r[i] = p.Current[i];
-                F(r, 3 + 2 * i, p.Slope[i]);
-                F(r, 9 + 2 * i, p.Offset[i]);
-                r[15 + i] = p.Di[i];
-                r[18 + 2 * i] = p.AutoCurrentLimit[i].Min;
-                r[19 + 2 * i] = p.AutoCurrentLimit[i].Max;
-                r[24 + i] = p.ChangeLimit[i];
+                F(r, 5 + 2 * i, p.Slope[i]);
+                F(r, 11 + 2 * i, p.Offset[i]);
+                r[17 + i] = p.ChangeLimit[i];
+                r[20 + i] = p.Current[i];
+                r[23 + i] = p.Di[i];
+                r[26 + 2 * i] = p.AutoCurrentLimit[i].Min;
+                r[27 + 2 * i] = p.AutoCurrentLimit[i].Max;
             }
-            p.Rsv.CopyTo(r, 27);
+            p.Rsv.CopyTo(r, 0);
             return WriteMultipleRegistersAsync(Sp380FlcnStart, r);
         }
 
