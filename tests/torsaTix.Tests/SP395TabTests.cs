@@ -76,6 +76,16 @@ namespace torsaTix.Tests
         }
 
         [Fact]
+        public async Task SetMaxWritesTheTypedValue()
+        {
+            var tab = new Tab(await _instrument.CreateTabAsync<torsaTix.PC.ViewModels.SP395FactoryViewModel>());
+
+            await tab.Run("SetMaxValueCommand", "7.5");
+
+            Assert.Equal(7.5f, (await ((SP395ModbusRtuMaster)_instrument.Device.ModbusRtuMaster).GetPtsaParameters()).MaxRange);
+        }
+
+        [Fact]
         public async Task CommandOutcomeCodeDecidesItsResult()
         {
             var master = await MasterAsync();

@@ -94,7 +94,7 @@ namespace torsaTix.Modbus
                 p.Rsv[i] = r.U();
             }
             var mac = ModbusUtility.GetAsciiBytes(block, SysMac - SysBlock, 3);
-            macAddress = BitConverter.ToString(mac).Replace('-', ':');
+            macAddress = Convert.ToHexString(mac);
             return p;
         }
         #endregion

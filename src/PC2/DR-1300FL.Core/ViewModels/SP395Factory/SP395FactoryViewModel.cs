@@ -1749,8 +1749,10 @@ namespace torsaTix.PC.ViewModels
                 this.RaisePropertyChanged(() => this.HstT2);
             }
         }
-        public float HstP1;
-        public float HstP2;
+        float _hstP1;
+        public float HstP1 { get => _hstP1; set => SetProperty(ref _hstP1, value); }
+        float _hstP2;
+        public float HstP2 { get => _hstP2; set => SetProperty(ref _hstP2, value); }
         ushort _hstT365Di;
         public ushort HstT365Di
         {
@@ -2514,8 +2516,8 @@ namespace torsaTix.PC.ViewModels
 
         public async Task SetPtsaMaxValue(string MaxValue)
         {
-            ushort rData = (ushort)Int32.Parse(MaxValue);
-            if (await this._sfcMaster.SetPtsaMaxValue((float)rData))
+            float rData = Single.Parse(MaxValue, System.Globalization.CultureInfo.InvariantCulture);
+            if (await this._sfcMaster.SetPtsaMaxValue(rData))
             {
                 this.Message += Environment.NewLine + "Set max value success!";
                 await GetNdsaMaxValue();
@@ -4575,8 +4577,10 @@ namespace torsaTix.PC.ViewModels
             }
         }
         ReactiveCommand _ptsatWriteT1Command; 
-        public float PtsaCalT1;
-        public float PtsaCalSlope;
+        float _ptsaCalT1;
+        public float PtsaCalT1 { get => _ptsaCalT1; set => SetProperty(ref _ptsaCalT1, value); }
+        float _ptsaCalSlope;
+        public float PtsaCalSlope { get => _ptsaCalSlope; set => SetProperty(ref _ptsaCalSlope, value); }
         float _ptsaNO8Value = 100;
         public float PtsaNO8Value
         {
@@ -4799,7 +4803,8 @@ namespace torsaTix.PC.ViewModels
             }
         }
 
-        public string PtsaCalInfo;
+        string _ptsaCalInfo;
+        public string PtsaCalInfo { get => _ptsaCalInfo; set => SetProperty(ref _ptsaCalInfo, value); }
         public double PtsaAdvCalRsd;
 
         float _condTempCp;
