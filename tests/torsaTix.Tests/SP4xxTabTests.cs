@@ -47,12 +47,43 @@ namespace torsaTix.Tests
             var tab = await instrument.CreateTabAsync<SP400FactoryViewModel>();
             await Run(tab, nameof(tab.PtsaReadCommand));
             tab.PtsaCalSlope = 1.75f;
+            Assert.False(await tab.PtsaCalWriteSlope());
+            Assert.EndsWith("Error! Please measure ptsa DI!", tab.Message);
+            Assert.Equal(0, tab.PtsaSlope);
 
+            new ushort[] { 900, 800, 700, 600 }.CopyTo(tab.PtsaCalDIAD, 0);
             Assert.True(await tab.PtsaCalWriteSlope());
             tab.PtsaSlope = 0;
             await Run(tab, nameof(tab.PtsaReadCommand));
 
             Assert.Equal(1.75f, tab.PtsaSlope);
+        }
+
+        [Fact]
+        public async Task Sp400AdvancedCalibrationAndLedCurrentsAreReadBackThroughThePtsaRead()
+        {
+            using var instrument = new SimulatedInstrument("SP400");
+            var tab = await instrument.CreateTabAsync<SP400FactoryViewModel>();
+            (tab.PtsaAdvCalF1, tab.PtsaAdvCalT1, tab.PtsaAdvCalT2, tab.PtsacS420) = (2.5f, 0.25f, -0.5f, 333);
+            await Run(tab, nameof(tab.PtsaAdvCalWriteCommand));
+            await Run(tab, nameof(tab.PtsaSetCurCommand), "S420");
+            tab.PtsacS420 = 0;
+
+            await Run(tab, nameof(tab.PtsaReadCommand));
+
+            Assert.Equal((2.5f, 0.25f, -0.5f, (ushort)333), (tab.PtsaSlope, tab.PtsaT1, tab.PtsaT2, tab.PtsacS420));
+        }
+
+        [Fact]
+        public async Task Sp400ShieldCheckShowsTheDarkValues()
+        {
+            using var instrument = new SimulatedInstrument("SP400");
+            var tab = await instrument.CreateTabAsync<SP400FactoryViewModel>();
+            await Result(instrument.Device, 0, 11, 12, 13, 14);
+
+            await Run(tab, nameof(tab.PtsaShieldCheckCommand));
+
+            Assert.EndsWith("PTSA shield check passed!" + Environment.NewLine + "Dark t365/s365/t420/s420: 11\t12\t13\t14", tab.Message);
         }
 
         [Fact]
@@ -135,12 +166,12 @@ namespace torsaTix.Tests
             var tab = await instrument.CreateTabAsync<SP350FactoryViewModel>();
             await Run(tab, nameof(tab.ReadPtsaListCommad));
             tab.PtsaList.Add(new SP350PtsaList { Name = "Brand B", Factor = 0.8f });
-            tab.PtsaListNum = 1;
+            tab.PtsaListNum = 3;
 
             await Run(tab, nameof(tab.WritePtsaListCommand));
 
-            var item = Assert.Single(tab.PtsaList);
-            Assert.Equal(("Brand B", 0.8f), (item.Name, item.Factor));
+            Assert.Contains("Set PTSA product list success!", tab.Message);
+            Assert.Equal(("Brand B", 0.8f, (ushort)3), (tab.PtsaList[0].Name, tab.PtsaList[0].Factor, tab.PtsaListNum));
         }
 
         [Fact]

@@ -1,3 +1,4 @@
+using System.Linq;
 using System.Threading.Tasks;
 using Modbus.Utility;
 using torsaTix.Model;
@@ -79,7 +80,7 @@ namespace torsaTix.Modbus
         {
             var c = new Cursor(new ushort[PtsaListLength]);
             c.Put(list.EnableFlag, list.Num, list.SelectIndex);
-            foreach (var item in list.List)
+            foreach (var item in list.List.Take(SP350PtsaProductList.MaxItems).TakeWhile(item => item != null))
             {
                 c.Put(Text(new string(item.Name), 8));
                 c.Put(item.Factor);

@@ -14,10 +14,11 @@ namespace torsaTix.Modbus
     {
         public const ushort ResultStart = ResultBlock;    // status, values
         public const ushort CmdPtsaShieldCheck = 14;
-        public const ushort LogFlagRegister = 1530;       // 0xAA55: log enabled
+        public const ushort LogFlagRegister = ParameterStart + 96;  // the parameter block's LogFlag; 0xAA55: log enabled
         public const ushort PtsaStart = 1540;             // name (8), f1, t1, t2, ratio, min, max, color, turbidity, s365dOff, solution, result, switch gate, currents (4), Di (4), d (4)
         public const ushort PtsaLength = 41;
-        public const ushort PtsaAdvCalStart = 1404;       // f1, t1, t2
+        public const ushort PtsaCurrentStart = PtsaStart + 29;      // the PTSA block's cT365, cS365, cT420, cS420
+        public const ushort PtsaAdvCalStart = PtsaStart + 8;        // the PTSA block's f1, t1, t2
         public const ushort ParameterStart = 2000;        // SP400Parameter, in field order
         public const ushort ParameterLength = 104;
 
@@ -141,6 +142,15 @@ namespace torsaTix.Modbus
             c.Put(p.Solution, p.CalResult, p.S365SwitchGate, p.cT365, p.cS365, p.cT420, p.cS420);
             c.Put(p.t365Di, p.s365Di, p.t420Di, p.s420Di, p.t365d, p.s365d, p.t420d, p.s420d);
             return WriteMultipleRegistersAsync(PtsaStart, c.R);
+        }
+
+        /// <summary>LED currents of T365, S365, T420, S420.</summary>
+        public new Task<ushort[]> SP710GetPtsaCurrent() => ReadHoldingRegistersAsync(PtsaCurrentStart, 4);
+
+        public new async Task<bool> SetPtsaCurrent(string channel, ushort current)
+        {
+            int i = Array.IndexOf(PtsaChannels, channel);
+            return i >= 0 && await WriteSingleRegisterAsync((ushort)(PtsaCurrentStart + i), current);
         }
 
         public new async Task<string> PtsaAutoCurrent()

@@ -447,8 +447,8 @@ namespace torsaTix.PC.ViewModels
                 TemperatureB = parameter.Temperature.temp_b;
                 TemperatureRx = parameter.temp_Rx;
                 rxCorr = parameter.rxCorr;
-                temp_R0 = parameter.temp_R0;
-                temp_RTDA = parameter.temp_RTDA;
+                Temperature2R0 = parameter.temp_R0;
+                Temperature2Rtda = parameter.temp_RTDA;
             }
         }
 
@@ -503,8 +503,8 @@ namespace torsaTix.PC.ViewModels
 
             parameter.temp_Rx = TemperatureRx;
             parameter.rxCorr = rxCorr;
-            parameter.temp_R0 = temp_R0;
-            parameter.temp_RTDA = temp_RTDA;
+            parameter.temp_R0 = Temperature2R0;
+            parameter.temp_RTDA = Temperature2Rtda;
 
             parameter.Ptsa2.AutoCurrent = new MaxMin[4];
             parameter.Ptsa2.AutoCurrent[0].Min = PtsaAutoT365Min;
@@ -3063,6 +3063,7 @@ namespace torsaTix.PC.ViewModels
             #region
             ReadFileListCommand = ReactiveCommand.CreateFromTask(ReadFileList);
             ClearDataLogCommand = ReactiveCommand.CreateFromTask(ClearAllDataLog);
+            ReadFileContentCommand = ReactiveCommand.CreateFromTask<DataLogFile>(file => file == null ? Task.CompletedTask : ReadLogFile(new List<DataLogFile> { file }));
 
             LogFileNameList = new System.Collections.ObjectModel.ObservableCollection<LogFileName>();
             SLogFileNameList = new ReactiveList<DataLogFile>();
@@ -3149,6 +3150,7 @@ namespace torsaTix.PC.ViewModels
         {
             if (_sfcMaster == null) return;
             await _sfcMaster.ClearDatalog();
+            FileInfo = null;
         }
 
         /// <summary>

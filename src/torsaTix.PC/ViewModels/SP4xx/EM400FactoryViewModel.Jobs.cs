@@ -13,7 +13,7 @@ namespace torsaTix.PC.ViewModels
             ushort[] data = await _sfcMaster.PtsaShieldCheck();
             Message += Environment.NewLine + (data == null ? "PTSA shield check failed! Time out!" : data[0] == 0 ? "PTSA shield check passed!" : "PTSA shield check failed! Code: " + data[0]);
             if (data != null)
-                Message += Environment.NewLine + "Dark t365/s365/t420/s420: " + string.Join("\t", data, 1, 4);
+                Message += Environment.NewLine + "Dark t365/s365/t420/s420: " + string.Join("\t", data[1..5]);
         }
 
         /// <summary>
@@ -22,6 +22,11 @@ namespace torsaTix.PC.ViewModels
         /// </summary>
         public async Task<bool> _PTSA2CompensationSet(float solution, int index)
         {
+            if (PtsaT365Di == 0 || PtsaS365Di == 0 || PtsaT420Di == 0 || PtsaS420Di == 0)
+            {
+                Message += Environment.NewLine + "Error! Please measure ptsa DI!";
+                return false;
+            }
             var para = await _sfcMaster.SP710GetPtsaParameters2();
             ushort[] ad = para == null ? null : await _sfcMaster.PtsaReadAd();
             if (ad == null)

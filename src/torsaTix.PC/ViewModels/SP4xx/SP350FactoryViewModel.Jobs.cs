@@ -12,12 +12,14 @@ namespace torsaTix.PC.ViewModels
             ushort[] data = await _sfcMaster.PtsaShieldCheck();
             Message += Environment.NewLine + (data == null ? "PTSA shield check failed! Time out!" : data[0] == 0 ? "PTSA shield check passed!" : "PTSA shield check failed! Code: " + data[0]);
             if (data != null)
-                Message += Environment.NewLine + "Dark t365/s365/t420/s420: " + string.Join("\t", data, 1, 4);
+                Message += Environment.NewLine + "Dark t365/s365/t420/s420: " + string.Join("\t", data[1..5]);
         }
 
         /// <summary>Writes the slope calculated by the PTSA calibration.</summary>
         public async Task<bool> PtsaCalWriteSlope()
         {
+            if (!DiMeasured())
+                return false;
             PtsaSlope = PtsaCalSlope;
             return await WritePtsa("slope");
         }
@@ -25,8 +27,19 @@ namespace torsaTix.PC.ViewModels
         /// <summary>Writes the T1 calculated from the NO8 solution.</summary>
         public async Task<bool> PtsaCalWriteT1()
         {
+            if (!DiMeasured())
+                return false;
             PtsaT1 = PtsaCalT1;
             return await WritePtsa("t1");
+        }
+
+        /// <summary>As the calculations: nothing is written before the PTSA DI has been measured.</summary>
+        private bool DiMeasured()
+        {
+            if (Array.IndexOf(PtsaCalDIAD, (ushort)0) < 0)
+                return true;
+            Message += Environment.NewLine + "Error! Please measure ptsa DI!";
+            return false;
         }
 
         private async Task<bool> WritePtsa(string what)

@@ -419,7 +419,7 @@ namespace torsaTix.PC.ViewModels
             flcn.ChangeLimit[1] = FluoresceinChangeLimit2;
             flcn.ChangeLimit[2] = FluoresceinChangeLimit3;
 
-     
+            flcn.CalSolution = FluoresceinCalSolution;
 
             flcn.t365di = FluoresceinT365di;
             flcn.ct365 = FluoresceinCt365;
