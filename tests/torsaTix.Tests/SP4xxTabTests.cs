@@ -118,13 +118,13 @@ namespace torsaTix.Tests
         {
             using var instrument = new SimulatedInstrument("SP360");
             var tab = await instrument.CreateTabAsync<SP360FactoryViewModel>();
-            tab.FluoresceinOffset3 = -0.75f; tab.FluoresceinCurrent3 = 100;
+            tab.FluoresceinOffset3 = -0.75f; tab.FluoresceinCurrent3 = 100; tab.FluoresceinCalSolution = 50;
             await Run(tab, nameof(tab.FluoresceinWriteCommand));
-            tab.FluoresceinOffset3 = 0; tab.FluoresceinCurrent3 = 0;
+            tab.FluoresceinOffset3 = 0; tab.FluoresceinCurrent3 = tab.FluoresceinCalSolution = 0;
 
             await Run(tab, nameof(tab.FluoresceinReadCommand));
 
-            Assert.Equal((-0.75f, (ushort)100), (tab.FluoresceinOffset3, tab.FluoresceinCurrent3));
+            Assert.Equal((-0.75f, (ushort)100, (ushort)50), (tab.FluoresceinOffset3, tab.FluoresceinCurrent3, tab.FluoresceinCalSolution));
         }
 
         [Fact]
@@ -213,7 +213,7 @@ namespace torsaTix.Tests
         }
 
         [Fact]
-        public async Task Em400DataLogFilesAndCountsAreListed()
+        public async Task Em400DataLogFilesAreListedOpenedAndReadAgainAfterAClear()
         {
             using var instrument = new SimulatedInstrument("EM400");
             var tab = await instrument.CreateTabAsync<EM400FactoryViewModel>();
@@ -226,6 +226,15 @@ namespace torsaTix.Tests
 
             var file = Assert.Single(tab.SLogFileNameList);
             Assert.Equal(("LOG1", 3), (file.FileName, (int)file.RecordCount));
+
+            await master.WriteMultipleRegistersAsync(ModbusRtuMaster.DatalogRecordStart, new ushort[] { 0, 7, 1, 2026, 12, 10, 12, 0, 0 });
+            await Run(tab, nameof(tab.ReadFileContentCommand), file);
+            Assert.Equal(3, tab.FileLogRecordList.Count);
+
+            await Run(tab, nameof(tab.ClearDataLogCommand));
+            await master.WriteSingleRegisterAsync(ModbusRtuMaster.DatalogInfoStart, 0);
+            await Run(tab, nameof(tab.ReadFileListCommand));
+            Assert.Empty(tab.SLogFileNameList);
         }
 
         [Fact]
@@ -235,6 +244,8 @@ namespace torsaTix.Tests
             var tab = await instrument.CreateTabAsync<EM400FactoryViewModel>();
             tab.originScmp7 = 5;
             await Run(tab, nameof(tab.Ptsa2WriteCommand));
+            Assert.False(await tab._PTSA2CompensationSet(100, 7));
+            Assert.EndsWith("Error! Please measure ptsa DI!", tab.Message);
             tab.PtsaT365Di = 1000; tab.PtsaS365Di = 500; tab.PtsaT420Di = tab.PtsaS420Di = 1000; tab.PtsaSlope = 100; tab.PtsaT1 = tab.PtsaT2 = 0;
             await Result(instrument.Device, 0, 0, 1000, 0, 800, 0, 1000, 0, 1000);
 
