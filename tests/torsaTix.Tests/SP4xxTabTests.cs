@@ -47,12 +47,43 @@ namespace torsaTix.Tests
             var tab = await instrument.CreateTabAsync<SP400FactoryViewModel>();
             await Run(tab, nameof(tab.PtsaReadCommand));
             tab.PtsaCalSlope = 1.75f;
+            Assert.False(await tab.PtsaCalWriteSlope());
+            Assert.EndsWith("Error! Please measure ptsa DI!", tab.Message);
+            Assert.Equal(0, tab.PtsaSlope);
 
+            new ushort[] { 900, 800, 700, 600 }.CopyTo(tab.PtsaCalDIAD, 0);
             Assert.True(await tab.PtsaCalWriteSlope());
             tab.PtsaSlope = 0;
             await Run(tab, nameof(tab.PtsaReadCommand));
 
             Assert.Equal(1.75f, tab.PtsaSlope);
+        }
+
+        [Fact]
+        public async Task Sp400AdvancedCalibrationAndLedCurrentsAreReadBackThroughThePtsaRead()
+        {
+            using var instrument = new SimulatedInstrument("SP400");
+            var tab = await instrument.CreateTabAsync<SP400FactoryViewModel>();
+            (tab.PtsaAdvCalF1, tab.PtsaAdvCalT1, tab.PtsaAdvCalT2, tab.PtsacS420) = (2.5f, 0.25f, -0.5f, 333);
+            await Run(tab, nameof(tab.PtsaAdvCalWriteCommand));
+            await Run(tab, nameof(tab.PtsaSetCurCommand), "S420");
+            tab.PtsacS420 = 0;
+
+            await Run(tab, nameof(tab.PtsaReadCommand));
+
+            Assert.Equal((2.5f, 0.25f, -0.5f, (ushort)333), (tab.PtsaSlope, tab.PtsaT1, tab.PtsaT2, tab.PtsacS420));
+        }
+
+        [Fact]
+        public async Task Sp400ShieldCheckShowsTheDarkValues()
+        {
+            using var instrument = new SimulatedInstrument("SP400");
+            var tab = await instrument.CreateTabAsync<SP400FactoryViewModel>();
+            await Result(instrument.Device, 0, 11, 12, 13, 14);
+
+            await Run(tab, nameof(tab.PtsaShieldCheckCommand));
+
+            Assert.EndsWith("PTSA shield check passed!" + Environment.NewLine + "Dark t365/s365/t420/s420: 11\t12\t13\t14", tab.Message);
         }
 
         [Fact]
@@ -87,13 +118,13 @@ namespace torsaTix.Tests
         {
             using var instrument = new SimulatedInstrument("SP360");
             var tab = await instrument.CreateTabAsync<SP360FactoryViewModel>();
-            tab.FluoresceinOffset3 = -0.75f; tab.FluoresceinCurrent3 = 100;
+            tab.FluoresceinOffset3 = -0.75f; tab.FluoresceinCurrent3 = 100; tab.FluoresceinCalSolution = 50;
             await Run(tab, nameof(tab.FluoresceinWriteCommand));
-            tab.FluoresceinOffset3 = 0; tab.FluoresceinCurrent3 = 0;
+            tab.FluoresceinOffset3 = 0; tab.FluoresceinCurrent3 = tab.FluoresceinCalSolution = 0;
 
             await Run(tab, nameof(tab.FluoresceinReadCommand));
 
-            Assert.Equal((-0.75f, (ushort)100), (tab.FluoresceinOffset3, tab.FluoresceinCurrent3));
+            Assert.Equal((-0.75f, (ushort)100, (ushort)50), (tab.FluoresceinOffset3, tab.FluoresceinCurrent3, tab.FluoresceinCalSolution));
         }
 
         [Fact]
@@ -135,12 +166,12 @@ namespace torsaTix.Tests
             var tab = await instrument.CreateTabAsync<SP350FactoryViewModel>();
             await Run(tab, nameof(tab.ReadPtsaListCommad));
             tab.PtsaList.Add(new SP350PtsaList { Name = "Brand B", Factor = 0.8f });
-            tab.PtsaListNum = 1;
+            tab.PtsaListNum = 3;
 
             await Run(tab, nameof(tab.WritePtsaListCommand));
 
-            var item = Assert.Single(tab.PtsaList);
-            Assert.Equal(("Brand B", 0.8f), (item.Name, item.Factor));
+            Assert.Contains("Set PTSA product list success!", tab.Message);
+            Assert.Equal(("Brand B", 0.8f, (ushort)3), (tab.PtsaList[0].Name, tab.PtsaList[0].Factor, tab.PtsaListNum));
         }
 
         [Fact]
@@ -182,7 +213,7 @@ namespace torsaTix.Tests
         }
 
         [Fact]
-        public async Task Em400DataLogFilesAndCountsAreListed()
+        public async Task Em400DataLogFilesAreListedOpenedAndReadAgainAfterAClear()
         {
             using var instrument = new SimulatedInstrument("EM400");
             var tab = await instrument.CreateTabAsync<EM400FactoryViewModel>();
@@ -195,6 +226,15 @@ namespace torsaTix.Tests
 
             var file = Assert.Single(tab.SLogFileNameList);
             Assert.Equal(("LOG1", 3), (file.FileName, (int)file.RecordCount));
+
+            await master.WriteMultipleRegistersAsync(ModbusRtuMaster.DatalogRecordStart, new ushort[] { 0, 7, 1, 2026, 12, 10, 12, 0, 0 });
+            await Run(tab, nameof(tab.ReadFileContentCommand), file);
+            Assert.Equal(3, tab.FileLogRecordList.Count);
+
+            await Run(tab, nameof(tab.ClearDataLogCommand));
+            await master.WriteSingleRegisterAsync(ModbusRtuMaster.DatalogInfoStart, 0);
+            await Run(tab, nameof(tab.ReadFileListCommand));
+            Assert.Empty(tab.SLogFileNameList);
         }
 
         [Fact]
@@ -204,6 +244,8 @@ namespace torsaTix.Tests
             var tab = await instrument.CreateTabAsync<EM400FactoryViewModel>();
             tab.originScmp7 = 5;
             await Run(tab, nameof(tab.Ptsa2WriteCommand));
+            Assert.False(await tab._PTSA2CompensationSet(100, 7));
+            Assert.EndsWith("Error! Please measure ptsa DI!", tab.Message);
             tab.PtsaT365Di = 1000; tab.PtsaS365Di = 500; tab.PtsaT420Di = tab.PtsaS420Di = 1000; tab.PtsaSlope = 100; tab.PtsaT1 = tab.PtsaT2 = 0;
             await Result(instrument.Device, 0, 0, 1000, 0, 800, 0, 1000, 0, 1000);
 
