@@ -39,7 +39,7 @@ namespace torsaTix.Tests
             return page;
         }
 
-        /// <summary>YModem receiver on the far end of a TCP link: asks with 'C', checks block numbers and CRC, NAKs the first EOT; cancelData: CAN to the first data block.</summary>
+        /// <summary>YModem receiver on the far end of a TCP link: asks with 'C', checks block numbers and CRC, NAKs the first EOT and answers the second ACK, then 'C'; cancelData: CAN to the first data block.</summary>
         private static async Task<(string Header, List<byte[]> Blocks)> ReceiveAsync(TcpListener listener, bool cancelData)
         {
             using var client = await listener.AcceptTcpClientAsync();
@@ -57,7 +57,13 @@ namespace torsaTix.Tests
                 int kind = s.ReadByte();
                 if (kind == EOT)
                 {
-                    s.Write(++eots == 1 ? new[] { NAK } : new[] { ACK, CRC });
+                    s.WriteByte(++eots == 1 ? NAK : ACK);
+                    if (eots == 2)
+                    {
+                        // as lrzsz rb: the 'C' for the closing block comes after the ACK, once it is ready for it
+                        await Task.Delay(200);
+                        s.WriteByte(CRC);
+                    }
                     continue;
                 }
                 var frame = new byte[(kind == STX ? 1024 : 128) + 4];
@@ -129,15 +135,17 @@ namespace torsaTix.Tests
         }
 
         [Fact]
-        public async Task Sp400PageHasTheBootAndSettingsTabsAndSettingsAreWrittenAndReadBack()
+        public async Task Sp400PageHasTheBootAndSettingsTabsAndSettingsAreWrittenAndOutliveAFirmwareUpdate()
         {
             using var instrument = new SimulatedInstrument("SP400");
             var page = await OpenAsync(instrument, new SP4xxPageViewModel(null, new DevicePageParameter()));
-            Assert.IsType<SP400BootViewModel>(page.DevicePageItems[0]);
+            var boot = Assert.IsType<SP400BootViewModel>(page.DevicePageItems[0]);
             var settings = page.DevicePageItems.OfType<SP400SettingViewModel>().Single();
             settings.ModbusAddress = 7; settings.BaudRate = 115200;
             await Run(settings.WriteCommand);
             settings.ModbusAddress = 0; settings.BaudRate = 0;
+            var image = Enumerable.Repeat((byte)0xA5, 2 * ModbusRtuMaster.FirmwareBlockBytes).ToArray();
+            await boot.SpUpdateFirmwareViewModel.UpdateFirmwareAsync("app.bin", image.Length, image, null, true, 1, 1, true);
 
             await Run(settings.ReadCommand);
 

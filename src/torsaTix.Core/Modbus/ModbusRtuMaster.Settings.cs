@@ -6,9 +6,9 @@ namespace torsaTix.Modbus
     /// <summary>The SP-3xx/4xx and EM-4xx system settings: Modbus address and baud rate, and the reset command.</summary>
     public partial class ModbusRtuMaster
     {
-        /// <summary>Modbus address, baud rate (2).</summary>
-        public const ushort SystemSettingsRegister = 61100;
-        public const ushort SystemCommandRegister = 61110;
+        /// <summary>Modbus address, baud rate (2); past the firmware blocks (from FirmwareBlockRegister, 2 + 120 registers), which an update writes.</summary>
+        public const ushort SystemSettingsRegister = 61150;
+        public const ushort SystemCommandRegister = 61160;
         public const ushort SystemResetCode = 1;
 
         /// <summary>Modbus address and baud rate, or null when the instrument does not answer.</summary>

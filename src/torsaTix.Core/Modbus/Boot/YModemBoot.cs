@@ -6,7 +6,7 @@ namespace torsaTix.Modbus.Boot
 {
     /// <summary>
     /// Sends a firmware image by YModem (CRC-16/XMODEM) to an instrument's boot loader over the device's link:
-    /// the header block, the data in BlockSize blocks (1024: STX, 128: SOH), EOT, then the empty header that ends the batch.
+    /// the header block, the data in BlockSize blocks (1024: STX, 128: SOH), EOT (answered ACK, 'C'), then the empty header that ends the batch.
     /// </summary>
     public class YModemBoot
     {
@@ -48,7 +48,8 @@ namespace torsaTix.Modbus.Boot
                 progress?.Invoke((i + 1) * 100 / blocks);
             }
 
-            return await ExchangeAsync(new[] { EOT }, ACK) && await ExchangeAsync(Block(0, new byte[HeaderBlockSize]), ACK) || await CancelAsync();
+            // EOT's ACK comes with the 'C' that asks for the closing block, as the header's does
+            return await ExchangeAsync(new[] { EOT }, ACK, CRC) && await ExchangeAsync(Block(0, new byte[HeaderBlockSize]), ACK) || await CancelAsync();
         }
 
         /// <summary>CRC-16/XMODEM: polynomial 0x1021, start 0.</summary>
