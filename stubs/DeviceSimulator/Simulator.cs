@@ -59,7 +59,7 @@ namespace DeviceSimulator
 
         /// <summary>
         /// Plain answers of an RN4020 dongle to its ASCII commands (lines ending CR LF): a scan finds this instrument,
-        /// connecting to it works; "I" (MLDP) makes the link transparent, and Modbus RTU is served from then on.
+        /// connecting to it works; "I" (MLDP) makes the link transparent, and Modbus RTU is served until "$$$" brings the commands back.
         /// </summary>
         private async Task ServeDongleAsync(Stream stream)
         {
@@ -84,8 +84,9 @@ namespace DeviceSimulator
                     await stream.WriteAsync(bytes, 0, bytes.Length, _stop.Token);
                     if (line == "I")
                     {
-                        await ServeAsync(stream);
-                        return;
+                        await ServeAsync(stream, true);
+                        bytes = System.Text.Encoding.ASCII.GetBytes("CMD\r\n");
+                        await stream.WriteAsync(bytes, 0, bytes.Length, _stop.Token);
                     }
                 }
             }
@@ -116,7 +117,8 @@ namespace DeviceSimulator
             }
         }
 
-        private async Task ServeAsync(Stream stream)
+        /// <summary>Serves Modbus RTU on stream; behind the dongle (mldp), until what comes starts with its escape "$$$".</summary>
+        private async Task ServeAsync(Stream stream, bool mldp = false)
         {
             var received = new List<byte>();
             var chunk = new byte[512];
@@ -131,6 +133,11 @@ namespace DeviceSimulator
                     }
 
                     received.AddRange(new ArraySegment<byte>(chunk, 0, count));
+                    if (mldp && received.Count >= 3 && received.GetRange(0, 3).TrueForAll(b => b == '$'))
+                    {
+                        return;
+                    }
+
                     int length;
                     while ((length = FrameLength(received)) > 0 && received.Count >= length)
                     {

@@ -20,7 +20,7 @@ using DeviceScanViewModel = torsaTix.PC.ViewModels.DeviceScanViewModel;
 
 namespace torsaTix.Tests
 {
-    /// <summary>Connecting instruments through the app's DeviceScanViewModel: WiFi (TCP), the RN4020 dongle on a pseudo-terminal pair, no answer.</summary>
+    /// <summary>Connecting instruments through the app's DeviceScanViewModel: WiFi (TCP), the RN4020 dongle and a USB RS-485 port with two instruments on pseudo-terminal pairs, no answer.</summary>
     public class DeviceScanTests
     {
         private readonly DeviceScanViewModel _scan;
@@ -56,34 +56,83 @@ namespace torsaTix.Tests
             Assert.Same(item, sent.ItemVm);
         }
 
-        [Fact]
-        public async Task DongleOnPseudoTerminalConnectsAndIdentifiesTheInstrument()
+        /// <summary>A pseudo-terminal pair made by socat: the program's end and the instrument's end, the stand-in answering there as product.</summary>
+        private static async Task<(Process Socat, Simulator Instrument, string Port)> PtyPairAsync(string product, bool rn4020)
         {
             var dir = Directory.CreateTempSubdirectory().FullName;
-            using var socat = Process.Start("socat", $"pty,raw,echo=0,link={dir}/dongle pty,raw,echo=0,link={dir}/instrument");
-            await Until(() => File.Exists($"{dir}/dongle") && File.Exists($"{dir}/instrument"));
+            var socat = Process.Start("socat", $"pty,raw,echo=0,link={dir}/program pty,raw,echo=0,link={dir}/instrument");
+            await Until(() => File.Exists($"{dir}/program") && File.Exists($"{dir}/instrument"));
+            Assert.True(File.Exists($"{dir}/instrument"), "socat made no pseudo-terminal pair");
+            var instrument = new Simulator(product, "SN4001", "v3.0");
+            instrument.StartSerial($"{dir}/instrument", rn4020);
+            return (socat, instrument, $"{dir}/program");
+        }
+
+        /// <summary>The dongle on port connected to the instrument it finds, as the app's connection status bar does.</summary>
+        private static async Task<(BLEAdapter, ScanResult)> ConnectDongleAsync(string port)
+        {
+            var adapter = new BLEAdapter();
+            Assert.True(await adapter.CheckAdapter(port, 115200, 0, true), "the dongle does not answer");
+            Assert.True(adapter.Open(port, 115200, 0, true));
+            Assert.True(await adapter.ResetToFactoryAsync() && await adapter.SetBleModeAsync());
+            var found = Assert.Single(await adapter.ScanAsync());
+            Assert.True(await adapter.ConnectAsync(found.MacAddress));
+            return (adapter, found);
+        }
+
+        [Fact]
+        public async Task DongleOnPseudoTerminalConnectsAndIdentifiesTheInstrumentAndConnectsAgainAfterDisconnect()
+        {
+            var (socat, instrument, port) = await PtyPairAsync("SP400", true);
             try
             {
-                Assert.True(File.Exists($"{dir}/instrument"), "socat made no pseudo-terminal pair");
-                using var instrument = new Simulator("SP400", "SN4001", "v3.0");
-                instrument.StartSerial($"{dir}/instrument", true);
-                var adapter = new BLEAdapter();
-                Assert.True(adapter.Open($"{dir}/dongle", 115200, 0, true));
-                Assert.True(await adapter.ResetToFactoryAsync() && await adapter.SetBleModeAsync());
-                var found = Assert.Single(await adapter.ScanAsync());
-                Assert.True(await adapter.ConnectAsync(found.MacAddress));
+                for (int i = 0; i < 2; i++)
+                {
+                    var (adapter, found) = await ConnectDongleAsync(port);
 
-                // what the app's SerialDeviceMessage handler does (its failure branch names WPF windows, not loadable here)
-                var device = new SerialModbusRtuDevice(true, adapter.SerialPort, found.DeviceName, adapter.Guid, false);
-                var rst = await _scan.ConnectRtuDevice(adapter.Guid, device, found.MacAddress, 0, ProductId.UNKNOWN, DeviceSource.BLEAdaptor);
-                adapter.Close();
+                    // what the app's SerialDeviceMessage handler does (its failure branch names WPF windows, not loadable here)
+                    var device = new SerialModbusRtuDevice(true, adapter.SerialPort, found.DeviceName, adapter.Guid, false);
+                    var rst = await _scan.ConnectRtuDevice(adapter.Guid, device, found.MacAddress, 0, ProductId.UNKNOWN, DeviceSource.BLEAdaptor);
 
-                var item = Assert.IsType<Sp4XxItemViewModel>(Assert.Single(_scan.Devices));
-                Assert.Equal(("SN4001", found.MacAddress), (item.SerialNumber, item.MacAddress));
-                Assert.Same(item, rst.Item);
+                    var item = Assert.IsType<Sp4XxItemViewModel>(Assert.Single(_scan.Devices));
+                    Assert.Equal(("SN4001", found.MacAddress), (item.SerialNumber, item.MacAddress));
+                    Assert.Same(item, rst.Item);
+                    _scan.Disconnect();
+                    await Until(() => !adapter.SerialPort.IsOpen);
+                }
             }
             finally
             {
+                instrument.Dispose();
+                socat.Kill();
+            }
+        }
+
+        [Fact]
+        public async Task TwoInstrumentsOnOnePortKeepTheirAddressesAndThePortClosesWithTheLast()
+        {
+            var (socat, instrument, port) = await PtyPairAsync("LS202", false);
+            try
+            {
+                // as ConnectUsbRS485 does: the port's device again for a second address on a port already listed
+                var adapter = new SerialAdapter();
+                Assert.True(adapter.Open(port, 9600, 0, false));
+                var device = new SerialModbusRtuDevice(false, adapter.SerialPort, port, adapter.Guid, false);
+                var first = (DeviceItemViewModel)(await _scan.ConnectRtuDevice(adapter.Guid, device, port, 1, ProductId.UNKNOWN, DeviceSource.BLEAdaptor)).Item;
+                var second = (DeviceItemViewModel)(await _scan.ConnectRtuDevice(adapter.Guid, device, port, 5, ProductId.UNKNOWN, DeviceSource.BLEAdaptor)).Item;
+
+                Assert.Equal(((byte)1, (byte)5), (first.ModbusRtuDevice.ModbusRtuMaster.SlaveAddress, second.ModbusRtuDevice.ModbusRtuMaster.SlaveAddress));
+                Assert.Equal(((byte)1, (byte)5), (first.ModbusAddress, second.ModbusAddress));
+                first.DisconnectCommand.Execute();
+                Assert.Same(second, Assert.Single(_scan.Devices));
+                Assert.NotNull(await second.ModbusRtuDevice.RequestSalveAddressAsync(second.ModbusRtuDevice.ModbusRtuMaster));
+                second.DisconnectCommand.Execute();
+                await Until(() => !adapter.SerialPort.IsOpen);
+                Assert.False(adapter.SerialPort.IsOpen);
+            }
+            finally
+            {
+                instrument.Dispose();
                 socat.Kill();
             }
         }

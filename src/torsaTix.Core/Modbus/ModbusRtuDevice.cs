@@ -25,6 +25,12 @@ namespace torsaTix.Modbus
         /// <summary>Master made by CreateModbusRtuMaster.</summary>
         public ModbusRtuMaster ModbusRtuMaster { get; private set; }
 
+        /// <summary>Another instrument on this device's link: the same StreamResource, with a master of its own.</summary>
+        public ModbusRtuDevice ShareLink()
+        {
+            return (ModbusRtuDevice)MemberwiseClone();
+        }
+
         public virtual async Task<SlaveStatus> RequestSalveAddressAsync(ModbusRtuMaster master)
         {
             return await master.RequestSalveAddressAsync();

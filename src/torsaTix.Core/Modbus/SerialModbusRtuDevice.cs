@@ -1,4 +1,5 @@
 using System;
+using System.Threading.Tasks;
 using torsaTix.Rn4020;
 
 namespace torsaTix.Modbus
@@ -21,5 +22,16 @@ namespace torsaTix.Modbus
         public override string Address { get; }
 
         public override Guid Guid { get; }
+
+        /// <summary>An RN4020 dongle's connection ends before its port closes, so that the dongle answers its commands again.</summary>
+        public override async Task DisconnectAsyc(int delay, bool closeStream)
+        {
+            await Task.Delay(delay);
+            if (closeStream && StreamResource is ModbusRtuSerialAdapter { IsRn4020: true } link && link.SerialPort.IsOpen)
+            {
+                await new BLEAdapter(link.SerialPort).DisconnectAsync();
+            }
+            await base.DisconnectAsyc(0, closeStream);
+        }
     }
 }

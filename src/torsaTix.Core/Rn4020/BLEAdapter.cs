@@ -21,14 +21,28 @@ namespace torsaTix.Rn4020
         public const string CmdStopScan = "X";
         public const string CmdConnect = "E,0,";
         public const string CmdMldp = "I";
+        /// <summary>Sent in MLDP mode: back to the dongle's commands, the connection kept.</summary>
+        public const string CmdEscape = "$$$";
+        public const string CmdKill = "K";
         public const string ReplyOk = "AOK";
         public const string ReplyRebooted = "CMD";
         public const string ReplyConnected = "Connected";
         public const string ReplyMldp = "MLDP";
+        public const string ReplyCommandMode = "CMD";
         public const int CommandTimeout = 2000;
         public const int ConnectTimeout = 10000;
         /// <summary>How long a scan listens, in ms.</summary>
         public const int ScanTime = 3000;
+
+        public BLEAdapter()
+        {
+        }
+
+        /// <summary>The dongle on serialPort, already open: the link of an instrument it connected.</summary>
+        public BLEAdapter(SerialPort serialPort)
+        {
+            SerialPort = serialPort;
+        }
 
         public ModelType CurrentModel { get; private set; }
 
@@ -92,6 +106,13 @@ namespace torsaTix.Rn4020
         {
             return await CommandAsync(CmdConnect + macAddress, ReplyConnected, ConnectTimeout) != null
                 && await CommandAsync(CmdMldp, ReplyMldp, CommandTimeout) != null;
+        }
+
+        /// <summary>Leaves MLDP mode and ends the connection, so that the dongle takes its commands again; false when it does not answer.</summary>
+        public async Task<bool> DisconnectAsync()
+        {
+            return await CommandAsync(CmdEscape, ReplyCommandMode, CommandTimeout) != null
+                && await CommandAsync(CmdKill, ReplyOk, CommandTimeout) != null;
         }
 
         /// <summary>Sends command and reads until the answer holds reply; the text read, or null when reply did not come in time.</summary>

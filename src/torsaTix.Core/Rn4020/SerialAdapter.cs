@@ -9,7 +9,7 @@ namespace torsaTix.Rn4020
     /// <summary>A serial port opened by name; its Guid comes from the port name, so one port is one link.</summary>
     public class SerialAdapter
     {
-        public SerialPort SerialPort { get; private set; }
+        public SerialPort SerialPort { get; protected set; }
 
         public string PortName { get; private set; }
 

@@ -131,11 +131,17 @@ namespace torsaTix.PC.ViewModels
                 }
             });
 
-            MessageBus.Current.Listen<DisconnectDeviceMessage>().Subscribe(msg =>
+            MessageBus.Current.Listen<DisconnectDeviceMessage>().Subscribe(async msg =>
             {
                 var device = Devices.FirstOrDefault(d => d.SerialNumber == msg.SerialNumber && d.ProductId == msg.ProductId);
                 if (device != null)
                     Devices.Remove(device);
+                // its link goes, closed and out of the device service, when no listed entry uses it any more
+                if (device is DeviceItemViewModel item && Devices.OfType<DeviceItemViewModel>().All(d => d.ModbusRtuDevice.StreamResource != item.ModbusRtuDevice.StreamResource))
+                {
+                    Mvx.Resolve<IBleDeviceService>().BleModbuses.Remove(item.DeviceGuid);
+                    await item.ModbusRtuDevice.DisconnectAsyc(0, true);
+                }
             });
         }
 
@@ -329,6 +335,11 @@ namespace torsaTix.PC.ViewModels
         protected override async Task<ProductId> UserDialogsChooseProductId(SystemParam system)
         {
             return await Task.FromResult(ProductId.ST500);
+        }
+
+        protected override void UserDialogsShowCommError()
+        {
+            (Mvx.Resolve<IUserDialogs>() as WpfUserDialogs)?.ShowError(Properties.Resources.DeviceScanViewModel_Comm_Error, 2000);
         }
 
         public override void CreateSimulatorDevices()

@@ -1,8 +1,6 @@
 using System.Threading.Tasks;
-using MvvmCross;
 using MvvmCross.Commands;
 using ReactiveUI;
-using torsaTix.Core.Services;
 using torsaTix.Mldp;
 using torsaTix.Modbus;
 using torsaTix.Model;
@@ -34,13 +32,12 @@ namespace torsaTix.Core.ViewModels
 
         public MvxAsyncCommand DisconnectCommand { get; }
 
-        /// <summary>Closes the link, forgets the device and tells the device list to drop it.</summary>
-        private async Task Disconnect()
+        /// <summary>Tells the device list to drop the entry; the list lets the link go when no other entry uses it.</summary>
+        private Task Disconnect()
         {
-            await ModbusRtuDevice.DisconnectAsyc(0, true);
-            Mvx.Resolve<IBleDeviceService>().BleModbuses.Remove(DeviceGuid);
             Status = MldpStatus.Disconnected;
             MessageBus.Current.SendMessage(new DisconnectDeviceMessage(ProductId, SerialNumber));
+            return Task.CompletedTask;
         }
     }
 }

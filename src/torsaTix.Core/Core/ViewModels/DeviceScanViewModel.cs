@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using System.Threading.Tasks;
 using System.Windows.Input;
 using MvvmCross;
@@ -47,6 +48,9 @@ namespace torsaTix.Core.ViewModels
 
         protected abstract Task<ProductId> UserDialogsChooseProductId(SystemParam system);
 
+        /// <summary>Tells the user that the instrument did not answer.</summary>
+        protected abstract void UserDialogsShowCommError();
+
         public abstract void CreateSimulatorDevices();
 
         private async Task StartScan(string ssid)
@@ -58,6 +62,7 @@ namespace torsaTix.Core.ViewModels
                 if (!rst.Connected)
                 {
                     device.StreamResource.Close();
+                    UserDialogsShowCommError();
                 }
             }
         }
@@ -69,6 +74,11 @@ namespace torsaTix.Core.ViewModels
         public async Task<(bool Connected, ItemViewModel Item)> ConnectRtuDevice(Guid guid, ModbusRtuDevice device, string macAddress, byte modbusAddress, ProductId productId, DeviceSource source)
         {
             byte address = modbusAddress == 0 ? DefaultModbusAddress : modbusAddress;
+            if (_deviceItems.Any(i => (i as DeviceItemViewModel)?.ModbusRtuDevice == device))
+            {
+                device = device.ShareLink(); // a second instrument on a listed link: the listed entry keeps its master
+            }
+
             var master = device.CreateModbusRtuMaster(address, new SystemParam { ProductId = productId }, SlaveMode.App, device.Name);
             var status = await device.RequestSalveAddressAsync(master);
             if (status == null)

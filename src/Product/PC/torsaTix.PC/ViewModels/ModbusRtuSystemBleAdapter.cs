@@ -19,5 +19,9 @@ namespace torsaTix.PC.ViewModels
         {
             return await _bleCore.WriteReadAsync(buffer, responseLength);
         }
+        public override void Close()
+        {
+            _bleCore.Dispose();
+        }
     }
 }
