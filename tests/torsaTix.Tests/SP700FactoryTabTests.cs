@@ -42,6 +42,25 @@ namespace torsaTix.Tests
         }
 
         [Fact]
+        public async Task Sp710DataLogReadsRecordsAndTakesOneWithAnInvalidDateAsNoRecord()
+        {
+            using var sp710 = new SimulatedInstrument("SP710");
+            dynamic tab = new Tab(await sp710.CreateTabAsync<torsaTix.Core.ModbusDeviceTabViewModel>());
+            var master = sp710.Device.ModbusRtuMaster;
+            await master.WriteMultipleRegistersAsync(ModbusRtuMaster.DatalogInfoStart, new ushort[] { 1, 4, 0x4C4F, 0x4731 });
+            await master.WriteSingleRegisterAsync(ModbusRtuMaster.DatalogCountRegister, 2);
+            await master.WriteMultipleRegistersAsync(ModbusRtuMaster.DatalogRecordStart, new ushort[] { 0, 1, 2, 2024, 12, 31, 8, 5, 9 });
+            await tab.Run("ReadFileListCommand");
+            Assert.Equal("2024-12-31 08:05:09", (string)tab.FileLogRecordList[1].Time);
+            await master.WriteSingleRegisterAsync(ModbusRtuMaster.DatalogRecordStart + 4, 13);
+
+            await tab.Run("ReadFileListCommand");
+
+            Assert.Equal(0, (int)tab.FileLogRecordList.Count);
+            Assert.EndsWith("Read data log success!", (string)tab.Message);
+        }
+
+        [Fact]
         public async Task Sp710LanguageAndLedCurrentLandWhereTheirReadsLook()
         {
             using var sp710 = new SimulatedInstrument("SP710");

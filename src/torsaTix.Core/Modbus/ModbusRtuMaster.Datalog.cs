@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Threading.Tasks;
 using Modbus.Utility;
 using torsaTix.Model;
@@ -70,15 +71,15 @@ namespace torsaTix.Modbus
             }
             int content = isSP700B ? 2 * DatalogContentLength : DatalogContentLength;
             var regs = await ReadHoldingRegistersAsync(DatalogRecordStart, (ushort)(DatalogRecordHead + content));
-            if (regs == null || regs[3] == 0)
+            if (regs == null || !DateTime.TryParseExact($"{regs[3]:D4}{regs[4]:D2}{regs[5]:D2}{regs[6]:D2}{regs[7]:D2}{regs[8]:D2}", "yyyyMMddHHmmss", CultureInfo.InvariantCulture, DateTimeStyles.None, out var time))
             {
-                return null; // no record there: a record always has its year
+                return null; // no record there, or none readable: a record always has a valid date
             }
             return new DatalogRecord
             {
                 No = ModbusUtility.GetUInt32(regs, 0),
                 LogRecordType = regs[2],
-                DataTime = new DateTime(regs[3], regs[4], regs[5], regs[6], regs[7], regs[8]),
+                DataTime = time,
                 LogFactoryContent = ModbusUtility.GetString(regs, DatalogRecordHead, content),
             };
         }

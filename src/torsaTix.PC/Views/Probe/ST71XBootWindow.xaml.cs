@@ -37,9 +37,13 @@ namespace torsaTix.PC.Views.Probe
             ModbusStreamAdapter link = _device?.StreamResource;
             if (link == null)
             {
-                var port = new torsaTix.Rn4020.SerialPort((string)Ports.SelectedItem, 115200);
-                port.Open();
-                link = new ModbusRtuSerialAdapter(port, false, false);
+                var adapter = new torsaTix.Rn4020.SerialAdapter();
+                if (!adapter.Open((string)Ports.SelectedItem, 115200, 0, false))
+                {
+                    MessageBox.Show(this, Properties.Resources.SerialPortExtension_Str_125_0_1, Title);
+                    return;
+                }
+                link = new ModbusRtuSerialAdapter(adapter.SerialPort, false, false);
             }
             var sent = await new YModemBoot(link).SendAsync(Path.GetFileName(dialog.FileName), File.ReadAllBytes(dialog.FileName), p => Dispatcher.Invoke(() => Progress.Value = p));
             if (_device == null)
