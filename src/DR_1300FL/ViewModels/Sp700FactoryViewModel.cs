@@ -360,10 +360,11 @@ namespace torsaTix.PC.ViewModels
 
         public ushort[] SysRsv = new ushort[7];
 
-        public ushort SysRunStatus = 0;
-        public ushort SysCommStatus = 0;
-        public ushort SysCalibStatus = 0;
-        public ushort SysConfigStatus = 0;
+        ushort _sysRunStatus, _sysCommStatus, _sysCalibStatus, _sysConfigStatus;
+        public ushort SysRunStatus { get => _sysRunStatus; set => SetProperty(ref _sysRunStatus, value); }
+        public ushort SysCommStatus { get => _sysCommStatus; set => SetProperty(ref _sysCommStatus, value); }
+        public ushort SysCalibStatus { get => _sysCalibStatus; set => SetProperty(ref _sysCalibStatus, value); }
+        public ushort SysConfigStatus { get => _sysConfigStatus; set => SetProperty(ref _sysConfigStatus, value); }
         public ushort SysIsBrarelia = 0;
 
         ushort _powerOffTime;
