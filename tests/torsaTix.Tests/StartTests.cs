@@ -96,6 +96,23 @@ namespace torsaTix.Tests
             Assert.NotSame(page, again);
         }
 
+        [Theory]
+        [InlineData("SP395")]
+        [InlineData("SP380")]
+        [InlineData("BTA100")]
+        [InlineData("LS200")]
+        public async Task EachFamilysSystemReadIsTheListedIdentity(string product)
+        {
+            using var instrument = new SimulatedInstrument(product, "SN4321", "v3.2");
+            var listed = await instrument.IdentifyAsync();
+
+            var system = await ((dynamic)instrument.Device.ModbusRtuMaster).GetSystemParametersAsync();
+
+            string Text(char[] chars) => new string(chars).Split('\0')[0];
+            Assert.Equal(((uint)listed.ProductId, "SN4321", "v3.2", "v3.2"),
+                ((uint)system.ProductNumber, Text(system.Serial), Text(system.HardVersion), Text(system.SoftVersion)));
+        }
+
         [Fact]
         public async Task AKeptPageIsDroppedWithItsEntryAndTheNewPagesSystemTabHasTheIdentity()
         {
