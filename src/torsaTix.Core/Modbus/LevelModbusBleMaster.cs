@@ -24,7 +24,7 @@ namespace torsaTix.Modbus
         public const ushort CmdScanAfterShock = 8;
         public const ushort CmdStoreData = 9;             // argument: data number
         public const ushort CmdStoreData4096 = 10;        // argument: data number
-        public const ushort SysStart = IdentityBlock.Start - 4; // product number to name are the identity block's registers; run, comm, calib, config status, product number (2), serial (8), hard (4), soft (4), name (8), IsBrarelia, reserved (7)
+        public const ushort SysStart = IdentityBlock.Start - 4; // product number to name are the identity block's registers; run, comm, calib, config status, product number, mode, serial (8), hard (4), soft (4), name (8), IsBrarelia, reserved (7)
         public const ushort SysLength = 38;
         public const ushort PowerOffTimeRegister = 240;
         public const ushort ScreenOffTimeRegister = 241;

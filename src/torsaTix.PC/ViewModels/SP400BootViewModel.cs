@@ -20,12 +20,7 @@ namespace torsaTix.PC.ViewModels
         {
         }
 
-        /// <summary>The identity is the one the device list read (the master's), else the page's parameter.</summary>
-        public SP400BootViewModel(ModbusRtuDevice rtuDevice, DevicePageParameter param)
-            : base(rtuDevice, param, rtuDevice?.ModbusRtuMaster?.SystemParam ?? new SystemParam
-            {
-                ProductId = param.ProductId, SerialNumber = param.SerialNum, HardVersion = param.HardVersion, FwVersion = param.FwVersion,
-            }, null)
+        public SP400BootViewModel(ModbusRtuDevice rtuDevice, DevicePageParameter param) : base(rtuDevice, param, ListedIdentity(rtuDevice, param), null)
         {
         }
 

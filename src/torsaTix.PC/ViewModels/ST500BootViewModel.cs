@@ -11,7 +11,7 @@ namespace torsaTix.PC.ViewModels
     /// <summary>System tab of a probe wired to the PC (ST-500 boot): its plain image sent through the master in blocks, the state shown in Info.</summary>
     public class ST500BootViewModel : SpXXXBootViewModel
     {
-        public ST500BootViewModel(ModbusRtuDevice rtuDevice, DevicePageParameter param) : base(rtuDevice, param)
+        public ST500BootViewModel(ModbusRtuDevice rtuDevice, DevicePageParameter param) : base(rtuDevice, param, ListedIdentity(rtuDevice, param), null)
         {
             UpdateFirmwareCommand = ReactiveCommand.CreateFromTask(UpgradeAsync);
         }

@@ -18,6 +18,12 @@ namespace torsaTix.Core.ViewModels.SP910
 
         public SystemParam SystemParam { get; }
 
+        /// <summary>The identity the device list read (the device's master's), else the page's parameter.</summary>
+        protected static SystemParam ListedIdentity(ModbusRtuDevice device, DevicePageParameter param) => device?.ModbusRtuMaster?.SystemParam ?? new SystemParam
+        {
+            ProductId = param.ProductId, SerialNumber = param.SerialNum, HardVersion = param.HardVersion, FwVersion = param.FwVersion,
+        };
+
         /// <summary>Serial number the device list knows the instrument by.</summary>
         public string SerialNum { get; }
 
