@@ -60,11 +60,14 @@ namespace torsaTix.Tests
         {
             using var sp710 = new SimulatedInstrument("SP710");
             dynamic tab = new Tab(await sp710.CreateTabAsync<torsaTix.Core.ModbusDeviceTabViewModel>());
+            var master = sp710.Device.ModbusRtuMaster;
+            await master.WriteSingleRegisterAsync(SP700ModbusRtuMaster.pHModuleProductNumber + 1, 7);
 
             await tab.Run("pHORPWritePNCommand", "2");
             await tab.Run("pHModuleSysReadCommand");
 
             Assert.Equal(50309u, (uint)tab.pHModuleSysProductNumber);
+            Assert.Equal((ushort)7, (await master.ReadHoldingRegistersAsync(SP700ModbusRtuMaster.pHModuleProductNumber + 1, 1))[0]);
         }
 
         [Fact]

@@ -495,20 +495,16 @@ namespace torsaTix.Modbus
         public async Task<SP700pHORPModelParameter> GetpHORPModelParameters()
         {
             var r = await ReadHoldingRegistersAsync(pHORPModelBlock, pHORPModelBlockLength);
-            var pn = r == null ? null : await ReadHoldingRegistersAsync(pHModuleProductNumber, 2);
+            var pn = r == null ? null : await ReadHoldingRegistersAsync(pHModuleProductNumber, 1);
             return pn == null ? null : new SP700pHORPModelParameter
             {
-                ProductNumber = ModbusUtility.GetUInt32(pn, 0), pHGainAcid = F(r, 2), pHInterceptAcid = F(r, 4), pHGainBase = F(r, 6),
+                ProductNumber = pn[0], pHGainAcid = F(r, 2), pHInterceptAcid = F(r, 4), pHGainBase = F(r, 6),
                 pHInterceptBase = F(r, 8), orpSlope = F(r, 10), orpSolution = F(r, 12), pH7Voltage = F(r, 14),
             };
         }
 
-        public Task<bool> SetpHORPModelPN(uint pn)
-        {
-            var r = new ushort[2];
-            ModbusUtility.SetUint32(r, 0, pn);
-            return WriteMultipleRegistersAsync(pHModuleProductNumber, r);
-        }
+        /// <summary>One register: the next is the module's mode.</summary>
+        public Task<bool> SetpHORPModelPN(uint pn) => WriteSingleRegisterAsync(pHModuleProductNumber, (ushort)pn);
 
         public async Task<string> SetpHORPSerialToE2() => Result(await CommandAsync(CmdpHSerialToE2), "success");
 
