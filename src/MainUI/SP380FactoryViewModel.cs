@@ -643,7 +643,7 @@ namespace torsaTix.PC.ViewModels
                 if (!await GetWorkStatus()) return;
                 if (!await GetSystemParameters()) return;
                 if (!await GetFluoresceinParameters()) return;
-                if (!await GetPtsaParameters()) return;
+                if (!(IsOldVer == Visibility.Visible ? await GetPtsaParameters() : await GetPtsaParametersNew())) return;
             }
         }
 
@@ -1099,7 +1099,7 @@ namespace torsaTix.PC.ViewModels
 
             if (res == "success!")
             {
-                await GetPtsaParameters();
+                await (IsOldVer == Visibility.Visible ? GetPtsaParameters() : GetPtsaParametersNew());
             }
         }
 
@@ -1394,7 +1394,7 @@ namespace torsaTix.PC.ViewModels
                 if (response[0] == 0)
                 {
                     Message += Environment.NewLine + "PTSA calibrate solution success!";
-                    await GetPtsaParameters();
+                    await (IsOldVer == Visibility.Visible ? GetPtsaParameters() : GetPtsaParametersNew());
                 }
                 else
                 {

@@ -139,6 +139,9 @@ namespace torsaTix.Tests
             await Run(tab.PtsaReadCommand);
 
             Assert.Equal((2.5f, 0.25f, -0.5f, (ushort)4200, (ushort)365), (tab.PtsaSlope, tab.PtsaT1, tab.PtsaT2, tab.PtsaS420Di, tab.PtsacT365));
+            tab.PtsacT365 = 0;
+            await Run(tab.PtsaAutoCurrentCommand);
+            Assert.Equal((ushort)365, tab.PtsacT365);
 
             (tab.FluoresceinSlope1, tab.Fluoresceins470Di1, tab.FluoresceinMidAutoMax, tab.FluoresceinChangeLimitMid) = (3.25f, (ushort)470, (ushort)900, (ushort)12);
             await Run(tab.FluoresceinWriteCommand);
