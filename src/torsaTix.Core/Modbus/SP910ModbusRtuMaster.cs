@@ -243,7 +243,7 @@ namespace torsaTix.Modbus
         /// <summary>Number of default methods, -1 when it cannot be read.</summary>
         public Task<int> ColorimetryGetDefaultMethodNum() => MethodNum(MethodNumRegister);
 
-        /// <summary>The SP800, SP1900 and DR1300-FL keep their method tables one register on: their user methods (offset 3000) follow the count at 47000.</summary>
+        /// <summary>The SP308, SP800, SP1900 and DR1300-FL keep their method tables one register on: their user methods (offset 3000) follow the count at 47000.</summary>
         protected ushort MethodStart => (ushort)(MethodBase + (SystemParam.ProductId.IsSp91X() && !SystemParam.ProductId.IsSp910() ? 1 : 0));
 
         protected async Task<int> MethodNum(ushort register) => (await ReadHoldingRegistersAsync(register, 1))?[0] ?? -1;
