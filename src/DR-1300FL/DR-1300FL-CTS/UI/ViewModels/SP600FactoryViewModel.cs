@@ -193,14 +193,15 @@ namespace torsaTix.PC.ViewModels
         private ReactiveCommand _colorCalSlopeCommand;
         private ReactiveCommand _colorSetDefaultCommand;
         private ReactiveCommand _colorSetCurrentCommand;
-        public ushort ColorCRangeT365Min;
-        public ushort ColorCRangeT365Max;
-        public ushort ColorCRangeS365Min;
-        public ushort ColorCRangeS365Max;
-        public ushort ColorCRangeT420Min;
-        public ushort ColorCRangeT420Max;
-        public ushort ColorCRangeS420Min;
-        public ushort ColorCRangeS420Max;
+        ushort _colorCRangeT365Min, _colorCRangeT365Max, _colorCRangeS365Min, _colorCRangeS365Max, _colorCRangeT420Min, _colorCRangeT420Max, _colorCRangeS420Min, _colorCRangeS420Max;
+        public ushort ColorCRangeT365Min { get => _colorCRangeT365Min; set => SetProperty(ref _colorCRangeT365Min, value); }
+        public ushort ColorCRangeT365Max { get => _colorCRangeT365Max; set => SetProperty(ref _colorCRangeT365Max, value); }
+        public ushort ColorCRangeS365Min { get => _colorCRangeS365Min; set => SetProperty(ref _colorCRangeS365Min, value); }
+        public ushort ColorCRangeS365Max { get => _colorCRangeS365Max; set => SetProperty(ref _colorCRangeS365Max, value); }
+        public ushort ColorCRangeT420Min { get => _colorCRangeT420Min; set => SetProperty(ref _colorCRangeT420Min, value); }
+        public ushort ColorCRangeT420Max { get => _colorCRangeT420Max; set => SetProperty(ref _colorCRangeT420Max, value); }
+        public ushort ColorCRangeS420Min { get => _colorCRangeS420Min; set => SetProperty(ref _colorCRangeS420Min, value); }
+        public ushort ColorCRangeS420Max { get => _colorCRangeS420Max; set => SetProperty(ref _colorCRangeS420Max, value); }
         private ushort _colorcT365;
         private ushort _colorcS365;
         private ushort _colorcT420;

@@ -1180,14 +1180,14 @@ namespace torsaTix.PC.ViewModels
 
         public ReactiveCommand ColorSetCurrentCommand { get; set; }
 
-        public ushort ColorCRangeT365Min;
-        public ushort ColorCRangeT365Max;
-        public ushort ColorCRangeS365Min;
-        public ushort ColorCRangeS365Max;
-        public ushort ColorCRangeT420Min;
-        public ushort ColorCRangeT420Max;
-        public ushort ColorCRangeS420Min;
-        public ushort ColorCRangeS420Max;
+        public ushort ColorCRangeT365Min { get; set; }
+        public ushort ColorCRangeT365Max { get; set; }
+        public ushort ColorCRangeS365Min { get; set; }
+        public ushort ColorCRangeS365Max { get; set; }
+        public ushort ColorCRangeT420Min { get; set; }
+        public ushort ColorCRangeT420Max { get; set; }
+        public ushort ColorCRangeS420Min { get; set; }
+        public ushort ColorCRangeS420Max { get; set; }
         public ushort ColorcT365 { get; set; }
         public ushort ColorcS365 { get; set; }
         public ushort ColorcT420 { get; set; }
