@@ -144,14 +144,7 @@ namespace torsaTix.Modbus
             return WriteMultipleRegistersAsync(PtsaStart, c.R);
         }
 
-        /// <summary>LED currents of T365, S365, T420, S420.</summary>
-        public new Task<ushort[]> SP710GetPtsaCurrent() => ReadHoldingRegistersAsync(PtsaCurrentStart, 4);
-
-        public new async Task<bool> SetPtsaCurrent(string channel, ushort current)
-        {
-            int i = Array.IndexOf(PtsaChannels, channel);
-            return i >= 0 && await WriteSingleRegisterAsync((ushort)(PtsaCurrentStart + i), current);
-        }
+        protected override ushort PtsaCurrentRegister => PtsaCurrentStart;
 
         public new async Task<string> PtsaAutoCurrent()
         {

@@ -312,12 +312,15 @@ namespace torsaTix.Modbus
         public Task<bool> PtsaAutoWritePara(ushort[] range) => WriteMultipleRegistersAsync(PtsaAutoCurrentRangeBlock, range);
 
         /// <summary>cT365, cS365, cT420, cS420.</summary>
-        public Task<ushort[]> SP710GetPtsaCurrent() => ReadHoldingRegistersAsync(SP710PtsaCurrent, 4);
+        /// <summary>First of the LED currents of T365, S365, T420, S420.</summary>
+        protected virtual ushort PtsaCurrentRegister => SP710PtsaCurrent;
+
+        public Task<ushort[]> SP710GetPtsaCurrent() => ReadHoldingRegistersAsync(PtsaCurrentRegister, 4);
 
         public async Task<bool> SetPtsaCurrent(string channel, ushort current)
         {
             int i = Array.IndexOf(PtsaChannels, channel);
-            return i >= 0 && await WriteSingleRegisterAsync((ushort)(SP710PtsaCurrent + i), current);
+            return i >= 0 && await WriteSingleRegisterAsync((ushort)(PtsaCurrentRegister + i), current);
         }
 
         public async Task<SP710PtsaParameter> SP710GetPtsaParameters()
