@@ -27,7 +27,7 @@ namespace torsaTix.PC
                 (id => id == ProductId.SP710P, (device, id) => new ViewModels.SP710PFactoryViewModel(device, id)),
                 (id => id.IsSp200(), (device, id) => new ViewModels.SP200FactoryViewModel(device, id)),
                 (id => id.IsSp210(), (device, id) => new ViewModels.SP210FactoryViewModel(device, id)),
-                (id => id == ProductId.SP910, (device, id) => new ViewModels.SP910FactoryViewModel(device, id)),
+                (id => id.IsSp910() && id != ProductId.SP910OIL, (device, id) => new ViewModels.SP910FactoryViewModel(device, id)),
                 (id => id == ProductId.SP308, (device, id) => new ViewModels.SP308FactoryViewModel(device, id)),
                 (id => id.IsSp600(), (device, id) => new ViewModels.SP600FactoryViewModel(device, id)),
                 (id => id.IsSp505(), (device, id) => new ViewModels.SP505FactoryViewModel(device, id)),

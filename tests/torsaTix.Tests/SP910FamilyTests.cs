@@ -112,6 +112,18 @@ namespace torsaTix.Tests
         }
 
         [Fact]
+        public async Task Sp910TabProductNumberIsListedAsAnSp910OnTheNextConnect()
+        {
+            dynamic tab = new Tab(await _instrument.CreateTabAsync<ModbusDeviceTabViewModel>());
+
+            await tab.Run("SysSetSP910CTCommand");
+
+            var id = (await _instrument.IdentifyAsync()).ProductId;
+            Assert.Equal(ProductId.SP910CT, id);
+            Assert.Equal("SP910FactoryViewModel", new torsaTix.PC.FactoryTabMap().CreateFactoryTab(_instrument.Device, id).GetType().Name);
+        }
+
+        [Fact]
         public async Task TurbidityFloatsBytesAndReservedRoundTrip()
         {
             var master = await MasterAsync();

@@ -50,6 +50,10 @@ namespace torsaTix.Modbus
                     master = new SP380ModbusRtuMaster(address, StreamResource);
                     break;
                 case ProductId.SP910:
+                case ProductId.SP910CT:
+                case ProductId.SP910HAOSHI:
+                case ProductId.SP910CREST:
+                case ProductId.SP910US:
                 case ProductId.SP308:
                     master = new SP910ModbusRtuMaster(address, StreamResource) { macAddress = Address };
                     break;

@@ -33,7 +33,12 @@ namespace torsaTix.Model
         SP710 = 50352,
 
         // SP-9xx line
+        SP910 = 50601,
+        SP910CT = 50604,
+        SP910HAOSHI = 50605,
+        SP910CREST = 50607,
         SP800 = 50610,
+        SP910US = 50611,
         SP1900 = 50631,
 
         SP210 = 50801,
@@ -61,7 +66,6 @@ namespace torsaTix.Model
         SP700CT,
         SP710P,
         SP710PP,
-        SP910,
         SP910OIL,
         DR1300_FL,
         EM400,

@@ -61,7 +61,11 @@ namespace torsaTix.Model
             return id == ProductId.PH_ORP || id == ProductId.PH_ORP_2 || id == ProductId.PH_ORP_3;
         }
 
-        public static bool IsSp910(this ProductId id) => id == ProductId.SP910 || id == ProductId.SP910OIL;
+        public static bool IsSp910(this ProductId id)
+        {
+            return id == ProductId.SP910 || id == ProductId.SP910CT || id == ProductId.SP910HAOSHI || id == ProductId.SP910CREST ||
+                   id == ProductId.SP910US || id == ProductId.SP910OIL;
+        }
 
         /// <summary>The SP-910 platform: SP-910 models, SP-308, SP-800, SP-1900 and the DR-1300FL.</summary>
         public static bool IsSp91X(this ProductId id)

@@ -62,15 +62,15 @@ namespace torsaTix.PC.ViewModels
 
         public Task SetDevicePN() => SetPNNumber(SysProductNumber);
 
-        public Task SetDevice910() => SetPNNumber(91001);
+        public Task SetDevice910() => SetPNNumber((uint)ProductId.SP910);
 
-        public Task SetDevice910CT() => SetPNNumber(91004);
+        public Task SetDevice910CT() => SetPNNumber((uint)ProductId.SP910CT);
 
-        public Task SetDevice910HAOSHI() => SetPNNumber(91005);
+        public Task SetDevice910HAOSHI() => SetPNNumber((uint)ProductId.SP910HAOSHI);
 
-        public Task SetDevice910CREST() => SetPNNumber(91007);
+        public Task SetDevice910CREST() => SetPNNumber((uint)ProductId.SP910CREST);
 
-        public Task SetDevice910US() => SetPNNumber(91011);
+        public Task SetDevice910US() => SetPNNumber((uint)ProductId.SP910US);
 
         private async Task SetPNNumber(uint pn)
         {
