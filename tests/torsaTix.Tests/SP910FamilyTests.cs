@@ -177,6 +177,7 @@ namespace torsaTix.Tests
             Assert.Equal((ushort)0xffff, await master.DColorGetDefaultMethodNum());
             Assert.Equal(-1, await master.ColorimetryGetDefaultMethodNum());
             Assert.Equal(-1, await master.TColorGetDefaultMethodNum());
+            Assert.Equal(-1, await master.ColorimetryGetDefaultMethod3Num());
             Assert.Equal("Failed!", await master.TurbidityAutoCurrent(1));
             Assert.Equal("failed", await master.GetWorkStatus());
         }

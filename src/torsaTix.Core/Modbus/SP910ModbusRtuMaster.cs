@@ -294,7 +294,8 @@ namespace torsaTix.Modbus
                 .C(m.Form2, 6).C(m.Form3, 6).F(m.Factor[0]).F(m.Factor[1]).F(m.Factor[2]).U(m.FormId).U(m.UnitId).U(m.DecNum)
                 .U(m.Disable).U(m.SubAddBits));
 
-        public Task<ushort> ColorimetryGetDefaultMethod3Num() => ReadSingleRegister(Method3NumRegister);
+        /// <summary>Number of default methods of 3 waves, -1 when it cannot be read.</summary>
+        public Task<int> ColorimetryGetDefaultMethod3Num() => MethodNum(Method3NumRegister);
 
         public Task<SP910Method3Led> ColorimetryGetOneDefaultMethod3(ushort index) =>
             Read((ushort)(Method3Base + index * Method3Length), Method3Length, r => new SP910Method3Led

@@ -186,7 +186,13 @@ namespace torsaTix.PC.ViewModels
             ushort i = 0;
             int ret = 0;
             ushort Num;
-            ColorMethod3LedNum = await _sfcMaster.ColorimetryGetDefaultMethod3Num();
+            int num3 = await _sfcMaster.ColorimetryGetDefaultMethod3Num();
+            if (num3 == -1)
+            {
+                Message = Message + System.Environment.NewLine + "Read colorimetry default method of 3 waves failed!";
+                return;
+            }
+            ColorMethod3LedNum = (ushort)num3;
             Num = ColorMethod3LedNum;
             Message = Message + System.Environment.NewLine + "Read colorimetry default method of 3 waves...";
 
