@@ -203,13 +203,14 @@ namespace torsaTix.PC.ViewModels {
 			one.ColorLedAutoCurrent = ColorimetryPara1.LedAutoCurrent;
 			one.ColorLedCurrent = ColorimetryPara1.LedCurrent;
 			one.ColorLedToPdMap = ColorimetryPara1.LedToPdMap;
-			one.Color1Num = ColorimetryPara1.ColorMethod.Length + ColorimetryPara2.Num;
+			var read1 = Array.FindAll(ColorimetryPara1.ColorMethod, m => m != null);
+			one.Color1Num = read1.Length + ColorimetryPara2.Num;
 			one.Color1 = new SP910Method[one.Color1Num];
 			for( var i = 0; i < one.Color1Num; i++ ) {
-				if( i < ColorimetryPara1.ColorMethod.Length ) {
-					one.Color1[i] = ColorimetryPara1.ColorMethod[i];
+				if( i < read1.Length ) {
+					one.Color1[i] = read1[i];
 				} else {
-					one.Color1[i] = ColorimetryPara2.ColorMethod[i - ColorimetryPara1.ColorMethod.Length];
+					one.Color1[i] = ColorimetryPara2.ColorMethod[i - read1.Length];
 				}
 			}
 
