@@ -541,6 +541,7 @@ namespace torsaTix.PC.ViewModels
                 if (!await _GetOne24mmCurve(Curve24mmCurIndex))
                     return false;
             }
+            Curve24mmCurIndex = 9;/* Display the last cleared curve */
             return true;
         }
 
@@ -996,6 +997,7 @@ namespace torsaTix.PC.ViewModels
                 if (!await _GetOne16mmCurve(Curve16mmCurIndex))
                     return false;
             }
+            Curve16mmCurIndex = 9;/* Display the last cleared curve */
             return true;
         }
 
