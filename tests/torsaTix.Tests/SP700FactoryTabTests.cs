@@ -108,6 +108,24 @@ namespace torsaTix.Tests
         }
 
         [Fact]
+        public async Task Sp700TabPtsaWriteKeepsTheFieldsItDoesNotShow()
+        {
+            dynamic tab = new Tab(await _instrument.CreateTabAsync<torsaTix.Core.ModbusDeviceTabViewModel>());
+            var master = Assert.IsType<SP700ModbusRtuMaster>(_instrument.Device.ModbusRtuMaster);
+            var preset = new ushort[] { 2, 1, 100, 200, 300, 400, 0, 0 };
+            ModbusUtility.SetUint32(preset, 6, BitConverter.SingleToUInt32Bits(1.5f));
+            Assert.True(await master.WriteMultipleRegistersAsync(SP700ModbusRtuMaster.PtsaBlock + 33, preset));
+
+            await tab.Run("PtsaReadCommand");
+            tab.PtsaSlope = 480f;
+            await tab.Run("PtsaWriteCommand");
+
+            var back = await master.GetPtsaParameters();
+            Assert.Equal((480f, (ushort)2, (ushort)1, (ushort)100, (ushort)200, (ushort)300, (ushort)400, 1.5f),
+                (back.f1, back.CalResult, back.S365SwitchGate, back.t365d, back.s365d, back.t420d, back.s420d, back.s365dOff));
+        }
+
+        [Fact]
         public async Task WorkStatusFactoryIsReadBack()
         {
             var master = await MasterAsync();

@@ -2852,9 +2852,10 @@ namespace torsaTix.PC.ViewModels
             }
         }
 
+        SP700PtsaParameter _ptsaRead = new SP700PtsaParameter();   // the fields the tab does not show are written back as read
         public async Task<bool> SetPtsaParameters()
         {
-            SP700PtsaParameter para = new SP700PtsaParameter();
+            SP700PtsaParameter para = _ptsaRead;
             para.f1 = PtsaSlope;
             para.t1 = PtsaT1;
             para.t2 = PtsaT2;
@@ -2908,6 +2909,7 @@ namespace torsaTix.PC.ViewModels
             }
 
             Message += Environment.NewLine + "Read ptsa parameter success!";
+            _ptsaRead = para;
             PtsaSlope = para.f1;
             PtsaT1 = para.t1;
             PtsaT2 = para.t2;
