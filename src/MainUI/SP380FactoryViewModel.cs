@@ -1729,7 +1729,7 @@ namespace torsaTix.PC.ViewModels
         public async Task<bool> PtsaCalWriteSlope()
         {
             PtsaSlope = PtsaCalSlope;
-            if (await SetPtsaParametersNew())
+            if (IsOldVer == Visibility.Visible ? await SetPtsaParameters() : await SetPtsaParametersNew())
             {
                 Message += Environment.NewLine + "Write slope success!";
                 return true;

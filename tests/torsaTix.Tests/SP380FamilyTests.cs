@@ -126,6 +126,23 @@ namespace torsaTix.Tests
         }
 
         [Fact]
+        public async Task SP380BeforeV15WriteSlopeWritesTheSP380Layout()
+        {
+            var tab = await TabAsync<SP380FactoryViewModel>("SP380");
+            tab.SysHardVersion = "v1.2";
+            await Run(tab.SysSetHardVersionCommand);
+            await Run(tab.SysReadCommand);
+            (tab.PtsaCalSlope, tab.PtsaFcDi) = (2.5f, (ushort)77);
+            await Run(tab.PtsaWriteSlopeCommand);
+            (tab.PtsaSlope, tab.PtsaFcDi) = (0, 0);
+
+            await Run(tab.PtsaReadCommand);
+
+            Assert.Equal((2.5f, (ushort)77), (tab.PtsaSlope, tab.PtsaFcDi));
+            Assert.Contains("Write slope success!", tab.Message);
+        }
+
+        [Fact]
         public async Task SP380V16FitAndFluoresceinWrittenThroughOneLayoutAreReadThroughTheOther()
         {
             var tab = await TabAsync<SP380FactoryViewModel>("SP380");
