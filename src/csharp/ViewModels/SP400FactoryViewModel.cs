@@ -2967,6 +2967,13 @@ namespace torsaTix.PC.ViewModels {
                 if (await GetCondParametersNew() != true) {
                     return false;
                 }
+                ushort[] log = await _sfcMaster.Sp400GetLogFlag();
+                if (log == null) {
+                    Message = Message + Environment.NewLine + "Read log flag failed!";
+                    return false;
+                }
+                LogFlag = log[0];
+                LogStatus = LogFlag == 0xAA55 ? "Log is enabled!" : "Log is disabled!";
                 return await GetTemperatureParametersNew();
             }
         }
@@ -3394,7 +3401,9 @@ namespace torsaTix.PC.ViewModels {
         }
 
         public async Task PtsaAdvCalWrite() {
-            string result = await _sfcMaster.PtsaWrtieAdvanceCalParameters(PtsaAdvCalF1, PtsaAdvCalT1, PtsaAdvCalT2);
+            if (IsOldVer == Visibility.Visible)
+                (PtsaSlope, PtsaT1, PtsaT2) = (PtsaAdvCalF1, PtsaAdvCalT1, PtsaAdvCalT2);
+            string result = IsOldVer == Visibility.Visible ? (await SetParameters() ? "success" : "failed") : await _sfcMaster.PtsaWrtieAdvanceCalParameters(PtsaAdvCalF1, PtsaAdvCalT1, PtsaAdvCalT2);
 
             Message = Message + Environment.NewLine + "PTSA advanced calibration parameters write " + result + "!";
 
@@ -3637,7 +3646,7 @@ namespace torsaTix.PC.ViewModels {
                 return false;
             }
 
-            bool result = await _sfcMaster.SetPtsaCurrent(Ch, cur);
+            bool result = IsOldVer == Visibility.Visible ? await SetParameters() : await _sfcMaster.SetPtsaCurrent(Ch, cur);
 
             if (result != true) {
                 Message = Message + Environment.NewLine + "Set " + Ch + " current failed!";

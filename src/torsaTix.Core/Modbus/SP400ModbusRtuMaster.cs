@@ -31,6 +31,8 @@ namespace torsaTix.Modbus
 
         public Task<bool> Sp400EnableLog(ushort flag) => WriteSingleRegisterAsync(LogFlagRegister, flag);
 
+        public Task<ushort[]> Sp400GetLogFlag() => ReadHoldingRegistersAsync(LogFlagRegister, 1);
+
         public async Task<SP400Parameter> GetParameters()
         {
             var regs = await ReadHoldingRegistersAsync(ParameterStart, ParameterLength);
