@@ -12,6 +12,8 @@ namespace torsaTix.PC.ViewModels
 
         public async Task<bool> PtsaCalWriteSlope()
         {
+            if (!this.DiMeasured())
+                return false;
             this.PtsaSlope = this.PtsaCalSlope;
             bool rc = await this.SetPtsaParametersNew();
             this.Message += Environment.NewLine + (rc ? "Write slope success!" : "Write slope failed!");
@@ -20,10 +22,21 @@ namespace torsaTix.PC.ViewModels
 
         public async Task<bool> PtsaCalWriteT1()
         {
+            if (!this.DiMeasured())
+                return false;
             this.PtsaT1 = this.PtsaCalT1;
             bool rc = await this.SetPtsaParametersNew();
             this.Message += Environment.NewLine + (rc ? "Write t1 success!" : "Write t1 failed!");
             return rc;
+        }
+
+        /// <summary>As the calculations: nothing is written before the PTSA DI has been measured.</summary>
+        private bool DiMeasured()
+        {
+            if (Array.IndexOf(this.PtsaCalDIAD, (ushort)0) < 0)
+                return true;
+            this.Message += Environment.NewLine + "Error! Please measure ptsa DI!";
+            return false;
         }
 
         public async Task PtsaShieldCheck()
