@@ -71,22 +71,63 @@ namespace torsaTix.Tests
         }
 
         [Fact]
-        public async Task Sp710DataLogReadsRecordsAndTakesOneWithAnInvalidDateAsNoRecord()
+        public async Task Sp710DataLogSkipsARecordWithAnInvalidDateAndReadsTheLaterOnes()
         {
             using var sp710 = new SimulatedInstrument("SP710");
-            dynamic tab = new Tab(await sp710.CreateTabAsync<torsaTix.Core.ModbusDeviceTabViewModel>());
-            var master = sp710.Device.ModbusRtuMaster;
+            var system = await sp710.IdentifyAsync();
+            var device = new DatalogDevice(sp710.Device, 12, 13, 1);   // record 2 dated month 13
+            device.CreateModbusRtuMaster(1, system, SlaveMode.App, device.Name);
+            dynamic tab = new Tab(new torsaTix.PC.FactoryTabMap().CreateFactoryTab(device, system.ProductId));
+            var master = device.ModbusRtuMaster;
             await master.WriteMultipleRegistersAsync(ModbusRtuMaster.DatalogInfoStart, new ushort[] { 1, 4, 0x4C4F, 0x4731 });
-            await master.WriteSingleRegisterAsync(ModbusRtuMaster.DatalogCountRegister, 2);
-            await master.WriteMultipleRegistersAsync(ModbusRtuMaster.DatalogRecordStart, new ushort[] { 0, 1, 2, 2024, 12, 31, 8, 5, 9 });
-            await tab.Run("ReadFileListCommand");
-            Assert.Equal("2024-12-31 08:05:09", (string)tab.FileLogRecordList[1].Time);
-            await master.WriteSingleRegisterAsync(ModbusRtuMaster.DatalogRecordStart + 4, 13);
+            await master.WriteSingleRegisterAsync(ModbusRtuMaster.DatalogCountRegister, 3);
 
             await tab.Run("ReadFileListCommand");
 
-            Assert.Equal(0, (int)tab.FileLogRecordList.Count);
+            Assert.Equal(2, (int)tab.FileLogRecordList.Count);
+            Assert.Equal(("2024-12-31 08:05:09", "2024-01-31 08:05:09"), ((string)tab.FileLogRecordList[0].Time, (string)tab.FileLogRecordList[1].Time));
             Assert.EndsWith("Read data log success!", (string)tab.Message);
+        }
+
+        /// <summary>The instrument on its link, its data log holding record k dated months[k]: the stand-in keeps one record block for all.</summary>
+        private class DatalogDevice : ModbusRtuDevice
+        {
+            public DatalogDevice(ModbusRtuDevice device, params ushort[] months) : base(new DatalogAdapter(device.StreamResource, months))
+            {
+                Name = device.Name;
+            }
+
+            public override string Name { get; }
+
+            public override string Address => null;
+
+            public override Guid Guid { get; } = Guid.NewGuid();
+        }
+
+        /// <summary>Passes frames on; after the write that selects record k, puts that record in the record block.</summary>
+        private class DatalogAdapter : ModbusStreamAdapter
+        {
+            private readonly ModbusStreamAdapter _inner;
+            private readonly ushort[] _months;
+
+            public DatalogAdapter(ModbusStreamAdapter inner, ushort[] months)
+            {
+                _inner = inner;
+                _months = months;
+            }
+
+            public override async Task<byte[]> WriteReadAsync(byte[] buffer, int responseLength, byte skip = 0)
+            {
+                var reply = await _inner.WriteReadAsync(buffer, responseLength, skip);
+                if (buffer[1] == ModbusRtuMaster.FunctionWriteMultipleRegisters && (buffer[2] << 8 | buffer[3]) == ModbusRtuMaster.DatalogRecordSelect)
+                {
+                    int k = buffer[9] << 8 | buffer[10];
+                    await new ModbusRtuMaster(1, _inner).WriteMultipleRegistersAsync(ModbusRtuMaster.DatalogRecordStart, new ushort[] { 0, (ushort)(k + 1), 2, 2024, _months[k], 31, 8, 5, 9 });
+                }
+                return reply;
+            }
+
+            public override Task<byte[]> WriteReadAsyncNoCheckEnding(byte[] buffer, int responseLength, byte skip = 0) => WriteReadAsync(buffer, responseLength, skip);
         }
 
         [Fact]

@@ -62,7 +62,10 @@ namespace torsaTix.Modbus
             return regs == null ? (ushort)0 : regs[0];
         }
 
-        /// <summary>Record recordIndex of file fileIndex, or null when it cannot be read.</summary>
+        /// <summary>
+        /// Record recordIndex of file fileIndex, or null when it cannot be read. A record with an invalid date (none there,
+        /// or a bad one) has no DataTime (default): the callers skip it and read on.
+        /// </summary>
         public async Task<DatalogRecord> ReadDatalogRecord(ushort fileIndex, int recordIndex, bool isSP700B, int recordType = -1)
         {
             if (!await WriteMultipleRegistersAsync(DatalogRecordSelect, new[] { fileIndex, (ushort)recordIndex, (ushort)recordType }))
@@ -71,10 +74,11 @@ namespace torsaTix.Modbus
             }
             int content = isSP700B ? 2 * DatalogContentLength : DatalogContentLength;
             var regs = await ReadHoldingRegistersAsync(DatalogRecordStart, (ushort)(DatalogRecordHead + content));
-            if (regs == null || !DateTime.TryParseExact($"{regs[3]:D4}{regs[4]:D2}{regs[5]:D2}{regs[6]:D2}{regs[7]:D2}{regs[8]:D2}", "yyyyMMddHHmmss", CultureInfo.InvariantCulture, DateTimeStyles.None, out var time))
+            if (regs == null)
             {
-                return null; // no record there, or none readable: a record always has a valid date
+                return null;
             }
+            DateTime.TryParseExact($"{regs[3]:D4}{regs[4]:D2}{regs[5]:D2}{regs[6]:D2}{regs[7]:D2}{regs[8]:D2}", "yyyyMMddHHmmss", CultureInfo.InvariantCulture, DateTimeStyles.None, out var time);
             return new DatalogRecord
             {
                 No = ModbusUtility.GetUInt32(regs, 0),

@@ -3195,6 +3195,8 @@ namespace torsaTix.PC.ViewModels
 
                 if (record == null)
                     break;
+                if (record.DataTime == default)
+                    continue; // a record with an invalid date: skipped
                 var model = new DataLog((ushort)record.No);
                 model.Index = (ushort)record.No;
                 model.Type = record.LogRecordTypeString;
@@ -3261,6 +3263,8 @@ namespace torsaTix.PC.ViewModels
 
                 if (record == null)
                     break;
+                if (record.DataTime == default)
+                    continue; // a record with an invalid date: skipped
 
                 var model = new DataLog((ushort)record.No);
                 model.Index = (ushort)record.No;

@@ -36,6 +36,8 @@ namespace torsaTix.PC.ViewModels
                     var record = await _sfcMaster.ReadDatalogRecord((ushort)i, k, ProductId.IsSP700B());
                     if (record == null)
                         break;
+                    if (record.DataTime == default)
+                        continue; // a record with an invalid date: skipped
                     LogList[i].Add(record);
                     FileLogRecordList.Add(new DataLog(FileLogRecordList.Count + 1)
                     {

@@ -4483,6 +4483,10 @@ namespace torsaTix.PC.ViewModels
                 {
                     break;
                 }
+                if (temp.DataTime == default)
+                {
+                    continue; // a record with an invalid date: skipped
+                }
 
                 DataLog rec =
                     new DataLog((int)temp.No)

@@ -5935,6 +5935,10 @@ namespace torsaTix.PC.ViewModels
                 {
                     break;
                 }
+                if (record.DataTime == default)
+                {
+                    continue; // a record with an invalid date: skipped
+                }
 
                 FileLogRecordList.Add(new DataLog((ushort)record.No)
                 {
@@ -6002,6 +6006,10 @@ namespace torsaTix.PC.ViewModels
                 if (record == null)
                 {
                     break;
+                }
+                if (record.DataTime == default)
+                {
+                    continue; // a record with an invalid date: skipped
                 }
 
                 FileLogRecordList.Add(new DataLog((ushort)record.No)

@@ -1536,6 +1536,10 @@ namespace torsaTix.PC.ViewModels
                 {
                     break;
                 }
+                if (record.DataTime == default)
+                {
+                    continue; // a record with an invalid date: skipped
+                }
                 DataLog d = new DataLog((int)record.No);
                 d.Index = (ushort)record.No;
                 d.Type = record.LogRecordTypeString;
