@@ -4,6 +4,7 @@ using System;
 using System.Diagnostics;
 using System.IO;
 using System.Threading.Tasks;
+using Acr.UserDialogs;
 using MvvmCross;
 using ReactiveUI;
 using simulator::DeviceSimulator;
@@ -57,14 +58,17 @@ namespace torsaTix.Tests
         }
 
         /// <summary>A pseudo-terminal pair made by socat: the program's end and the instrument's end, the stand-in answering there as product.</summary>
-        private static async Task<(Process Socat, Simulator Instrument, string Port)> PtyPairAsync(string product, bool rn4020)
+        private static async Task<(Process Socat, Simulator Instrument, string Port)> PtyPairAsync(string product, bool rn4020, bool answering = true)
         {
             var dir = Directory.CreateTempSubdirectory().FullName;
             var socat = Process.Start("socat", $"pty,raw,echo=0,link={dir}/program pty,raw,echo=0,link={dir}/instrument");
             await Until(() => File.Exists($"{dir}/program") && File.Exists($"{dir}/instrument"));
             Assert.True(File.Exists($"{dir}/instrument"), "socat made no pseudo-terminal pair");
             var instrument = new Simulator(product, "SN4001", "v3.0");
-            instrument.StartSerial($"{dir}/instrument", rn4020);
+            if (answering)
+            {
+                instrument.StartSerial($"{dir}/instrument", rn4020);
+            }
             return (socat, instrument, $"{dir}/program");
         }
 
@@ -129,6 +133,35 @@ namespace torsaTix.Tests
                 second.DisconnectCommand.Execute();
                 await Until(() => !adapter.SerialPort.IsOpen);
                 Assert.False(adapter.SerialPort.IsOpen);
+            }
+            finally
+            {
+                instrument.Dispose();
+                socat.Kill();
+            }
+        }
+
+        [Fact]
+        public async Task UsbRs485ConnectAfterAFailedOneOpensThePort()
+        {
+            Mvx.IoCProvider.RegisterSingleton<IUserDialogs>(new SP4xxTabTests.Dialogs());
+            var (socat, instrument, port) = await PtyPairAsync("LS202", false, answering: false);
+            try
+            {
+                // as ConnectUsbRS485 does: the chosen port opened and its device sent to the app's SerialDeviceMessage handler
+                var first = new SerialAdapter();
+                Assert.True(first.Open(port, 9600, 0, false));
+                MessageBus.Current.SendMessage(new SerialDeviceMessage { Guid = first.Guid, SerialModbusRtuDevice = new SerialModbusRtuDevice(false, first.SerialPort, port, first.Guid, false) });
+                await Until(() => !first.SerialPort.IsOpen);
+                Assert.False(first.SerialPort.IsOpen);   // let go: the port is the next connect's (on Windows a port opens only once)
+                instrument.StartSerial(Path.Combine(Path.GetDirectoryName(port), "instrument"));
+
+                var second = new SerialAdapter();
+                Assert.True(second.Open(port, 9600, 0, false));
+                MessageBus.Current.SendMessage(new SerialDeviceMessage { Guid = second.Guid, SerialModbusRtuDevice = new SerialModbusRtuDevice(false, second.SerialPort, port, second.Guid, false) });
+                await Until(() => _scan.Devices.Count > 0);
+
+                Assert.Equal("SN4001", Assert.IsType<LevelItemViewModel>(Assert.Single(_scan.Devices)).SerialNumber);
             }
             finally
             {

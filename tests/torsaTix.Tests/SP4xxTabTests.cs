@@ -200,7 +200,8 @@ namespace torsaTix.Tests
             Assert.Equal(((ushort)300, 2.5f, 0.25f), (tab.PtsaMaxValueOld, tab.CondIntercept, tab.rxCorr));
         }
 
-        private sealed class Dialogs : IUserDialogs, IProgressDialog
+        /// <summary>Dialogs that show nothing: alerts and confirmations pass, as the user's OK would.</summary>
+        internal sealed class Dialogs : IUserDialogs, IProgressDialog
         {
             public int PercentComplete { get; set; }
             public Task AlertAsync(string message, string title = null) => Task.CompletedTask;

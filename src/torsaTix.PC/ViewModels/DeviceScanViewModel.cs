@@ -98,15 +98,16 @@ namespace torsaTix.PC.ViewModels
                 {
                     if (ST71XYModem)
                     {
-                        var dlgResult = new ST71XBootWindow((ModbusRtuDevice)msg.SerialModbusRtuDevice).ShowDialog();
-                        if (dlgResult != null && dlgResult == false)
-                        {
-                            await msg.SerialModbusRtuDevice.DisconnectAsyc(0, true);
-                        }
+                        ShowST71XBootWindow(msg.SerialModbusRtuDevice);
                     }
                     else
                     {
                         (Mvx.Resolve<IUserDialogs>() as WpfUserDialogs)?.ShowError(Properties.Resources.DeviceScanViewModel_Comm_Error, 2000);
+                    }
+                    // the link goes when no listed entry uses it, so that the next connect opens the port again
+                    if (Devices.OfType<DeviceItemViewModel>().All(d => d.ModbusRtuDevice.StreamResource != msg.SerialModbusRtuDevice.StreamResource))
+                    {
+                        await msg.SerialModbusRtuDevice.DisconnectAsyc(0, true);
                     }
                 }
             });
@@ -358,6 +359,12 @@ namespace torsaTix.PC.ViewModels
 
             var ls = new LevelItemViewModel(system, serialModbusRtuDevice, false) { SerialNumber = "201705", Status = MldpStatus.Ready };
             _deviceItems.Add(ls);
+        }
+
+        /// <summary>The ST71X boot window over device's link; a method of its own, so that the handler naming it runs where WPF does not (the tests).</summary>
+        private static void ShowST71XBootWindow(ModbusRtuDevice device)
+        {
+            new ST71XBootWindow(device).ShowDialog();
         }
 
         protected MessageBoxResult ShowMessageBox(string messageBoxText, string caption, MessageBoxButton button, MessageBoxImage icon)

@@ -8,7 +8,8 @@ namespace torsaTix.PC.Views.Probe
 {
     /// <summary>
     /// An ST71X in its YModem boot loader: the firmware image is sent to it by YModem, over the link it was found on or, opened
-    /// from the main menu, over the serial port chosen here. OK keeps the link, Cancel lets it go.
+    /// from the main menu, over the serial port chosen here. Over Bluetooth, OK keeps the link and Cancel lets it go; a serial
+    /// link goes either way when no listed entry uses it.
     /// </summary>
     public partial class ST71XBootWindow : Window
     {
