@@ -188,6 +188,29 @@ namespace torsaTix.Tests
         }
 
         [Fact]
+        public async Task PressVolumeTableOf40IsWrittenAndReadBack()
+        {
+            using var instrument = new SimulatedInstrument("LSP100");
+            var tab = await instrument.CreateTabAsync<PressLevelSensorFactoryViewModel>();
+            for (int i = 0; i < 40; i++)
+            {
+                tab.VolumeListAddOne(-1);
+            }
+            for (int i = 0; i < 40; i++)
+            {
+                tab.VolumeList[i].Height = 0.25f * (i + 1);
+                tab.VolumeList[i].Volume = 10f * (i + 1);
+            }
+            await Run(tab.WriteVolumeListCommand);
+            tab.VolumeList.Clear();
+
+            await Run(tab.ReadVolumeListCommand);
+
+            Assert.Equal(40, tab.VolumeList.Count);
+            Assert.Equal((0.25f, 10f, 10f, 400f), (tab.VolumeList[0].Height, tab.VolumeList[0].Volume, tab.VolumeList[39].Height, tab.VolumeList[39].Volume));
+        }
+
+        [Fact]
         public async Task PressLogIsReadNewestFirstAndCleared()
         {
             Mvx.IoCProvider.RegisterSingleton<IMvxMessenger>(new MvxMessengerHub());

@@ -253,14 +253,17 @@ namespace torsaTix.Modbus
             return items;
         }
 
-        public Task<bool> WriteVolumeList(int index, LeveleSensorVolumeListItem[] items)
+        /// <summary>Writes the items from index on, one item a write, as they are read: a write holds at most 123 registers.</summary>
+        public async Task<bool> WriteVolumeList(int index, LeveleSensorVolumeListItem[] items)
         {
-            var r = new List<ushort>();
-            foreach (var item in items)
+            for (int i = 0; i < items.Length; i++)
             {
-                r.AddRange(Float(item.Height, item.Volume));
+                if (!await WriteMultipleRegistersAsync((ushort)(VolumeListStart + 4 * (index + i)), Float(items[i].Height, items[i].Volume)))
+                {
+                    return false;
+                }
             }
-            return WriteMultipleRegistersAsync((ushort)(VolumeListStart + 4 * index), r.ToArray());
+            return true;
         }
 
         /// <summary>
