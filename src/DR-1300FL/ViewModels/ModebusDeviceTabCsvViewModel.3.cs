@@ -219,7 +219,7 @@ namespace torsaTix.PC.ViewModels
             try
             {
                 var storage = Mvx.Resolve<IMvxFileStore>();
-                string sfea = string.Format("{0}_{1}_{2}_{3}_Data.csv",ProductId, one.SN,one.MAC, one.time);
+                string sfea = string.Format("{0}_{1}_{2}_{3}_{4}_Data.csv",ProductId, one.SN,one.MAC, one.time, one.Index);
 
                 string filename = "torsaTix" + "/" + sfea;
                 NativePathName = System.IO.Path.Combine(System.AppDomain.CurrentDomain.BaseDirectory, sfea);
@@ -315,7 +315,7 @@ namespace torsaTix.PC.ViewModels
             try
             {
                 var storage = Mvx.Resolve<IMvxFileStore>();
-                string sfea = string.Format("{0}_{1}_{2}_{3}_Data4096.csv",ProductId, one.SN, one.MAC, one.time);
+                string sfea = string.Format("{0}_{1}_{2}_{3}_{4}_Data4096.csv",ProductId, one.SN, one.MAC, one.time, one.Index);
 
                 string filename = "torsaTix" + "/" + sfea;
                 NativePathName = System.IO.Path.Combine(System.AppDomain.CurrentDomain.BaseDirectory, sfea);
