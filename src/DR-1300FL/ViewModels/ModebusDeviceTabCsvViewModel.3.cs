@@ -198,6 +198,7 @@ namespace torsaTix.PC.ViewModels
                                 cs4.NextRecord();
                                 cs4.WriteField("BTLEVersion");
                                 cs4.WriteField(ModbusUtility.ConvertCharToString(one.Para.BTLEVersion));
+                                cs4.NextRecord();
 
                             }
 

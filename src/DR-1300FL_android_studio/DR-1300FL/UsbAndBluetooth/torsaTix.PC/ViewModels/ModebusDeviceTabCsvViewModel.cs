@@ -119,6 +119,7 @@ namespace torsaTix.PC.ViewModels
                                     csvWriter.WriteField(one.LogList[i].Level);
                                     csvWriter.WriteField(one.LogList[i].Battery);
                                 }
+                                csvWriter.NextRecord();
 
                             }
                         });
@@ -710,6 +711,7 @@ namespace torsaTix.PC.ViewModels
                                 csvWriter.NextRecord();
                                 csvWriter.WriteField("LogPeriod");
                                 csvWriter.WriteField(one.Para.LogPeriod);
+                                csvWriter.NextRecord();
                             }
 
                         });
