@@ -94,7 +94,7 @@ namespace torsaTix.Tests
                 {
                     var (adapter, found) = await ConnectDongleAsync(port);
 
-                    // what the app's SerialDeviceMessage handler does (its failure branch names WPF windows, not loadable here)
+                    // what the app's SerialDeviceMessage handler does
                     var device = new SerialModbusRtuDevice(true, adapter.SerialPort, found.DeviceName, adapter.Guid, false);
                     var rst = await _scan.ConnectRtuDevice(adapter.Guid, device, found.MacAddress, 0, ProductId.UNKNOWN, DeviceSource.BLEAdaptor);
 

@@ -195,9 +195,6 @@ namespace torsaTix.Tests
             for (int i = 0; i < 40; i++)
             {
                 tab.VolumeListAddOne(-1);
-            }
-            for (int i = 0; i < 40; i++)
-            {
                 tab.VolumeList[i].Height = 0.25f * (i + 1);
                 tab.VolumeList[i].Volume = 10f * (i + 1);
             }
