@@ -198,6 +198,7 @@ namespace torsaTix.PC.ViewModels
                                 cs4.NextRecord();
                                 cs4.WriteField("BTLEVersion");
                                 cs4.WriteField(ModbusUtility.ConvertCharToString(one.Para.BTLEVersion));
+                                cs4.NextRecord();
 
                             }
 
@@ -219,7 +220,7 @@ namespace torsaTix.PC.ViewModels
             try
             {
                 var storage = Mvx.Resolve<IMvxFileStore>();
-                string sfea = string.Format("{0}_{1}_{2}_{3}_Data.csv",ProductId, one.SN,one.MAC, one.time);
+                string sfea = string.Format("{0}_{1}_{2}_{3}_{4}_Data.csv",ProductId, one.SN,one.MAC, one.time, one.Index);
 
                 string filename = "torsaTix" + "/" + sfea;
                 NativePathName = System.IO.Path.Combine(System.AppDomain.CurrentDomain.BaseDirectory, sfea);
@@ -315,7 +316,7 @@ namespace torsaTix.PC.ViewModels
             try
             {
                 var storage = Mvx.Resolve<IMvxFileStore>();
-                string sfea = string.Format("{0}_{1}_{2}_{3}_Data4096.csv",ProductId, one.SN, one.MAC, one.time);
+                string sfea = string.Format("{0}_{1}_{2}_{3}_{4}_Data4096.csv",ProductId, one.SN, one.MAC, one.time, one.Index);
 
                 string filename = "torsaTix" + "/" + sfea;
                 NativePathName = System.IO.Path.Combine(System.AppDomain.CurrentDomain.BaseDirectory, sfea);
