@@ -102,6 +102,23 @@ namespace torsaTix.Tests
         }
 
         [Fact]
+        public async Task Sp505ListedDataLogFileOpensToItsRecords()
+        {
+            using var instrument = new SimulatedInstrument("SP505");
+            var tab = await instrument.CreateTabAsync<SP505FactoryViewModel>();
+            Mvx.IoCProvider.RegisterSingleton<Acr.UserDialogs.IUserDialogs>(new SP4xxTabTests.Dialogs());
+            var master = Master(tab);
+            await master.WriteMultipleRegistersAsync(ModbusRtuMaster.DatalogInfoStart, new ushort[] { 1, 4, 0x4C4F, 0x4731 });
+            await master.WriteSingleRegisterAsync(ModbusRtuMaster.DatalogCountRegister, 3);
+            await master.WriteMultipleRegistersAsync(ModbusRtuMaster.DatalogRecordStart, new ushort[] { 0, 7, 1, 2026, 12, 10, 12, 0, 0 });
+
+            await Run(tab, "ReadFileListCommand");
+            await Run(tab, "ReadFileContentCommand", Assert.Single(tab.SLogFileNameList));
+
+            Assert.Equal(("LOG1", 3), (tab.FileLogName, tab.FileLogRecordList.Count));
+        }
+
+        [Fact]
         public async Task Hm1700TurbidityIsWrittenAndReadBack()
         {
             using var instrument = new SimulatedInstrument("HM1700");

@@ -291,6 +291,7 @@ namespace torsaTix.PC.ViewModels
 
             ReadFileListCommand = ReactiveCommand.CreateFromTask(ReadFileList);
             ClearDataLogCommand = ReactiveCommand.CreateFromTask(ClearAllDataLog);
+            ReadFileContentCommand = ReactiveCommand.CreateFromTask<DataLogFile>(file => file == null ? Task.CompletedTask : ReadLogFile(new List<DataLogFile> { file }));
 
             LogFileNameList = new ObservableCollection<LogFileName>();
             SLogFileNameList = new ReactiveList<DataLogFile>();

@@ -170,6 +170,7 @@ namespace torsaTix.PC.ViewModels
 
             this.ReadFileListCommand = ReactiveCommand.CreateFromTask(ReadFileList);
             this.ClearDataLogCommand = ReactiveCommand.CreateFromTask(ClearAllDataLog);
+            this.ReadFileContentCommand = ReactiveCommand.CreateFromTask<DataLogFile>(file => file == null ? Task.CompletedTask : ReadLogFile(new List<DataLogFile> { file }));
 
             this.LogFileNameList = new ObservableCollection<LogFileName>();
             this.SLogFileNameList = new ReactiveList<DataLogFile>();

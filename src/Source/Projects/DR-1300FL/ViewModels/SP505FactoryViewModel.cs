@@ -73,6 +73,7 @@ namespace torsaTix.PC.ViewModels
             this.SP505ParaSaveCommand = ReactiveCommand.Create<string>(this.SP505ParameterSave);
             this.ReadFileListCommand = ReactiveCommand.CreateFromTask(this.ReadFileList);
             this.ClearDataLogCommand = ReactiveCommand.CreateFromTask(this.ClearAllDataLog);
+            this.ReadFileContentCommand = ReactiveCommand.CreateFromTask<DataLogFile>(file => file == null ? Task.CompletedTask : this.ReadLogFile(new List<DataLogFile> { file }));
             this.LogFileNameList = new ObservableCollection<LogFileName>();
             this.SLogFileNameList = new ReactiveList<DataLogFile>();
             this.FileLogRecordList = new ReactiveList<DataLog>();
