@@ -154,6 +154,29 @@ namespace torsaTix.Tests
         }
 
         [Fact]
+        public async Task Sp910ParameterFileCountsEachMethodReadOnceWithThePartTwoMethods()
+        {
+            var tab = await _instrument.CreateTabAsync<ModbusDeviceTabViewModel>();
+            var master = Assert.IsType<SP910ModbusRtuMaster>(tab.ModbusRtuMaster);
+            Assert.True(await master.WritSingleRegister(SP910ModbusRtuMaster.MethodNumRegister, 3));
+            Assert.True(await master.WritSingleRegister(50500, 2));
+            foreach (ushort id in new ushort[] { 11, 12, 13, 21, 22 })
+            {
+                ushort offset = id < 20 ? (ushort)0 : (ushort)(50501 - SP910ModbusRtuMaster.MethodBase);
+                Assert.True(await master.ColorimetrySetOneDefaultMethod((ushort)(id % 10 - 1), new SP910Method { Id = id }, offset));
+            }
+
+            await SimulatedInstrument.Run(tab, "SP910ParaSaveCommand", "excel");
+
+            var path = (string)tab.GetType().GetProperty("NativePathName").GetValue(tab);
+            var lines = File.ReadAllLines(path);
+            File.Delete(path);
+            Assert.Contains(lines, line => line.StartsWith("Color1Num,5,"));
+            var ids = lines.SkipWhile(l => !l.StartsWith("Colorimetry,")).Skip(2).TakeWhile(l => !l.StartsWith("Colorimetry 2 LED,")).Select(l => l.Split(',')[0]);
+            Assert.Equal(new[] { "11", "12", "13", "21", "22" }, ids);
+        }
+
+        [Fact]
         public async Task FluoresceinNameAndRangesRoundTrip()
         {
             var master = await MasterAsync();

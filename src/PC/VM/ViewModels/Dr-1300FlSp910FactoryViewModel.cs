@@ -203,13 +203,13 @@ namespace torsaTix.PC.ViewModels {
 			one.ColorLedAutoCurrent = ColorimetryPara1.LedAutoCurrent;
 			one.ColorLedCurrent = ColorimetryPara1.LedCurrent;
 			one.ColorLedToPdMap = ColorimetryPara1.LedToPdMap;
-			one.Color1Num = ColorimetryDefaultMethodList.Count + ColorimetryPara2.Num;
+			one.Color1Num = ColorimetryDefaultMethodList.Count;
 			one.Color1 = new SP910Method[one.Color1Num];
 			for( var i = 0; i < one.Color1Num; i++ ) {
-				if( i < ColorimetryDefaultMethodList.Count ) {
+				if( i < ColorimetryDefaultMethodList.Count - ColorimetryPara2.Num ) {
 					one.Color1[i] = ColorimetryPara1.ColorMethod[i];
 				} else {
-					one.Color1[i] = ColorimetryPara2.ColorMethod[i - ColorimetryDefaultMethodList.Count];
+					one.Color1[i] = ColorimetryPara2.ColorMethod[i - ColorimetryDefaultMethodList.Count + ColorimetryPara2.Num];
 				}
 			}
 
