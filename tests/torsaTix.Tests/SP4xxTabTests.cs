@@ -41,6 +41,26 @@ namespace torsaTix.Tests
         }
 
         [Fact]
+        public async Task Sp400OldHardwareGetThenSetCurrentKeepsTheOtherChannels()
+        {
+            using var instrument = new SimulatedInstrument("SP400", version: "v1.2");
+            var tab = await instrument.CreateTabAsync<SP400FactoryViewModel>();
+            await Run(tab, nameof(tab.SysReadCommand));
+            Assert.Equal(Visibility.Visible, tab.IsOldVer);
+            (tab.PtsacT365, tab.PtsacS420) = (111, 333);
+            await Run(tab, nameof(tab.WriteCommand));
+            (tab.PtsacT365, tab.PtsacS420) = (0, 0);
+
+            await Run(tab, nameof(tab.PtsaGetCurCommand));
+            tab.PtsacT420 = 50;
+            await Run(tab, nameof(tab.PtsaSetCurCommand), "T420");
+            (tab.PtsacT365, tab.PtsacT420, tab.PtsacS420) = (0, 0, 0);
+            await Run(tab, nameof(tab.ReadCommand));
+
+            Assert.Equal(((ushort)111, (ushort)50, (ushort)333), (tab.PtsacT365, tab.PtsacT420, tab.PtsacS420));
+        }
+
+        [Fact]
         public async Task Sp400CalculatedSlopeIsWrittenAndReadBack()
         {
             using var instrument = new SimulatedInstrument("SP400");

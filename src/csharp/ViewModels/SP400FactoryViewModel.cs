@@ -3613,7 +3613,7 @@ namespace torsaTix.PC.ViewModels {
         /// 
 
         public async Task<bool> PtsaGetCurrent() {
-            ushort[] data = await _sfcMaster.SP710GetPtsaCurrent();
+            ushort[] data = IsOldVer == Visibility.Visible ? (await GetParameters() ? new[] { PtsacT365, PtsacS365, PtsacT420, PtsacS420 } : null) : await _sfcMaster.SP710GetPtsaCurrent();
 
             if (data == null) {
                 Message = Message + Environment.NewLine + "Get ptsa current failed!";
