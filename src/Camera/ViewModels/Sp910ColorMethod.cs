@@ -86,7 +86,7 @@ namespace torsaTix.PC.ViewModels
 
         public Sp910ColorMethod(int index, Sp910ColorMethod method) : this(index)
         {
-            Id = Id;
+            Id = method.Id;
             Name = method.Name;
             LedWave = method.LedWave;
             TimeSec1 = method.TimeSec1;
