@@ -1411,15 +1411,16 @@ namespace torsaTix.PC.ViewModels
 
             bool rc = false;
 
-            Para = await _sfcMaster.SP210GetColorPara();
+            var para = await _sfcMaster.SP210GetColorPara();
             
-            if (Para == null)
+            if (para == null)
             {
                 Message = Message + System.Environment.NewLine + "Read bleach parameter failed!";
             }
             else
             {
                 Message = Message + System.Environment.NewLine + "Read bleach parameter success!";
+                Para = para;
 
                 CT365 = Para.CT365;
                 CS365 = Para.CS365;
@@ -1542,9 +1543,9 @@ namespace torsaTix.PC.ViewModels
             if (_sfcMaster == null)
                 return false;
 
-            Temp = await _sfcMaster.GetTemperatureParameters();
+            var temp = await _sfcMaster.GetTemperatureParameters();
 
-            if (Temp == null)
+            if (temp == null)
             {
                 Message = Message + System.Environment.NewLine + "Read temperature parameter failed!";
                 return false;
@@ -1552,6 +1553,7 @@ namespace torsaTix.PC.ViewModels
             else
             {
                 Message = Message + System.Environment.NewLine + "Read temperature parameter success!";
+                Temp = temp;
                 TemperatureTempK = Temp.TempK;
 
                 TemperatureTempB = Temp.TempB;
