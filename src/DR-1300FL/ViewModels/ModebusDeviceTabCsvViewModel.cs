@@ -221,7 +221,6 @@ namespace torsaTix.PC.ViewModels
                                 csv.WriteField("PD");
                                 csv.WriteField("Current");
                                 csv.WriteField("Di");
-                                csv.WriteField("Di");
                                 csv.WriteField("CMin");
                                 csv.WriteField("CMax");
                                 csv.NextRecord();
@@ -449,6 +448,7 @@ namespace torsaTix.PC.ViewModels
                                         csv.WriteField(method.SDisable);
                                     }
                                 }
+                                csv.Flush();
                             }
                         });
                         result = true;
