@@ -1554,8 +1554,7 @@ namespace torsaTix.PC.ViewModels
             }
 
             Message = Message + Environment.NewLine + "Please wait...";
-            await _sfcMaster.SP200SetColorMethod(ColorMethod);
-            if (ColorMethod != null)
+            if (await _sfcMaster.SP200SetColorMethod(ColorMethod))
             {
                 Message = Message + Environment.NewLine + "Write Color methods success!";
                 return true;
