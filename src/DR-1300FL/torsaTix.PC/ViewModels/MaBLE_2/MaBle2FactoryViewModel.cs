@@ -373,6 +373,11 @@ namespace torsaTix.PC.ViewModels
 
         public async Task<bool> SetPara()
         {
+            if (Para == null)
+            {
+                Para = new MaBle2Para();
+            }
+
             Para.USART1_BaudRate = Usart1BaudRate;
             Para.USART1_Databits = Usart1Databits;
             Para.USART1_Stopbits = Usart1Stopbits;
