@@ -52,7 +52,7 @@ namespace torsaTix.PC.ViewModels
             decimal SysVersionnumr = 1M;
             string x = SysHardVersion;
             x = Regex.Replace(x, @"[^\d.\d]", "");
-            if (Regex.IsMatch(x, @"^[+-]?\d*[.]?\d*$"))
+            if (Regex.IsMatch(x, @"^[+-]?\d*[.]?\d*$") && Regex.IsMatch(x, @"\d"))
             {
                 SysVersionnumr = decimal.Parse(x);
             }
@@ -128,7 +128,7 @@ namespace torsaTix.PC.ViewModels
             decimal SysVersionnum = 1M;
             string x = SysHardVersion;
             x = Regex.Replace(x, @"[^\d.\d]", "");
-            if (Regex.IsMatch(x, @"^[+-]?\d*[.]?\d*$"))
+            if (Regex.IsMatch(x, @"^[+-]?\d*[.]?\d*$") && Regex.IsMatch(x, @"\d"))
             {
                 SysVersionnum = decimal.Parse(x);
             }
@@ -388,9 +388,9 @@ namespace torsaTix.PC.ViewModels
                 TemperatureRtda = param.RtdA;
                 TemperatureUnit = (UInt16)(param.Unit - 1);
                 TemperatureFactor = param.Factor;
-                for (int m = 0; m < CondRsv.Length; m++)
+                for (int m = 0; m < TemperatureRsv.Length; m++)
                 {
-                    CondRsv[m] = param.Rsv[m];
+                    TemperatureRsv[m] = param.Rsv[m];
                 }
             }
             else
