@@ -399,6 +399,7 @@ namespace torsaTix.PC.ViewModels
                                     csvWriter.WriteField(one.MethodList[i].samplePdValue6);
                                     csvWriter.WriteField(one.MethodList[i].absb6);
                                 }
+                                csvWriter.NextRecord();
 
                             }
 
