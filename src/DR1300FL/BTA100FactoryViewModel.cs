@@ -250,25 +250,25 @@ namespace torsaTix.PC.ViewModels
         {
             var para = new BTA100();
 
-            char[] tempChars = global::Modbus.Utility.ModbusUtility.ConvertStringToChar(this.BTLEMac, this.BTLEMac.Length);
+            char[] tempChars = global::Modbus.Utility.ModbusUtility.ConvertStringToChar(this.BTLEMac ?? string.Empty, (this.BTLEMac ?? string.Empty).Length);
             for(int i=0; i< para.BTLEMac.Length && i < tempChars.Length; i++)
             {
                 para.BTLEMac[i] = tempChars[i];
             }
 
-            tempChars = global::Modbus.Utility.ModbusUtility.ConvertStringToChar(this.BTLEVersion, this.BTLEVersion.Length);
+            tempChars = global::Modbus.Utility.ModbusUtility.ConvertStringToChar(this.BTLEVersion ?? string.Empty, (this.BTLEVersion ?? string.Empty).Length);
             for (int i = 0; i < para.BTLEVersion.Length && i < tempChars.Length; i++)
             {
                 para.BTLEVersion[i] = tempChars[i];
             }
 
-            tempChars = global::Modbus.Utility.ModbusUtility.ConvertStringToChar(this.DeviceMac, this.DeviceMac.Length);
+            tempChars = global::Modbus.Utility.ModbusUtility.ConvertStringToChar(this.DeviceMac ?? string.Empty, (this.DeviceMac ?? string.Empty).Length);
             for (int i = 0; i < para.DeviceMac.Length && i < tempChars.Length; i++)
             {
                 para.DeviceMac[i] = tempChars[i];
             }
 
-            tempChars = global::Modbus.Utility.ModbusUtility.ConvertStringToChar(this.DeviceName, this.DeviceName.Length);
+            tempChars = global::Modbus.Utility.ModbusUtility.ConvertStringToChar(this.DeviceName ?? string.Empty, (this.DeviceName ?? string.Empty).Length);
             for (int i = 0; i < para.DeviceName.Length && i < tempChars.Length; i++)
             {
                 para.DeviceName[i] = tempChars[i];
