@@ -2872,7 +2872,7 @@ namespace torsaTix.PC.ViewModels
             para.MaxRange = PtsaMaxValue;
             para.ColorThreshold = PtsaColorThreshold;
             para.TurbThreshold = PtsaTurbThreshold;
-            char[] name = PtsaProductName.ToCharArray();
+            char[] name = (PtsaProductName ?? string.Empty).ToCharArray();
             for (int i = 0; i < para.Name.Length; ++i)
             {
                 if (i < name.Length)
@@ -3983,6 +3983,7 @@ namespace torsaTix.PC.ViewModels
             float Ptsat1Max1;               // 测试t1最大值              
             float fT1;
             float ftTemp = 0;
+            int lastDir = 0;
 
             Ptsat1Step1 = Ptsat1Step;
             Ptsat1Min1 = Ptsat1Min;
@@ -4025,10 +4026,16 @@ namespace torsaTix.PC.ViewModels
                 Message += Environment.NewLine + "  PTSA = " + ftTemp;
                 if (ftTemp < PtsaEndPointMin)
                 {
+                    if (lastDir > 0)
+                        break;
+                    lastDir = -1;
                     fT1 = fT1 - Ptsat1Step1;
                 }
                 else if (ftTemp > PtsaEndPointMax)
                 {
+                    if (lastDir < 0)
+                        break;
+                    lastDir = 1;
                     fT1 = fT1 + Ptsat1Step1;
                 }
                 else
