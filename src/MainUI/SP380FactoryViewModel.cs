@@ -642,7 +642,8 @@ namespace torsaTix.PC.ViewModels
                 // update
                 if (!await GetWorkStatus()) return;
                 if (!await GetSystemParameters()) return;
-                if (!await GetFluoresceinParameters()) return;
+                if (IsOldVer != Visibility.Visible) await GetFluoresceinParametersNew();
+                else if (!await GetFluoresceinParameters()) return;
                 if (!(IsOldVer == Visibility.Visible ? await GetPtsaParameters() : await GetPtsaParametersNew())) return;
             }
         }
@@ -754,9 +755,9 @@ namespace torsaTix.PC.ViewModels
             decimal HardV = 1.0M;
             string pat = SysHardVersion;
             pat = Regex.Replace(pat, "[^\\d.\\d]", "");
-            if (Regex.IsMatch(pat, @"^[+-]?\d*[.]?\d*$"))
+            if (Regex.IsMatch(pat, @"^[+-]?\d*[.]?\d*$") && decimal.TryParse(pat, out decimal parsedHardV))
             {
-                HardV = decimal.Parse(pat);
+                HardV = parsedHardV;
             }
             bool[] isNewVersion = await _sfcMaster.IsSP400SeriesNewVersion();
             if (isNewVersion != null)
@@ -1131,6 +1132,7 @@ namespace torsaTix.PC.ViewModels
             if (!PtsaParaFlag)
             {
                 Message += Environment.NewLine + "Please read Ptsa autocurrent ranges first!";
+                return false;
             }
 
             ushort[] para = new ushort[8];
@@ -1327,7 +1329,7 @@ namespace torsaTix.PC.ViewModels
             PtsaT2 = PtsaAdvT2;
             await SetPtsaParameters();
 
-            await GetPtsaParameters();
+            await (IsOldVer == Visibility.Visible ? GetPtsaParameters() : GetPtsaParametersNew());
         }
 
         public async Task<bool> PtsaReadValue()
