@@ -184,7 +184,7 @@ namespace torsaTix.PC.ViewModels
             foreach (var scannedResult in scannedResults)
             {
                 result = scannedResult;
-                break;
+                if (result) break;
             }
 
             viewModel.PercentComplete = 80;
@@ -197,7 +197,12 @@ namespace torsaTix.PC.ViewModels
             viewModel.PercentComplete = 90;
             var setResults = await TaskWhenAllTimeout.WhenAll<bool>(tasks, TimeSpan.FromSeconds(10));
             viewModel.PercentComplete = 100;
+            result = result && setResults.Any(setResult => setResult);
             viewModel.ResultObject = result;
+            if (!result)
+            {
+                viewModel.ErrorCode = 2;
+            }
             foreach (var adapter in adapters)
             {
                 adapter.Close();
