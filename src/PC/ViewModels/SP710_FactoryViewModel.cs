@@ -301,10 +301,18 @@ namespace torsaTix.PC.ViewModels
                 Message += System.Environment.NewLine + "Cur: " + Cur.ToString() + "； Dark:" + Dark.ToString() + "; AD " + AD.ToString();
                 if (AD < Min)
                 {
+                    if (Cur > 65535 - Step)
+                    {
+                        break;
+                    }
                     Cur += Step;
                 }
                 else if (AD > Max)
                 {
+                    if (Cur < Step)
+                    {
+                        break;
+                    }
                     Cur -= Step;
                 }
                 else
@@ -606,6 +614,11 @@ namespace torsaTix.PC.ViewModels
                     return;
                 }
                 Result = await _sfcMaster.PtsaReadValue();
+                if (Result == null)
+                {
+                    Message += System.Environment.NewLine + "Failed!";
+                    return;
+                }
                 if (Result[0] != 0)
                 {
                     if ((Result[0] & 0x1) != 0)
@@ -747,9 +760,9 @@ namespace torsaTix.PC.ViewModels
             string hardVersionString;
             hardVersionString = SysHardVersion;
             hardVersionString = System.Text.RegularExpressions.Regex.Replace(hardVersionString, @"[^\d.\d]", "");
-            if (System.Text.RegularExpressions.Regex.IsMatch(hardVersionString, @"^[+-]?\d*[.]?\d*$"))
+            if (System.Text.RegularExpressions.Regex.IsMatch(hardVersionString, @"^[+-]?\d*[.]?\d*$") && decimal.TryParse(hardVersionString, out decimal parsedVersion))
             {
-                cVal = decimal.Parse(hardVersionString);
+                cVal = parsedVersion;
             }
 
             if ((FluoresceinStatus != "Enable") && (cVal <= 1.55M))
