@@ -162,7 +162,7 @@ namespace torsaTix.PC.ViewModels
             {
 
                 settings = await _levelRtuMaster.GetStrappinTableSettings();
-                StrappingTableEnabled = settings.Enabled;
+                StrappingTableEnabled = settings != null && settings.Enabled;
                 var data = _displayStrappingTables.FirstOrDefault(kv => kv.Value == StrappingTableEnabled);
                 DisplayStrappingTableEnabled = data.Key;
 
