@@ -2790,17 +2790,18 @@ namespace torsaTix.PC.ViewModels
         {
             bool ret = true;
             Message += Environment.NewLine + "Step 1 - Calibrate Ptsa Slope:";
-            PtsaSolution = 100;
             if(await GetPtsaParameters()==false)
             {
                 Message += Environment.NewLine + "Failed!";
                 return false;
             }
-            
+            PtsaSolution = 100;
+            Ptsaf = PtsaCalSlope;
+            PtsaMinValue = PtsaSolution - 2;
+            PtsaMaxValue = PtsaSolution + 2;
+            ret = await SetPtsaParameters();
             if (ret == true)
             {
-                PtsaMinValue = PtsaSolution - 2;
-                PtsaMaxValue = PtsaSolution + 2;
                 Message += Environment.NewLine + "Succes!";
                 return true;
             }
@@ -3192,18 +3193,19 @@ namespace torsaTix.PC.ViewModels
         {
             bool ret = true;
             Message += Environment.NewLine + "Step 1 - Calibrate Polymer Slope:";
-            PolymerSolution = 10;
             if (await ReadPolymerParameters() == false)
             {
                 Message += Environment.NewLine + "Failed!";
                 Message += Environment.NewLine;
                 return false;
             }
-            
+            PolymerSolution = 10;
+            Polymerf = PolymerCalSlope;
+            PolymerMinValue = PolymerSolution - 0.5F;
+            PolymerMaxValue = PolymerSolution + 0.5F;
+            ret = await WritePolymerParameters();
             if (ret == true)
             {
-                PolymerMinValue = PolymerSolution - 0.5F;
-                PolymerMaxValue = PolymerSolution + 0.5F;
                 Message += Environment.NewLine + "Succes!";
                 Message += Environment.NewLine;
                 return true;
