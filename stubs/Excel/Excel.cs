@@ -31,6 +31,8 @@ namespace Microsoft.Office.Interop.Excel
     {
         public bool Visible { get; set; }
 
+        public bool DisplayAlerts { get; set; }
+
         public Workbooks Workbooks { get; } = new Workbooks();
 
         public Range Cells => Workbooks.Active.ActiveSheet.Cells;

@@ -370,6 +370,7 @@ namespace torsaTix.PC.ViewModels
             //--------------------------------            
             try
             {
+                xlApp.DisplayAlerts = false;
                 worksheet.SaveAs(NativePathName, missing, missing, missing, missing, missing, Microsoft.Office.Interop.Excel.XlSaveAsAccessMode.xlNoChange, missing, missing, missing);
             }
             catch
