@@ -152,7 +152,7 @@ namespace torsaTix.PC.ViewModels
         private SP350ModbusRtuMaster _sfcMaster;
         private bool _loaded;
         private bool PtsaNewFlag;
-        private static bool PtsaListReadFlag;
+        private bool PtsaListReadFlag;
 
         public string Message
         {
