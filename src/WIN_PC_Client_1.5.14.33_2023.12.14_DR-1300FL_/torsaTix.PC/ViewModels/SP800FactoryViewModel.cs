@@ -1215,7 +1215,7 @@ namespace torsaTix.PC.ViewModels
 				Message += Environment.NewLine + "Read color2 method number failed!";
 				return false;
 			}
-			ColorimetryPara.Num2 = (UInt16)Num2;
+			ColorimetryPara.Num2 = 0;
 			Message += Environment.NewLine + "Read color2 default method...";
 			ColorDoubleMethodList.Clear();
 			UInt16 Offset = 0;
@@ -1233,6 +1233,7 @@ namespace torsaTix.PC.ViewModels
 				else
 				{
 					flag = 0;
+					break;
 				}
 				Index++;
 			}
@@ -1241,6 +1242,7 @@ namespace torsaTix.PC.ViewModels
 				Message += Environment.NewLine + "Read color2 default method failed!";
 				return false;
 			}
+			ColorimetryPara.Num2 = (UInt16)Num2;
 			Message += Environment.NewLine + "Read color2 default method success!";
 			return true;
 		}
@@ -1474,7 +1476,7 @@ namespace torsaTix.PC.ViewModels
 				Message += Environment.NewLine + "Read three led color method number failed!";
 				return false;
 			}
-			ColorimetryPara.Num3 = (UInt16)Num3;
+			ColorimetryPara.Num3 = 0;
 			Message += Environment.NewLine + "Read three led color default method...";
 			ColorTMethodList.Clear();
 			UInt16 Offset = 0;
@@ -1492,6 +1494,7 @@ namespace torsaTix.PC.ViewModels
 				else
 				{
 					flag = 0;
+					break;
 				}
 				Index++;
 			}
@@ -1500,6 +1503,7 @@ namespace torsaTix.PC.ViewModels
 				Message += Environment.NewLine + "Read three led color default method failed!";
 				return false;
 			}
+			ColorimetryPara.Num3 = (UInt16)Num3;
 			Message += Environment.NewLine + "Read three led color default method success!";
 			return true;
 		}
