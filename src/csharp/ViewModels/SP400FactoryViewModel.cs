@@ -3239,6 +3239,7 @@ namespace torsaTix.PC.ViewModels {
         public async Task<bool> PtsaAutoWritePara() {
             if (PtsaParaFlag != true) {
                 Message = Message + Environment.NewLine + "Please read Ptsa autocurrent ranges first!";
+                return false;
             }
 
             ushort[] data = new ushort[8];
@@ -3251,7 +3252,10 @@ namespace torsaTix.PC.ViewModels {
             data[6] = PtsaAutoS420Min;
             data[7] = PtsaAutoS420Max;
 
-            await _sfcMaster.PtsaAutoWritePara(data);
+            if (await _sfcMaster.PtsaAutoWritePara(data) != true) {
+                Message = Message + Environment.NewLine + "Ptsa write autocurrent ranges failed!";
+                return false;
+            }
 
             Message = Message + Environment.NewLine + "Ptsa write autocurrent ranges succes!";
 
@@ -4724,7 +4728,7 @@ namespace torsaTix.PC.ViewModels {
 
                 PtsaT1 = t1;
 
-                if (await SetParameters() != true) {
+                if (await (IsOldVer == Visibility.Visible ? SetParameters() : SetPtsaParametersNew()) != true) {
                     return;
                 }
 
