@@ -673,6 +673,8 @@ namespace torsaTix.PC.ViewModels
                                     csv.WriteField<float>(one.Para2.gainIndexV[5]);
                                     csv.WriteField<float>(one.Para2.gainIndexV[6]);
                                     csv.WriteField<float>(one.Para2.gainIndexV[7]);
+                                    csv.NextRecord();
+                                    csv.Flush();
                                 }
                             }
                         });
