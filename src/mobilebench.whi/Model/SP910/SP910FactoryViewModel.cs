@@ -600,6 +600,8 @@ namespace torsaTix.PC.ViewModels
                     bool b1 = await _sfcMaster.DColorSetOneDefaultMethod(i, DColorimetryPara3.DColorMethod[i], offset);
                     if (b1 == false)
                     {
+                        // keep the cached entry different so the next set writes it again
+                        DColorimetryPara3.DColorMethod[i].Id = (ushort)(ColorDoubleMethodList[i].Id + 1);
                         Message += Environment.NewLine + "Write method " + n2 + " failed!";
                         ret = 0;
                         break;
