@@ -953,15 +953,15 @@ namespace torsaTix.PC.ViewModels
 
                 if (index < 0)
                 {
-                    index = VolumeListTable.Length - 1;
+                    index = VolumeList.Count - 1;
                 }
 
-                if (VolumeListTable.Length <= index && VolumeListTable.Length != 0)
+                if (VolumeList.Count <= index && VolumeList.Count != 0)
                 {
                     return;
                 }
 
-                LeveleSensorVolumeListItem[] list = new LeveleSensorVolumeListItem[VolumeListTable.Length + 1];
+                LeveleSensorVolumeListItem[] list = new LeveleSensorVolumeListItem[VolumeList.Count + 1];
 
                 for (int i = 0; i <= index; i++)
                 {
@@ -973,7 +973,7 @@ namespace torsaTix.PC.ViewModels
                 list[index + 1] = new LeveleSensorVolumeListItem();
                 list[index + 1] = list[index];
 
-                for (int i = index + 1; i < VolumeListTable.Length; i++)
+                for (int i = index + 1; i < VolumeList.Count; i++)
                 {
                     list[i + 1] = new LeveleSensorVolumeListItem();
                     list[i + 1].Height = VolumeList[i].Height;
@@ -1233,7 +1233,7 @@ namespace torsaTix.PC.ViewModels
             }
             para.LogList.Clear();
 
-            for (int i = 0; i < FileLogRecordList.Count; i++)
+            for (int i = 0; FileLogRecordList != null && i < FileLogRecordList.Count; i++)
             {
                 LSP100MeasureDataLog item = new LSP100MeasureDataLog((uint)i);
 
