@@ -1016,9 +1016,9 @@ namespace torsaTix.PC.ViewModels
             decimal hw_ver = 1M; //v1.1 etc.
             string tmp = SysHardVersion;
             tmp = System.Text.RegularExpressions.Regex.Replace(tmp, @"[^\d.\d]", "");
-            if (System.Text.RegularExpressions.Regex.IsMatch(tmp, @"^[+-]?\d*[.]?\d*$"))
+            if (System.Text.RegularExpressions.Regex.IsMatch(tmp, @"^[+-]?\d*[.]?\d*$") && decimal.TryParse(tmp, out decimal parsed_ver))
             {
-                hw_ver = decimal.Parse(tmp);
+                hw_ver = parsed_ver;
             }
             if ((hw_ver <= 1.5M) && ProductIdExtension.IsSP710(ProductId))
             {
@@ -1288,6 +1288,7 @@ namespace torsaTix.PC.ViewModels
             if (!PtsaParaFlag)
             {
                 Message = Message + Environment.NewLine + "Please read Ptsa autocurrent ranges first!";
+                return false;
             }
             ushort[] currentRange = new ushort[8];
             currentRange[0] = PtsaAutoT365Min;
@@ -1298,7 +1299,11 @@ namespace torsaTix.PC.ViewModels
             currentRange[5] = PtsaAutoT420Max;
             currentRange[6] = PtsaAutoS420Min;
             currentRange[7] = PtsaAutoS420Max;
-            await _sfcMaster.PtsaAutoWritePara(currentRange);
+            if (!await _sfcMaster.PtsaAutoWritePara(currentRange))
+            {
+                Message = Message + Environment.NewLine + "Ptsa write autocurrent ranges failed!";
+                return false;
+            }
             Message = Message + Environment.NewLine + "Ptsa write autocurrent ranges succes!";
 
             return true;
