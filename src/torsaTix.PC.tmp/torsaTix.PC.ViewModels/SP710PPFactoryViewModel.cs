@@ -1769,7 +1769,8 @@ namespace torsaTix.PC.ViewModels
                 hwStr = Regex.Replace(hwStr, @"[^\d.\d]", "");
                 if (Regex.IsMatch(hwStr, @"^[+-]?\d*[.]?\d*$"))
                 {
-                    decimal value = decimal.Parse(hwStr);
+                    decimal value;
+                    decimal.TryParse(hwStr, out value);
                 }
 
                 temp = await _sfcMaster.GetPowerOffTimeAsync();
