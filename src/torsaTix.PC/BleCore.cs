@@ -77,6 +77,11 @@ namespace torsaTix.PC
         /// <summary>Speaks through write; the replies come from notify (from write when there is no notify).</summary>
         public async Task SetOpteron(GattCharacteristic write, GattCharacteristic notify)
         {
+            if (_notify != null)
+            {
+                _notify.ValueChanged -= OnValueChanged;
+            }
+
             _write = write;
             _notify = notify ?? write;
             _notify.ValueChanged += OnValueChanged;
