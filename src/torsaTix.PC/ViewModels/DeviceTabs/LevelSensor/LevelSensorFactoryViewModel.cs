@@ -4223,6 +4223,10 @@ namespace torsaTix.PC.ViewModels
         {
             ushort pkt_len_total = DataPackSize;
             ushort[] Reg = new ushort[pkt_len_total];
+            if (MeasureData[index] == null || MeasureData[index].Length < pkt_len_total)
+            {
+                MeasureData[index] = new ushort[pkt_len_total];
+            }
 
             int Percent = 0;
             int PercentOld = 0;
@@ -4560,7 +4564,7 @@ namespace torsaTix.PC.ViewModels
 
             for (int i = 0; i < MeasureData.Length; i++)
             {
-                for (int j = 0; j < MeasureData[i].Length; j++)
+                for (int j = 0; j < Math.Min(MeasureData[i].Length, data_size); j++)
                 {
                     cData.Data[i][j] = MeasureData[i][j];
                 }
