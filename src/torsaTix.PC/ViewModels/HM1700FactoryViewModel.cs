@@ -746,7 +746,10 @@ namespace torsaTix.PC.ViewModels
                 _vstr = System.Text.RegularExpressions.Regex.Replace(_vstr, @"[^\d.\d]", "");
                 if (System.Text.RegularExpressions.Regex.IsMatch(_vstr, @"^[+-]?\d*[.]?\d*$"))
                 {
-                    _version = Decimal.Parse(_vstr);
+                    if (!Decimal.TryParse(_vstr, out _version))
+                    {
+                        _version = Decimal.One;
+                    }
                 }
                 if (_version <= 1.5m && ProductIdExtension.IsSP710(ProductId))
                 {
@@ -1550,6 +1553,10 @@ namespace torsaTix.PC.ViewModels
                 }
                 value = ModbusUtility.GetSingle(response[2], response[1]);
                 Message = Message + Environment.NewLine + "  PTSA = " + value.ToString();
+                if (step == 0)
+                {
+                    break;
+                }
                 if (value < PtsaEndPointMin)
                 {
                     t1 -= step;
