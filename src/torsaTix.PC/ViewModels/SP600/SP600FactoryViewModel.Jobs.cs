@@ -29,8 +29,9 @@ namespace torsaTix.PC.ViewModels
                 case 2: CondRp2 = rIn; break;
                 default: CondRp3 = rIn; break;
             }
-            if (await SetCondParameters2())
-                await MeasureConductivity();
+            if (!await SetCondParameters2())
+                return false;
+            await MeasureConductivity();
             return true;
         }
     }
