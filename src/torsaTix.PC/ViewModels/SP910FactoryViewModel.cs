@@ -30,6 +30,7 @@ namespace torsaTix.PC.ViewModels
                 return;
             }
             float result = 0;
+            int direction = 0;
             while (min <= t1 && t1 <= max)
             {
                 Message = Message + Environment.NewLine + i++ + ") t1 = " + t1;
@@ -60,15 +61,30 @@ namespace torsaTix.PC.ViewModels
                 }
                 result = ModbusUtility.GetSingle(write[2], write[1]);
                 Message = Message + Environment.NewLine + "  PTSA = " + result;
+                float previous = t1;
                 if (result < PtsaEndPointMin)
                 {
+                    if (direction > 0)
+                    {
+                        break;
+                    }
+                    direction = -1;
                     t1 -= step;
                 }
                 else if (result > PtsaEndPointMax)
                 {
+                    if (direction < 0)
+                    {
+                        break;
+                    }
+                    direction = 1;
                     t1 += step;
                 }
                 else
+                {
+                    break;
+                }
+                if (t1 == previous)
                 {
                     break;
                 }
