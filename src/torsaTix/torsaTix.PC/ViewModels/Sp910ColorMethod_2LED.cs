@@ -125,6 +125,7 @@ namespace torsaTix.PC.ViewModels
       method.Form3 = StringToArray.ToArray( Form3, 6 );
       method.Factor = new float[] { Factor1, Factor2, Factor3 };
       method.Disable = SP910Method.DisableFlagToByte( sDisable );
+      method.SubAddBits = SubAddBits;
 
       return method;
     }
@@ -135,7 +136,9 @@ namespace torsaTix.PC.ViewModels
       Id = method.Id;
       Name = method.Name;
       LedWave1 = method.LedWave1;
+      LedCur1 = method.LedCur1;
       LedWave2 = method.LedWave2;
+      LedCur2 = method.LedCur2;
       TimeSec1 = method.TimeSec1;
       TimeSec2 = method.TimeSec2;
       TimeSec3 = method.TimeSec3;
@@ -153,6 +156,7 @@ namespace torsaTix.PC.ViewModels
       UnitId = method.UnitId;
       DecNum = method.DecNum;
       sDisable = method.sDisable;
+      SubAddBits = method.SubAddBits;
     }
   }
 }
