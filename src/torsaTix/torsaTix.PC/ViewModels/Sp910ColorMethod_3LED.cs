@@ -140,8 +140,11 @@ namespace torsaTix.PC.ViewModels
       Id = method.Id;
       Name = method.Name;
       LedWave1 = method.LedWave1;
+      LedCur1 = method.LedCur1;
       LedWave2 = method.LedWave2;
+      LedCur2 = method.LedCur2;
       LedWave3 = method.LedWave3;
+      LedCur3 = method.LedCur3;
       TimeSec1 = method.TimeSec1;
       TimeSec2 = method.TimeSec2;
       TimeSec3 = method.TimeSec3;
@@ -158,6 +161,7 @@ namespace torsaTix.PC.ViewModels
       UnitId = method.UnitId;
       DecNum = method.DecNum;
       sDisable = method.sDisable;
+      SubAddBits = method.SubAddBits;
     }
   }
 }
