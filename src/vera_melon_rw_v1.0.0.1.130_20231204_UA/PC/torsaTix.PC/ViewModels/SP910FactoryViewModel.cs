@@ -27,7 +27,7 @@ namespace torsaTix.PC.ViewModels
             Message = Message + System.Environment.NewLine + "Set three led default method...";
 
             const ushort offset = 0;
-            for (i = 0; i < Num3; i++)
+            for (i = 0; i < Num3 && i < ColorTMethodList.Count; i++)
             {
                 // check change
                 string TName = ModbusUtility.ConvertCharToString(TColorimetryPara.ColorTMethod[i].Name);
@@ -116,6 +116,7 @@ namespace torsaTix.PC.ViewModels
                     if (!await _sfcMaster.TColorSetOneDefaultMethod(i, TColorimetryPara.ColorTMethod[i], offset))
                     {
                         this.Message = this.Message + System.Environment.NewLine + "Write method " + LName + " failed!";
+                        TColorimetryPara.ColorTMethod[i].Disable = (byte)~cfg;
                         ret = 0;
                         break;
                     }
@@ -166,6 +167,7 @@ namespace torsaTix.PC.ViewModels
                 else
                 {
                     ret = 0;
+                    break;
                 }
             }
 
@@ -255,6 +257,7 @@ namespace torsaTix.PC.ViewModels
             }
             if (ret == 0)
             { 
+                ColorMethod3LedNum = i;
                 Message = Message + System.Environment.NewLine + "Read colorimetry default method of 3 waves failed!";
             }
             else
