@@ -242,5 +242,20 @@ namespace torsaTix.Tests
             File.Delete(path);
             Assert.EndsWith("," + SP910ModbusRtuMaster.SP308DataLength + ",4242", last);
         }
+
+        [Fact]
+        public async Task UserMethodsPastThirtyTwoAreNotCountedOnTheDevice()
+        {
+            await _instrument.IdentifyAsync();
+            var tab = new SP910UserMethodViewModel(_instrument.Device, ProductId.SP910);
+            for (int i = 0; i < 33; i++)
+            {
+                tab.ColorimetryUserMethodList.Add(new Sp910ColorMethod(i) { Name = "Fe", LedWave = "525" });
+            }
+
+            await tab.WriteColorimetryUserMethod(new Progress());
+
+            Assert.Equal(32, await ((SP910ModbusRtuMaster)_instrument.Device.ModbusRtuMaster).ReadSingleRegister(47000));
+        }
     }
 }
