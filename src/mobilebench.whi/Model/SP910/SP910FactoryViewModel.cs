@@ -513,7 +513,7 @@ namespace torsaTix.PC.ViewModels
             Message += Environment.NewLine + "Set color3 default method...";
 
             ushort offset = 0;
-            for (i = 0; i < Num; i++)
+            for (i = 0; i < Num && i < ColorDoubleMethodList.Count; i++)
             {
                 string n1 = global::Modbus.Utility.ModbusUtility.ConvertCharToString(DColorimetryPara3.DColorMethod[i].Name);
                 string n2 = ColorDoubleMethodList[i].Name;
