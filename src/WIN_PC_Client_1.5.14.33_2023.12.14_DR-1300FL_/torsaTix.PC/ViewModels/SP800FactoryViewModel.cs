@@ -1075,6 +1075,7 @@ namespace torsaTix.PC.ViewModels
 					if (!await _sfcMaster.ColorimetrySetOneDefaultMethod(Index, ColorimetryPara.ColorMethod[Index], Offset))
 					{
 						Message += Environment.NewLine + "Write method " + LName + " failed!";
+						ColorimetryPara.ColorMethod[Index].Disable = (byte)~disable;
 						flag = 0;
 						break;
 					}
@@ -1157,6 +1158,7 @@ namespace torsaTix.PC.ViewModels
 					if (!await _sfcMaster.Color4SetOneDefaultMethod(Index, ColorimetryPara.ColorMethod4[Index], Offset))
 					{
 						Message += Environment.NewLine + "Write method " + LName + " failed!";
+						ColorimetryPara.ColorMethod4[Index].Disable = (byte)~disable;
 						flag = 0;
 						break;
 					}
@@ -1333,6 +1335,7 @@ namespace torsaTix.PC.ViewModels
 					if (!await _sfcMaster.Color2SetOneDefaultMethod(Index, ColorimetryPara.Color2Method[Index], Offset))
 					{
 						Message += Environment.NewLine + "Write method " + LName + " failed!";
+						ColorimetryPara.Color2Method[Index].Disable = (byte)~disable;
 						flag = 0;
 						break;
 					}
@@ -1446,6 +1449,7 @@ namespace torsaTix.PC.ViewModels
 					if (!await _sfcMaster.TColorSetOneDefaultMethod(Index, ColorimetryPara.ColorTMethod[Index], Offset))
 					{
 						Message += Environment.NewLine + "Write method " + LName + " failed!";
+						ColorimetryPara.ColorTMethod[Index].Disable = (byte)~disable;
 						flag = 0;
 						break;
 					}
