@@ -124,6 +124,18 @@ namespace torsaTix.Tests
         }
 
         [Fact]
+        public async Task Sp910TabAutoSetT1WithAZeroStepEndsAndReportsFailure()
+        {
+            dynamic tab = new Tab(await _instrument.CreateTabAsync<ModbusDeviceTabViewModel>());
+            tab.Ptsat1Step = 0f;
+
+            Task run = tab.Run("PtsaT1AutoSetCommand");
+
+            Assert.Same(run, await Task.WhenAny(run, Task.Delay(10000)));
+            Assert.EndsWith("Failed!", (string)tab.Message);
+        }
+
+        [Fact]
         public async Task TurbidityFloatsBytesAndReservedRoundTrip()
         {
             var master = await MasterAsync();
