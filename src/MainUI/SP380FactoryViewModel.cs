@@ -2521,6 +2521,7 @@ namespace torsaTix.PC.ViewModels
                 return;
             }
             float val = 0;
+            int direction = 0;
             while (min <= t1 && t1 <= max)
             {
                 Message += Environment.NewLine + (i++).ToString() + ") t1 = " + t1.ToString();
@@ -2545,17 +2546,32 @@ namespace torsaTix.PC.ViewModels
                 val = ModbusUtility.GetSingle(res[2], res[1]);
                 Message += Environment.NewLine + "  PTSA = " + val.ToString();
 
+                float previous = t1;
                 if (val < PtsaEndPointMin)
                 {
+                    if (direction > 0)
+                    {
+                        break;
+                    }
+                    direction = -1;
                     t1 -= step;
                 }
                 else if (val > PtsaEndPointMax)
                 {
+                    if (direction < 0)
+                    {
+                        break;
+                    }
+                    direction = 1;
                     t1 += step;
                 }
                 else
                 {
                     break; //成功
+                }
+                if (t1 == previous)
+                {
+                    break;
                 }
             }
             Message += Environment.NewLine + "Finished!";

@@ -4722,6 +4722,7 @@ namespace torsaTix.PC.ViewModels {
             }
 
             float value = 0;
+            int direction = 0;
 
             while ((min <= t1) && (t1 <= max)) {
                 Message = Message + Environment.NewLine + (num++).ToString() + ") t1 = " + t1.ToString();
@@ -4761,11 +4762,23 @@ namespace torsaTix.PC.ViewModels {
 
                 Message = Message + Environment.NewLine + "  PTSA = " + value.ToString();
 
+                float previous = t1;
                 if (value < PtsaEndPointMin) {
+                    if (direction > 0) {
+                        break;
+                    }
+                    direction = -1;
                     t1 -= step;
                 } else if (value > PtsaEndPointMax) {
+                    if (direction < 0) {
+                        break;
+                    }
+                    direction = 1;
                     t1 += step;
                 } else {
+                    break;
+                }
+                if (t1 == previous) {
                     break;
                 }
             }

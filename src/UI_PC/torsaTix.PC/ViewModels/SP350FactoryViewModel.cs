@@ -2161,6 +2161,7 @@ namespace torsaTix.PC.ViewModels
                 return;
             }
             float value = 0.0f;
+            int direction = 0;
             while (t1 >= min && t1 <= max)
             {
                 Message += Environment.NewLine + (i++).ToString() + ") t1 = " + t1.ToString();
@@ -2196,15 +2197,30 @@ namespace torsaTix.PC.ViewModels
                 }
                 value = global::Modbus.Utility.ModbusUtility.GetSingle(result[2], result[1]);
                 Message += Environment.NewLine + "  PTSA = " + value.ToString();
+                float previous = t1;
                 if (value < PtsaEndPointMin)
                 {
+                    if (direction > 0)
+                    {
+                        break;
+                    }
+                    direction = -1;
                     t1 -= step;
                 }
                 else if (value > PtsaEndPointMax)
                 {
+                    if (direction < 0)
+                    {
+                        break;
+                    }
+                    direction = 1;
                     t1 += step;
                 }
                 else
+                {
+                    break;
+                }
+                if (t1 == previous)
                 {
                     break;
                 }

@@ -3051,6 +3051,7 @@ namespace torsaTix.PC.ViewModels
             }
 
             float fValue = 0.0f;
+            int direction = 0;
             while (min <= t1 && t1 <= max)
             {
                 this.Message += Environment.NewLine + cntIndx++ + ") t1 = " + t1.ToString();
@@ -3093,15 +3094,30 @@ namespace torsaTix.PC.ViewModels
                 fValue = ModbusUtility.GetSingle(rData[2], rData[1]);
                 this.Message += Environment.NewLine + "  PTSA = " + fValue.ToString();
 
+                float previous = t1;
                 if (fValue < this.PtsaEndPointMin)
                 {
+                    if (direction > 0)
+                    {
+                        break;
+                    }
+                    direction = -1;
                     t1 -= step;
                 }
                 else if (fValue > this.PtsaEndPointMax)
                 {
+                    if (direction < 0)
+                    {
+                        break;
+                    }
+                    direction = 1;
                     t1 += step;
                 }
                 else
+                {
+                    break;
+                }
+                if (t1 == previous)
                 {
                     break;
                 }
