@@ -1144,7 +1144,11 @@ namespace torsaTix.PC.ViewModels
             para[5] = PtsaAutoT420Max;
             para[6] = PtsaAutoS420Min;
             para[7] = PtsaAutoS420Max;
-            await _sfcMaster.PtsaAutoWritePara(para);
+            if (!await _sfcMaster.PtsaAutoWritePara(para))
+            {
+                Message += Environment.NewLine + "Ptsa write autocurrent ranges failed!";
+                return false;
+            }
             Message += Environment.NewLine + "Ptsa write autocurrent ranges succes!";
             return true;
         }
