@@ -1242,9 +1242,9 @@ namespace torsaTix.PC.ViewModels
                 decimal HardV = 1.0M;
                 string pat = SysHardVersion;
                 pat = Regex.Replace(pat, "[^\\d.\\d]", "");
-                if (Regex.IsMatch(pat, @"^[+-]?\d*[.]?\d*$"))
+                if (Regex.IsMatch(pat, @"^[+-]?\d*[.]?\d*$") && decimal.TryParse(pat, out decimal parsedHardV))
                 {
-                    HardV = decimal.Parse(pat);
+                    HardV = parsedHardV;
                 }
                 if (HardV <= 3.15M)
                 {
@@ -1695,9 +1695,9 @@ namespace torsaTix.PC.ViewModels
             decimal HardV = 1.0M;
             string pat = SysHardVersion;
             pat = Regex.Replace(pat, "[^\\d.\\d]", "");
-            if (Regex.IsMatch(pat, @"^[+-]?\d*[.]?\d*$"))
+            if (Regex.IsMatch(pat, @"^[+-]?\d*[.]?\d*$") && decimal.TryParse(pat, out decimal parsedHardV))
             {
-                HardV = decimal.Parse(pat);
+                HardV = parsedHardV;
             }
 
             PtsaCalSlope = (float)((PtsaSoValue - PtsaT2 * S420 / S365) * (T365 + PtsaT1 * S420) / (T420 - 1));
@@ -1779,9 +1779,9 @@ namespace torsaTix.PC.ViewModels
             decimal HardV = 1.0M;
             string pat = SysHardVersion;
             pat = Regex.Replace(pat, "[^\\d.\\d]", "");
-            if (Regex.IsMatch(pat, @"^[+-]?\d*[.]?\d*$"))
+            if (Regex.IsMatch(pat, @"^[+-]?\d*[.]?\d*$") && decimal.TryParse(pat, out decimal parsedHardV))
             {
-                HardV = decimal.Parse(pat);
+                HardV = parsedHardV;
             }
 
             float val = PtsaSlope * (T420 - 1) / (T365 + PtsaT1 * S420) + PtsaT2 * S420 / S365;
@@ -1818,9 +1818,9 @@ namespace torsaTix.PC.ViewModels
             decimal HardV = 1.0M;
             string pat = SysHardVersion;
             pat = Regex.Replace(pat, "[^\\d.\\d]", "");
-            if (Regex.IsMatch(pat, @"^[+-]?\d*[.]?\d*$"))
+            if (Regex.IsMatch(pat, @"^[+-]?\d*[.]?\d*$") && decimal.TryParse(pat, out decimal parsedHardV))
             {
-                HardV = decimal.Parse(pat);
+                HardV = parsedHardV;
             }
 
             var T365 = (float)PtsaCalNo8AD[0] / (float)PtsaCalDIAD[0];
@@ -1884,9 +1884,9 @@ namespace torsaTix.PC.ViewModels
             decimal HardV = 1.0M;
             string pat = SysHardVersion;
             pat = Regex.Replace(pat, "[^\\d.\\d]", "");
-            if (Regex.IsMatch(pat, @"^[+-]?\d*[.]?\d*$"))
+            if (Regex.IsMatch(pat, @"^[+-]?\d*[.]?\d*$") && decimal.TryParse(pat, out decimal parsedHardV))
             {
-                HardV = decimal.Parse(pat);
+                HardV = parsedHardV;
             }
 
             var T365 = (float)PtsaCalNo8AD[0] / (float)PtsaCalDIAD[0];
@@ -2126,9 +2126,9 @@ namespace torsaTix.PC.ViewModels
             decimal HardV = 1.0M;
             string pat = SysHardVersion;
             pat = Regex.Replace(pat, "[^\\d.\\d]", "");
-            if (Regex.IsMatch(pat, @"^[+-]?\d*[.]?\d*$"))
+            if (Regex.IsMatch(pat, @"^[+-]?\d*[.]?\d*$") && decimal.TryParse(pat, out decimal parsedHardV))
             {
-                HardV = decimal.Parse(pat);
+                HardV = parsedHardV;
             }
 
             float PtsaALK = T365 + PtsaT1 * S420;
