@@ -104,6 +104,44 @@ namespace torsaTix.Tests
         }
 
         [Fact]
+        public async Task SP380PWriteSlopeWritesTheCalculatedSlopes()
+        {
+            var tab = await TabAsync<SP380PFactoryViewModel>("SP380P");
+            (tab.PtsaCalSlope, tab.PolymerCalSlope) = (12.5f, 3.5f);
+
+            await Run(tab.PtsaWriteSlopeCommand);
+            await Run(tab.PolymerWriteSlopeCommand);
+
+            var ptsa = await Master.SP380PGetPtsaPara();
+            Assert.Equal((12.5f, (ushort)100, 3.5f), (ptsa.f1, ptsa.Solution, (await Master.SP380PGetPolymerPara()).f1));
+        }
+
+        [Fact]
+        public async Task SP380HardVersionWithoutDigitsReadsAsBeforeV15()
+        {
+            var tab = await TabAsync<SP380FactoryViewModel>("SP380");
+            tab.SysHardVersion = "none";
+            await Run(tab.SysSetHardVersionCommand);
+
+            await Run(tab.SysReadCommand);
+
+            Assert.Equal(("none", System.Windows.Visibility.Visible), (tab.SysHardVersion, tab.IsOldVer));
+        }
+
+        [Fact]
+        public async Task SP380AutoCurrentRangesAreNotWrittenBeforeTheyAreRead()
+        {
+            var tab = await TabAsync<SP380FactoryViewModel>("SP380");
+            var ranges = new ushort[] { 1, 2, 3, 4, 5, 6, 7, 8 };
+            Assert.True(await Master.PtsaAutoWritePara(ranges));
+
+            await Run(tab.PtsaAutoWriteCommand);
+
+            Assert.Equal(ranges, await Master.PtsaAutoReadPara());
+            Assert.EndsWith("Please read Ptsa autocurrent ranges first!", tab.Message);
+        }
+
+        [Fact]
         public async Task SP380SystemOffTimesAndOldLayoutPtsaWithItsNameFlagRoundTrip()
         {
             var tab = await TabAsync<SP380FactoryViewModel>("SP380");

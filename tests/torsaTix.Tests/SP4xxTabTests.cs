@@ -95,6 +95,37 @@ namespace torsaTix.Tests
         }
 
         [Fact]
+        public async Task Sp400AutoCurrentRangesAreNotWrittenBeforeTheyAreRead()
+        {
+            using var instrument = new SimulatedInstrument("SP400");
+            var tab = await instrument.CreateTabAsync<SP400FactoryViewModel>();
+            var master = (SP400ModbusRtuMaster)tab.ModbusRtuMaster;
+            var ranges = new ushort[] { 1, 2, 3, 4, 5, 6, 7, 8 };
+            Assert.True(await master.PtsaAutoWritePara(ranges));
+
+            await Run(tab, nameof(tab.PtsaAutoWriteCommand));
+
+            Assert.Equal(ranges, await master.PtsaAutoReadPara());
+        }
+
+        [Fact]
+        public async Task Sp400AutoT1OnV16HardwareWritesTheT1ThatMeetsTheEndPoint()
+        {
+            using var instrument = new SimulatedInstrument("SP400", version: "v1.6");
+            var tab = await instrument.CreateTabAsync<SP400FactoryViewModel>();
+            await Run(tab, nameof(tab.SysReadCommand));
+            var value = new ushort[3];
+            global::Modbus.Utility.ModbusUtility.SetUint32(value, 1, (uint)BitConverter.SingleToInt32Bits(98.5f));
+            await Result(instrument.Device, value);
+
+            await Run(tab, nameof(tab.PtsaT1AutoSetCommand));
+            tab.PtsaT1 = 0;
+            await Run(tab, nameof(tab.PtsaReadCommand));
+
+            Assert.Equal(tab.Ptsat1Start, tab.PtsaT1);
+        }
+
+        [Fact]
         public async Task Sp400ShieldCheckShowsTheDarkValues()
         {
             using var instrument = new SimulatedInstrument("SP400");
@@ -192,6 +223,19 @@ namespace torsaTix.Tests
 
             Assert.Contains("Set PTSA product list success!", tab.Message);
             Assert.Equal(("Brand B", 0.8f, (ushort)3), (tab.PtsaList[0].Name, tab.PtsaList[0].Factor, tab.PtsaListNum));
+        }
+
+        [Fact]
+        public async Task Sp350ListReadInOneTabDoesNotLetAnotherTabWriteItsUnreadList()
+        {
+            using var first = new SimulatedInstrument("SP355");
+            await Run(await first.CreateTabAsync<SP350FactoryViewModel>(), "ReadPtsaListCommad");
+            using var second = new SimulatedInstrument("SP355");
+            var tab = await second.CreateTabAsync<SP350FactoryViewModel>();
+
+            await Run(tab, nameof(tab.WritePtsaListCommand));
+
+            Assert.EndsWith("Please read PTSA product list first!", tab.Message);
         }
 
         [Fact]
