@@ -785,7 +785,7 @@ namespace torsaTix.PC.ViewModels
             decimal num = 1;
             string tempr = SysHardVersion;
             tempr = Regex.Replace(tempr, @"[^\d.\d]", "");
-            if (Regex.IsMatch(tempr, @"^[+-]?\d*[.]?\d*$"))
+            if (Regex.IsMatch(tempr, @"^[+-]?\d*[.]?\d*$") && Regex.IsMatch(tempr, @"\d"))
             {
                 num = decimal.Parse(tempr);
             }

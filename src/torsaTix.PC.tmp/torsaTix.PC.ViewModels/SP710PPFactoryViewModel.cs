@@ -2494,7 +2494,7 @@ namespace torsaTix.PC.ViewModels
             decimal value = 1;
             String samStr = SysHardVersion;
             samStr = Regex.Replace(samStr, @"[^\d.\d]", "");
-            if (Regex.IsMatch(samStr, @"^[+-]?\d*[.]?\d*$"))
+            if (Regex.IsMatch(samStr, @"^[+-]?\d*[.]?\d*$") && Regex.IsMatch(samStr, @"\d"))
             {
                 value = decimal.Parse(samStr);
             }
@@ -2562,7 +2562,7 @@ namespace torsaTix.PC.ViewModels
             decimal val = 1;
             String samStr = SysHardVersion;
             samStr = Regex.Replace(samStr, @"[^\d.\d]", "");
-            if (Regex.IsMatch(samStr, @"^[+-]?\d*[.]?\d*$"))
+            if (Regex.IsMatch(samStr, @"^[+-]?\d*[.]?\d*$") && Regex.IsMatch(samStr, @"\d"))
             {
                 val = decimal.Parse(samStr);
             }
@@ -2602,7 +2602,7 @@ namespace torsaTix.PC.ViewModels
             decimal value = 1;
             String samStr = SysHardVersion;
             samStr = Regex.Replace(samStr, @"[^\d.\d]", "");
-            if (Regex.IsMatch(samStr, @"^[+-]?\d*[.]?\d*$"))
+            if (Regex.IsMatch(samStr, @"^[+-]?\d*[.]?\d*$") && Regex.IsMatch(samStr, @"\d"))
             {
                 value = decimal.Parse(samStr);
             }
