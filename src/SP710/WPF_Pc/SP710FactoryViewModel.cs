@@ -666,9 +666,17 @@ namespace torsaTix.PC.ViewModels
                 else
                 {
                     if (AD < Min)
+                    {
+                        if (Cur > ushort.MaxValue - Step)
+                            break;
                         Cur += Step;
+                    }
                     else
+                    {
+                        if (Cur < Step)
+                            break;
                         Cur -= Step;
+                    }
                 }
             }
             if (Min <= AD && AD <= Max)

@@ -2368,10 +2368,18 @@ namespace torsaTix.PC.ViewModels
 
                 if (AD < Min)
                 {
+                    if (Cur > 65535 - Step)
+                    {
+                        break;
+                    }
                     Cur += Step;
                 }
                 else
                 {
+                    if (Cur < Step)
+                    {
+                        break;
+                    }
                     Cur -= Step;
                 }
             }
