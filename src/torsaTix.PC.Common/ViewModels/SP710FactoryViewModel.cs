@@ -1077,7 +1077,7 @@ namespace torsaTix.PC.ViewModels
             para.MaxRange = PtsaMaxValue;
             para.ColorThreshold = PtsaColorThreshold;
             para.TurbThreshold = PtsaTurbThreshold;
-            char[] chs = PtsaProductName.ToCharArray();
+            char[] chs = (PtsaProductName ?? string.Empty).ToCharArray();
             for (int j = 0; j < para.Name.Length; j++)
             {
                 if (j < chs.Length)

@@ -1814,7 +1814,7 @@ namespace torsaTix.PC.ViewModels
             para.MaxRange = PtsaMaxValue;
             para.ColorThreshold = PtsaColorThreshold;
             para.TurbThreshold = PtsaTurbThreshold;
-            char[] charArr = PtsaProductName.ToCharArray();
+            char[] charArr = (PtsaProductName ?? string.Empty).ToCharArray();
             for (int i = 0; i < para.Name.Length; i++)
             {
                 if (i < charArr.Length)

@@ -811,7 +811,7 @@ namespace torsaTix.PC.ViewModels
             PAHPara.ColorThreshold = PtsaColorThreshold;
             PAHPara.TurbThreshold = PtsaTurbThreshold;
 
-            char[] name = PtsaProductName.ToCharArray();
+            char[] name = (PtsaProductName ?? string.Empty).ToCharArray();
             for (int i = 0; i < PAHPara.Name.Length; i++)
             {
                 if (i < name.Length)
