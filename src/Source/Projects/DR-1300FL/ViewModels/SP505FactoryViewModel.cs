@@ -799,10 +799,11 @@ namespace torsaTix.PC.ViewModels
             Rsol = 1000000.0f / Rsol;
             Rin = VSol * Rsol / (Rsol - VSol);
             CondRp = Rin;
-            if (await CondSetCondParaInTemp() == true)
+            if (await CondSetCondParaInTemp() == false)
             {
-                await MeasureConductivity();
+                return false;
             }
+            await MeasureConductivity();
 
             return true;
         }
