@@ -151,5 +151,18 @@ namespace torsaTix.Tests
                 ((ushort)tab.PtsaS365SwitchGate, (ushort)tab.Ptsat365d, (ushort)tab.Ptsas365d, (ushort)tab.Ptsat420d, (ushort)tab.Ptsas420d, (float)tab.Ptsas365dOff));
             Assert.EndsWith("Above average slope value", (string)tab.Message);
         }
+
+        [Fact]
+        public async Task Hm1700AutoSetT1WithItsZeroStepEndsFailed()
+        {
+            using var instrument = new SimulatedInstrument("HM1700");
+            dynamic tab = new Tab(await instrument.CreateTabAsync<ModbusDeviceTabViewModel>());
+            tab.PtsaEndPointMin = 1f; tab.PtsaEndPointMax = 2f;
+
+            Task run = tab.Run("PtsaT1AutoSetCommand");
+
+            Assert.Same(run, await Task.WhenAny(run, Task.Delay(10000)));
+            Assert.EndsWith("Failed!", (string)tab.Message);
+        }
     }
 }

@@ -149,6 +149,60 @@ namespace torsaTix.Tests
         }
 
         [Fact]
+        public async Task Sp710TemperatureWriteGivesBackTheReservedBytesItRead()
+        {
+            using var sp710 = new SimulatedInstrument("SP710");
+            dynamic tab = new Tab(await sp710.CreateTabAsync<torsaTix.Core.ModbusDeviceTabViewModel>());
+            var master = Assert.IsType<SP700ModbusRtuMaster>(sp710.Device.ModbusRtuMaster);
+            var para = new SP700TemperatureParameter { Unit = 1 };
+            para.Rsv[0] = 5; para.Rsv[15] = 9;
+            Assert.Equal("success", await master.SetTemperatureParameter(para));
+
+            await tab.Run("TemperatureReadCommand");
+            await tab.Run("TemperatureWriteCommand");
+
+            Assert.Equal(para.Rsv, (await master.GetTemperatureParameters()).Rsv);
+        }
+
+        [Fact]
+        public async Task Sp710AutoCurrentRangesAreNotWrittenBeforeTheyAreRead()
+        {
+            using var sp710 = new SimulatedInstrument("SP710");
+            dynamic tab = new Tab(await sp710.CreateTabAsync<torsaTix.Core.ModbusDeviceTabViewModel>());
+            var master = Assert.IsType<SP700ModbusRtuMaster>(sp710.Device.ModbusRtuMaster);
+            var ranges = new ushort[] { 100, 200, 300, 400, 500, 600, 700, 800 };
+            Assert.True(await master.PtsaAutoWritePara(ranges));
+
+            await tab.Run("PtsaAutoWriteCommand");
+
+            Assert.Equal(ranges, await master.PtsaAutoReadPara());
+        }
+
+        [Fact]
+        public async Task Sp710FluoresceinPcAutoCurrentStopsAtTheTopOfTheCurrentRange()
+        {
+            using var sp710 = new SimulatedInstrument("SP710");
+            dynamic tab = new Tab(await sp710.CreateTabAsync<torsaTix.Core.ModbusDeviceTabViewModel>());
+            tab.FlcnAutoMinLow = (ushort)100; tab.FlcnAutoMaxLow = (ushort)200; tab.FlcnAutoStepLow = (ushort)30000;
+
+            Task run = tab.Run("FlcnPCAutoCurCommand", "Low");
+
+            Assert.Same(run, await Task.WhenAny(run, Task.Delay(10000)));
+            Assert.Contains("Cur: 60000", (string)tab.Message);
+        }
+
+        [Fact]
+        public async Task Sp710SystemReadTakesAnEmptyHardwareVersion()
+        {
+            using var sp710 = new SimulatedInstrument("SP710", version: "");
+            dynamic tab = new Tab(await sp710.CreateTabAsync<torsaTix.Core.ModbusDeviceTabViewModel>());
+
+            await tab.Run("SysReadCommand");
+
+            Assert.Equal(("", true), ((string)tab.SysHardVersion, (bool)tab.IsNewCal));
+        }
+
+        [Fact]
         public async Task Sp700TabPtsaWriteKeepsTheFieldsItDoesNotShow()
         {
             dynamic tab = new Tab(await _instrument.CreateTabAsync<torsaTix.Core.ModbusDeviceTabViewModel>());
@@ -164,6 +218,16 @@ namespace torsaTix.Tests
             var back = await master.GetPtsaParameters();
             Assert.Equal((480f, (ushort)2, (ushort)1, (ushort)100, (ushort)200, (ushort)300, (ushort)400, 1.5f),
                 (back.f1, back.CalResult, back.S365SwitchGate, back.t365d, back.s365d, back.t420d, back.s420d, back.s365dOff));
+        }
+
+        [Fact]
+        public async Task Sp700TabPtsaWriteBeforeAReadWritesAnEmptyName()
+        {
+            dynamic tab = new Tab(await _instrument.CreateTabAsync<torsaTix.Core.ModbusDeviceTabViewModel>());
+
+            await tab.Run("PtsaWriteCommand");
+
+            Assert.EndsWith("Write PTSA parameters sucess!", (string)tab.Message);
         }
 
         [Fact]
