@@ -479,6 +479,7 @@ namespace torsaTix.PC.ViewModels
             bool flagExcelSave = true;
             try
             {
+                excelApp.DisplayAlerts = false;
                 sheet.SaveAs(NativePathName, missingvalue, missingvalue, missingvalue, missingvalue, missingvalue, Microsoft.Office.Interop.Excel.XlSaveAsAccessMode.xlNoChange, missingvalue, missingvalue, missingvalue);
             }
             catch

@@ -375,6 +375,7 @@ namespace torsaTix.PC.ViewModels
             bool flag = true;
             try
             {
+                xApp.DisplayAlerts = false;
                 (xlBook as _Workbook).SaveAs(NativePathName, miss, miss, miss, miss, miss, XlSaveAsAccessMode.xlNoChange, miss, miss, miss, Type.Missing, Type.Missing); ;
             }
             catch

@@ -295,6 +295,7 @@ namespace torsaTix.PC.ViewModels
             try
             {
                 // Save the worksheet to a file
+                app.DisplayAlerts = false;
                 sheet.SaveAs(NativePathName, mMissValue, mMissValue, mMissValue,
                     mMissValue, mMissValue, Microsoft.Office.Interop.Excel.XlSaveAsAccessMode.xlNoChange,
                     mMissValue, mMissValue, mMissValue);

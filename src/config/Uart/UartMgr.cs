@@ -235,6 +235,7 @@ namespace torsaTix.PC.ViewModels
 
 			try
 			{
+				oXL.DisplayAlerts = false;
 				s.SaveAs(NativePathName, System.Reflection.Missing.Value, System.Reflection.Missing.Value,
 					System.Reflection.Missing.Value, System.Reflection.Missing.Value, System.Reflection.Missing.Value,
 					Microsoft.Office.Interop.Excel.XlSaveAsAccessMode.xlNoChange, 

@@ -70,6 +70,7 @@ namespace torsaTix.PC.ViewModels
             bool bSavedWasSuccess = true;
             try
             {
+                app.DisplayAlerts = false;
                 sheet.SaveAs(NativePathName, mMissValue, mMissValue, mMissValue,
                     mMissValue, mMissValue, XlSaveAsAccessMode.xlNoChange, mMissValue, mMissValue, mMissValue);
             }

@@ -305,6 +305,7 @@ namespace torsaTix.PC.ViewModels
                 }
                 row = MethodRows(cells, row, "Colorimetry", one.Color1);
                 row = MethodRows(cells, row, "Colorimetry 2 LED", one.Color2.Take(one.Color2Num).ToArray());
+                xApp.DisplayAlerts = false;
                 xlBook.SaveAs(NativePathName);
                 xApp.Quit();
                 return true;

@@ -124,6 +124,7 @@ namespace torsaTix.PC.ViewModels
         
             try
             {
+                excel.DisplayAlerts = false;
                 book.SaveAs(NativePathName, oMissing, oMissing, oMissing, oMissing, oMissing, Excel.XlSaveAsAccessMode.xlNoChange, oMissing, oMissing, oMissing, Type.Missing, Type.Missing);
             }
             catch

@@ -365,6 +365,7 @@ namespace torsaTix.PC.ViewModels
             bool isSucc = true;
             try
             {
+                excel.DisplayAlerts = false;
                 ws.SaveAs(NativePathName, missing, missing, missing, missing, missing, XlSaveAsAccessMode.xlNoChange, missing, missing, missing);
             }
             catch 
