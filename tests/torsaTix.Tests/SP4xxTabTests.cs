@@ -318,5 +318,20 @@ namespace torsaTix.Tests
 
             Assert.Equal(205f, tab.originScmp7);
         }
+
+        [Fact]
+        public async Task Em400ParametersSaveWritesTheLastRow()
+        {
+            Mvx.IoCProvider.RegisterSingleton<MvvmCross.Plugin.File.IMvxFileStore>(new MvvmCross.Plugin.File.MvxFileStore(AppContext.BaseDirectory));
+            using var instrument = new SimulatedInstrument("EM400");
+            var tab = await instrument.CreateTabAsync<EM400FactoryViewModel>();
+            tab.gainIndexV7 = 8.5f;
+            await Run(tab, nameof(tab.Ptsa2WriteCommand));
+
+            await Run(tab, nameof(tab.SaveParaAsCsvCommand));
+
+            Assert.EndsWith(",8.5", System.IO.File.ReadAllLines(tab.NativePathName)[^1]);
+            System.IO.File.Delete(tab.NativePathName);
+        }
     }
 }
