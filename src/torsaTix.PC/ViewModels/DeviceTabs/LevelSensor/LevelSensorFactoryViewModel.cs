@@ -1228,14 +1228,14 @@ namespace torsaTix.PC.ViewModels
             {
                 if (index < 0)
                 {
-                    index = VolumeListTable.Length - 1;
+                    index = VolumeList.Count - 1;
                 }
-                if ((index >= VolumeListTable.Length) && (VolumeListTable.Length != 0))
+                if ((index >= VolumeList.Count) && (VolumeList.Count != 0))
                 {
                     return;
                 }
 
-                torsaTix.Model.LeveleSensorVolumeListItem[] tmp = new torsaTix.Model.LeveleSensorVolumeListItem[VolumeListTable.Length + 1];
+                torsaTix.Model.LeveleSensorVolumeListItem[] tmp = new torsaTix.Model.LeveleSensorVolumeListItem[VolumeList.Count + 1];
                 for (int i = 0; i <= index; i++)
                 {
                     tmp[i] = new Model.LeveleSensorVolumeListItem();
@@ -1245,7 +1245,7 @@ namespace torsaTix.PC.ViewModels
                 tmp[index + 1] = new Model.LeveleSensorVolumeListItem();
                 tmp[index + 1] = tmp[index];
 
-                for (int i = index + 1; i < VolumeListTable.Length; i++)
+                for (int i = index + 1; i < VolumeList.Count; i++)
                 {
                     tmp[i + 1] = new Model.LeveleSensorVolumeListItem();
                     tmp[i + 1].Height = VolumeList[i].Height;
