@@ -35,6 +35,20 @@ namespace torsaTix.Tests
         }
 
         [Fact]
+        public async Task Bta100ParametersWrittenBeforeAnyReadAreReadBack()
+        {
+            using var instrument = new SimulatedInstrument("BTA100");
+            var tab = await instrument.CreateTabAsync<BTA100FactoryViewModel>();
+            tab.DAC4mA = 800;
+            await Run(tab, nameof(tab.WriteParaCommand));
+            tab.DAC4mA = 0;
+
+            await Run(tab, nameof(tab.ReadParaCommand));
+
+            Assert.Equal(((ushort)800, ""), (tab.DAC4mA, tab.DeviceName));
+        }
+
+        [Fact]
         public async Task Uc50SystemTextIsWrittenAndReadBack()
         {
             using var instrument = new SimulatedInstrument("UC50");
@@ -103,6 +117,20 @@ namespace torsaTix.Tests
 
             Assert.Equal((19200u, (ushort)2, "Even"), (Get(tab, "Usart1BaudRate"), Get(tab, "Usart1Parity"), Get(tab, "sUsart1Parity")));
             Assert.Equal(54002u, Get(tab, "SensorPN"));
+        }
+
+        [Fact]
+        public async Task MaBle2PortsWrittenBeforeAnyReadAreReadBack()
+        {
+            using var instrument = new SimulatedInstrument("MA_BLE_2");
+            var tab = await instrument.CreateTabAsync<ModbusDeviceTabViewModel>();
+            Set(tab, "Usart3BaudRate", 9600u); Set(tab, "Usart3Databits", (ushort)8); Set(tab, "sUsart3Parity", "Odd");
+            await Run(tab, "WriteParaCommand");
+            Set(tab, "Usart3BaudRate", 0u);
+
+            await Run(tab, "ReadParaCommand");
+
+            Assert.Equal((9600u, (ushort)8, "Odd"), (Get(tab, "Usart3BaudRate"), Get(tab, "Usart3Databits"), Get(tab, "sUsart3Parity")));
         }
 
         [Fact]

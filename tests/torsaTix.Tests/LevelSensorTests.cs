@@ -145,6 +145,19 @@ namespace torsaTix.Tests
         }
 
         [Fact]
+        public async Task Data4096AndFullSetsAreReadOneAfterTheOther()
+        {
+            using var instrument = new SimulatedInstrument("LS202");
+            var tab = await instrument.CreateTabAsync<LevelSensorFactoryViewModel>();
+
+            await Run(tab.Data4096ReadOneCommand);
+            await Run(tab.DataReadOneCommand);
+            await Run(tab.Data4096ReadOneCommand);
+
+            Assert.EndsWith("Save data4096 as Csv file success!", tab.Message);
+        }
+
+        [Fact]
         public async Task CommParityIsNamed()
         {
             using var instrument = new SimulatedInstrument("LS202");
@@ -286,6 +299,32 @@ namespace torsaTix.Tests
             await window.StartPage();
 
             Assert.Equal(("4.000", "160.0"), (window.Height16, window.Volume16));
+        }
+
+        [Fact]
+        public async Task StrappingWindowOfASilentInstrumentOpensDisabled()
+        {
+            var instrument = new SimulatedInstrument("LS202");
+            await instrument.IdentifyAsync();
+            var window = new LevelStrappingTablePCViewModel((LevelModbusBleMaster)instrument.Device.ModbusRtuMaster, MetricUnit.MeterLiter, "LS202", "SN0042");
+            instrument.Dispose();
+
+            await window.StartPage();
+
+            Assert.Equal("Disabled", window.DisplayStrappingTableEnabled);
+        }
+
+        [Fact]
+        public async Task PressLogSavedBeforeAnyReadIsSaved()
+        {
+            Mvx.IoCProvider.RegisterSingleton<IMvxFileStore>(new MvxFileStore(Path.GetTempPath()));
+            using var instrument = new SimulatedInstrument("LSP100");
+            var tab = await instrument.CreateTabAsync<PressLevelSensorFactoryViewModel>();
+
+            await Run(tab.SaveDataLogCommand);
+
+            File.Delete(tab.NativePathName);
+            Assert.EndsWith("Datalog save success!", tab.Message);
         }
 
         [Fact]
