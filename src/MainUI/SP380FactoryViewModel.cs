@@ -1588,10 +1588,18 @@ namespace torsaTix.PC.ViewModels
                 }
                 else if (val < Min)
                 {
+                    if (Cur > 65535 - Step)
+                    {
+                        break;
+                    }
                     Cur += Step;
                 }
                 else
                 {
+                    if (Cur < Step)
+                    {
+                        break;
+                    }
                     Cur -= Step;
                 }
             }

@@ -3747,8 +3747,14 @@ namespace torsaTix.PC.ViewModels {
                 }
 
                 if (ad < Min) {
+                    if (cur > 65535 - Step) {
+                        break;
+                    }
                     cur += Step;
                 } else {
+                    if (cur < Step) {
+                        break;
+                    }
                     cur -= Step;
                 }
             }
