@@ -4024,6 +4024,8 @@ namespace torsaTix.PC.ViewModels
                 }
                 ftTemp = ModbusUtility.GetSingle(data[2], data[1]);
                 Message += Environment.NewLine + "  PTSA = " + ftTemp;
+                if (Ptsat1Step1 == 0)
+                    break;
                 if (ftTemp < PtsaEndPointMin)
                 {
                     if (lastDir > 0)

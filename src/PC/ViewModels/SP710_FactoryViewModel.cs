@@ -605,6 +605,7 @@ namespace torsaTix.PC.ViewModels
                 return;
             }
             PTSA = 0;
+            int direction = 0;
             while ((Min <= T1) && (T1 <= Max))
             {
                 Message += System.Environment.NewLine + (i++).ToString() + ") t1 = " + T1.ToString();
@@ -640,15 +641,30 @@ namespace torsaTix.PC.ViewModels
                 }
                 PTSA = ModbusUtility.GetSingle(Result[2], Result[1]);
                 Message += System.Environment.NewLine + "  PTSA = " + PTSA.ToString();
+                float previous = T1;
                 if (PTSA < PtsaEndPointMin)
                 {
+                    if (direction > 0)
+                    {
+                        break;
+                    }
+                    direction = -1;
                     T1 -= Step;
                 }
                 else if (PTSA > PtsaEndPointMax)
                 {
+                    if (direction < 0)
+                    {
+                        break;
+                    }
+                    direction = 1;
                     T1 += Step;
                 }
                 else
+                {
+                    break;
+                }
+                if (T1 == previous)
                 {
                     break;
                 }

@@ -2665,6 +2665,7 @@ namespace torsaTix.PC.ViewModels
                 return;
             }
             Single value = 0f;
+            Int32 direction = 0;
             while ( (min <= t1) && (t1 <= max) )
             {
                 Message += Environment.NewLine + i++ + ") t1 = " + t1.ToString() ;
@@ -2700,15 +2701,30 @@ namespace torsaTix.PC.ViewModels
                 }
                 value = ModbusUtility.GetSingle(data[2], data[1]);
                 Message += Environment.NewLine + "  PTSA = " + value.ToString() ;
+                Single previous = t1;
                 if (value < PtsaEndPointMin)
                 {
+                    if (direction > 0)
+                    {
+                        break;
+                    }
+                    direction = -1;
                     t1 -= step;
                 }
                 else if ( value > PtsaEndPointMax)
                 {
+                    if (direction < 0)
+                    {
+                        break;
+                    }
+                    direction = 1;
                     t1 += step;
                 }
                 else
+                {
+                    break;
+                }
+                if (t1 == previous)
                 {
                     break;
                 }

@@ -1517,6 +1517,7 @@ namespace torsaTix.PC.ViewModels
                 return;
             }
             float value = 0;
+            int direction = 0;
 
             while (kmin <= t1 && t1 <= kmax)
             {
@@ -1559,10 +1560,20 @@ namespace torsaTix.PC.ViewModels
                 }
                 if (value < PtsaEndPointMin)
                 {
+                    if (direction > 0)
+                    {
+                        break;
+                    }
+                    direction = -1;
                     t1 -= step;
                 }
                 else if (value > PtsaEndPointMax)
                 {
+                    if (direction < 0)
+                    {
+                        break;
+                    }
+                    direction = 1;
                     t1 += step;
                 }
                 else

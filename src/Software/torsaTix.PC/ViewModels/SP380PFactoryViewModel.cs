@@ -2600,6 +2600,7 @@ namespace torsaTix.PC.ViewModels
                 return ;
             }
             float ptsa=0;
+            int direction = 0;
             while (min <= t2 && t2<=max)
             {
 
@@ -2637,15 +2638,30 @@ namespace torsaTix.PC.ViewModels
                 }
                  ptsa = global::Modbus.Utility.ModbusUtility.GetSingle(SP380_read_value[2], SP380_read_value[1]);
                 Message += Environment.NewLine + "  PTSA = " + ptsa.ToString();
+                float previous = t2;
                 if (ptsa < PtsaEndPointMin)
                 {
+                    if (direction > 0)
+                    {
+                        break;
+                    }
+                    direction = -1;
                     t2 -= step;
                 }
                 else if (ptsa > PtsaEndPointMax)
                 {
+                    if (direction < 0)
+                    {
+                        break;
+                    }
+                    direction = 1;
                     t2 += step;
                 }
                 else
+                {
+                    break;
+                }
+                if (t2 == previous)
                 {
                     break;
                 }
