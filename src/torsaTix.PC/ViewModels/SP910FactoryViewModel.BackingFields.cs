@@ -18,7 +18,7 @@ namespace torsaTix.PC.ViewModels
     }
 
     /// <summary>Names of the SP910 tab properties, for their change notices.</summary>
-    internal static class azx
+    internal static class SP910PropertyNames
     {
         public const string FlcnMeasureCommand = nameof(FlcnMeasureCommand);
         public const string FlouoresceinReadSampleCommand = nameof(FlouoresceinReadSampleCommand);

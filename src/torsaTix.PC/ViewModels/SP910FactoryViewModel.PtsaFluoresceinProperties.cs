@@ -14,7 +14,7 @@ namespace torsaTix.PC.ViewModels
       {
         if ( ppy == value ) return;
         ppy = value;
-        RaisePropertyChanged(azx.PtsaSlope);
+        RaisePropertyChanged(SP910PropertyNames.PtsaSlope);
       }
     }
     public float PtsaT1
@@ -24,7 +24,7 @@ namespace torsaTix.PC.ViewModels
       {
         if ( ppz == value ) return;
         ppz = value;
-        RaisePropertyChanged(azx.PtsaT1);
+        RaisePropertyChanged(SP910PropertyNames.PtsaT1);
       }
     }
     public float PtsaT2
@@ -34,7 +34,7 @@ namespace torsaTix.PC.ViewModels
       {
         if ( pqa == value ) return;
         pqa = value;
-        RaisePropertyChanged(azx.PtsaT2);
+        RaisePropertyChanged(SP910PropertyNames.PtsaT2);
       }
     }
     public ushort PtsaT365Di
@@ -44,7 +44,7 @@ namespace torsaTix.PC.ViewModels
       {
         if ( pqb == value ) return;
         pqb = value;
-        RaisePropertyChanged(azx.PtsaT365Di);
+        RaisePropertyChanged(SP910PropertyNames.PtsaT365Di);
       }
     }
     public ushort PtsaS365Di
@@ -54,7 +54,7 @@ namespace torsaTix.PC.ViewModels
       {
         if ( pqc == value ) return;
         pqc = value;
-        RaisePropertyChanged(azx.PtsaS365Di);
+        RaisePropertyChanged(SP910PropertyNames.PtsaS365Di);
       }
     }
     public ushort PtsaT420Di
@@ -64,7 +64,7 @@ namespace torsaTix.PC.ViewModels
       {
         if ( pqd == value ) return;
         pqd = value;
-        RaisePropertyChanged(azx.PtsaT420Di);
+        RaisePropertyChanged(SP910PropertyNames.PtsaT420Di);
       }
     }
     public ushort PtsaS420Di
@@ -74,7 +74,7 @@ namespace torsaTix.PC.ViewModels
       {
         if ( pqe == value ) return;
         pqe = value;
-        RaisePropertyChanged(azx.PtsaS420Di);
+        RaisePropertyChanged(SP910PropertyNames.PtsaS420Di);
       }
     }
     public byte PtsaLedt365Num
@@ -84,7 +84,7 @@ namespace torsaTix.PC.ViewModels
       {
         if ( pqf == value ) return;
         pqf = value;
-        RaisePropertyChanged(azx.PtsaLedt365Num);
+        RaisePropertyChanged(SP910PropertyNames.PtsaLedt365Num);
       }
     }
     public ushort PtsacT365
@@ -94,7 +94,7 @@ namespace torsaTix.PC.ViewModels
       {
         if ( pqg == value ) return;
         pqg = value;
-        RaisePropertyChanged(azx.PtsacT365);
+        RaisePropertyChanged(SP910PropertyNames.PtsacT365);
       }
     }
     public byte PtsaLedt365PdNum
@@ -104,7 +104,7 @@ namespace torsaTix.PC.ViewModels
       {
         if ( pqh == value ) return;
         pqh = value;
-        RaisePropertyChanged(azx.PtsaLedt365PdNum);
+        RaisePropertyChanged(SP910PropertyNames.PtsaLedt365PdNum);
       }
     }
     public byte PtsaLeds365Num
@@ -114,7 +114,7 @@ namespace torsaTix.PC.ViewModels
       {
         if ( pqi == value ) return;
         pqi = value;
-        RaisePropertyChanged(azx.PtsaLeds365Num);
+        RaisePropertyChanged(SP910PropertyNames.PtsaLeds365Num);
       }
     }
     public ushort PtsacS365
@@ -124,7 +124,7 @@ namespace torsaTix.PC.ViewModels
       {
         if ( pqj == value ) return;
         pqj = value;
-        RaisePropertyChanged(azx.PtsacS365);
+        RaisePropertyChanged(SP910PropertyNames.PtsacS365);
       }
     }
     public byte PtsaLeds365PdNum
@@ -134,7 +134,7 @@ namespace torsaTix.PC.ViewModels
       {
         if ( pqk == value ) return;
         pqk = value;
-        RaisePropertyChanged(azx.PtsaLeds365PdNum);
+        RaisePropertyChanged(SP910PropertyNames.PtsaLeds365PdNum);
       }
     }
     public byte PtsaLedt420Num
@@ -144,7 +144,7 @@ namespace torsaTix.PC.ViewModels
       {
         if ( pql == value ) return;
         pql = value;
-        RaisePropertyChanged(azx.PtsaLedt420Num);
+        RaisePropertyChanged(SP910PropertyNames.PtsaLedt420Num);
       }
     }
     public ushort PtsacT420
@@ -154,7 +154,7 @@ namespace torsaTix.PC.ViewModels
       {
         if ( pqm == value ) return;
         pqm = value;
-        RaisePropertyChanged(azx.PtsacT420);
+        RaisePropertyChanged(SP910PropertyNames.PtsacT420);
       }
     }
     public byte PtsaLedt420PdNum
@@ -164,7 +164,7 @@ namespace torsaTix.PC.ViewModels
       {
         if ( pqn == value ) return;
         pqn = value;
-        RaisePropertyChanged(azx.PtsaLedt420PdNum);
+        RaisePropertyChanged(SP910PropertyNames.PtsaLedt420PdNum);
       }
     }
     public byte PtsaLeds420Num
@@ -174,7 +174,7 @@ namespace torsaTix.PC.ViewModels
       {
         if ( pqo == value ) return;
         pqo = value;
-        RaisePropertyChanged(azx.PtsaLeds420Num);
+        RaisePropertyChanged(SP910PropertyNames.PtsaLeds420Num);
       }
     }
     public ushort PtsacS420
@@ -184,7 +184,7 @@ namespace torsaTix.PC.ViewModels
       {
         if ( pqp == value ) return;
         pqp = value;
-        RaisePropertyChanged(azx.PtsacS420);
+        RaisePropertyChanged(SP910PropertyNames.PtsacS420);
       }
     }
     public byte PtsaLeds420PdNum
@@ -194,7 +194,7 @@ namespace torsaTix.PC.ViewModels
       {
         if ( pqq == value ) return;
         pqq = value;
-        RaisePropertyChanged(azx.PtsaLeds420PdNum);
+        RaisePropertyChanged(SP910PropertyNames.PtsaLeds420PdNum);
       }
     }
     public float PtsaMaxValue
@@ -204,7 +204,7 @@ namespace torsaTix.PC.ViewModels
       {
         if ( pqr == value ) return;
         pqr = value;
-        RaisePropertyChanged(azx.PtsaMaxValue);
+        RaisePropertyChanged(SP910PropertyNames.PtsaMaxValue);
       }
     }
     public float PtsaMinValue
@@ -214,7 +214,7 @@ namespace torsaTix.PC.ViewModels
       {
         if ( pqs == value ) return;
         pqs = value;
-        RaisePropertyChanged(azx.PtsaMinValue);
+        RaisePropertyChanged(SP910PropertyNames.PtsaMinValue);
       }
     }
     public float PtsaColorLimit
@@ -224,7 +224,7 @@ namespace torsaTix.PC.ViewModels
       {
         if ( pqt == value ) return;
         pqt = value;
-        RaisePropertyChanged(azx.PtsaColorLimit);
+        RaisePropertyChanged(SP910PropertyNames.PtsaColorLimit);
       }
     }
     public float PtsaTurbLimit
@@ -234,7 +234,7 @@ namespace torsaTix.PC.ViewModels
       {
         if ( pqu == value ) return;
         pqu = value;
-        RaisePropertyChanged(azx.PtsaTurbLimit);
+        RaisePropertyChanged(SP910PropertyNames.PtsaTurbLimit);
       }
     }
     public string PtsaProductName
@@ -244,7 +244,7 @@ namespace torsaTix.PC.ViewModels
       {
         if ( String.Equals(pqv, value, StringComparison.Ordinal) ) return;
         pqv = value;
-        RaisePropertyChanged(azx.PtsaProductName);
+        RaisePropertyChanged(SP910PropertyNames.PtsaProductName);
       }
     }
     public float PtsaProductFactor
@@ -254,7 +254,7 @@ namespace torsaTix.PC.ViewModels
       {
         if ( pqw == value ) return;
         pqw = value;
-        RaisePropertyChanged(azx.PtsaProductFactor);
+        RaisePropertyChanged(SP910PropertyNames.PtsaProductFactor);
       }
     }
     public ushort PtsaT365AutoCurrentMin
@@ -264,7 +264,7 @@ namespace torsaTix.PC.ViewModels
       {
         if ( pqx == value ) return;
         pqx = value;
-        RaisePropertyChanged(azx.PtsaT365AutoCurrentMin);
+        RaisePropertyChanged(SP910PropertyNames.PtsaT365AutoCurrentMin);
       }
     }
     public ushort PtsaT365AutoCurrentMax
@@ -274,7 +274,7 @@ namespace torsaTix.PC.ViewModels
       {
         if ( pqy == value ) return;
         pqy = value;
-        RaisePropertyChanged(azx.PtsaT365AutoCurrentMax);
+        RaisePropertyChanged(SP910PropertyNames.PtsaT365AutoCurrentMax);
       }
     }
     public ushort PtsaS365AutoCurrentMin
@@ -284,7 +284,7 @@ namespace torsaTix.PC.ViewModels
       {
         if ( pqz == value ) return;
         pqz = value;
-        RaisePropertyChanged(azx.PtsaS365AutoCurrentMin);
+        RaisePropertyChanged(SP910PropertyNames.PtsaS365AutoCurrentMin);
       }
     }
     public ushort PtsaS365AutoCurrentMax
@@ -294,7 +294,7 @@ namespace torsaTix.PC.ViewModels
       {
         if ( pra == value ) return;
         pra = value;
-        RaisePropertyChanged(azx.PtsaS365AutoCurrentMax);
+        RaisePropertyChanged(SP910PropertyNames.PtsaS365AutoCurrentMax);
       }
     }
     public ushort PtsaT420AutoCurrentMin
@@ -304,7 +304,7 @@ namespace torsaTix.PC.ViewModels
       {
         if ( prb == value ) return;
         prb = value;
-        RaisePropertyChanged(azx.PtsaT420AutoCurrentMin);
+        RaisePropertyChanged(SP910PropertyNames.PtsaT420AutoCurrentMin);
       }
     }
     public ushort PtsaT420AutoCurrentMax
@@ -314,7 +314,7 @@ namespace torsaTix.PC.ViewModels
       {
         if ( prc == value ) return;
         prc = value;
-        RaisePropertyChanged(azx.PtsaT420AutoCurrentMax);
+        RaisePropertyChanged(SP910PropertyNames.PtsaT420AutoCurrentMax);
       }
     }
     public ushort PtsaS420AutoCurrentMin
@@ -324,7 +324,7 @@ namespace torsaTix.PC.ViewModels
       {
         if ( prd == value ) return;
         prd = value;
-        RaisePropertyChanged(azx.PtsaS420AutoCurrentMin);
+        RaisePropertyChanged(SP910PropertyNames.PtsaS420AutoCurrentMin);
       }
     }
     public ushort PtsaS420AutoCurrentMax
@@ -334,7 +334,7 @@ namespace torsaTix.PC.ViewModels
       {
         if ( pre == value ) return;
         pre = value;
-        RaisePropertyChanged(azx.PtsaS420AutoCurrentMax);
+        RaisePropertyChanged(SP910PropertyNames.PtsaS420AutoCurrentMax);
       }
     }
     public ReactiveCommand PtsaMeasureCommand
@@ -344,7 +344,7 @@ namespace torsaTix.PC.ViewModels
       {
         if ( object.Equals(prf, value) ) return;
         prf = value;
-        RaisePropertyChanged(azx.PtsaMeasureCommand);
+        RaisePropertyChanged(SP910PropertyNames.PtsaMeasureCommand);
       }
     }
     public ReactiveCommand PtsaCalZeroCommand
@@ -354,7 +354,7 @@ namespace torsaTix.PC.ViewModels
       {
         if ( object.Equals(prg, value) ) return;
         prg = value;
-        RaisePropertyChanged(azx.PtsaCalZeroCommand);
+        RaisePropertyChanged(SP910PropertyNames.PtsaCalZeroCommand);
       }
     }
     public ReactiveCommand PtsaSetCalSolutionCommand
@@ -364,7 +364,7 @@ namespace torsaTix.PC.ViewModels
       {
         if ( object.Equals(prh, value) ) return;
         prh = value;
-        RaisePropertyChanged(azx.PtsaSetCalSolutionCommand);
+        RaisePropertyChanged(SP910PropertyNames.PtsaSetCalSolutionCommand);
       }
     }
     public ReactiveCommand PtsaReadCalSolutionCommand
@@ -374,7 +374,7 @@ namespace torsaTix.PC.ViewModels
       {
         if ( object.Equals(pri, value) ) return;
         pri = value;
-        RaisePropertyChanged(azx.PtsaReadCalSolutionCommand);
+        RaisePropertyChanged(SP910PropertyNames.PtsaReadCalSolutionCommand);
       }
     }
     public ReactiveCommand PtsaReadS365DataCommand
@@ -384,7 +384,7 @@ namespace torsaTix.PC.ViewModels
       {
         if ( object.Equals(prj, value) ) return;
         prj = value;
-        RaisePropertyChanged(azx.PtsaReadS365DataCommand);
+        RaisePropertyChanged(SP910PropertyNames.PtsaReadS365DataCommand);
       }
     }
     int prk;
@@ -395,7 +395,7 @@ namespace torsaTix.PC.ViewModels
       {
         if ( prk == value ) return;
         prk = value;
-        RaisePropertyChanged(azx.PTSAS365DataNum);
+        RaisePropertyChanged(SP910PropertyNames.PTSAS365DataNum);
       }
     }
     public ReactiveCommand PtsaShieldCheckCommand
@@ -405,7 +405,7 @@ namespace torsaTix.PC.ViewModels
       {
         if ( object.Equals(prl, value) ) return;
         prl = value;
-        RaisePropertyChanged(azx.PtsaShieldCheckCommand);
+        RaisePropertyChanged(SP910PropertyNames.PtsaShieldCheckCommand);
       }
     }
     public float PtsaCalSolution
@@ -415,7 +415,7 @@ namespace torsaTix.PC.ViewModels
       {
         if ( prm == value ) return;
         prm = value;
-        RaisePropertyChanged(azx.PtsaCalSolution);
+        RaisePropertyChanged(SP910PropertyNames.PtsaCalSolution);
       }
     }
     public float Ptsat1Start
@@ -425,7 +425,7 @@ namespace torsaTix.PC.ViewModels
       {
         if ( prn == value ) return;
         prn = value;
-        RaisePropertyChanged(azx.Ptsat1Start);
+        RaisePropertyChanged(SP910PropertyNames.Ptsat1Start);
       }
     }
     public float Ptsat1Step
@@ -435,7 +435,7 @@ namespace torsaTix.PC.ViewModels
       {
         if ( pro == value ) return;
         pro = value;
-        RaisePropertyChanged(azx.Ptsat1Step);
+        RaisePropertyChanged(SP910PropertyNames.Ptsat1Step);
       }
     }
     public float Ptsat1Max
@@ -445,7 +445,7 @@ namespace torsaTix.PC.ViewModels
       {
         if ( prp == value ) return;
         prp = value;
-        RaisePropertyChanged(azx.Ptsat1Max);
+        RaisePropertyChanged(SP910PropertyNames.Ptsat1Max);
       }
     }
     public float Ptsat1Min
@@ -455,7 +455,7 @@ namespace torsaTix.PC.ViewModels
       {
         if ( prq == value ) return;
         prq = value;
-        RaisePropertyChanged(azx.Ptsat1Min);
+        RaisePropertyChanged(SP910PropertyNames.Ptsat1Min);
       }
     }
     public float PtsaEndPointMax
@@ -465,7 +465,7 @@ namespace torsaTix.PC.ViewModels
       {
         if ( prr == value ) return;
         prr = value;
-        RaisePropertyChanged(azx.PtsaEndPointMax);
+        RaisePropertyChanged(SP910PropertyNames.PtsaEndPointMax);
       }
     }
     public float PtsaEndPointMin
@@ -475,7 +475,7 @@ namespace torsaTix.PC.ViewModels
       {
         if ( prs == value ) return;
         prs = value;
-        RaisePropertyChanged(azx.PtsaEndPointMin);
+        RaisePropertyChanged(SP910PropertyNames.PtsaEndPointMin);
       }
     }
     public ReactiveCommand PtsaT1AutoSetCommand
@@ -485,7 +485,7 @@ namespace torsaTix.PC.ViewModels
       {
         if ( object.Equals(prt, value) ) return;
         prt = value;
-        RaisePropertyChanged(azx.PtsaT1AutoSetCommand);
+        RaisePropertyChanged(SP910PropertyNames.PtsaT1AutoSetCommand);
       }
     }
     public ReactiveCommand FluoresceinReadCommand
@@ -495,7 +495,7 @@ namespace torsaTix.PC.ViewModels
       {
         if ( object.Equals(pru, value) ) return;
         pru = value;
-        RaisePropertyChanged(azx.FluoresceinReadCommand);
+        RaisePropertyChanged(SP910PropertyNames.FluoresceinReadCommand);
       }
     }
     public ReactiveCommand FluoresceinWriteCommand
@@ -505,7 +505,7 @@ namespace torsaTix.PC.ViewModels
       {
         if ( object.Equals(prv, value) ) return;
         prv = value;
-        RaisePropertyChanged(azx.FluoresceinWriteCommand);
+        RaisePropertyChanged(SP910PropertyNames.FluoresceinWriteCommand);
       }
     }
     public ReactiveCommand FluoresceinReadAdCommand
@@ -515,7 +515,7 @@ namespace torsaTix.PC.ViewModels
       {
         if ( object.Equals(prw, value) ) return;
         prw = value;
-        RaisePropertyChanged(azx.FluoresceinReadAdCommand);
+        RaisePropertyChanged(SP910PropertyNames.FluoresceinReadAdCommand);
       }
     }
     public ReactiveCommand FluoresceinAutoCurrentCommand
@@ -525,7 +525,7 @@ namespace torsaTix.PC.ViewModels
       {
         if ( object.Equals(prx, value) ) return;
         prx = value;
-        RaisePropertyChanged(azx.FluoresceinAutoCurrentCommand);
+        RaisePropertyChanged(SP910PropertyNames.FluoresceinAutoCurrentCommand);
       }
     }
     public ReactiveCommand FlouoresceinReadSampleCommand
@@ -535,7 +535,7 @@ namespace torsaTix.PC.ViewModels
       {
         if ( object.Equals(pry, value) ) return;
         pry = value;
-        RaisePropertyChanged(azx.FlouoresceinReadSampleCommand);
+        RaisePropertyChanged(SP910PropertyNames.FlouoresceinReadSampleCommand);
       }
     }
     public float FluoresceinSlopeLow
@@ -545,7 +545,7 @@ namespace torsaTix.PC.ViewModels
       {
         if ( prz == value ) return;
         prz = value;
-        RaisePropertyChanged(azx.FluoresceinSlopeLow);
+        RaisePropertyChanged(SP910PropertyNames.FluoresceinSlopeLow);
       }
     }
     public float FluoresceinOffsetLow
@@ -555,7 +555,7 @@ namespace torsaTix.PC.ViewModels
       {
         if ( psa == value ) return;
         psa = value;
-        RaisePropertyChanged(azx.FluoresceinOffsetLow);
+        RaisePropertyChanged(SP910PropertyNames.FluoresceinOffsetLow);
       }
     }
     public ushort Fluoresceins470DiLow
@@ -565,7 +565,7 @@ namespace torsaTix.PC.ViewModels
       {
         if ( psb == value ) return;
         psb = value;
-        RaisePropertyChanged(azx.Fluoresceins470DiLow);
+        RaisePropertyChanged(SP910PropertyNames.Fluoresceins470DiLow);
       }
     }
     public byte FluoresceinLedNum
@@ -575,7 +575,7 @@ namespace torsaTix.PC.ViewModels
       {
         if ( psc == value ) return;
         psc = value;
-        RaisePropertyChanged(azx.FluoresceinLedNum);
+        RaisePropertyChanged(SP910PropertyNames.FluoresceinLedNum);
       }
     }
     public byte FluoresceinPdNum
@@ -585,7 +585,7 @@ namespace torsaTix.PC.ViewModels
       {
         if ( psd == value ) return;
         psd = value;
-        RaisePropertyChanged(azx.FluoresceinPdNum);
+        RaisePropertyChanged(SP910PropertyNames.FluoresceinPdNum);
       }
     }
     public ushort FluoresceincS470Low
@@ -595,7 +595,7 @@ namespace torsaTix.PC.ViewModels
       {
         if ( pse == value ) return;
         pse = value;
-        RaisePropertyChanged(azx.FluoresceincS470Low);
+        RaisePropertyChanged(SP910PropertyNames.FluoresceincS470Low);
       }
     }
     public float FluoresceinMin
@@ -605,7 +605,7 @@ namespace torsaTix.PC.ViewModels
       {
         if ( psf == value ) return;
         psf = value;
-        RaisePropertyChanged(azx.FluoresceinMin);
+        RaisePropertyChanged(SP910PropertyNames.FluoresceinMin);
       }
     }
     public float FluoresceinMax
@@ -615,7 +615,7 @@ namespace torsaTix.PC.ViewModels
       {
         if ( psg == value ) return;
         psg = value;
-        RaisePropertyChanged(azx.FluoresceinMax);
+        RaisePropertyChanged(SP910PropertyNames.FluoresceinMax);
       }
     }
     public string FluoresceinProductName
@@ -625,7 +625,7 @@ namespace torsaTix.PC.ViewModels
       {
         if ( String.Equals(psh, value, StringComparison.Ordinal) ) return;
         psh = value;
-        RaisePropertyChanged(azx.FluoresceinProductName);
+        RaisePropertyChanged(SP910PropertyNames.FluoresceinProductName);
       }
     }
     public float FluoresceinFactor
@@ -635,7 +635,7 @@ namespace torsaTix.PC.ViewModels
       {
         if ( psi == value ) return;
         psi = value;
-        RaisePropertyChanged(azx.FluoresceinFactor);
+        RaisePropertyChanged(SP910PropertyNames.FluoresceinFactor);
       }
     }
     public ushort FluoresceinAutoMinLow
@@ -645,7 +645,7 @@ namespace torsaTix.PC.ViewModels
       {
         if ( psj == value ) return;
         psj = value;
-        RaisePropertyChanged(azx.FluoresceinAutoMinLow);
+        RaisePropertyChanged(SP910PropertyNames.FluoresceinAutoMinLow);
       }
     }
     public ushort FluoresceinAutoMaxLow
@@ -655,7 +655,7 @@ namespace torsaTix.PC.ViewModels
       {
         if ( psk == value ) return;
         psk = value;
-        RaisePropertyChanged(azx.FluoresceinAutoMaxLow);
+        RaisePropertyChanged(SP910PropertyNames.FluoresceinAutoMaxLow);
       }
     }
     public ushort FluoresceincS470Mid
@@ -665,7 +665,7 @@ namespace torsaTix.PC.ViewModels
       {
         if ( psl == value ) return;
         psl = value;
-        RaisePropertyChanged(azx.FluoresceincS470Mid);
+        RaisePropertyChanged(SP910PropertyNames.FluoresceincS470Mid);
       }
     }
     public ushort Fluoresceins470DiMid
@@ -675,7 +675,7 @@ namespace torsaTix.PC.ViewModels
       {
         if ( psm == value ) return;
         psm = value;
-        RaisePropertyChanged(azx.Fluoresceins470DiMid);
+        RaisePropertyChanged(SP910PropertyNames.Fluoresceins470DiMid);
       }
     }
     public float FluoresceinSlopeMid
@@ -685,7 +685,7 @@ namespace torsaTix.PC.ViewModels
       {
         if ( psn == value ) return;
         psn = value;
-        RaisePropertyChanged(azx.FluoresceinSlopeMid);
+        RaisePropertyChanged(SP910PropertyNames.FluoresceinSlopeMid);
       }
     }
     public float FluoresceinOffsetMid
@@ -695,7 +695,7 @@ namespace torsaTix.PC.ViewModels
       {
         if ( pso == value ) return;
         pso = value;
-        RaisePropertyChanged(azx.FluoresceinOffsetMid);
+        RaisePropertyChanged(SP910PropertyNames.FluoresceinOffsetMid);
       }
     }
     public ushort FluoresceincS470High
@@ -705,7 +705,7 @@ namespace torsaTix.PC.ViewModels
       {
         if ( psp == value ) return;
         psp = value;
-        RaisePropertyChanged(azx.FluoresceincS470High);
+        RaisePropertyChanged(SP910PropertyNames.FluoresceincS470High);
       }
     }
     public ushort Fluoresceins470DiHigh
@@ -715,7 +715,7 @@ namespace torsaTix.PC.ViewModels
       {
         if ( psq == value ) return;
         psq = value;
-        RaisePropertyChanged(azx.Fluoresceins470DiHigh);
+        RaisePropertyChanged(SP910PropertyNames.Fluoresceins470DiHigh);
       }
     }
     public float FluoresceinSlopeHigh
@@ -725,7 +725,7 @@ namespace torsaTix.PC.ViewModels
       {
         if ( psr == value ) return;
         psr = value;
-        RaisePropertyChanged(azx.FluoresceinSlopeHigh);
+        RaisePropertyChanged(SP910PropertyNames.FluoresceinSlopeHigh);
       }
     }
     public float FluoresceinOffsetHigh
@@ -735,7 +735,7 @@ namespace torsaTix.PC.ViewModels
       {
         if ( pss == value ) return;
         pss = value;
-        RaisePropertyChanged(azx.FluoresceinOffsetHigh);
+        RaisePropertyChanged(SP910PropertyNames.FluoresceinOffsetHigh);
       }
     }
     public ushort FluoresceinChangeLimitLow
@@ -745,7 +745,7 @@ namespace torsaTix.PC.ViewModels
       {
         if ( pst == value ) return;
         pst = value;
-        RaisePropertyChanged(azx.FluoresceinChangeLimitLow);
+        RaisePropertyChanged(SP910PropertyNames.FluoresceinChangeLimitLow);
       }
     }
     public ushort FluoresceinChangeLimitMid
@@ -755,7 +755,7 @@ namespace torsaTix.PC.ViewModels
       {
         if ( psu == value ) return;
         psu = value;
-        RaisePropertyChanged(azx.FluoresceinChangeLimitMid);
+        RaisePropertyChanged(SP910PropertyNames.FluoresceinChangeLimitMid);
       }
     }
     public ushort FluoresceinChangeLimitHigh
@@ -765,7 +765,7 @@ namespace torsaTix.PC.ViewModels
       {
         if ( psv == value ) return;
         psv = value;
-        RaisePropertyChanged(azx.FluoresceinChangeLimitHigh);
+        RaisePropertyChanged(SP910PropertyNames.FluoresceinChangeLimitHigh);
       }
     }
     public ushort FluoresceinAutoMinMid
@@ -775,7 +775,7 @@ namespace torsaTix.PC.ViewModels
       {
         if ( psw == value ) return;
         psw = value;
-        RaisePropertyChanged(azx.FluoresceinAutoMinMid);
+        RaisePropertyChanged(SP910PropertyNames.FluoresceinAutoMinMid);
       }
     }
     public ushort FluoresceinAutoMaxMid
@@ -785,7 +785,7 @@ namespace torsaTix.PC.ViewModels
       {
         if ( psx == value ) return;
         psx = value;
-        RaisePropertyChanged(azx.FluoresceinAutoMaxMid);
+        RaisePropertyChanged(SP910PropertyNames.FluoresceinAutoMaxMid);
       }
     }
     public ushort FluoresceinAutoMinHigh
@@ -795,7 +795,7 @@ namespace torsaTix.PC.ViewModels
       {
         if ( psy == value ) return;
         psy = value;
-        RaisePropertyChanged(azx.FluoresceinAutoMinHigh);
+        RaisePropertyChanged(SP910PropertyNames.FluoresceinAutoMinHigh);
       }
     }
     public ushort FluoresceinAutoMaxHigh
@@ -805,7 +805,7 @@ namespace torsaTix.PC.ViewModels
       {
         if ( psz == value ) return;
         psz = value;
-        RaisePropertyChanged(azx.FluoresceinAutoMaxHigh);
+        RaisePropertyChanged(SP910PropertyNames.FluoresceinAutoMaxHigh);
       }
     }
     public Visibility FluoresceinVisibility
@@ -815,7 +815,7 @@ namespace torsaTix.PC.ViewModels
       {
         if ( pta == value ) return;
         pta = value;
-        RaisePropertyChanged(azx.FluoresceinVisibility);
+        RaisePropertyChanged(SP910PropertyNames.FluoresceinVisibility);
       }
     }
     public ReactiveCommand FlcnMeasureCommand
@@ -825,7 +825,7 @@ namespace torsaTix.PC.ViewModels
       {
         if ( object.Equals(ptb, value) ) return;
         ptb = value;
-        RaisePropertyChanged(azx.FlcnMeasureCommand);
+        RaisePropertyChanged(SP910PropertyNames.FlcnMeasureCommand);
       }
     }
   }
