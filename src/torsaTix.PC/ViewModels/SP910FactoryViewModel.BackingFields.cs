@@ -6,15 +6,15 @@ namespace torsaTix.PC.ViewModels
     /// <summary>Backing fields of the SP910 tab properties.</summary>
     partial class SP910FactoryViewModel
     {
-        private string pnu, pnx, pot, pou, pov, pow, poz, ppb, ppe, ppf, ppg, pph, ppi, ppj, ppk, ppl, pqv, psh;
-        private ReactiveCommand pnv, pnw, pny, pnz, poa, pob, poc, pod, poe, pof, pog, poh, poi, poj, pok, pol, pom, pon, poo, pop, poq, por, ppm, ppn, ppo, ppp, ppq, ppr, pps, ppt, ppu, ppv, prf, prg, prh, pri, prj, prl, prt, pru, prv, prw, prx, pry, ptb;
-        private uint pos;
-        private ushort pox, ppc, ppd, ppw, pqb, pqc, pqd, pqe, pqg, pqj, pqm, pqp, pqx, pqy, pqz, pra, prb, prc, prd, pre, psb, pse, psj, psk, psl, psm, psp, psq, pst, psu, psv, psw, psx, psy, psz;
-        private int poy;
-        private byte ppa, pqf, pqh, pqi, pqk, pql, pqn, pqo, pqq, psc, psd;
-        private bool ppx;
-        private float ppy, ppz, pqa, pqr, pqs, pqt, pqu, pqw, prm, prn, pro, prp, prq, prr, prs, prz, psa, psf, psg, psi, psn, pso, psr, pss;
-        private Visibility pta;
+        private string _message, _workStatus, _sysDeviceName, _sysSerial, _sysHardVersion, _sysSoftVersion, _sysParaVersion, _sTurbType, _deskMenuPtsaName, _deskMenuFlcnName, _deskMenuColorName, _deskMenuTurbName, _deskMenuPowerName, _deskMenuAbsbName, _deskMenuCalName, _deskMenuSysName, _ptsaProductName, _fluoresceinProductName;
+        private ReactiveCommand _rebootBTLECommand, _sp910ParaSaveCommand, _setWorkStatusCommand, _getWorkStatusCommand, _setChinaParaCommand, _setForeignParaCommand, _sysSetSerialCommand, _sysSetHardVersionCommand, _sysSetDeviceNameCommand, _sysSetBrareliaFlagCommand, _sysSetScreenOffTimeCommand, _sysSetPowerOffTimeCommand, _sysSetPNCommand, _sysReadCommand, _sysFactoryDefaultCommand, _sysSetSP910Command, _sysSetSP910CTCommand, _sysSetSP910DRASANIXCommand, _sysSetSP910CRESTCommand, _sysSetSP910USCommand, _sysSetDeviceTypeCommand, _sysChangeTurbTypeCommand, _deskMenuReadCommand, _deskMenuWriteCommand, _ptsaReadCommand, _ptsaWriteCommand, _ptsaAutoCurrentCommand, _ptsaReadAdCommand, _ptsaAdvCalCommand, _ptsaAdvCalReadCommand, _ptsaAdvCaculateCommand, _ptsaAdvCalWriteCommand, _ptsaMeasureCommand, _ptsaCalZeroCommand, _ptsaSetCalSolutionCommand, _ptsaReadCalSolutionCommand, _ptsaReadS365DataCommand, _ptsaShieldCheckCommand, _ptsaT1AutoSetCommand, _fluoresceinReadCommand, _fluoresceinWriteCommand, _fluoresceinReadAdCommand, _fluoresceinAutoCurrentCommand, _flouoresceinReadSampleCommand, _flcnMeasureCommand;
+        private uint _sysProductNumber;
+        private ushort _sysDeviceType, _sysScreenOffTime, _sysPowerOffTime, _ptsaAdvCalNum, _ptsaT365Di, _ptsaS365Di, _ptsaT420Di, _ptsaS420Di, _ptsacT365, _ptsacS365, _ptsacT420, _ptsacS420, _ptsaT365AutoCurrentMin, _ptsaT365AutoCurrentMax, _ptsaS365AutoCurrentMin, _ptsaS365AutoCurrentMax, _ptsaT420AutoCurrentMin, _ptsaT420AutoCurrentMax, _ptsaS420AutoCurrentMin, _ptsaS420AutoCurrentMax, _fluoresceins470DiLow, _fluoresceincS470Low, _fluoresceinAutoMinLow, _fluoresceinAutoMaxLow, _fluoresceincS470Mid, _fluoresceins470DiMid, _fluoresceincS470High, _fluoresceins470DiHigh, _fluoresceinChangeLimitLow, _fluoresceinChangeLimitMid, _fluoresceinChangeLimitHigh, _fluoresceinAutoMinMid, _fluoresceinAutoMaxMid, _fluoresceinAutoMinHigh, _fluoresceinAutoMaxHigh;
+        private int _sysDeviceTypeIndex;
+        private byte _turbType, _ptsaLedt365Num, _ptsaLedt365PdNum, _ptsaLeds365Num, _ptsaLeds365PdNum, _ptsaLedt420Num, _ptsaLedt420PdNum, _ptsaLeds420Num, _ptsaLeds420PdNum, _fluoresceinLedNum, _fluoresceinPdNum;
+        private bool _ptsaAdvWriteEnable;
+        private float _ptsaSlopeValue, _ptsaT1, _ptsaT2, _ptsaMaxValue, _ptsaMinValue, _ptsaColorLimit, _ptsaTurbLimit, _ptsaProductFactor, _ptsaCalSolution, _ptsat1Start, _ptsat1Step, _ptsat1Max, _ptsat1Min, _ptsaEndPointMax, _ptsaEndPointMin, _fluoresceinSlopeLow, _fluoresceinOffsetLow, _fluoresceinMin, _fluoresceinMax, _fluoresceinFactor, _fluoresceinSlopeMid, _fluoresceinOffsetMid, _fluoresceinSlopeHigh, _fluoresceinOffsetHigh;
+        private Visibility _fluoresceinVisibility;
     }
 
     /// <summary>Names of the SP910 tab properties, for their change notices.</summary>

@@ -9,381 +9,381 @@ namespace torsaTix.PC.ViewModels
   {
     public float PtsaSlope
     {
-      get { return ppy; }
+      get { return _ptsaSlopeValue; }
       set
       {
-        if ( ppy == value ) return;
-        ppy = value;
+        if ( _ptsaSlopeValue == value ) return;
+        _ptsaSlopeValue = value;
         RaisePropertyChanged(SP910PropertyNames.PtsaSlope);
       }
     }
     public float PtsaT1
     {
-      get { return ppz; }
+      get { return _ptsaT1; }
       set
       {
-        if ( ppz == value ) return;
-        ppz = value;
+        if ( _ptsaT1 == value ) return;
+        _ptsaT1 = value;
         RaisePropertyChanged(SP910PropertyNames.PtsaT1);
       }
     }
     public float PtsaT2
     {
-      get { return pqa; }
+      get { return _ptsaT2; }
       set
       {
-        if ( pqa == value ) return;
-        pqa = value;
+        if ( _ptsaT2 == value ) return;
+        _ptsaT2 = value;
         RaisePropertyChanged(SP910PropertyNames.PtsaT2);
       }
     }
     public ushort PtsaT365Di
     {
-      get { return pqb; }
+      get { return _ptsaT365Di; }
       set
       {
-        if ( pqb == value ) return;
-        pqb = value;
+        if ( _ptsaT365Di == value ) return;
+        _ptsaT365Di = value;
         RaisePropertyChanged(SP910PropertyNames.PtsaT365Di);
       }
     }
     public ushort PtsaS365Di
     {
-      get { return pqc; }
+      get { return _ptsaS365Di; }
       set
       {
-        if ( pqc == value ) return;
-        pqc = value;
+        if ( _ptsaS365Di == value ) return;
+        _ptsaS365Di = value;
         RaisePropertyChanged(SP910PropertyNames.PtsaS365Di);
       }
     }
     public ushort PtsaT420Di
     {
-      get { return pqd; }
+      get { return _ptsaT420Di; }
       set
       {
-        if ( pqd == value ) return;
-        pqd = value;
+        if ( _ptsaT420Di == value ) return;
+        _ptsaT420Di = value;
         RaisePropertyChanged(SP910PropertyNames.PtsaT420Di);
       }
     }
     public ushort PtsaS420Di
     {
-      get { return pqe; }
+      get { return _ptsaS420Di; }
       set
       {
-        if ( pqe == value ) return;
-        pqe = value;
+        if ( _ptsaS420Di == value ) return;
+        _ptsaS420Di = value;
         RaisePropertyChanged(SP910PropertyNames.PtsaS420Di);
       }
     }
     public byte PtsaLedt365Num
     {
-      get { return pqf; }
+      get { return _ptsaLedt365Num; }
       set
       {
-        if ( pqf == value ) return;
-        pqf = value;
+        if ( _ptsaLedt365Num == value ) return;
+        _ptsaLedt365Num = value;
         RaisePropertyChanged(SP910PropertyNames.PtsaLedt365Num);
       }
     }
     public ushort PtsacT365
     {
-      get { return pqg; }
+      get { return _ptsacT365; }
       set
       {
-        if ( pqg == value ) return;
-        pqg = value;
+        if ( _ptsacT365 == value ) return;
+        _ptsacT365 = value;
         RaisePropertyChanged(SP910PropertyNames.PtsacT365);
       }
     }
     public byte PtsaLedt365PdNum
     {
-      get { return pqh; }
+      get { return _ptsaLedt365PdNum; }
       set
       {
-        if ( pqh == value ) return;
-        pqh = value;
+        if ( _ptsaLedt365PdNum == value ) return;
+        _ptsaLedt365PdNum = value;
         RaisePropertyChanged(SP910PropertyNames.PtsaLedt365PdNum);
       }
     }
     public byte PtsaLeds365Num
     {
-      get { return pqi; }
+      get { return _ptsaLeds365Num; }
       set
       {
-        if ( pqi == value ) return;
-        pqi = value;
+        if ( _ptsaLeds365Num == value ) return;
+        _ptsaLeds365Num = value;
         RaisePropertyChanged(SP910PropertyNames.PtsaLeds365Num);
       }
     }
     public ushort PtsacS365
     {
-      get { return pqj; }
+      get { return _ptsacS365; }
       set
       {
-        if ( pqj == value ) return;
-        pqj = value;
+        if ( _ptsacS365 == value ) return;
+        _ptsacS365 = value;
         RaisePropertyChanged(SP910PropertyNames.PtsacS365);
       }
     }
     public byte PtsaLeds365PdNum
     {
-      get { return pqk; }
+      get { return _ptsaLeds365PdNum; }
       set
       {
-        if ( pqk == value ) return;
-        pqk = value;
+        if ( _ptsaLeds365PdNum == value ) return;
+        _ptsaLeds365PdNum = value;
         RaisePropertyChanged(SP910PropertyNames.PtsaLeds365PdNum);
       }
     }
     public byte PtsaLedt420Num
     {
-      get { return pql; }
+      get { return _ptsaLedt420Num; }
       set
       {
-        if ( pql == value ) return;
-        pql = value;
+        if ( _ptsaLedt420Num == value ) return;
+        _ptsaLedt420Num = value;
         RaisePropertyChanged(SP910PropertyNames.PtsaLedt420Num);
       }
     }
     public ushort PtsacT420
     {
-      get { return pqm; }
+      get { return _ptsacT420; }
       set
       {
-        if ( pqm == value ) return;
-        pqm = value;
+        if ( _ptsacT420 == value ) return;
+        _ptsacT420 = value;
         RaisePropertyChanged(SP910PropertyNames.PtsacT420);
       }
     }
     public byte PtsaLedt420PdNum
     {
-      get { return pqn; }
+      get { return _ptsaLedt420PdNum; }
       set
       {
-        if ( pqn == value ) return;
-        pqn = value;
+        if ( _ptsaLedt420PdNum == value ) return;
+        _ptsaLedt420PdNum = value;
         RaisePropertyChanged(SP910PropertyNames.PtsaLedt420PdNum);
       }
     }
     public byte PtsaLeds420Num
     {
-      get { return pqo; }
+      get { return _ptsaLeds420Num; }
       set
       {
-        if ( pqo == value ) return;
-        pqo = value;
+        if ( _ptsaLeds420Num == value ) return;
+        _ptsaLeds420Num = value;
         RaisePropertyChanged(SP910PropertyNames.PtsaLeds420Num);
       }
     }
     public ushort PtsacS420
     {
-      get { return pqp; }
+      get { return _ptsacS420; }
       set
       {
-        if ( pqp == value ) return;
-        pqp = value;
+        if ( _ptsacS420 == value ) return;
+        _ptsacS420 = value;
         RaisePropertyChanged(SP910PropertyNames.PtsacS420);
       }
     }
     public byte PtsaLeds420PdNum
     {
-      get { return pqq; }
+      get { return _ptsaLeds420PdNum; }
       set
       {
-        if ( pqq == value ) return;
-        pqq = value;
+        if ( _ptsaLeds420PdNum == value ) return;
+        _ptsaLeds420PdNum = value;
         RaisePropertyChanged(SP910PropertyNames.PtsaLeds420PdNum);
       }
     }
     public float PtsaMaxValue
     {
-      get { return pqr; }
+      get { return _ptsaMaxValue; }
       set
       {
-        if ( pqr == value ) return;
-        pqr = value;
+        if ( _ptsaMaxValue == value ) return;
+        _ptsaMaxValue = value;
         RaisePropertyChanged(SP910PropertyNames.PtsaMaxValue);
       }
     }
     public float PtsaMinValue
     {
-      get { return pqs; }
+      get { return _ptsaMinValue; }
       set
       {
-        if ( pqs == value ) return;
-        pqs = value;
+        if ( _ptsaMinValue == value ) return;
+        _ptsaMinValue = value;
         RaisePropertyChanged(SP910PropertyNames.PtsaMinValue);
       }
     }
     public float PtsaColorLimit
     {
-      get { return pqt; }
+      get { return _ptsaColorLimit; }
       set
       {
-        if ( pqt == value ) return;
-        pqt = value;
+        if ( _ptsaColorLimit == value ) return;
+        _ptsaColorLimit = value;
         RaisePropertyChanged(SP910PropertyNames.PtsaColorLimit);
       }
     }
     public float PtsaTurbLimit
     {
-      get { return pqu; }
+      get { return _ptsaTurbLimit; }
       set
       {
-        if ( pqu == value ) return;
-        pqu = value;
+        if ( _ptsaTurbLimit == value ) return;
+        _ptsaTurbLimit = value;
         RaisePropertyChanged(SP910PropertyNames.PtsaTurbLimit);
       }
     }
     public string PtsaProductName
     {
-      get { return pqv; }
+      get { return _ptsaProductName; }
       set
       {
-        if ( String.Equals(pqv, value, StringComparison.Ordinal) ) return;
-        pqv = value;
+        if ( String.Equals(_ptsaProductName, value, StringComparison.Ordinal) ) return;
+        _ptsaProductName = value;
         RaisePropertyChanged(SP910PropertyNames.PtsaProductName);
       }
     }
     public float PtsaProductFactor
     {
-      get { return pqw; }
+      get { return _ptsaProductFactor; }
       set
       {
-        if ( pqw == value ) return;
-        pqw = value;
+        if ( _ptsaProductFactor == value ) return;
+        _ptsaProductFactor = value;
         RaisePropertyChanged(SP910PropertyNames.PtsaProductFactor);
       }
     }
     public ushort PtsaT365AutoCurrentMin
     {
-      get { return pqx; }
+      get { return _ptsaT365AutoCurrentMin; }
       set
       {
-        if ( pqx == value ) return;
-        pqx = value;
+        if ( _ptsaT365AutoCurrentMin == value ) return;
+        _ptsaT365AutoCurrentMin = value;
         RaisePropertyChanged(SP910PropertyNames.PtsaT365AutoCurrentMin);
       }
     }
     public ushort PtsaT365AutoCurrentMax
     {
-      get { return pqy; }
+      get { return _ptsaT365AutoCurrentMax; }
       set
       {
-        if ( pqy == value ) return;
-        pqy = value;
+        if ( _ptsaT365AutoCurrentMax == value ) return;
+        _ptsaT365AutoCurrentMax = value;
         RaisePropertyChanged(SP910PropertyNames.PtsaT365AutoCurrentMax);
       }
     }
     public ushort PtsaS365AutoCurrentMin
     {
-      get { return pqz; }
+      get { return _ptsaS365AutoCurrentMin; }
       set
       {
-        if ( pqz == value ) return;
-        pqz = value;
+        if ( _ptsaS365AutoCurrentMin == value ) return;
+        _ptsaS365AutoCurrentMin = value;
         RaisePropertyChanged(SP910PropertyNames.PtsaS365AutoCurrentMin);
       }
     }
     public ushort PtsaS365AutoCurrentMax
     {
-      get { return pra; }
+      get { return _ptsaS365AutoCurrentMax; }
       set
       {
-        if ( pra == value ) return;
-        pra = value;
+        if ( _ptsaS365AutoCurrentMax == value ) return;
+        _ptsaS365AutoCurrentMax = value;
         RaisePropertyChanged(SP910PropertyNames.PtsaS365AutoCurrentMax);
       }
     }
     public ushort PtsaT420AutoCurrentMin
     {
-      get { return prb; }
+      get { return _ptsaT420AutoCurrentMin; }
       set
       {
-        if ( prb == value ) return;
-        prb = value;
+        if ( _ptsaT420AutoCurrentMin == value ) return;
+        _ptsaT420AutoCurrentMin = value;
         RaisePropertyChanged(SP910PropertyNames.PtsaT420AutoCurrentMin);
       }
     }
     public ushort PtsaT420AutoCurrentMax
     {
-      get { return prc; }
+      get { return _ptsaT420AutoCurrentMax; }
       set
       {
-        if ( prc == value ) return;
-        prc = value;
+        if ( _ptsaT420AutoCurrentMax == value ) return;
+        _ptsaT420AutoCurrentMax = value;
         RaisePropertyChanged(SP910PropertyNames.PtsaT420AutoCurrentMax);
       }
     }
     public ushort PtsaS420AutoCurrentMin
     {
-      get { return prd; }
+      get { return _ptsaS420AutoCurrentMin; }
       set
       {
-        if ( prd == value ) return;
-        prd = value;
+        if ( _ptsaS420AutoCurrentMin == value ) return;
+        _ptsaS420AutoCurrentMin = value;
         RaisePropertyChanged(SP910PropertyNames.PtsaS420AutoCurrentMin);
       }
     }
     public ushort PtsaS420AutoCurrentMax
     {
-      get { return pre; }
+      get { return _ptsaS420AutoCurrentMax; }
       set
       {
-        if ( pre == value ) return;
-        pre = value;
+        if ( _ptsaS420AutoCurrentMax == value ) return;
+        _ptsaS420AutoCurrentMax = value;
         RaisePropertyChanged(SP910PropertyNames.PtsaS420AutoCurrentMax);
       }
     }
     public ReactiveCommand PtsaMeasureCommand
     {
-      get { return prf; }
+      get { return _ptsaMeasureCommand; }
       set
       {
-        if ( object.Equals(prf, value) ) return;
-        prf = value;
+        if ( object.Equals(_ptsaMeasureCommand, value) ) return;
+        _ptsaMeasureCommand = value;
         RaisePropertyChanged(SP910PropertyNames.PtsaMeasureCommand);
       }
     }
     public ReactiveCommand PtsaCalZeroCommand
     {
-      get { return prg; }
+      get { return _ptsaCalZeroCommand; }
       set
       {
-        if ( object.Equals(prg, value) ) return;
-        prg = value;
+        if ( object.Equals(_ptsaCalZeroCommand, value) ) return;
+        _ptsaCalZeroCommand = value;
         RaisePropertyChanged(SP910PropertyNames.PtsaCalZeroCommand);
       }
     }
     public ReactiveCommand PtsaSetCalSolutionCommand
     {
-      get { return prh; }
+      get { return _ptsaSetCalSolutionCommand; }
       set
       {
-        if ( object.Equals(prh, value) ) return;
-        prh = value;
+        if ( object.Equals(_ptsaSetCalSolutionCommand, value) ) return;
+        _ptsaSetCalSolutionCommand = value;
         RaisePropertyChanged(SP910PropertyNames.PtsaSetCalSolutionCommand);
       }
     }
     public ReactiveCommand PtsaReadCalSolutionCommand
     {
-      get { return pri; }
+      get { return _ptsaReadCalSolutionCommand; }
       set
       {
-        if ( object.Equals(pri, value) ) return;
-        pri = value;
+        if ( object.Equals(_ptsaReadCalSolutionCommand, value) ) return;
+        _ptsaReadCalSolutionCommand = value;
         RaisePropertyChanged(SP910PropertyNames.PtsaReadCalSolutionCommand);
       }
     }
     public ReactiveCommand PtsaReadS365DataCommand
     {
-      get { return prj; }
+      get { return _ptsaReadS365DataCommand; }
       set
       {
-        if ( object.Equals(prj, value) ) return;
-        prj = value;
+        if ( object.Equals(_ptsaReadS365DataCommand, value) ) return;
+        _ptsaReadS365DataCommand = value;
         RaisePropertyChanged(SP910PropertyNames.PtsaReadS365DataCommand);
       }
     }
@@ -400,431 +400,431 @@ namespace torsaTix.PC.ViewModels
     }
     public ReactiveCommand PtsaShieldCheckCommand
     {
-      get { return prl; }
+      get { return _ptsaShieldCheckCommand; }
       set
       {
-        if ( object.Equals(prl, value) ) return;
-        prl = value;
+        if ( object.Equals(_ptsaShieldCheckCommand, value) ) return;
+        _ptsaShieldCheckCommand = value;
         RaisePropertyChanged(SP910PropertyNames.PtsaShieldCheckCommand);
       }
     }
     public float PtsaCalSolution
     {
-      get { return prm; }
+      get { return _ptsaCalSolution; }
       set
       {
-        if ( prm == value ) return;
-        prm = value;
+        if ( _ptsaCalSolution == value ) return;
+        _ptsaCalSolution = value;
         RaisePropertyChanged(SP910PropertyNames.PtsaCalSolution);
       }
     }
     public float Ptsat1Start
     {
-      get { return prn; }
+      get { return _ptsat1Start; }
       set
       {
-        if ( prn == value ) return;
-        prn = value;
+        if ( _ptsat1Start == value ) return;
+        _ptsat1Start = value;
         RaisePropertyChanged(SP910PropertyNames.Ptsat1Start);
       }
     }
     public float Ptsat1Step
     {
-      get { return pro; }
+      get { return _ptsat1Step; }
       set
       {
-        if ( pro == value ) return;
-        pro = value;
+        if ( _ptsat1Step == value ) return;
+        _ptsat1Step = value;
         RaisePropertyChanged(SP910PropertyNames.Ptsat1Step);
       }
     }
     public float Ptsat1Max
     {
-      get { return prp; }
+      get { return _ptsat1Max; }
       set
       {
-        if ( prp == value ) return;
-        prp = value;
+        if ( _ptsat1Max == value ) return;
+        _ptsat1Max = value;
         RaisePropertyChanged(SP910PropertyNames.Ptsat1Max);
       }
     }
     public float Ptsat1Min
     {
-      get { return prq; }
+      get { return _ptsat1Min; }
       set
       {
-        if ( prq == value ) return;
-        prq = value;
+        if ( _ptsat1Min == value ) return;
+        _ptsat1Min = value;
         RaisePropertyChanged(SP910PropertyNames.Ptsat1Min);
       }
     }
     public float PtsaEndPointMax
     {
-      get { return prr; }
+      get { return _ptsaEndPointMax; }
       set
       {
-        if ( prr == value ) return;
-        prr = value;
+        if ( _ptsaEndPointMax == value ) return;
+        _ptsaEndPointMax = value;
         RaisePropertyChanged(SP910PropertyNames.PtsaEndPointMax);
       }
     }
     public float PtsaEndPointMin
     {
-      get { return prs; }
+      get { return _ptsaEndPointMin; }
       set
       {
-        if ( prs == value ) return;
-        prs = value;
+        if ( _ptsaEndPointMin == value ) return;
+        _ptsaEndPointMin = value;
         RaisePropertyChanged(SP910PropertyNames.PtsaEndPointMin);
       }
     }
     public ReactiveCommand PtsaT1AutoSetCommand
     {
-      get { return prt; }
+      get { return _ptsaT1AutoSetCommand; }
       set
       {
-        if ( object.Equals(prt, value) ) return;
-        prt = value;
+        if ( object.Equals(_ptsaT1AutoSetCommand, value) ) return;
+        _ptsaT1AutoSetCommand = value;
         RaisePropertyChanged(SP910PropertyNames.PtsaT1AutoSetCommand);
       }
     }
     public ReactiveCommand FluoresceinReadCommand
     {
-      get { return pru; }
+      get { return _fluoresceinReadCommand; }
       set
       {
-        if ( object.Equals(pru, value) ) return;
-        pru = value;
+        if ( object.Equals(_fluoresceinReadCommand, value) ) return;
+        _fluoresceinReadCommand = value;
         RaisePropertyChanged(SP910PropertyNames.FluoresceinReadCommand);
       }
     }
     public ReactiveCommand FluoresceinWriteCommand
     {
-      get { return prv; }
+      get { return _fluoresceinWriteCommand; }
       set
       {
-        if ( object.Equals(prv, value) ) return;
-        prv = value;
+        if ( object.Equals(_fluoresceinWriteCommand, value) ) return;
+        _fluoresceinWriteCommand = value;
         RaisePropertyChanged(SP910PropertyNames.FluoresceinWriteCommand);
       }
     }
     public ReactiveCommand FluoresceinReadAdCommand
     {
-      get { return prw; }
+      get { return _fluoresceinReadAdCommand; }
       set
       {
-        if ( object.Equals(prw, value) ) return;
-        prw = value;
+        if ( object.Equals(_fluoresceinReadAdCommand, value) ) return;
+        _fluoresceinReadAdCommand = value;
         RaisePropertyChanged(SP910PropertyNames.FluoresceinReadAdCommand);
       }
     }
     public ReactiveCommand FluoresceinAutoCurrentCommand
     {
-      get { return prx; }
+      get { return _fluoresceinAutoCurrentCommand; }
       set
       {
-        if ( object.Equals(prx, value) ) return;
-        prx = value;
+        if ( object.Equals(_fluoresceinAutoCurrentCommand, value) ) return;
+        _fluoresceinAutoCurrentCommand = value;
         RaisePropertyChanged(SP910PropertyNames.FluoresceinAutoCurrentCommand);
       }
     }
     public ReactiveCommand FlouoresceinReadSampleCommand
     {
-      get { return pry; }
+      get { return _flouoresceinReadSampleCommand; }
       set
       {
-        if ( object.Equals(pry, value) ) return;
-        pry = value;
+        if ( object.Equals(_flouoresceinReadSampleCommand, value) ) return;
+        _flouoresceinReadSampleCommand = value;
         RaisePropertyChanged(SP910PropertyNames.FlouoresceinReadSampleCommand);
       }
     }
     public float FluoresceinSlopeLow
     {
-      get { return prz; }
+      get { return _fluoresceinSlopeLow; }
       set
       {
-        if ( prz == value ) return;
-        prz = value;
+        if ( _fluoresceinSlopeLow == value ) return;
+        _fluoresceinSlopeLow = value;
         RaisePropertyChanged(SP910PropertyNames.FluoresceinSlopeLow);
       }
     }
     public float FluoresceinOffsetLow
     {
-      get { return psa; }
+      get { return _fluoresceinOffsetLow; }
       set
       {
-        if ( psa == value ) return;
-        psa = value;
+        if ( _fluoresceinOffsetLow == value ) return;
+        _fluoresceinOffsetLow = value;
         RaisePropertyChanged(SP910PropertyNames.FluoresceinOffsetLow);
       }
     }
     public ushort Fluoresceins470DiLow
     {
-      get { return psb; }
+      get { return _fluoresceins470DiLow; }
       set
       {
-        if ( psb == value ) return;
-        psb = value;
+        if ( _fluoresceins470DiLow == value ) return;
+        _fluoresceins470DiLow = value;
         RaisePropertyChanged(SP910PropertyNames.Fluoresceins470DiLow);
       }
     }
     public byte FluoresceinLedNum
     {
-      get { return psc; }
+      get { return _fluoresceinLedNum; }
       set
       {
-        if ( psc == value ) return;
-        psc = value;
+        if ( _fluoresceinLedNum == value ) return;
+        _fluoresceinLedNum = value;
         RaisePropertyChanged(SP910PropertyNames.FluoresceinLedNum);
       }
     }
     public byte FluoresceinPdNum
     {
-      get { return psd; }
+      get { return _fluoresceinPdNum; }
       set
       {
-        if ( psd == value ) return;
-        psd = value;
+        if ( _fluoresceinPdNum == value ) return;
+        _fluoresceinPdNum = value;
         RaisePropertyChanged(SP910PropertyNames.FluoresceinPdNum);
       }
     }
     public ushort FluoresceincS470Low
     {
-      get { return pse; }
+      get { return _fluoresceincS470Low; }
       set
       {
-        if ( pse == value ) return;
-        pse = value;
+        if ( _fluoresceincS470Low == value ) return;
+        _fluoresceincS470Low = value;
         RaisePropertyChanged(SP910PropertyNames.FluoresceincS470Low);
       }
     }
     public float FluoresceinMin
     {
-      get { return psf; }
+      get { return _fluoresceinMin; }
       set
       {
-        if ( psf == value ) return;
-        psf = value;
+        if ( _fluoresceinMin == value ) return;
+        _fluoresceinMin = value;
         RaisePropertyChanged(SP910PropertyNames.FluoresceinMin);
       }
     }
     public float FluoresceinMax
     {
-      get { return psg; }
+      get { return _fluoresceinMax; }
       set
       {
-        if ( psg == value ) return;
-        psg = value;
+        if ( _fluoresceinMax == value ) return;
+        _fluoresceinMax = value;
         RaisePropertyChanged(SP910PropertyNames.FluoresceinMax);
       }
     }
     public string FluoresceinProductName
     {
-      get { return psh; }
+      get { return _fluoresceinProductName; }
       set
       {
-        if ( String.Equals(psh, value, StringComparison.Ordinal) ) return;
-        psh = value;
+        if ( String.Equals(_fluoresceinProductName, value, StringComparison.Ordinal) ) return;
+        _fluoresceinProductName = value;
         RaisePropertyChanged(SP910PropertyNames.FluoresceinProductName);
       }
     }
     public float FluoresceinFactor
     {
-      get { return psi; }
+      get { return _fluoresceinFactor; }
       set
       {
-        if ( psi == value ) return;
-        psi = value;
+        if ( _fluoresceinFactor == value ) return;
+        _fluoresceinFactor = value;
         RaisePropertyChanged(SP910PropertyNames.FluoresceinFactor);
       }
     }
     public ushort FluoresceinAutoMinLow
     {
-      get { return psj; }
+      get { return _fluoresceinAutoMinLow; }
       set
       {
-        if ( psj == value ) return;
-        psj = value;
+        if ( _fluoresceinAutoMinLow == value ) return;
+        _fluoresceinAutoMinLow = value;
         RaisePropertyChanged(SP910PropertyNames.FluoresceinAutoMinLow);
       }
     }
     public ushort FluoresceinAutoMaxLow
     {
-      get { return psk; }
+      get { return _fluoresceinAutoMaxLow; }
       set
       {
-        if ( psk == value ) return;
-        psk = value;
+        if ( _fluoresceinAutoMaxLow == value ) return;
+        _fluoresceinAutoMaxLow = value;
         RaisePropertyChanged(SP910PropertyNames.FluoresceinAutoMaxLow);
       }
     }
     public ushort FluoresceincS470Mid
     {
-      get { return psl; }
+      get { return _fluoresceincS470Mid; }
       set
       {
-        if ( psl == value ) return;
-        psl = value;
+        if ( _fluoresceincS470Mid == value ) return;
+        _fluoresceincS470Mid = value;
         RaisePropertyChanged(SP910PropertyNames.FluoresceincS470Mid);
       }
     }
     public ushort Fluoresceins470DiMid
     {
-      get { return psm; }
+      get { return _fluoresceins470DiMid; }
       set
       {
-        if ( psm == value ) return;
-        psm = value;
+        if ( _fluoresceins470DiMid == value ) return;
+        _fluoresceins470DiMid = value;
         RaisePropertyChanged(SP910PropertyNames.Fluoresceins470DiMid);
       }
     }
     public float FluoresceinSlopeMid
     {
-      get { return psn; }
+      get { return _fluoresceinSlopeMid; }
       set
       {
-        if ( psn == value ) return;
-        psn = value;
+        if ( _fluoresceinSlopeMid == value ) return;
+        _fluoresceinSlopeMid = value;
         RaisePropertyChanged(SP910PropertyNames.FluoresceinSlopeMid);
       }
     }
     public float FluoresceinOffsetMid
     {
-      get { return pso; }
+      get { return _fluoresceinOffsetMid; }
       set
       {
-        if ( pso == value ) return;
-        pso = value;
+        if ( _fluoresceinOffsetMid == value ) return;
+        _fluoresceinOffsetMid = value;
         RaisePropertyChanged(SP910PropertyNames.FluoresceinOffsetMid);
       }
     }
     public ushort FluoresceincS470High
     {
-      get { return psp; }
+      get { return _fluoresceincS470High; }
       set
       {
-        if ( psp == value ) return;
-        psp = value;
+        if ( _fluoresceincS470High == value ) return;
+        _fluoresceincS470High = value;
         RaisePropertyChanged(SP910PropertyNames.FluoresceincS470High);
       }
     }
     public ushort Fluoresceins470DiHigh
     {
-      get { return psq; }
+      get { return _fluoresceins470DiHigh; }
       set
       {
-        if ( psq == value ) return;
-        psq = value;
+        if ( _fluoresceins470DiHigh == value ) return;
+        _fluoresceins470DiHigh = value;
         RaisePropertyChanged(SP910PropertyNames.Fluoresceins470DiHigh);
       }
     }
     public float FluoresceinSlopeHigh
     {
-      get { return psr; }
+      get { return _fluoresceinSlopeHigh; }
       set
       {
-        if ( psr == value ) return;
-        psr = value;
+        if ( _fluoresceinSlopeHigh == value ) return;
+        _fluoresceinSlopeHigh = value;
         RaisePropertyChanged(SP910PropertyNames.FluoresceinSlopeHigh);
       }
     }
     public float FluoresceinOffsetHigh
     {
-      get { return pss; }
+      get { return _fluoresceinOffsetHigh; }
       set
       {
-        if ( pss == value ) return;
-        pss = value;
+        if ( _fluoresceinOffsetHigh == value ) return;
+        _fluoresceinOffsetHigh = value;
         RaisePropertyChanged(SP910PropertyNames.FluoresceinOffsetHigh);
       }
     }
     public ushort FluoresceinChangeLimitLow
     {
-      get { return pst; }
+      get { return _fluoresceinChangeLimitLow; }
       set
       {
-        if ( pst == value ) return;
-        pst = value;
+        if ( _fluoresceinChangeLimitLow == value ) return;
+        _fluoresceinChangeLimitLow = value;
         RaisePropertyChanged(SP910PropertyNames.FluoresceinChangeLimitLow);
       }
     }
     public ushort FluoresceinChangeLimitMid
     {
-      get { return psu; }
+      get { return _fluoresceinChangeLimitMid; }
       set
       {
-        if ( psu == value ) return;
-        psu = value;
+        if ( _fluoresceinChangeLimitMid == value ) return;
+        _fluoresceinChangeLimitMid = value;
         RaisePropertyChanged(SP910PropertyNames.FluoresceinChangeLimitMid);
       }
     }
     public ushort FluoresceinChangeLimitHigh
     {
-      get { return psv; }
+      get { return _fluoresceinChangeLimitHigh; }
       set
       {
-        if ( psv == value ) return;
-        psv = value;
+        if ( _fluoresceinChangeLimitHigh == value ) return;
+        _fluoresceinChangeLimitHigh = value;
         RaisePropertyChanged(SP910PropertyNames.FluoresceinChangeLimitHigh);
       }
     }
     public ushort FluoresceinAutoMinMid
     {
-      get { return psw; }
+      get { return _fluoresceinAutoMinMid; }
       set
       {
-        if ( psw == value ) return;
-        psw = value;
+        if ( _fluoresceinAutoMinMid == value ) return;
+        _fluoresceinAutoMinMid = value;
         RaisePropertyChanged(SP910PropertyNames.FluoresceinAutoMinMid);
       }
     }
     public ushort FluoresceinAutoMaxMid
     {
-      get { return psx; }
+      get { return _fluoresceinAutoMaxMid; }
       set
       {
-        if ( psx == value ) return;
-        psx = value;
+        if ( _fluoresceinAutoMaxMid == value ) return;
+        _fluoresceinAutoMaxMid = value;
         RaisePropertyChanged(SP910PropertyNames.FluoresceinAutoMaxMid);
       }
     }
     public ushort FluoresceinAutoMinHigh
     {
-      get { return psy; }
+      get { return _fluoresceinAutoMinHigh; }
       set
       {
-        if ( psy == value ) return;
-        psy = value;
+        if ( _fluoresceinAutoMinHigh == value ) return;
+        _fluoresceinAutoMinHigh = value;
         RaisePropertyChanged(SP910PropertyNames.FluoresceinAutoMinHigh);
       }
     }
     public ushort FluoresceinAutoMaxHigh
     {
-      get { return psz; }
+      get { return _fluoresceinAutoMaxHigh; }
       set
       {
-        if ( psz == value ) return;
-        psz = value;
+        if ( _fluoresceinAutoMaxHigh == value ) return;
+        _fluoresceinAutoMaxHigh = value;
         RaisePropertyChanged(SP910PropertyNames.FluoresceinAutoMaxHigh);
       }
     }
     public Visibility FluoresceinVisibility
     {
-      get { return pta; }
+      get { return _fluoresceinVisibility; }
       set
       {
-        if ( pta == value ) return;
-        pta = value;
+        if ( _fluoresceinVisibility == value ) return;
+        _fluoresceinVisibility = value;
         RaisePropertyChanged(SP910PropertyNames.FluoresceinVisibility);
       }
     }
     public ReactiveCommand FlcnMeasureCommand
     {
-      get { return ptb; }
+      get { return _flcnMeasureCommand; }
       set
       {
-        if ( object.Equals(ptb, value) ) return;
-        ptb = value;
+        if ( object.Equals(_flcnMeasureCommand, value) ) return;
+        _flcnMeasureCommand = value;
         RaisePropertyChanged(SP910PropertyNames.FlcnMeasureCommand);
       }
     }

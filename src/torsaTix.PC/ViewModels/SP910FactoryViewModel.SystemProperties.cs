@@ -10,89 +10,89 @@ namespace torsaTix.PC.ViewModels {
 
 		#region 串口通讯
 		// 底部消息栏
-		public string Message { get => pnu; set { if ( string.Equals(this.pnu, value, StringComparison.Ordinal) )return; this.pnu = value; RaisePropertyChanged(() => Message); } }
-		public ReactiveCommand RebootBTLECommand { get => pnv; set { if ( object.Equals(pnv, value) )return; pnv = value; RaisePropertyChanged(() => RebootBTLECommand); } }
-		public ReactiveCommand SP910ParaSaveCommand { get => pnw; set { if ( object.Equals(pnw, value) )return; pnw = value; RaisePropertyChanged(() => SP910ParaSaveCommand); } }
+		public string Message { get => _message; set { if ( string.Equals(this._message, value, StringComparison.Ordinal) )return; this._message = value; RaisePropertyChanged(() => Message); } }
+		public ReactiveCommand RebootBTLECommand { get => _rebootBTLECommand; set { if ( object.Equals(_rebootBTLECommand, value) )return; _rebootBTLECommand = value; RaisePropertyChanged(() => RebootBTLECommand); } }
+		public ReactiveCommand SP910ParaSaveCommand { get => _sp910ParaSaveCommand; set { if ( object.Equals(_sp910ParaSaveCommand, value) )return; _sp910ParaSaveCommand = value; RaisePropertyChanged(() => SP910ParaSaveCommand); } }
 		#endregion
 
 
 		#region 工厂测试
-		public string WorkStatus { get => pnx; set { if ( string.Equals(this.pnx, value, StringComparison.Ordinal) )return; this.pnx = value; RaisePropertyChanged(() => WorkStatus); } }
-		public ReactiveCommand SetWorkStatusCommand { get => pny; set { if ( object.Equals(pny, value) )return; pny = value; RaisePropertyChanged(() => SetWorkStatusCommand); } }
-		public ReactiveCommand GetWorkStatusCommand { get => pnz; set { if ( object.Equals(pnz, value) )return; pnz = value; RaisePropertyChanged(() => GetWorkStatusCommand); } }
-		public ReactiveCommand SetChinaParaCommand { get => poa; set { if ( object.Equals(poa, value) )return; poa = value; RaisePropertyChanged(() => SetChinaParaCommand); } }
-		public ReactiveCommand SetForeignParaCommand { get => pob; set { if ( object.Equals(pob, value) )return; pob = value; RaisePropertyChanged(() => SetForeignParaCommand); } }
+		public string WorkStatus { get => _workStatus; set { if ( string.Equals(this._workStatus, value, StringComparison.Ordinal) )return; this._workStatus = value; RaisePropertyChanged(() => WorkStatus); } }
+		public ReactiveCommand SetWorkStatusCommand { get => _setWorkStatusCommand; set { if ( object.Equals(_setWorkStatusCommand, value) )return; _setWorkStatusCommand = value; RaisePropertyChanged(() => SetWorkStatusCommand); } }
+		public ReactiveCommand GetWorkStatusCommand { get => _getWorkStatusCommand; set { if ( object.Equals(_getWorkStatusCommand, value) )return; _getWorkStatusCommand = value; RaisePropertyChanged(() => GetWorkStatusCommand); } }
+		public ReactiveCommand SetChinaParaCommand { get => _setChinaParaCommand; set { if ( object.Equals(_setChinaParaCommand, value) )return; _setChinaParaCommand = value; RaisePropertyChanged(() => SetChinaParaCommand); } }
+		public ReactiveCommand SetForeignParaCommand { get => _setForeignParaCommand; set { if ( object.Equals(_setForeignParaCommand, value) )return; _setForeignParaCommand = value; RaisePropertyChanged(() => SetForeignParaCommand); } }
 		#endregion
 
 
 		#region 设置\读取系统参数
 		// 系统参数
-		public ReactiveCommand SysSetSerialCommand { get => poc; set { if ( object.Equals(poc, value) )return; poc = value; RaisePropertyChanged(() => SysSetSerialCommand); } }
-		public ReactiveCommand SysSetHardVersionCommand { get => pod; set { if ( object.Equals(pod, value) )return; pod = value; RaisePropertyChanged(() => SysSetHardVersionCommand); } }
-		public ReactiveCommand SysSetDeviceNameCommand { get => poe; set { if ( object.Equals(poe, value) )return; poe = value; RaisePropertyChanged(() => SysSetDeviceNameCommand); } }
-		public ReactiveCommand SysSetBrareliaFlagCommand { get => pof; set { if ( object.Equals(pof, value) )return; pof = value; RaisePropertyChanged(() => SysSetBrareliaFlagCommand); } }
-		public ReactiveCommand SysSetScreenOffTimeCommand { get => pog; set { if ( object.Equals(pog, value) )return; pog = value; RaisePropertyChanged(() => SysSetScreenOffTimeCommand); } }
-		public ReactiveCommand SysSetPowerOffTimeCommand { get => poh; set { if ( object.Equals(poh, value) )return; poh = value; RaisePropertyChanged(() => SysSetPowerOffTimeCommand); } }
-		public ReactiveCommand SysSetPNCommand { get => poi; set { if ( object.Equals(poi, value) )return; poi = value; RaisePropertyChanged(() => SysSetPNCommand); } }
-		public ReactiveCommand SysReadCommand { get => poj; set { if ( object.Equals(poj, value) )return; poj = value; RaisePropertyChanged(() => SysReadCommand); } }
-		public ReactiveCommand SysFactoryDefaultCommand { get => pok; set { if ( object.Equals(pok, value) )return; pok = value; RaisePropertyChanged(() => SysFactoryDefaultCommand); } }
-		public ReactiveCommand SysSetSP910Command { get => pol; set { if ( object.Equals(pol, value) )return; pol = value; RaisePropertyChanged(() => SysSetSP910Command); } }
-		public ReactiveCommand SysSetSP910CTCommand { get => pom; set { if ( object.Equals(pom, value) )return; pom = value; RaisePropertyChanged(() => SysSetSP910CTCommand); } }
-		public ReactiveCommand SysSetSP910DRASANIXCommand { get => pon; set { if ( object.Equals(pon, value) )return; pon = value; RaisePropertyChanged(() => SysSetSP910DRASANIXCommand); } }
-		public ReactiveCommand SysSetSP910CRESTCommand { get => poo; set { if ( object.Equals(poo, value) )return; poo = value; RaisePropertyChanged(() => SysSetSP910CRESTCommand); } }
-		public ReactiveCommand SysSetSP910USCommand { get => pop; set { if ( object.Equals(pop, value) )return; pop = value; RaisePropertyChanged(() => SysSetSP910USCommand); } }
-		public ReactiveCommand SysSetDeviceTypeCommand { get => poq; set { if ( object.Equals(poq, value) )return; poq = value; RaisePropertyChanged(() => SysSetDeviceTypeCommand); } }
-		public ReactiveCommand SysChangeTurbTypeCommand { get => por; set { if ( object.Equals(por, value) )return; por = value; RaisePropertyChanged(() => SysChangeTurbTypeCommand); } }
+		public ReactiveCommand SysSetSerialCommand { get => _sysSetSerialCommand; set { if ( object.Equals(_sysSetSerialCommand, value) )return; _sysSetSerialCommand = value; RaisePropertyChanged(() => SysSetSerialCommand); } }
+		public ReactiveCommand SysSetHardVersionCommand { get => _sysSetHardVersionCommand; set { if ( object.Equals(_sysSetHardVersionCommand, value) )return; _sysSetHardVersionCommand = value; RaisePropertyChanged(() => SysSetHardVersionCommand); } }
+		public ReactiveCommand SysSetDeviceNameCommand { get => _sysSetDeviceNameCommand; set { if ( object.Equals(_sysSetDeviceNameCommand, value) )return; _sysSetDeviceNameCommand = value; RaisePropertyChanged(() => SysSetDeviceNameCommand); } }
+		public ReactiveCommand SysSetBrareliaFlagCommand { get => _sysSetBrareliaFlagCommand; set { if ( object.Equals(_sysSetBrareliaFlagCommand, value) )return; _sysSetBrareliaFlagCommand = value; RaisePropertyChanged(() => SysSetBrareliaFlagCommand); } }
+		public ReactiveCommand SysSetScreenOffTimeCommand { get => _sysSetScreenOffTimeCommand; set { if ( object.Equals(_sysSetScreenOffTimeCommand, value) )return; _sysSetScreenOffTimeCommand = value; RaisePropertyChanged(() => SysSetScreenOffTimeCommand); } }
+		public ReactiveCommand SysSetPowerOffTimeCommand { get => _sysSetPowerOffTimeCommand; set { if ( object.Equals(_sysSetPowerOffTimeCommand, value) )return; _sysSetPowerOffTimeCommand = value; RaisePropertyChanged(() => SysSetPowerOffTimeCommand); } }
+		public ReactiveCommand SysSetPNCommand { get => _sysSetPNCommand; set { if ( object.Equals(_sysSetPNCommand, value) )return; _sysSetPNCommand = value; RaisePropertyChanged(() => SysSetPNCommand); } }
+		public ReactiveCommand SysReadCommand { get => _sysReadCommand; set { if ( object.Equals(_sysReadCommand, value) )return; _sysReadCommand = value; RaisePropertyChanged(() => SysReadCommand); } }
+		public ReactiveCommand SysFactoryDefaultCommand { get => _sysFactoryDefaultCommand; set { if ( object.Equals(_sysFactoryDefaultCommand, value) )return; _sysFactoryDefaultCommand = value; RaisePropertyChanged(() => SysFactoryDefaultCommand); } }
+		public ReactiveCommand SysSetSP910Command { get => _sysSetSP910Command; set { if ( object.Equals(_sysSetSP910Command, value) )return; _sysSetSP910Command = value; RaisePropertyChanged(() => SysSetSP910Command); } }
+		public ReactiveCommand SysSetSP910CTCommand { get => _sysSetSP910CTCommand; set { if ( object.Equals(_sysSetSP910CTCommand, value) )return; _sysSetSP910CTCommand = value; RaisePropertyChanged(() => SysSetSP910CTCommand); } }
+		public ReactiveCommand SysSetSP910DRASANIXCommand { get => _sysSetSP910DRASANIXCommand; set { if ( object.Equals(_sysSetSP910DRASANIXCommand, value) )return; _sysSetSP910DRASANIXCommand = value; RaisePropertyChanged(() => SysSetSP910DRASANIXCommand); } }
+		public ReactiveCommand SysSetSP910CRESTCommand { get => _sysSetSP910CRESTCommand; set { if ( object.Equals(_sysSetSP910CRESTCommand, value) )return; _sysSetSP910CRESTCommand = value; RaisePropertyChanged(() => SysSetSP910CRESTCommand); } }
+		public ReactiveCommand SysSetSP910USCommand { get => _sysSetSP910USCommand; set { if ( object.Equals(_sysSetSP910USCommand, value) )return; _sysSetSP910USCommand = value; RaisePropertyChanged(() => SysSetSP910USCommand); } }
+		public ReactiveCommand SysSetDeviceTypeCommand { get => _sysSetDeviceTypeCommand; set { if ( object.Equals(_sysSetDeviceTypeCommand, value) )return; _sysSetDeviceTypeCommand = value; RaisePropertyChanged(() => SysSetDeviceTypeCommand); } }
+		public ReactiveCommand SysChangeTurbTypeCommand { get => _sysChangeTurbTypeCommand; set { if ( object.Equals(_sysChangeTurbTypeCommand, value) )return; _sysChangeTurbTypeCommand = value; RaisePropertyChanged(() => SysChangeTurbTypeCommand); } }
 
-		public uint SysProductNumber { get => pos; set { if ( pos == value )return; pos = value; RaisePropertyChanged(() => SysProductNumber); } }
-		public string SysDeviceName { get => pot; set { if ( string.Equals(this.pot, value, StringComparison.Ordinal) )return; this.pot = value; RaisePropertyChanged(() => SysDeviceName); } }
-		public string SysSerial { get => pou; set { if ( string.Equals(this.pou, value, StringComparison.Ordinal) )return; this.pou = value; RaisePropertyChanged(() => SysSerial); } }
-		public string SysHardVersion { get => pov; set { if ( string.Equals(this.pov, value, StringComparison.Ordinal) )return; this.pov = value; RaisePropertyChanged(() => SysHardVersion); } }
-		public string SysSoftVersion { get => pow; set { if ( string.Equals(this.pow, value, StringComparison.Ordinal) )return; this.pow = value; RaisePropertyChanged(() => SysSoftVersion); } }
-		public ushort SysDeviceType { get => pox; set { if ( pox == value )return; pox = value; RaisePropertyChanged(() => SysDeviceType); } }
-		public int SysDeviceTypeIndex { get => poy; set { if ( this.poy == value )return; this.poy = value; RaisePropertyChanged(() => SysDeviceTypeIndex); } }
-		public string SysParaVersion { get => poz; set { if ( string.Equals(this.poz, value, StringComparison.Ordinal) )return; this.poz = value; RaisePropertyChanged(() => SysParaVersion); } }
-		public ushort SysScreenOffTime { get => ppc; set { if ( ppc == value )return; ppc = value; RaisePropertyChanged(() => SysScreenOffTime); } }
-		public ushort SysPowerOffTime { get => ppd; set { if ( ppd == value )return; ppd = value; RaisePropertyChanged(() => SysPowerOffTime); } }
+		public uint SysProductNumber { get => _sysProductNumber; set { if ( _sysProductNumber == value )return; _sysProductNumber = value; RaisePropertyChanged(() => SysProductNumber); } }
+		public string SysDeviceName { get => _sysDeviceName; set { if ( string.Equals(this._sysDeviceName, value, StringComparison.Ordinal) )return; this._sysDeviceName = value; RaisePropertyChanged(() => SysDeviceName); } }
+		public string SysSerial { get => _sysSerial; set { if ( string.Equals(this._sysSerial, value, StringComparison.Ordinal) )return; this._sysSerial = value; RaisePropertyChanged(() => SysSerial); } }
+		public string SysHardVersion { get => _sysHardVersion; set { if ( string.Equals(this._sysHardVersion, value, StringComparison.Ordinal) )return; this._sysHardVersion = value; RaisePropertyChanged(() => SysHardVersion); } }
+		public string SysSoftVersion { get => _sysSoftVersion; set { if ( string.Equals(this._sysSoftVersion, value, StringComparison.Ordinal) )return; this._sysSoftVersion = value; RaisePropertyChanged(() => SysSoftVersion); } }
+		public ushort SysDeviceType { get => _sysDeviceType; set { if ( _sysDeviceType == value )return; _sysDeviceType = value; RaisePropertyChanged(() => SysDeviceType); } }
+		public int SysDeviceTypeIndex { get => _sysDeviceTypeIndex; set { if ( this._sysDeviceTypeIndex == value )return; this._sysDeviceTypeIndex = value; RaisePropertyChanged(() => SysDeviceTypeIndex); } }
+		public string SysParaVersion { get => _sysParaVersion; set { if ( string.Equals(this._sysParaVersion, value, StringComparison.Ordinal) )return; this._sysParaVersion = value; RaisePropertyChanged(() => SysParaVersion); } }
+		public ushort SysScreenOffTime { get => _sysScreenOffTime; set { if ( _sysScreenOffTime == value )return; _sysScreenOffTime = value; RaisePropertyChanged(() => SysScreenOffTime); } }
+		public ushort SysPowerOffTime { get => _sysPowerOffTime; set { if ( _sysPowerOffTime == value )return; _sysPowerOffTime = value; RaisePropertyChanged(() => SysPowerOffTime); } }
 
 
 		#endregion
 
 		#region 显示参数
 		// 显示参数
-		public string DeskMenuPtsaName { get => ppe; set { if ( string.Equals(this.ppe, value, StringComparison.Ordinal) )return; this.ppe = value; RaisePropertyChanged(() => DeskMenuPtsaName); } }
-		public string DeskMenuFlcnName { get => ppf; set { if ( string.Equals(this.ppf, value, StringComparison.Ordinal) )return; this.ppf = value; RaisePropertyChanged(() => DeskMenuFlcnName); } }
-		public string DeskMenuColorName { get => ppg; set { if ( string.Equals(this.ppg, value, StringComparison.Ordinal) )return; this.ppg = value; RaisePropertyChanged(() => DeskMenuColorName); } }
-		public string DeskMenuTurbName { get => pph; set { if ( string.Equals(this.pph, value, StringComparison.Ordinal) )return; this.pph = value; RaisePropertyChanged(() => DeskMenuTurbName); } }
-		public string DeskMenuPowerName { get => ppi; set { if ( string.Equals(this.ppi, value, StringComparison.Ordinal) )return; this.ppi = value; RaisePropertyChanged(() => DeskMenuPowerName); } }
-		public string DeskMenuAbsbName { get => ppj; set { if ( string.Equals(this.ppj, value, StringComparison.Ordinal) )return; this.ppj = value; RaisePropertyChanged(() => DeskMenuAbsbName); } }
-		public string DeskMenuCalName { get => ppk; set { if ( string.Equals(this.ppk, value, StringComparison.Ordinal) )return; this.ppk = value; RaisePropertyChanged(() => DeskMenuCalName); } }
-		public string DeskMenuSysName { get => ppl; set { if ( string.Equals(this.ppl, value, StringComparison.Ordinal) )return; this.ppl = value; RaisePropertyChanged(() => DeskMenuSysName); } }
+		public string DeskMenuPtsaName { get => _deskMenuPtsaName; set { if ( string.Equals(this._deskMenuPtsaName, value, StringComparison.Ordinal) )return; this._deskMenuPtsaName = value; RaisePropertyChanged(() => DeskMenuPtsaName); } }
+		public string DeskMenuFlcnName { get => _deskMenuFlcnName; set { if ( string.Equals(this._deskMenuFlcnName, value, StringComparison.Ordinal) )return; this._deskMenuFlcnName = value; RaisePropertyChanged(() => DeskMenuFlcnName); } }
+		public string DeskMenuColorName { get => _deskMenuColorName; set { if ( string.Equals(this._deskMenuColorName, value, StringComparison.Ordinal) )return; this._deskMenuColorName = value; RaisePropertyChanged(() => DeskMenuColorName); } }
+		public string DeskMenuTurbName { get => _deskMenuTurbName; set { if ( string.Equals(this._deskMenuTurbName, value, StringComparison.Ordinal) )return; this._deskMenuTurbName = value; RaisePropertyChanged(() => DeskMenuTurbName); } }
+		public string DeskMenuPowerName { get => _deskMenuPowerName; set { if ( string.Equals(this._deskMenuPowerName, value, StringComparison.Ordinal) )return; this._deskMenuPowerName = value; RaisePropertyChanged(() => DeskMenuPowerName); } }
+		public string DeskMenuAbsbName { get => _deskMenuAbsbName; set { if ( string.Equals(this._deskMenuAbsbName, value, StringComparison.Ordinal) )return; this._deskMenuAbsbName = value; RaisePropertyChanged(() => DeskMenuAbsbName); } }
+		public string DeskMenuCalName { get => _deskMenuCalName; set { if ( string.Equals(this._deskMenuCalName, value, StringComparison.Ordinal) )return; this._deskMenuCalName = value; RaisePropertyChanged(() => DeskMenuCalName); } }
+		public string DeskMenuSysName { get => _deskMenuSysName; set { if ( string.Equals(this._deskMenuSysName, value, StringComparison.Ordinal) )return; this._deskMenuSysName = value; RaisePropertyChanged(() => DeskMenuSysName); } }
 
-		public ReactiveCommand DeskMenuReadCommand { get => ppm; set { if ( object.Equals(ppm, value) )return; ppm = value; RaisePropertyChanged(() => DeskMenuReadCommand); } }
-		public ReactiveCommand DeskMenuWriteCommand { get => ppn; set { if ( object.Equals(ppn, value) )return; ppn = value; RaisePropertyChanged(() => DeskMenuWriteCommand); } }
+		public ReactiveCommand DeskMenuReadCommand { get => _deskMenuReadCommand; set { if ( object.Equals(_deskMenuReadCommand, value) )return; _deskMenuReadCommand = value; RaisePropertyChanged(() => DeskMenuReadCommand); } }
+		public ReactiveCommand DeskMenuWriteCommand { get => _deskMenuWriteCommand; set { if ( object.Equals(_deskMenuWriteCommand, value) )return; _deskMenuWriteCommand = value; RaisePropertyChanged(() => DeskMenuWriteCommand); } }
 		#endregion
 
 		#region 浊度参数
-		public byte TurbType { get => ppa; set { if ( ppa == value )return; ppa = value; RaisePropertyChanged(() => TurbType); } }
-		public string sTurbType { get => ppb; set { if ( string.Equals(this.ppb, value, StringComparison.Ordinal) )return; this.ppb = value; RaisePropertyChanged(() => sTurbType); } }
+		public byte TurbType { get => _turbType; set { if ( _turbType == value )return; _turbType = value; RaisePropertyChanged(() => TurbType); } }
+		public string sTurbType { get => _sTurbType; set { if ( string.Equals(this._sTurbType, value, StringComparison.Ordinal) )return; this._sTurbType = value; RaisePropertyChanged(() => sTurbType); } }
 		#endregion
 
 		#region PTSA校准
-		public ReactiveCommand PtsaReadCommand { get => ppo; set { if ( object.Equals(ppo, value) )return; ppo = value; RaisePropertyChanged(() => PtsaReadCommand); } }
-		public ReactiveCommand PtsaWriteCommand { get => ppp; set { if ( object.Equals(ppp, value) )return; ppp = value; RaisePropertyChanged(() => PtsaWriteCommand); } }
-		public ReactiveCommand PtsaAutoCurrentCommand { get => ppq; set { if ( object.Equals(ppq, value) )return; ppq = value; RaisePropertyChanged(() => PtsaAutoCurrentCommand); } }
-		public ReactiveCommand PtsaReadAdCommand { get => ppr; set { if ( object.Equals(ppr, value) )return; ppr = value; RaisePropertyChanged(() => PtsaReadAdCommand); } }
+		public ReactiveCommand PtsaReadCommand { get => _ptsaReadCommand; set { if ( object.Equals(_ptsaReadCommand, value) )return; _ptsaReadCommand = value; RaisePropertyChanged(() => PtsaReadCommand); } }
+		public ReactiveCommand PtsaWriteCommand { get => _ptsaWriteCommand; set { if ( object.Equals(_ptsaWriteCommand, value) )return; _ptsaWriteCommand = value; RaisePropertyChanged(() => PtsaWriteCommand); } }
+		public ReactiveCommand PtsaAutoCurrentCommand { get => _ptsaAutoCurrentCommand; set { if ( object.Equals(_ptsaAutoCurrentCommand, value) )return; _ptsaAutoCurrentCommand = value; RaisePropertyChanged(() => PtsaAutoCurrentCommand); } }
+		public ReactiveCommand PtsaReadAdCommand { get => _ptsaReadAdCommand; set { if ( object.Equals(_ptsaReadAdCommand, value) )return; _ptsaReadAdCommand = value; RaisePropertyChanged(() => PtsaReadAdCommand); } }
 		#endregion
 
 		#region PTSA高级校准
-		public ReactiveCommand PtsaAdvCalCommand { get => pps; set { if ( object.Equals(pps, value) )return; pps = value; RaisePropertyChanged(() => PtsaAdvCalCommand); } }
-		public ReactiveCommand PtsaAdvCalReadCommand { get => ppt; set { if ( object.Equals(ppt, value) )return; ppt = value; RaisePropertyChanged(() => PtsaAdvCalReadCommand); } }
-		public ReactiveCommand PtsaAdvCaculateCommand { get => ppu; set { if ( object.Equals(ppu, value) )return; ppu = value; RaisePropertyChanged(() => PtsaAdvCaculateCommand); } }
-		public ReactiveCommand PtsaAdvCalWriteCommand { get => ppv; set { if ( object.Equals(ppv, value) )return; ppv = value; RaisePropertyChanged(() => PtsaAdvCalWriteCommand); } }
+		public ReactiveCommand PtsaAdvCalCommand { get => _ptsaAdvCalCommand; set { if ( object.Equals(_ptsaAdvCalCommand, value) )return; _ptsaAdvCalCommand = value; RaisePropertyChanged(() => PtsaAdvCalCommand); } }
+		public ReactiveCommand PtsaAdvCalReadCommand { get => _ptsaAdvCalReadCommand; set { if ( object.Equals(_ptsaAdvCalReadCommand, value) )return; _ptsaAdvCalReadCommand = value; RaisePropertyChanged(() => PtsaAdvCalReadCommand); } }
+		public ReactiveCommand PtsaAdvCaculateCommand { get => _ptsaAdvCaculateCommand; set { if ( object.Equals(_ptsaAdvCaculateCommand, value) )return; _ptsaAdvCaculateCommand = value; RaisePropertyChanged(() => PtsaAdvCaculateCommand); } }
+		public ReactiveCommand PtsaAdvCalWriteCommand { get => _ptsaAdvCalWriteCommand; set { if ( object.Equals(_ptsaAdvCalWriteCommand, value) )return; _ptsaAdvCalWriteCommand = value; RaisePropertyChanged(() => PtsaAdvCalWriteCommand); } }
 
-		public ushort PtsaAdvCalNum { get => ppw; set { if ( ppw == value )return; ppw = value; RaisePropertyChanged(() => PtsaAdvCalNum); } }
-		public bool PtsaAdvWriteEnable { get => ppx; set { if ( ppx == value )return; ppx = value; RaisePropertyChanged(() => PtsaAdvWriteEnable); } }
+		public ushort PtsaAdvCalNum { get => _ptsaAdvCalNum; set { if ( _ptsaAdvCalNum == value )return; _ptsaAdvCalNum = value; RaisePropertyChanged(() => PtsaAdvCalNum); } }
+		public bool PtsaAdvWriteEnable { get => _ptsaAdvWriteEnable; set { if ( _ptsaAdvWriteEnable == value )return; _ptsaAdvWriteEnable = value; RaisePropertyChanged(() => PtsaAdvWriteEnable); } }
 		#endregion
 
 		public async Task SP910ParameterSave(string style) {
