@@ -15,396 +15,396 @@ namespace torsaTix.PC.ViewModels
         //command 
         public ReactiveCommand SP710ParaSaveCommand
         {
-            get { return how; }
+            get { return _sp710ParaSaveCommand; }
             set
             {
-                if (Equals(how, value)) return;
-                how = value;
+                if (Equals(_sp710ParaSaveCommand, value)) return;
+                _sp710ParaSaveCommand = value;
                 RaisePropertyChanged(() => SP710ParaSaveCommand);
             }
         }
         //Message
         public string Message
         {
-            get { return hox; }
+            get { return _message; }
             set
             {
-                if (string.Equals(hox, value)) return;
-                hox = value;
+                if (string.Equals(_message, value)) return;
+                _message = value;
                 RaisePropertyChanged(() => Message);
             }
         }
         //Table1
         public int TableIndex
         {
-            get { return hoy; }
+            get { return _tableIndex; }
             set
             {
-                if (hoy == value) return;
-                hoy = value;
+                if (_tableIndex == value) return;
+                _tableIndex = value;
                 RaisePropertyChanged(() => TableIndex);
             }
         }
         //work status
         public string WorkStatus
         {
-            get { return hoz; }
+            get { return _workStatus; }
             set
             {
-                if (string.Equals(hoz, value)) return;
-                hoz = value;
+                if (string.Equals(_workStatus, value)) return;
+                _workStatus = value;
                 RaisePropertyChanged(() => WorkStatus);
             }
         }
         //command 
         public ReactiveCommand SetWorkStatusCommand
         {
-            get { return hpa; }
+            get { return _setWorkStatusCommand; }
             set
             {
-                if (Equals(hpa, value)) return;
-                hpa = value;
+                if (Equals(_setWorkStatusCommand, value)) return;
+                _setWorkStatusCommand = value;
                 RaisePropertyChanged(() => SetWorkStatusCommand);
             }
         }
         //command 
         public ReactiveCommand GetWorkStatusCommand
         {
-            get { return hpb; }
+            get { return _getWorkStatusCommand; }
             set
             {
-                if (Equals(hpb, value)) return;
-                hpb = value;
+                if (Equals(_getWorkStatusCommand, value)) return;
+                _getWorkStatusCommand = value;
                 RaisePropertyChanged(() => GetWorkStatusCommand);
             }
         }
         //command 
         public ReactiveCommand SysSetSerialCommand
         {
-            get { return hpc; }
+            get { return _sysSetSerialCommand; }
             set
             {
-                if (Equals(hpc, value)) return;
-                hpc = value;
+                if (Equals(_sysSetSerialCommand, value)) return;
+                _sysSetSerialCommand = value;
                 RaisePropertyChanged(() => SysSetSerialCommand);
             }
         }
         //command 
         public ReactiveCommand SysSetHardVersionCommand
         {
-            get { return hpd; }
+            get { return _sysSetHardVersionCommand; }
             set
             {
-                if (Equals(hpd, value)) return;
-                hpd = value;
+                if (Equals(_sysSetHardVersionCommand, value)) return;
+                _sysSetHardVersionCommand = value;
                 RaisePropertyChanged(() => SysSetHardVersionCommand);
             }
         }
         //command 
         public ReactiveCommand SysSetDeviceNameCommand
         {
-            get { return hpe; }
+            get { return _sysSetDeviceNameCommand; }
             set
             {
-                if (Equals(hpe, value)) return;
-                hpe = value;
+                if (Equals(_sysSetDeviceNameCommand, value)) return;
+                _sysSetDeviceNameCommand = value;
                 RaisePropertyChanged(() => SysSetDeviceNameCommand);
             }
         }
         //command 
         public ReactiveCommand SysReadCommand
         {
-            get { return hpf; }
+            get { return _sysReadCommand; }
             set
             {
-                if (Equals(hpf, value)) return;
-                hpf = value;
+                if (Equals(_sysReadCommand, value)) return;
+                _sysReadCommand = value;
                 RaisePropertyChanged(() => SysReadCommand);
             }
         }
         //command 
         public ReactiveCommand SysFactoryDefaultCommand
         {
-            get { return hpg; }
+            get { return _sysFactoryDefaultCommand; }
             set
             {
-                if (Equals(hpg, value)) return;
-                hpg = value;
+                if (Equals(_sysFactoryDefaultCommand, value)) return;
+                _sysFactoryDefaultCommand = value;
                 RaisePropertyChanged(() => SysFactoryDefaultCommand);
             }
         }
         //command 
         public ReactiveCommand SetPowerOffTimeCommand
         {
-            get { return hph; }
+            get { return _setPowerOffTimeCommand; }
             set
             {
-                if (Equals(hph, value)) return;
-                hph = value;
+                if (Equals(_setPowerOffTimeCommand, value)) return;
+                _setPowerOffTimeCommand = value;
                 RaisePropertyChanged(() => SetPowerOffTimeCommand);
             }
         }
         //command 
         public ReactiveCommand SetScreenOffTimeCommand
         {
-            get { return hpi; }
+            get { return _setScreenOffTimeCommand; }
             set
             {
-                if (Equals(hpi, value)) return;
-                hpi = value;
+                if (Equals(_setScreenOffTimeCommand, value)) return;
+                _setScreenOffTimeCommand = value;
                 RaisePropertyChanged(() => SetScreenOffTimeCommand);
             }
         }
         //command 
         public ReactiveCommand SetPNCommand
         {
-            get { return hpj; }
+            get { return _setPNCommand; }
             set
             {
-                if (Equals(hpj, value)) return;
-                hpj = value;
+                if (Equals(_setPNCommand, value)) return;
+                _setPNCommand = value;
                 RaisePropertyChanged(() => SetPNCommand);
             }
         }
         //command 
         public ReactiveCommand OnlySetPNCommand
         {
-            get { return hpk; }
+            get { return _onlySetPNCommand; }
             set
             {
-                if (Equals(hpk, value)) return;
-                hpk = value;
+                if (Equals(_onlySetPNCommand, value)) return;
+                _onlySetPNCommand = value;
                 RaisePropertyChanged(() => OnlySetPNCommand);
             }
         }
         //command 
         public ReactiveCommand SetPN710Command
         {
-            get { return hpl; }
+            get { return _setPN710Command; }
             set
             {
-                if (Equals(hpl, value)) return;
-                hpl = value;
+                if (Equals(_setPN710Command, value)) return;
+                _setPN710Command = value;
                 RaisePropertyChanged(() => SetPN710Command);
             }
         }
         //command 
         public ReactiveCommand SetPN710BCommand
         {
-            get { return hpm; }
+            get { return _setPN710BCommand; }
             set
             {
-                if (Equals(hpm, value)) return;
-                hpm = value;
+                if (Equals(_setPN710BCommand, value)) return;
+                _setPN710BCommand = value;
                 RaisePropertyChanged(() => SetPN710BCommand);
             }
         }
         //command 
         public ReactiveCommand SetPN710USCommand
         {
-            get { return hpn; }
+            get { return _setPN710USCommand; }
             set
             {
-                if (Equals(hpn, value)) return;
-                hpn = value;
+                if (Equals(_setPN710USCommand, value)) return;
+                _setPN710USCommand = value;
                 RaisePropertyChanged(() => SetPN710USCommand);
             }
         }
         //command 
         public ReactiveCommand SetPN710BUSCommand
         {
-            get { return hpo; }
+            get { return _setPN710BUSCommand; }
             set
             {
-                if (Equals(hpo, value)) return;
-                hpo = value;
+                if (Equals(_setPN710BUSCommand, value)) return;
+                _setPN710BUSCommand = value;
                 RaisePropertyChanged(() => SetPN710BUSCommand);
             }
         }
         //command 
         public ReactiveCommand SetPN710CACommand
         {
-            get { return hpp; }
+            get { return _setPN710CACommand; }
             set
             {
-                if (Equals(hpp, value)) return;
-                hpp = value;
+                if (Equals(_setPN710CACommand, value)) return;
+                _setPN710CACommand = value;
                 RaisePropertyChanged(() => SetPN710CACommand);
             }
         }
         //command 
         public ReactiveCommand SetPN710BCACommand
         {
-            get { return hpq; }
+            get { return _setPN710BCACommand; }
             set
             {
-                if (Equals(hpq, value)) return;
-                hpq = value;
+                if (Equals(_setPN710BCACommand, value)) return;
+                _setPN710BCACommand = value;
                 RaisePropertyChanged(() => SetPN710BCACommand);
             }
         }
         //command 
         public ReactiveCommand SysRestartBTLECommand
         {
-            get { return hpr; }
+            get { return _sysRestartBTLECommand; }
             set
             {
-                if (Equals(hpr, value)) return;
-                hpr = value;
+                if (Equals(_sysRestartBTLECommand, value)) return;
+                _sysRestartBTLECommand = value;
                 RaisePropertyChanged(() => SysRestartBTLECommand);
             }
         }
         //command 
         public ReactiveCommand EnableFlcnCommand
         {
-            get { return hps; }
+            get { return _enableFlcnCommand; }
             set
             {
-                if (Equals(hps, value)) return;
-                hps = value;
+                if (Equals(_enableFlcnCommand, value)) return;
+                _enableFlcnCommand = value;
                 RaisePropertyChanged(() => EnableFlcnCommand);
             }
         }
         //command 
         public ReactiveCommand DisableFlcnCommand
         {
-            get { return hpt; }
+            get { return _disableFlcnCommand; }
             set
             {
-                if (Equals(hpt, value)) return;
-                hpt = value;
+                if (Equals(_disableFlcnCommand, value)) return;
+                _disableFlcnCommand = value;
                 RaisePropertyChanged(() => DisableFlcnCommand);
             }
         }
         //Product number
         public uint SysProductNumber
         {
-            get { return hpu; }
+            get { return _sysProductNumber; }
             set
             {
-                if (hpu == value) return;
-                hpu = value;
+                if (_sysProductNumber == value) return;
+                _sysProductNumber = value;
                 RaisePropertyChanged(() => SysProductNumber);
             }
         }
         //DeviceName
         public string SysDeviceName
         {
-            get { return hpv; }
+            get { return _sysDeviceName; }
             set
             {
-                if (string.Equals(hpv, value)) return;
-                hpv = value;
+                if (string.Equals(_sysDeviceName, value)) return;
+                _sysDeviceName = value;
                 RaisePropertyChanged(() => SysDeviceName);
             }
         }
         //Serial
         public string SysSerial
         {
-            get { return hpw; }
+            get { return _sysSerial; }
             set
             {
-                if (string.Equals(hpw, value)) return;
-                hpw = value;
+                if (string.Equals(_sysSerial, value)) return;
+                _sysSerial = value;
                 RaisePropertyChanged(() => SysSerial);
             }
         }
         //HardVersion
         public string SysHardVersion
         {
-            get { return hpx; }
+            get { return _sysHardVersion; }
             set
             {
-                if (string.Equals(hpx, value)) return;
-                hpx = value;
+                if (string.Equals(_sysHardVersion, value)) return;
+                _sysHardVersion = value;
                 RaisePropertyChanged(() => SysHardVersion);
             }
         }
         //SoftVersion
         public string SysSoftVersion
         {
-            get { return hpy; }
+            get { return _sysSoftVersion; }
             set
             {
-                if (string.Equals(hpy, value)) return;
-                hpy = value;
+                if (string.Equals(_sysSoftVersion, value)) return;
+                _sysSoftVersion = value;
                 RaisePropertyChanged(() => SysSoftVersion);
             }
         }
         //PowerOffTime
         public ushort PowerOffTime
         {
-            get { return hpz; }
+            get { return _powerOffTime; }
             set
             {
-                if (hpz == value) return;
-                hpz = value;
+                if (_powerOffTime == value) return;
+                _powerOffTime = value;
                 RaisePropertyChanged(() => PowerOffTime);
             }
         }
         //ScreenOffTime
         public ushort ScreenOffTime
         {
-            get { return hqa; }
+            get { return _screenOffTime; }
             set
             {
-                if (hqa == value) return;
-                hqa = value;
+                if (_screenOffTime == value) return;
+                _screenOffTime = value;
                 RaisePropertyChanged(() => ScreenOffTime);
             }
         }
         //IsSP700Enable
         public bool IsSP700Enable
         {
-            get { return hqb; }
+            get { return _isSP700Enable; }
             set
             {
-                if (hqb == value) return;
-                hqb = value;
+                if (_isSP700Enable == value) return;
+                _isSP700Enable = value;
                 RaisePropertyChanged(() => IsSP700Enable);
             }
         }
         //IsSP700BEnable
         public bool IsSP700BEnable
         {
-            get { return hqc; }
+            get { return _isSP700BEnable; }
             set
             {
-                if (hqc == value) return;
-                hqc = value;
+                if (_isSP700BEnable == value) return;
+                _isSP700BEnable = value;
                 RaisePropertyChanged(() => IsSP700BEnable);
             }
         }
         //FluoresceinStatus
         public string FluoresceinStatus
         {
-            get { return hqd; }
+            get { return _fluoresceinStatus; }
             set
             {
-                if (string.Equals(hqd, value)) return;
-                hqd = value;
+                if (string.Equals(_fluoresceinStatus, value)) return;
+                _fluoresceinStatus = value;
                 RaisePropertyChanged(() => FluoresceinStatus);
             }
         }
         //PN index
         public int PNIndex
         {
-            get { return hqe ; }
+            get { return _pnIndex ; }
             set
             {
-                if (hqe == value) return;
-                hqe = value;
+                if (_pnIndex == value) return;
+                _pnIndex = value;
                 RaisePropertyChanged(() => PNIndex);
             }
         }
         //command 
         public ReactiveCommand ParametersSaveCommand
         {
-            get { return hqf; }
+            get { return _parametersSaveCommand; }
             set
             {
-                if (Equals(hqf, value)) return;
-                hqf = value;
+                if (Equals(_parametersSaveCommand, value)) return;
+                _parametersSaveCommand = value;
                 RaisePropertyChanged(() => ParametersSaveCommand);
             }
         }
@@ -583,220 +583,220 @@ namespace torsaTix.PC.ViewModels
         //command 
         public ReactiveCommand EnablePtsaMeasureCommand
         {
-            get { return hqg; }
+            get { return _enablePtsaMeasureCommand; }
             set
             {
-                if (Equals(hqg, value)) return;
-                hqg = value;
+                if (Equals(_enablePtsaMeasureCommand, value)) return;
+                _enablePtsaMeasureCommand = value;
                 RaisePropertyChanged(() => EnablePtsaMeasureCommand);
             }
         }
         //command 
         public ReactiveCommand DisablePtsaMeasureCommand
         {
-            get { return hqh; }
+            get { return _disablePtsaMeasureCommand; }
             set
             {
-                if (Equals(hqh, value)) return;
-                hqh = value;
+                if (Equals(_disablePtsaMeasureCommand, value)) return;
+                _disablePtsaMeasureCommand = value;
                 RaisePropertyChanged(() => DisablePtsaMeasureCommand);
             }
         }
         //command 
         public ReactiveCommand GetPtsaMeasureStatusCommand
         {
-            get { return hqi; }
+            get { return _getPtsaMeasureStatusCommand; }
             set
             {
-                if (Equals(hqi, value)) return;
-                hqi = value;
+                if (Equals(_getPtsaMeasureStatusCommand, value)) return;
+                _getPtsaMeasureStatusCommand = value;
                 RaisePropertyChanged(() => GetPtsaMeasureStatusCommand);
             }
         }
         //command 
         public ReactiveCommand EnableFlcnMeasureCommand
         {
-            get { return hqj; }
+            get { return _enableFlcnMeasureCommand; }
             set
             {
-                if (Equals(hqj, value)) return;
-                hqj = value;
+                if (Equals(_enableFlcnMeasureCommand, value)) return;
+                _enableFlcnMeasureCommand = value;
                 RaisePropertyChanged(() => EnableFlcnMeasureCommand);
             }
         }
         //command 
         public ReactiveCommand DisableFlcnMeasureCommand
         {
-            get { return hqk; }
+            get { return _disableFlcnMeasureCommand; }
             set
             {
-                if (Equals(hqk, value)) return;
-                hqk = value;
+                if (Equals(_disableFlcnMeasureCommand, value)) return;
+                _disableFlcnMeasureCommand = value;
                 RaisePropertyChanged(() => DisableFlcnMeasureCommand);
             }
         }
         //command 
         public ReactiveCommand GetFlcnMeasureStatusCommand
         {
-            get { return hql; }
+            get { return _getFlcnMeasureStatusCommand; }
             set
             {
-                if (Equals(hql, value)) return;
-                hql = value;
+                if (Equals(_getFlcnMeasureStatusCommand, value)) return;
+                _getFlcnMeasureStatusCommand = value;
                 RaisePropertyChanged(() => GetFlcnMeasureStatusCommand);
             }
         }
         //PtsaMeasureStatus
         public string PtsaMeasureStatus
         {
-            get { return hqm; }
+            get { return _ptsaMeasureStatus; }
             set
             {
-                if (string.Equals(hqm, value)) return;
-                hqm = value;
+                if (string.Equals(_ptsaMeasureStatus, value)) return;
+                _ptsaMeasureStatus = value;
                 RaisePropertyChanged(() => PtsaMeasureStatus);
             }
         }
         //FlcnMeasureStatus
         public string FlcnMeasureStatus
         {
-            get { return hqn; }
+            get { return _flcnMeasureStatus; }
             set
             {
-                if (string.Equals(hqn, value)) return;
-                hqn = value;
+                if (string.Equals(_flcnMeasureStatus, value)) return;
+                _flcnMeasureStatus = value;
                 RaisePropertyChanged(() => FlcnMeasureStatus);
             }
         }
         //Ptsa t1start
         public float Ptsat1Start
         {
-            get { return hqo; }
+            get { return _ptsat1Start; }
             set
             {
-                if (hqo == value) return;
-                hqo = value;
+                if (_ptsat1Start == value) return;
+                _ptsat1Start = value;
                 RaisePropertyChanged(() => Ptsat1Start);
             }
         }
         //PtsaT1Step
         public float Ptsat1Step
         {
-            get { return hqp; }
+            get { return _ptsat1Step; }
             set
             {
-                if (hqp == value) return;
-                hqp = value;
+                if (_ptsat1Step == value) return;
+                _ptsat1Step = value;
                 RaisePropertyChanged(() => Ptsat1Step);
             }
         }
         //PtsaT1Max
         public float Ptsat1Max
         {
-            get { return hqq; }
+            get { return _ptsat1Max; }
             set
             {
-                if (hqq == value) return;
-                hqq = value;
+                if (_ptsat1Max == value) return;
+                _ptsat1Max = value;
                 RaisePropertyChanged(() => Ptsat1Max);
             }
         }
         //PtsaT1Min
         public float Ptsat1Min
         {
-            get { return hqr; }
+            get { return _ptsat1Min; }
             set
             {
-                if (hqr == value) return;
-                hqr = value;
+                if (_ptsat1Min == value) return;
+                _ptsat1Min = value;
                 RaisePropertyChanged(() => Ptsat1Min);
             }
         }
         //PtsaEndPointMax
         public float PtsaEndPointMax
         {
-            get { return hqs; }
+            get { return _ptsaEndPointMax; }
             set
             {
-                if (hqs == value) return;
-                hqs = value;
+                if (_ptsaEndPointMax == value) return;
+                _ptsaEndPointMax = value;
                 RaisePropertyChanged(() => PtsaEndPointMax);
             }
         }
         //PtsaEndPointMin
         public float PtsaEndPointMin
         {
-            get { return hqt; }
+            get { return _ptsaEndPointMin; }
             set
             {
-                if (hqt == value) return;
-                hqt = value;
+                if (_ptsaEndPointMin == value) return;
+                _ptsaEndPointMin = value;
                 RaisePropertyChanged(() => PtsaEndPointMin);
             }
         }
         //command 
         public ReactiveCommand PtsaT1AutoSetCommand
         {
-            get { return hqu; }
+            get { return _ptsaT1AutoSetCommand; }
             set
             {
-                if (Equals(hqu, value)) return;
-                hqu = value;
+                if (Equals(_ptsaT1AutoSetCommand, value)) return;
+                _ptsaT1AutoSetCommand = value;
                 RaisePropertyChanged(() => PtsaT1AutoSetCommand);
             }
         }
         //command 
         public ReactiveCommand PtsaReadCommand
         {
-            get { return hqv; }
+            get { return _ptsaReadCommand; }
             set
             {
-                if (Equals(hqv, value)) return;
-                hqv = value;
+                if (Equals(_ptsaReadCommand, value)) return;
+                _ptsaReadCommand = value;
                 RaisePropertyChanged(() => PtsaReadCommand);
             }
         }
         //command 
         public ReactiveCommand PtsaWriteCommand
         {
-            get { return hqw; }
+            get { return _ptsaWriteCommand; }
             set
             {
-                if (Equals(hqw, value)) return;
-                hqw = value;
+                if (Equals(_ptsaWriteCommand, value)) return;
+                _ptsaWriteCommand = value;
                 RaisePropertyChanged(() => PtsaWriteCommand);
             }
         }
         //command 
         public ReactiveCommand PtsaAutoCurrentCommand
         {
-            get { return hqx; }
+            get { return _ptsaAutoCurrentCommand; }
             set
             {
-                if (Equals(hqx, value)) return;
-                hqx = value;
+                if (Equals(_ptsaAutoCurrentCommand, value)) return;
+                _ptsaAutoCurrentCommand = value;
                 RaisePropertyChanged(() => PtsaAutoCurrentCommand);
             }
         }
         //command 
         public ReactiveCommand PtsaReadAdCommand
         {
-            get { return hqy; }
+            get { return _ptsaReadAdCommand; }
             set
             {
-                if (Equals(hqy, value)) return;
-                hqy = value;
+                if (Equals(_ptsaReadAdCommand, value)) return;
+                _ptsaReadAdCommand = value;
                 RaisePropertyChanged(() => PtsaReadAdCommand);
             }
         }
         //command 
         public ReactiveCommand PtsaAdvCalCommand
         {
-            get { return hqz; }
+            get { return _ptsaAdvCalCommand; }
             set
             {
-                if (Equals(hqz, value)) return;
-                hqz = value;
+                if (Equals(_ptsaAdvCalCommand, value)) return;
+                _ptsaAdvCalCommand = value;
                 RaisePropertyChanged(() => PtsaAdvCalCommand);
             }
         }
