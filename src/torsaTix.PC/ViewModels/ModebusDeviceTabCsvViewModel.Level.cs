@@ -396,23 +396,23 @@ namespace torsaTix.PC.ViewModels
             return false;
         }
 
-        private string ddo;
-        private string ddp;
-        private ReactiveList<CsvTemperatureCal> ddq;
-        private ReactiveList<CsvpHorpCalibPara> ddr;
-        private ReactiveList<CsvpHorpModuleDeviseListOne> dds;
+        private string _nativePathName;
+        private string _shareTitle;
+        private ReactiveList<CsvTemperatureCal> _temperatureCalList;
+        private ReactiveList<CsvpHorpCalibPara> _csvpHorpCalibParaList;
+        private ReactiveList<CsvpHorpModuleDeviseListOne> _csvpHORPMOduleDeviceList;
 
         public string NativePathName
         {
             get
             {
-                return ddo;
+                return _nativePathName;
             }
             protected set
             {
-                if (string.Equals(ddo, value, StringComparison.Ordinal))
+                if (string.Equals(_nativePathName, value, StringComparison.Ordinal))
                     return;
-                ddo = value;
+                _nativePathName = value;
                 RaisePropertyChanged(nameof(NativePathName));
             }
         }
@@ -420,13 +420,13 @@ namespace torsaTix.PC.ViewModels
         {
             get
             {
-                return ddp;
+                return _shareTitle;
             }
             protected set
             {
-                if (string.Equals(ddp, value, StringComparison.Ordinal))
+                if (string.Equals(_shareTitle, value, StringComparison.Ordinal))
                     return;
-                ddp = value;
+                _shareTitle = value;
                 RaisePropertyChanged(nameof(ShareTitle));
             }
         }
@@ -434,13 +434,13 @@ namespace torsaTix.PC.ViewModels
         {
             get
             {
-                return ddq;
+                return _temperatureCalList;
             }
             set
             {
-                if (Equals(ddq, value))
+                if (Equals(_temperatureCalList, value))
                     return;
-                ddq = value;
+                _temperatureCalList = value;
                 RaisePropertyChanged(nameof(TemperatureCalList));
             }
         }
@@ -448,13 +448,13 @@ namespace torsaTix.PC.ViewModels
         {
             get
             {
-                return ddr;
+                return _csvpHorpCalibParaList;
             }
             set
             {
-                if (Equals(ddr, value))
+                if (Equals(_csvpHorpCalibParaList, value))
                     return;
-                ddr = value;
+                _csvpHorpCalibParaList = value;
                 RaisePropertyChanged(nameof(CsvpHorpCalibParaList));
             }
         }
@@ -462,13 +462,13 @@ namespace torsaTix.PC.ViewModels
         {
             get
             {
-                return dds;
+                return _csvpHORPMOduleDeviceList;
             }
             set
             {
-                if (Equals(dds, value))
+                if (Equals(_csvpHORPMOduleDeviceList, value))
                     return;
-                dds = value;
+                _csvpHORPMOduleDeviceList = value;
                 RaisePropertyChanged(nameof(CsvpHORPMOduleDeviceList));
             }
         }
