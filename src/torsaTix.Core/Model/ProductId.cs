@@ -2,7 +2,7 @@ namespace torsaTix.Model
 {
     /// <summary>
     /// Product number an instrument reports. Numbers are those the program writes as PN where it gives them;
-    /// the others are placeholders until their family's issue learns the real one.
+    /// the others are placeholders until the real ones are known.
     /// DeviceSimulator links this file to turn --product NAME into the number it seeds.
     /// </summary>
     public enum ProductId
