@@ -2,7 +2,7 @@ using ReactiveUI;
 
 namespace torsaTix.PC.ViewModels
 {
-    /// <summary>Backing fields of the PTSA step, PGA compensation and T1 properties.</summary>
+    /// <summary>Backing fields of the SP710 tab properties (PTSA, PGA compensation, conductivity, temperature and system).</summary>
     partial class SP710FactoryViewModel
     {
         private ushort _ptsatAutoS420Step;
