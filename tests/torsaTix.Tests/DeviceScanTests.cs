@@ -57,6 +57,17 @@ namespace torsaTix.Tests
             Assert.Same(item, sent.ItemVm);
         }
 
+        [Fact]
+        public async Task CancelInTheProgressDialogStopsTheRunningAction()
+        {
+            var progress = new torsaTix.PC.ViewModels.ProgressViewModel { ProgressAction = p => Task.Delay(System.Threading.Timeout.Infinite, p.CancellationToken) };
+            var run = progress.RunProgress();
+
+            ((System.Windows.Input.ICommand)progress.CancelCommand).Execute(null);
+
+            await run.WaitAsync(TimeSpan.FromSeconds(5));
+        }
+
         /// <summary>A pseudo-terminal pair made by socat: the program's end and the instrument's end, the stand-in answering there as product.</summary>
         private static async Task<(Process Socat, Simulator Instrument, string Port)> PtyPairAsync(string product, bool rn4020, bool answering = true)
         {
@@ -93,6 +104,7 @@ namespace torsaTix.Tests
                 for (int i = 0; i < 2; i++)
                 {
                     var (adapter, found) = await ConnectDongleAsync(port);
+                    Assert.Equal(adapter.Guid, new BLEAdapter(adapter.SerialPort).Guid);   // the dongle as the disconnect takes it back from its port
 
                     // what the app's SerialDeviceMessage handler does
                     var device = new SerialModbusRtuDevice(true, adapter.SerialPort, found.DeviceName, adapter.Guid, false);

@@ -47,6 +47,20 @@ namespace torsaTix.Tests
         }
 
         [Fact]
+        public async Task PtsaWriteSendsThePgaGainsAndReadShowsTheInstrumentsOwn()
+        {
+            var tab = await TabAsync<SP710PPFactoryViewModel>("SP710PP");
+            (tab.Ptsat365PGA, tab.Ptsas365PGA, tab.Ptsat420PGA, tab.Ptsas420PGA) = (1, 2, 3, 4);
+            await Run(tab.PtsaWriteCommand);
+            Assert.Equal(new ushort[] { 0x0201, 0x0403 }, (await Master.GetPtsaParameters()).Rsv);
+            Assert.True(await Master.SetPtsaParameter(new SP700PtsaParameter { Rsv = new ushort[] { 0x0605, 0x0807 } }));
+
+            await Run(tab.PtsaReadCommand);
+
+            Assert.Equal(((byte)5, (byte)6, (byte)7, (byte)8), (tab.Ptsat365PGA, tab.Ptsas365PGA, tab.Ptsat420PGA, tab.Ptsas420PGA));
+        }
+
+        [Fact]
         public async Task PolymerWriteThenReadBringsTheValuesBack()
         {
             var tab = await TabAsync<SP710PPFactoryViewModel>("SP710PP");

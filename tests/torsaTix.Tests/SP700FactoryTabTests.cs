@@ -71,6 +71,22 @@ namespace torsaTix.Tests
         }
 
         [Fact]
+        public async Task Sp700TabOfAnSp710WritesTheStableLimitReadInMvWithoutOverflow()
+        {
+            using var sp710 = new SimulatedInstrument("SP710");
+            await sp710.IdentifyAsync();
+            var master = Assert.IsType<SP700ModbusRtuMaster>(sp710.Device.ModbusRtuMaster);
+            var type = typeof(torsaTix.PC.FactoryTabMap).Assembly.GetType("torsaTix.PC.ViewModels.Sp700FactoryViewModel");   // the SP700 tab, which the map gives the SP710's own tab before
+            dynamic tab = new Tab(Activator.CreateInstance(type, sp710.Device, ProductId.SP710));
+            Assert.True(await master.SetpHStableLimit(5f));
+
+            await tab.Run("pHORPReadCommand");
+            await tab.Run("pHORPWriteCommand");
+
+            Assert.Equal((ushort)500, (await master.GetpHORPParameters()).StableLimit100mV);
+        }
+
+        [Fact]
         public async Task Sp710DataLogSkipsARecordWithAnInvalidDateAndReadsTheLaterOnes()
         {
             using var sp710 = new SimulatedInstrument("SP710");

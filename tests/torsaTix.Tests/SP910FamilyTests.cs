@@ -166,6 +166,20 @@ namespace torsaTix.Tests
         }
 
         [Fact]
+        public async Task Sp910CsvParameterFileHoldsTheTwoLedMethodsItCounts()
+        {
+            Mvx.IoCProvider.RegisterSingleton<IMvxFileStore>(new MvxFileStore(AppContext.BaseDirectory));
+            var tab = Assert.IsAssignableFrom<ModebusDeviceTabCsvViewModel>(await _instrument.CreateTabAsync<ModbusDeviceTabViewModel>());
+            var one = new CsvSP910Para { SN = "SN0042", MAC = "M1", Color1 = new SP910Method[0], Color2Num = 1, Color2 = new[] { new SP910Method_2LED { Id = 12, LedNum1 = 3, LedNum2 = 5 } } };
+
+            Assert.True(tab.CsvSP910ParaSave(one));
+
+            var lines = File.ReadAllLines(tab.NativePathName);
+            File.Delete(tab.NativePathName);
+            Assert.Contains(lines, line => line.StartsWith(",,12,") && line.Contains(",3/5,"));
+        }
+
+        [Fact]
         public async Task Sp910ParameterFileCountsEachMethodReadOnceWithThePartTwoMethods()
         {
             var tab = await _instrument.CreateTabAsync<ModbusDeviceTabViewModel>();

@@ -18,7 +18,7 @@ namespace torsaTix.Modbus
         public const ushort DeviceNameOffset = IdentityBlock.DeviceName;
         public const ushort StatusOffset = IdentityBlock.Length;
         public const ushort PtsaStart = 0x0600;             // SP700 layout PTSA block, clear of the SP700 master's registers
-        public const ushort PtsaLength = 41;
+        public const ushort PtsaLength = 43;
         public const ushort PtsaCurrentOffset = 10;         // cT365, cS365, cT420, cS420
         public const ushort Sp380PtsaStart = PtsaStart - 6;   // P1, P2, FcDi, Rsv, then f1 ... currents on the SP700 layout's registers
         public const ushort Sp380PtsaLength = 20;
@@ -92,7 +92,7 @@ namespace torsaTix.Modbus
                 cT365 = r[10], cS365 = r[11], cT420 = r[12], cS420 = r[13], Solution = r[14],
                 MinRange = F(r, 15), MaxRange = F(r, 17), ColorThreshold = F(r, 19), TurbThreshold = F(r, 21),
                 Name = Chars(r, 23, 8), Ratio = F(r, 31), CalResult = r[33], S365SwitchGate = r[34],
-                t365d = r[35], s365d = r[36], t420d = r[37], s420d = r[38], s365dOff = F(r, 39),
+                t365d = r[35], s365d = r[36], t420d = r[37], s420d = r[38], s365dOff = F(r, 39), Rsv = new[] { r[41], r[42] },
             };
         }
 
@@ -104,7 +104,7 @@ namespace torsaTix.Modbus
             r[10] = p.cT365; r[11] = p.cS365; r[12] = p.cT420; r[13] = p.cS420; r[14] = p.Solution;
             F(r, 15, p.MinRange); F(r, 17, p.MaxRange); F(r, 19, p.ColorThreshold); F(r, 21, p.TurbThreshold);
             Chars(r, 23, p.Name); F(r, 31, p.Ratio); r[33] = p.CalResult; r[34] = p.S365SwitchGate;
-            r[35] = p.t365d; r[36] = p.s365d; r[37] = p.t420d; r[38] = p.s420d; F(r, 39, p.s365dOff);
+            r[35] = p.t365d; r[36] = p.s365d; r[37] = p.t420d; r[38] = p.s420d; F(r, 39, p.s365dOff); r[41] = p.Rsv[0]; r[42] = p.Rsv[1];
             return WriteMultipleRegistersAsync(PtsaStart, r);
         }
 

@@ -30,5 +30,7 @@ namespace torsaTix.Model
         public char[] Name = new char[16];
         public ushort CalResult;
         public float s365dOff;
+        /// <summary>SP710PP: the PGA gains, s365/t365 and s420/t420 (high and low byte).</summary>
+        public ushort[] Rsv = new ushort[2];
     }
 }

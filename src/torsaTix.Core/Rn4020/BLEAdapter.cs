@@ -42,6 +42,7 @@ namespace torsaTix.Rn4020
         public BLEAdapter(SerialPort serialPort)
         {
             SerialPort = serialPort;
+            PortName = serialPort.PortName;
         }
 
         public ModelType CurrentModel { get; private set; }

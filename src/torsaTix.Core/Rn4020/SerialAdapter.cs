@@ -11,7 +11,7 @@ namespace torsaTix.Rn4020
     {
         public SerialPort SerialPort { get; protected set; }
 
-        public string PortName { get; private set; }
+        public string PortName { get; protected set; }
 
         public bool IsRn4020 { get; private set; }
 

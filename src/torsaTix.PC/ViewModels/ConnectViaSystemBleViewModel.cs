@@ -207,7 +207,7 @@ namespace torsaTix.PC.ViewModels
             for (int i = 0; i < 10; i++)
             {
                 viewModel.PercentComplete += 10;
-                await Task.Delay(1000);
+                await Task.Delay(1000, viewModel.CancellationToken);
             }
 
             if (Devicelist.Count > 0)

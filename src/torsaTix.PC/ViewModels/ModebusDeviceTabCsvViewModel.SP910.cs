@@ -448,6 +448,30 @@ namespace torsaTix.PC.ViewModels
                                         csv.WriteField(method.SDisable);
                                     }
                                 }
+                                for (int i = 0; i < one.Color2Num && i < one.Color2.Length; i++)
+                                {
+                                    SP910Method_2LED method = one.Color2[i];
+                                    if (one.IsMethodSave(method.Id))
+                                    {
+                                        csv.NextRecord();
+                                        csv.WriteField("");
+                                        csv.WriteField("");
+                                        csv.WriteField(method.Id);
+                                        csv.WriteField(method.Name);
+                                        csv.WriteField(method.LedNum1 + "/" + method.LedNum2);
+                                        csv.WriteField(method.TimeSec[0]);
+                                        csv.WriteField(method.TimeSec[1]);
+                                        csv.WriteField(method.TimeSec[2]);
+                                        csv.WriteField(method.Dp1);
+                                        csv.WriteField(method.Dp2);
+                                        csv.WriteField(method.Max);
+                                        csv.WriteField(method.Form1);
+                                        csv.WriteField(method.Form2);
+                                        csv.WriteField(method.Form3);
+                                        csv.WriteField(method.DecNum);
+                                        csv.WriteField(SP910Method.DisableByteToString(method.Disable));
+                                    }
+                                }
                                 csv.Flush();
                             }
                         });

@@ -34,6 +34,9 @@ namespace torsaTix.PC.ViewModels
 
         public bool IsShowing { get; }
 
+        /// <summary>Cancelled by the cancel command; the progress action's waits take it, so that the running work stops.</summary>
+        public CancellationToken CancellationToken => this._cts.Token;
+
         public void Show()
         {
         }

@@ -1836,6 +1836,7 @@ namespace torsaTix.PC.ViewModels
             PtsaRsv[1] = Ptsas420PGA;
             PtsaRsv[1] <<= 8;
             PtsaRsv[1] += Ptsat420PGA;
+            para.Rsv = PtsaRsv;
 
             if ( await _sfcMaster.SetPtsaParameter(para))
             {
@@ -1894,6 +1895,7 @@ namespace torsaTix.PC.ViewModels
             Ptsat420d = para.t420d;
             Ptsas420d = para.s420d;
 
+            PtsaRsv = para.Rsv;
             Ptsat365PGA = (byte)(PtsaRsv[0] & 0xff);
             Ptsas365PGA = (byte)((PtsaRsv[0] >> 8) & 0xff);
             Ptsat420PGA = (byte)(PtsaRsv[1] & 0xff);

@@ -3502,7 +3502,7 @@ namespace torsaTix.PC.ViewModels
                     para.BaundMac[i] = '\0';
                 }
             }
-            para.StableLimit100mV = (ushort)(pHStableLimit * 1000 * 100);
+            para.StableLimit100mV = (ushort)(pHStableLimit * (SPId == ProductId.SP710 ? 100 : 1000 * 100));   // the SP710 reads it in mV
             string response = await _sfcMaster.SetpHORPParameter(para);
             Message += Environment.NewLine + "Write pH/ORP parameters " + response;
             if (response == "success")
